@@ -1,0 +1,12 @@
+using System.Runtime.CompilerServices;
+using Xamarin.Forms;
+
+using Miberio.Annotations;
+
+namespace Miberio.Controls
+{
+    /// <summary>
+    /// Where the image sits relative to the text.
+    /// </summary>
+    public enum ImageOrientation { ImageToLeft, ImageOnTop, ImageToRight, ImageOnBottom };
+}

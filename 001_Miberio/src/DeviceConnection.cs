@@ -1,0 +1,13 @@
+namespace Miberio
+{
+	/// <summary>
+	/// Ways a device can be connected.
+	/// </summary>
+	public enum DeviceConnection
+	{
+        Bluetooth,
+        Audio,
+        Pogo,
+        Usb
+	}
+}

@@ -1,0 +1,15 @@
+namespace Miberio
+{
+    /// <summary>
+    /// Which way a view enters when pushed or replaced; None is kept last so the other members keep
+    /// their values.
+    /// </summary>
+    public enum Direction
+    {
+        RightToLeft,
+        LeftToRight,
+        BottomToTop,
+        TopToBottom,
+        None
+    }
+}

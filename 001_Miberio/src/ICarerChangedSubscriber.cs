@@ -1,0 +1,10 @@
+namespace Miberio
+{
+    /// <summary>
+    /// Told when this user's list of carers changes.
+    /// </summary>
+    public interface ICarerChangedSubscriber
+    {
+        void CarersChanged();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Miberio
+{
+    /// <summary>
+    /// Told when the current day changes.
+    /// </summary>
+    public interface IDaySubscriber
+    {
+        void DayUpdated();
+    }
+}

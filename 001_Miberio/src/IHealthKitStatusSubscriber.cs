@@ -1,0 +1,10 @@
+namespace Miberio
+{
+    /// <summary>
+    /// Told when HealthKit access or status changes.
+    /// </summary>
+    public interface IHealthKitStatusSubscriber
+    {
+        void HealthKitStatusChanged();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Miberio
+{
+    /// <summary>
+    /// Told when tracker images change.
+    /// </summary>
+    public interface ITrackerImagesSubscriber
+    {
+        void TrackerImagesChanged();
+    }
+}

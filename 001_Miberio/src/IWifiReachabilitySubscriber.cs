@@ -1,0 +1,10 @@
+namespace Miberio
+{
+    /// <summary>
+    /// Told when the Wi-Fi connection state changes.
+    /// </summary>
+    public interface IWifiReachabilitySubscriber
+    {
+        void WifiReachabilityChanged();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Miberio.Model.Enums
+{
+    /// <summary>
+    /// How data should be displayed over time
+    /// </summary>
+    public enum GraphType { NotSet, Line, Bar, Sleep };
+}

@@ -1,0 +1,67 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Miberio.Controls;
+using Miberio.Helpers;
+using Miberio.Entities;
+using System.Collections.Generic;
+using Miberio.ViewModels;
+using System.ComponentModel;
+using Miberio.Core;
+using Miberio.Core.Constants;
+
+namespace Miberio
+{
+  public partial class ShopView : Activ8ContentPage
+  {
+    /// <summary>
+    /// Set from the binding context; every handler below dereferences it, so none may run before a
+    /// ShopViewModel is bound.
+    /// </summary>
+    ShopViewModel _binding;
+    StackLayout _myCategoryList;
+    public ShopView ()
+    {
+      InitializeComponent ();
+      _myCategoryList = this.Content.FindByName<StackLayout> ("_categoryList");
+    }
+
+    protected override void OnBindingContextChanged ()
+    {
+      _binding = BindingContext as ShopViewModel;
+      _binding.PropertyChanged += HandlePropertyChanged;
+      base.OnBindingContextChanged ();
+    }
+
+    void HandlePropertyChanged (object sender, PropertyChangedEventArgs e)
+    {
+      switch (e.PropertyName)
+      {
+      case "ShopCategories":
+        AddCategories ();
+        break;
+      }
+    }
+
+    void AddCategories ()
+    {
+      List <ShopCategory> categories = _binding.ShopCategories;
+      foreach(ShopCategory category in categories)
+      {
+        // Categories without shops get no view, so an empty category never shows as an empty
+        // heading.
+        if (category.Shops.Count > 0)
+        {
+          var item = new ShopCategoryView (this, category);
+          // Rows are only appended, never cleared, so each ShopCategories change adds the
+          // categories again below the old ones.
+          _myCategoryList.Children.Add(item);
+        }
+      }
+    }
+
+    public void OnItemSelected (ShopCategory category, ShopItem item)
+    {
+      _binding.CurrentShopItem = item;
+    }
+  }
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using SelviTro;
+using Vernacular;
+using Xamarin.Forms;
+using NGraphics;
+
+namespace Miberio.Widgets
+{
+	/// <summary>
+	/// Widget that measures body temperature with a thermometer
+	/// </summary>
+	[WidgetDef]
+    public class MeasureTemp : NControlTapView, IWidget
+	{
+		protected WidgetServices Factory { get; private set; }
+        public static string Category = WidgetCategory.QUICK_MEASURE;
+        public static string Title = Catalog.MarkString("Thermometer", null);
+        public static string Description = Catalog.MarkString("Take a quick measurement with your Miberio Contactless Thermometer", null);
+
+        double		ICON_HEIGHT = 0.4;
+
+        IconBit 		icon_;
+
+		/// <summary>
+		/// Quick-measure tile with no data subscription, so DateChanged and CloseDown have nothing
+		/// to do.
+		/// </summary>
+		public MeasureTemp (WidgetServices factory) : base(CommonApp.CurrentCommonApp.getGraphicsPlatform())
+        {
+			this.Factory = factory;
+			icon_ = new IconBit(Graphics, NCM(ICON_HEIGHT)) { Name = "device_icon_thermometer" };
+            Update();
+        }
+
+        public int GetSpan()
+        {
+            return 1;
+        }
+
+        void Update()
+        {
+            // The label is set after the tile animation delay and applied on the main thread,
+            // since the continuation runs off it.
+            Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith( (t) => {
+                string label = Catalog.GetString("Take a quick measurement with your Miberio Contactless Thermometer", "Accessibility text");
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    this.AccessibilityLabel = label;
+                    InvalidateWidget();
+                });
+            });
+        }
+
+        /// <summary>
+        /// NaN never equals a width, so the first LayoutIfNecessary call always lays out.
+        /// </summary>
+        double layout_ = double.NaN;
+
+        void Layout(double width)
+        {
+            icon_.CenterX = width / 2;
+            // The icon is centred in the fixed widget height, not in the drawn rect.
+            icon_.CenterY = NCM(Sizes.WidgetHeightDouble) / 2;
+        }
+
+        void MeasureComplete(IList<string> trackers, String source)
+        {
+            // Returns to the dashboard when the measurement finishes; the arguments are ignored.
+            CommonApp.CurrentCommonApp.Pop();
+        }
+
+        public override void OnTap(double point_x, double point_y)
+        {
+            // The page is built before the push, so it is created even if a TemperaturePage is
+            // already showing and nothing is pushed.
+            TemperaturePage page = TemperaturePage.Measure(this.MeasureComplete);
+            IMiberioEx.PushDirectIfNot<TemperaturePage>(CommonApp.CurrentCommonApp, () => { return page; }, Direction.RightToLeft);
+        }
+
+        public void DateChanged()
+        {
+        }
+
+        public void CloseDown()
+        {
+        }
+
+        public void InvalidateWidget()
+        {
+            this.Invalidate();
+            base.ForceLayout();
+            // Clearing layout_ makes the next Draw lay out again even at the same width.
+            layout_ = double.NaN;
+        }
+
+        protected void LayoutIfNecessary(double width)
+        {
+            if (width != layout_)
+            {
+                layout_ = width;
+                Layout(width);
+                this.Invalidate();
+            }
+        }
+
+        public override void Draw(ICanvas ctx, Rect rect)
+        {
+            LayoutIfNecessary(rect.Width);
+            var theme = Theme.GetTheme();
+            theme.DrawWidgetBackground(Factory.Graphics, ctx, rect);
+            Bits.DrawBits(ctx, icon_);
+        }
+
+        protected override Xamarin.Forms.SizeRequest OnMeasure(double widthConstraint, double heightConstraint)
+        {
+            LayoutIfNecessary(60);
+            return new Xamarin.Forms.SizeRequest(new Size(60, XFullHeight()));
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using SelviTro;
+using Android.Content;
+
+namespace Miberio.Droid
+{
+	public class NotificationSystemStatusReceiver : BroadcastReceiver
+	{
+		public interface Delegate
+		{
+			void OnTokenReceived(string type, string token);
+		}
+		private const string CommandIntent = "com.miberio.notification_system";
+		//
+		public void Register(Context context)
+		{
+			var filter = new IntentFilter(CommandIntent);
+			context.RegisterReceiver(this, filter);
+		}
+
+		private Delegate instance_;
+		private ILogger logger_;
+		//
+		public NotificationSystemStatusReceiver(Delegate d, ILogger l)
+		{
+			instance_ = d;
+			logger_ = l;
+		}
+
+		public static void Notify_Registered(Context context, string system, string token)
+		{
+			var intent = new Intent(CommandIntent);
+			intent.PutExtra("command", "registered");
+			intent.PutExtra("system", system);
+			intent.PutExtra("token", token);
+			context.SendBroadcast(intent);
+		}
+		public override void OnReceive(Context context, Intent intent)
+		{
+			try
+			{
+				if (instance_ != null)
+				{
+					//
+					// Get command
+					// Get parameters
+					//
+					string command = intent.GetStringExtra("command");
+					//
+					if (command.Equals("registered"))
+					{
+						string type = intent.GetStringExtra("system");
+						string token = intent.GetStringExtra("token");
+						instance_.OnTokenReceived(type, token);
+					}
+				}
+			}
+			catch (System.Exception) { }
+
+		}
+	}
+}

@@ -1,0 +1,34 @@
+using Miberio;
+using Xamarin.Forms;
+using Xamarin;
+using System.Collections.Generic;
+
+namespace Asthma
+{
+    public class Plus12SurveyMain : TabLayout
+    {
+        List<TabDefinition> tabs;
+        public Plus12SurveyMain(int tab = 0)
+        {
+            this.tabs = new List<TabDefinition>
+            {
+                new TabDefinition()
+                {
+                    // Labels pass through Vernacular.Catalog so they appear in the user's
+                    // language; the text must match the catalog entry to be translated.
+                    Label = Vernacular.Catalog.GetString("View Recent Results"),
+                    Factory = () => new Plus12SurveySummary()
+                },
+                new TabDefinition()
+                {
+                    Label = Vernacular.Catalog.GetString("Take Survey"),
+                    Factory = () => new Plus12SurveyPage()
+                }
+            };
+            // The tab argument indexes this list, so 0 opens the results tab and 1 the survey tab;
+            // reordering the definitions changes what callers open.
+            SetTabs(this.tabs, tab: tab);
+
+        }
+    }
+}

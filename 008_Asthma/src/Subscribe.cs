@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Asthma
+{
+    public partial class Subscribe : AbsoluteLayout, Miberio.ISubscriptionItemUpdateSubscriber
+    {
+    }
+}
