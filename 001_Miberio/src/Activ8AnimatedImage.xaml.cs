@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using Vernacular.Locale;
 using Vernacular.Xaml;
 using Xamarin.Essentials;
 using Xamarin.Forms;

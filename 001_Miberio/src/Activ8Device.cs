@@ -6,7 +6,6 @@ using Miberio.Interfaces;
 using Miberio.Model.Entities;
 using Telerik.XamarinForms.Common;
 using Miberio.Model;
-using Miberio.Constants;
 using System.Linq;
 using Miberio.Helpers;
 

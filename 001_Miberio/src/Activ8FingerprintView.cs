@@ -9,22 +9,14 @@ namespace Miberio
     {
         StackLayout overlay_ = null;
         Label label_ = null;
-        Label status_ = null;
 
         BlueButton button_ = null;
-        /// <summary>
-        /// Set by the cancel path so later steps can tell a user cancel apart from a finished scan;
-        /// starts false.
-        /// </summary>
-        bool cancelled_ = false;
 
-        public delegate void DisplayScannerDelegate();
         /// <summary>
         /// Raised when the scanner should be shown.
         /// </summary>
         public event DisplayScannerDelegate OnDisplayScanner;
 
-        public delegate void CancelActionDelegate();
         public event CancelActionDelegate OnCancel;
     }
 }

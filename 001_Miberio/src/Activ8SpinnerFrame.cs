@@ -33,7 +33,7 @@ namespace Miberio
 
         public Activ8SpinnerFrame()
         {
-            Theme theme = Theme.GetTheme();
+            ThemeDefinition theme = Theme.GetTheme();
             BorderColor = theme.DashboardWidgetOutlineColor;
             Padding = new Thickness(15);
             HasShadow = false;

@@ -37,7 +37,7 @@ namespace Miberio
 
         public Activ8TitleFrame()
         {
-            Theme theme = Theme.GetTheme();
+            ThemeDefinition theme = Theme.GetTheme();
             Padding = new Thickness(10);
             Margin = new Thickness(0);
             BorderColor = theme.DashboardWidgetOutlineColor;

@@ -24,7 +24,7 @@ namespace Miberio
 			public static readonly string TOP = "top";
 		}
 
-		private class RouteMessage {
+		public class RouteMessage {
 			public string route { get; set; }
 			public string nav_type { get; set; }
 		}
@@ -59,6 +59,8 @@ namespace Miberio
 
         private bool can_go_back_;
 
+		public Func<string, string, bool> Callback { get; set; }
+
 		private System.Action disappear_;
 		private System.Action<double> appear_;
 		private System.Action<string, string> custom_;
@@ -80,6 +82,9 @@ namespace Miberio
 			try {
 				var msg = JsonConvert.DeserializeObject<RawMessage>(data);
 				CommonApp.CurrentCommonApp.Log("Web Command: {0}", msg.msg);
+				// A page's own handler sees each message first; true means it dealt with it.
+				if (Callback != null && Callback(msg.msg, data))
+					return;
 				if (msg.msg.Equals("Login", StringComparison.InvariantCultureIgnoreCase)) {
 					var login = JsonConvert.DeserializeObject<RawLogin>(data);
 					// If already logged in as the same user, there is no new login. It only resets

@@ -11,7 +11,7 @@ namespace Miberio
 	{
 		private string help_;
 
-		private Activ8WebView web_view_;
+		protected Activ8WebView web_view_;
 		private StackLayout loading_overlay_;
 
 		private bool page_loaded_;

@@ -9,6 +9,7 @@ using NGraphics;
 using SelviTro;
 using ZXing;
 using ZXing.Net.Mobile.Forms;
+using TextAlignment = Xamarin.Forms.TextAlignment;
 
 namespace Miberio
 {

@@ -23,15 +23,15 @@ namespace Miberio
 			Task.Run(async () => {
 				CommonApp.CameraPermState perm = await CommonApp.CurrentCommonApp.RequestCameraPermission(true);
 				Device.BeginInvokeOnMainThread(() => {
-					if (perm == CommonApp.CameraPermState.GRANTED) {
+					if (perm == CommonApp.CameraPermState.ALLOWED) {
 						blocked_.IsVisible = false;
 						CommonApp.CurrentCommonApp.Push (new BarCodeScanner (), Direction.RightToLeft);
 					}
-					if (perm == CommonApp.CameraPermState.DENIED) {
+					if (perm == CommonApp.CameraPermState.BLOCKED) {
 						blocked_.IsVisible = false;
 						CommonApp.CurrentCommonApp.Pop();
 					}
-					if (perm == CommonApp.CameraPermState.BLOCKED) {
+					if (perm == CommonApp.CameraPermState.PERMANENTLY_BLOCKED) {
 						blocked_.IsVisible = true;
 						// Replaces the label's XAML text at runtime so the app's own name appears
 						// in the settings path.

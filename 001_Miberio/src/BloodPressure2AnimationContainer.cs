@@ -1,8 +1,6 @@
 using Xamarin.Forms;
-using SelviTro.Bluetooth;
 
 using SelviTro;
-using SelviTro.Utils;
 
 namespace Miberio
 {

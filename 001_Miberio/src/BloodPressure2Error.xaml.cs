@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Miberio {
-	[XamlFilePath("Devices/BloodPressure2/BloodPressure2Error.xaml")]
 	public partial class BloodPressure2Error : StackLayout	{
 		public BloodPressure2Error ()	{
             // Resources must be set before InitializeComponent, or the XAML StaticResource colour

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Miberio
 {
-    [XamlFilePath ("Devices/BloodPressure2/BloodPressure2Fit.xaml")]
     public partial class BloodPressure2Fit : StackLayout
     {
         /// <summary>

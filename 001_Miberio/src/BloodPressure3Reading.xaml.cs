@@ -1,8 +1,5 @@
 using System;
 using SelviTro;
-using SelviTro.Bluetooth;
-using SelviTro.Database;
-using SelviTro.Model;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Vernacular;

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Miberio
 {
-    [XamlFilePath("Devices/BloodPressure3/BloodPressure3Searching.xaml")]
     public partial class BloodPressure3Searching : StackLayout
     {
         /// <summary>

@@ -20,12 +20,12 @@ namespace Miberio
         }
         private void _quick_button_OnClickEvent(object sender, EventArgs e)
         {
-            CommonApp.CurrentCommonApp.OpenExternal(new Uri("https://www.monitor-vendor.example/wp-content/uploads/bloodpressure3_quick_guide.pdf"));
+            CommonApp.CurrentCommonApp.OpenExternal("https://www.monitor-vendor.example/wp-content/uploads/bloodpressure3_quick_guide.pdf");
         }
 
         private void _full_button_OnClickEvent(object sender, EventArgs e)
         {
-            CommonApp.CurrentCommonApp.OpenExternal(new Uri("https://www.monitor-vendor.example/wp-content/uploads/bloodpressure3_manual.pdf"));
+            CommonApp.CurrentCommonApp.OpenExternal("https://www.monitor-vendor.example/wp-content/uploads/bloodpressure3_manual.pdf");
 
         }
 

@@ -9,7 +9,6 @@ using Newtonsoft.Json.Linq;
 
 namespace Miberio
 {
-    [XamlFilePath("Modules/BloodPressure/BloodPressureSummary.xaml")]
     public partial class BloodPressureSummary : StackLayout, IDataSubscriber
     {
         /// <summary>

@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using NGraphics;
 using Miberio;
 using SelviTro;
+using TextAlignment = Xamarin.Forms.TextAlignment;
 
 namespace Miberio {
 	public partial class BloodPressureSummary : StackLayout, IDataSubscriber {

@@ -529,7 +529,7 @@ namespace Miberio
 
 			// Stored with the phone's current time rather than the monitor's timestamp, under a
 			// new id each time.
-			StateMachine.DataModel.SetData("bloodpressure", Guid.NewGuid(), now, now,
+			StateMachine.DataModel.SetData("bloodpressure", Guid.NewGuid(), now, now, null,
 						            	   new Dictionary<String, object>() { {"Systolic-Blood-Pressure", bp_sys_}, 
 												               			  {"Diastolic-Blood-Pressure", bp_dia_},
 												                		  {"Pulse", bp_pulse_} } 

@@ -44,7 +44,7 @@ namespace Miberio
 						CommonApp.CameraPermState result = await CommonApp.CurrentCommonApp.RequestCameraPermission (true);
 						var p = result;
 						Device.BeginInvokeOnMainThread (() => {
-							if (p == CommonApp.CameraPermState.ok) {
+							if (p == CommonApp.CameraPermState.GRANTED) {
 								State = StateMachine.State_QR;
 							} else
 								State = StateMachine.State_PrepForScan;

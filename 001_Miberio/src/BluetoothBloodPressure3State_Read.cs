@@ -217,7 +217,7 @@ namespace Miberio
                     // separate.
                     string key = string.Format("{0}/{1}", "bloodpressure/bloodpressure3", StateMachine.CurrentDevice.SerialNo);
                     (StateMachine as BluetoothBloodPressure3).DataModel.SetData(key, Guid.NewGuid(), bp_timestamp_, bp_timestamp_,
-                                                       fields: new Dictionary<string, object>()
+                                                       null, new Dictionary<string, object>()
                                                        {
                                                            {"Systolic-Blood-Pressure", bp_sys_},
                                                            {"Diastolic-Blood-Pressure", bp_dia_},

@@ -259,6 +259,7 @@ namespace Miberio
 
             public class PeakFlow2State : GenericBluetoothState<BluetoothPeakFlow2>
             {
+                public string HintText { get; set; }
                 public PeakFlow2State(BluetoothPeakFlow2 model) : base(model)
                 {
                     Image = "peakflow_generic.png";
@@ -1494,7 +1495,7 @@ namespace Miberio
                         return;
                     }
 
-                    content_.addResult(n, r);
+                    content_.addResult(n, r, null);
                     requestWaveform();
                 }
 

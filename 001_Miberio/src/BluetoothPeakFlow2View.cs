@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Vernacular;
 using SQLite;
-using Form = Miberio.FormXam;
-using HotChocolate;
-using Contec.SemiAuto;
 using Xamarin.Forms;
 
 namespace Miberio

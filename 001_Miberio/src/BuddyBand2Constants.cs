@@ -1,5 +1,5 @@
 using System;
-using Miberio.Core;
+using static SelviTro.BluetoothExtensions;
 using Xamarin.Forms;
 using Miberio.Interfaces;
 using System.Reflection;

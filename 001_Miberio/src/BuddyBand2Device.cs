@@ -14,7 +14,7 @@ namespace Miberio
 			_bb.PingBuddyBand2();
 
 			// The status is re-read on each status message; the sender itself is ignored.
-			MessagingCenter.Subscribe<IBuddyBand2>(this, Constants.Messages.BuddyBand2StatusChanged, sender => {
+			MessagingCenter.Subscribe<IBuddyBand2>(this, Messages.BuddyBand2StatusChanged, sender => {
 				UpdateConnected();
 			});
 

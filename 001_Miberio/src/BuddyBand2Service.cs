@@ -4,7 +4,6 @@ using System.Text;
 
 using Miberio.Interfaces;
 using Miberio.Core.Interfaces;
-using Miberio.Constants;
 using Miberio.Model.Entities;
 
 using Xamarin.Forms;
@@ -71,9 +70,9 @@ namespace Miberio
 
 			_timer.PeriodicTimer(TimeSpan.FromSeconds(BuddyBand2Constants.POLL_INTERVAL), () => { OnTimer();});
 
-			MessagingCenter.Subscribe<IAuthenticationService>(this,Constants.Messages.UserContextChangedMessage, (s) => { this.ConnectUp(); }, null);
-			MessagingCenter.Subscribe<IAuthenticationService>(this,Constants.Messages.UserSettingsChangedMessage, (s) => { this.ConnectUp(); }, null);
-			MessagingCenter.Subscribe<Core.App,int>(this,Constants.Messages.NotificationReceived, (s,ancs) => { this.Notification(ancs); }, null);
+			MessagingCenter.Subscribe<IAuthenticationService>(this,Messages.UserContextChangedMessage, (s) => { this.ConnectUp(); }, null);
+			MessagingCenter.Subscribe<IAuthenticationService>(this,Messages.UserSettingsChangedMessage, (s) => { this.ConnectUp(); }, null);
+			MessagingCenter.Subscribe<Core.App,int>(this,Messages.NotificationReceived, (s,ancs) => { this.Notification(ancs); }, null);
 
 			ConnectUp();
 		}
@@ -123,7 +122,7 @@ namespace Miberio
 					return;
 				_logger.Log("BuddyBand2 service status {0} -> {1}", Enum.GetName(typeof(BuddyBand2Status), _status), Enum.GetName(typeof(BuddyBand2Status), value));
 				_status = value;
-				MessagingCenter.Send<IBuddyBand2>(this,Constants.Messages.BuddyBand2StatusChanged);
+				MessagingCenter.Send<IBuddyBand2>(this,Messages.BuddyBand2StatusChanged);
 			}
 		}
 
@@ -256,7 +255,7 @@ namespace Miberio
 			
 			_settings = new_settings.Copy();
 			_authentication.SetUserObject(BuddyBand2Constants.Settings_Configuration, _settings);
-			MessagingCenter.Send<IBuddyBand2>(this,Constants.Messages.BuddyBand2StatusChanged);
+			MessagingCenter.Send<IBuddyBand2>(this,Messages.BuddyBand2StatusChanged);
 
 			if (Status == BuddyBand2Status.CONNECTED ||
 			    Status == BuddyBand2Status.RESETUP_ALARM ||
@@ -1015,12 +1014,12 @@ namespace Miberio
 
 		public void SendDisconnectMessage()
 		{
-			MessagingCenter.Send<IBuddyBand2>(this,Constants.Messages.BuddyBand2Disconnect);
+			MessagingCenter.Send<IBuddyBand2>(this,Messages.BuddyBand2Disconnect);
 		}
 
 		public void SendUpdateMessage()
 		{
-			MessagingCenter.Send<IBuddyBand2>(this,Constants.Messages.BuddyBand2Update);
+			MessagingCenter.Send<IBuddyBand2>(this,Messages.BuddyBand2Update);
 		}
 		
 		public bool IsConnected()

@@ -1,5 +1,5 @@
 using System;
-using Miberio.Core;
+using static SelviTro.BluetoothExtensions;
 using Miberio.Interfaces;
 
 namespace Miberio

@@ -15,7 +15,7 @@ namespace Miberio
 
 			// The initial status is read after subscribing, so a status change posted between the
 			// two calls is not missed.
-			MessagingCenter.Subscribe<IBuddyBand>(this, Constants.Messages.BuddyBandStatusChanged, sender => {
+			MessagingCenter.Subscribe<IBuddyBand>(this, Messages.BuddyBandStatusChanged, sender => {
 				UpdateConnected();
 			});
 

@@ -46,21 +46,21 @@ namespace Miberio
 
             // A change of user or user settings reselects the band saved for the current user, or
             // disconnects when nobody is logged in.
-            MessagingCenter.Subscribe<Interfaces.IAuthenticationService>(this, Constants.Messages.UserContextChangedMessage, (s) =>
+            MessagingCenter.Subscribe<Interfaces.IAuthenticationService>(this, Messages.UserContextChangedMessage, (s) =>
                 {
                     ConnectUp();
                 },
                 null
             );
 
-            MessagingCenter.Subscribe<Interfaces.IAuthenticationService>(this, Constants.Messages.UserSettingsChangedMessage, (s) =>
+            MessagingCenter.Subscribe<Interfaces.IAuthenticationService>(this, Messages.UserSettingsChangedMessage, (s) =>
                 {
                     ConnectUp();
                 },
                 null
             );
 
-            MessagingCenter.Subscribe<Interfaces.IAuthenticationService>(this, Constants.Messages.AppWillEnterForeground, (s) =>
+            MessagingCenter.Subscribe<Interfaces.IAuthenticationService>(this, Messages.AppWillEnterForeground, (s) =>
                 {
                     OnEnterForeground();
                 },
@@ -82,7 +82,7 @@ namespace Miberio
                 if (_status != value) {
                     _logger.Log ("BuddyBand service status {0} -> {1}", Enum.GetName (typeof (Interfaces.BuddyBandStatus), _status), Enum.GetName (typeof (Interfaces.BuddyBandStatus), value));
                     _status = value;
-                    MessagingCenter.Send<Interfaces.IBuddyBand>(this, Constants.Messages.BuddyBandStatusChanged);
+                    MessagingCenter.Send<Interfaces.IBuddyBand>(this, Messages.BuddyBandStatusChanged);
                 }
             }
         }
@@ -186,7 +186,7 @@ namespace Miberio
 
             _settings = new_settings.Copy ();
             _authentication.SetUserObject<Model.Entities.BuddyBandData>(BuddyBandConstants.Settings_Configuration, _settings);
-            MessagingCenter.Send<Interfaces.IBuddyBand>(this, Constants.Messages.BuddyBandStatusChanged);
+            MessagingCenter.Send<Interfaces.IBuddyBand>(this, Messages.BuddyBandStatusChanged);
             // A resend is started only from CONNECTED. If setup is already running, the later
             // steps read _settings when they run, so they pick up the new values.
             if (Status == Interfaces.BuddyBandStatus.CONNECTED) {

@@ -52,7 +52,7 @@ namespace Miberio
 
             // When the band reports a status change, the settings, the connection state and the
             // step total are reloaded.
-            MessagingCenter.Subscribe<IBuddyBand>(this, Constants.Messages.BuddyBandStatusChanged, (sender) =>
+            MessagingCenter.Subscribe<IBuddyBand>(this, Messages.BuddyBandStatusChanged, (sender) =>
             {
                 // refresh the local properties
                 SetValue(BuddyBand.GetSettings());
@@ -68,7 +68,7 @@ namespace Miberio
                 SetStepTotal();
             });
             // New health data only affects the step figures.
-            MessagingCenter.Subscribe<IHealthDataService>(this, Constants.Messages.HealthDataLastValuesChangedMessage, (s) =>
+            MessagingCenter.Subscribe<IHealthDataService>(this, Messages.HealthDataLastValuesChangedMessage, (s) =>
             {
                 SetStepTotal();
             });

@@ -22,9 +22,16 @@ namespace Miberio
         private Guid app_id_;
 
         /// <summary>
-        /// GRANTED has the value 0; the refusal states have the negative values -1 and -2.
+        /// ALLOWED has the value 0; the refusal states have the negative values -1 (BLOCKED, the
+        /// system may ask again) and -2 (PERMANENTLY_BLOCKED, only the phone settings can allow it).
         /// </summary>
-        public enum CameraPermState { GRANTED, DENIED = -1, BLOCKED = -2 };
+        public enum CameraPermState { ALLOWED, BLOCKED = -1, PERMANENTLY_BLOCKED = -2 };
+        public enum StepCounterPermState { ALLOWED, BLOCKED = -1, PERMANENTLY_BLOCKED = -2, OK = ALLOWED };
+        /// <summary>
+        /// GRANTED is reported when the user allows it in the dialog, ALLOWED when it was already
+        /// allowed.
+        /// </summary>
+        public enum LocationPermState { ALLOWED, GRANTED, BLOCKED = -1, PERMANENTLY_BLOCKED = -2 };
 
         public abstract View MakePage(string route, string arg);
         public abstract Tuple<Page,string> MakeMenu(bool logged_in);
@@ -446,12 +453,12 @@ namespace Miberio
             return this;
         }
 
-        public Task Push(View view, Direction dir) {
+        public Task Push(View view, Direction dir = Direction.RightToLeft) {
             MisaToWrapper ovw = (MainPage as MasterDetailPage).Detail as MisaToWrapper;
             return ovw.Push(view, dir);
         }
 
-        public Task Replace(View view, Direction dir) {
+        public Task Replace(View view, Direction dir = Direction.RightToLeft) {
             MisaToWrapper ovw = (MainPage as MasterDetailPage).Detail as MisaToWrapper;
             return ovw.Replace(view, dir);
         }
@@ -487,7 +494,7 @@ namespace Miberio
         /// <summary>
         /// Returns without pushing when the route has no view name or MakePage does not know it.
         /// </summary>
-        public void MakePushDirect(string route, Direction dir) {
+        public void MakePushDirect(string route, Direction dir = Direction.RightToLeft) {
 			Tuple<string, string> vdef = BreakRoute(route, null);
             if (vdef.Item1 == null)
                 return;
@@ -498,11 +505,11 @@ namespace Miberio
             AsyncReport(Push(view,dir));         
         }
 
-        public void PushDirect(View view, Direction dir) {
+        public void PushDirect(View view, Direction dir = Direction.RightToLeft) {
             AsyncReport(Push(view,dir));        
         }
 
-        public void ReplaceDirect(View view, Direction dir) {
+        public void ReplaceDirect(View view, Direction dir = Direction.RightToLeft) {
             AsyncReport(Replace(view,dir));
         }
 
@@ -759,6 +766,26 @@ namespace Miberio
             return await platform_.RequestCameraPermission(silent);
         }
 
+        public IPhoneStepCounter getPhoneStepCounter() {
+            return platform_.getPhoneStepCounter();
+        }
+
+        public string getPlatformDescriptionString() {
+            return platform_.getPlatformDescriptionString();
+        }
+
+        public void HideKeyboard() {
+            platform_.HideKeyboard();
+        }
+
+        public Task<bool> CheckFingerprintSupported() {
+            return platform_.CheckFingerprintSupported();
+        }
+
+        public bool ScanFingerprint(Activ8FingerprintView scanner) {
+            return platform_.ScanFingerprint(scanner, getAppName());
+        }
+
          public void SetCarerMode( bool carer ) {}
          public bool GetCarerMode() { return false; }
     }
@@ -770,7 +797,7 @@ namespace Miberio
         /// do not stack duplicate pages. The factory is called only when a push really happens, so
         /// no view is created needlessly.
         /// </summary>
-        public static void PushDirectIfNot<RequiredType>(this IMiberio self, Func<View> factory, Direction dir)
+        public static void PushDirectIfNot<RequiredType>(this IMiberio self, Func<View> factory, Direction dir = Direction.RightToLeft)
         {
             View top_view = self.TopView();
             if (top_view != null && top_view is RequiredType) {

@@ -7,8 +7,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using SelviTro;
-using ActivityRegistration;
-using AgentCoordinator;
 
 namespace Miberio
 {

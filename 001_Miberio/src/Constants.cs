@@ -64,6 +64,8 @@ namespace Miberio
         public static readonly string CUSTOM_TRACKERS   = Vernacular.Catalog.MarkString("Custom Trackers", "Widget Category Name");
         public static readonly string MEDICATION        = Vernacular.Catalog.MarkString("Medication", "Widget Category Name");
 		public static readonly string ASTHMA        = Vernacular.Catalog.MarkString("Asthma", "Widget Category Name");
+        public static readonly string RESPIRATORY       = Vernacular.Catalog.MarkString("Respiratory", "Widget Category Name");
+        public static readonly string MANAGE            = Vernacular.Catalog.MarkString("Manage", "Widget Category Name");
 	}
 	
 	public static class Sizes
@@ -136,6 +138,10 @@ namespace Miberio
 		public static readonly Xamarin.Forms.Color A8_CAREPLANGREEN_X = A8_CAREPLANGREEN_N.ToForms();
 		public static readonly Xamarin.Forms.Color A8_CAREPLANYELLOW_X = A8_CAREPLANYELLOW_N.ToForms();
 		public static readonly Xamarin.Forms.Color A8_CAREPLANRED_X = A8_CAREPLANRED_N.ToForms();
+
+		// Failed and good results (e.g. spirometry blows) use the same red and green.
+		public static readonly Color A8_NEGATIVEACTION_RED_N = A8_CAREPLANRED_N;
+		public static readonly Color A8_POSITIVEACTION_GREEN_N = A8_CAREPLANGREEN_N;
 
 		/// <summary>
 		/// The fourth byte is alpha: 102/255 is about 40% opacity, which gives the pastel tint over

@@ -6,6 +6,7 @@ using System.Runtime;
 using Vernacular;
 using NGraphics;
 using SelviTro;
+using TextAlignment = Xamarin.Forms.TextAlignment;
 
 namespace Miberio
 {

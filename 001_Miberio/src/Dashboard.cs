@@ -4,6 +4,9 @@ namespace Miberio
 	using Xamarin.Forms;
 	using System.Linq;
 	using NGraphics;
+	using Color = Xamarin.Forms.Color;
+	using Point = Xamarin.Forms.Point;
+	using Size = Xamarin.Forms.Size;
 
 	public static class DashboardExtensions
 	{
@@ -369,7 +372,7 @@ namespace Miberio
 			foreach (var c in Children)
 			{
 				DashLayoutInfo li = c.GetValue(layout_prop_) as DashLayoutInfo;
-				Layout.LayoutChildIntoBoundingRegion(c, li.Bounds.Offset(x, y));
+				Xamarin.Forms.Layout.LayoutChildIntoBoundingRegion(c, li.Bounds.Offset(x, y));
 			}
 		}
 	}

@@ -1,8 +1,4 @@
 using Xamarin.Forms;
-using ActivityHub.Model.Core;
-using ActivityHub.Model.Rawr;
-using ActivityHub.Model.UI;
-using ActivityHub.Model.UI.Core;
 using Vernacular;
 
 namespace Miberio

@@ -13,7 +13,6 @@ using System.Net.Http;
 using SQLite;
 using System.Xml.Linq;
 using System.Net;
-using ZXing.Mobile;
 
 namespace Miberio
 {
@@ -34,8 +33,8 @@ namespace Miberio
 		private const int BATCH_SIZE_WIFI = 500;
 		private SequencerState state_;
 		private Guid dm_id_;
-		public DataModel(IBusyHandler busy, ILogger logger, IThread threader, IDataPaths paths)
-			: base(busy, logger, threader, paths)
+		public DataModel(IBusyHandler busy, ILogger logger, IThread threader, IDataPaths paths, IPrivateDataDelegate priv)
+			: base(busy, logger, threader, paths, priv)
 		{
 			busy_ = busy;
 			rest_ = new RestClient(busy, logger);
@@ -415,12 +414,12 @@ namespace Miberio
 
 		public async Task<IEnumerable<RawPollen>> RequestPollen(string region)
 		{
-			return await rest_.GetPollen(PrimaryUser.Token, region);
+			return await rest_.GetPollen(PrimaryToken, region);
 		}
 
 		public async Task<HttpStatusCode> PostSubscription(string source, Dictionary<string, object> data, Guid guid, DateTime t)
 		{
-			return await rest_.PostSubscription(PrimaryUser.UserId, PrimaryUser.Token, source, data, guid, t);
+			return await rest_.PostSubscription(PrimaryUser.UserId, PrimaryToken, source, data, guid, t);
 		}
 
 		public async Task<bool> Login(string username, string password,
@@ -448,7 +447,8 @@ namespace Miberio
 					return false;
 				}
 
-				UpdateCredential(login.UserId, login.Token);
+				SetPrimaryToken(try_login.token);
+				SendSyncStatusChanged();
 				return true;
 			});
 		}
@@ -566,7 +566,7 @@ namespace Miberio
 			try
 			{
 				var http = new HttpClient();
-				var response_data = await http.GetAsync("https://www.healthtracker.example/terms_management.xml").ConfigureAwait(false);
+				var response_data = await http.GetAsync(Urls.TermsUrl).ConfigureAwait(false);
 				var feedData = XDocument.Parse(await response_data.Content.ReadAsStringAsync());
 		
 				var versions = from versions_element in feedData.Descendants("version")
@@ -595,7 +595,7 @@ namespace Miberio
 		{
 			if (tandc_state == TermsConditionsState.NOT_CHECKED)
 			{
-				await checkTandCValueInDate(PrimaryUser.UserId, PrimaryUser.Token);
+				await checkTandCValueInDate(PrimaryUser.UserId, PrimaryToken);
 			}
 		}
 
@@ -655,7 +655,7 @@ namespace Miberio
 		/// </summary>
 		public async Task<bool> RawLoad(long user_id, Action<int, int, string> progress)
 		{
-			return await rest_.InitUser(user_id, PrimaryUser.Token, progress,
+			return await rest_.InitUser(user_id, PrimaryToken, progress,
 				(DateTime latest, IEnumerable<RawCustomTracker> custom_trackers,
 									  IEnumerable<RawParameter> new_parameters,
 									  IEnumerable<RawEvent> new_events,

@@ -1,5 +1,4 @@
 using System;
-using Miberio.Constants;
 using Miberio.Controls;
 using Miberio.Core.Helpers;
 using Miberio.Helpers;

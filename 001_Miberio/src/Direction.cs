@@ -10,6 +10,15 @@ namespace Miberio
         LeftToRight,
         BottomToTop,
         TopToBottom,
-        None
+        None,
+        // Names the app code uses for the same movements.
+        Forward = RightToLeft,
+        Left = RightToLeft,
+        LEFT = RightToLeft,
+        HORIZONTAL = RightToLeft,
+        LEFT_RIGHT = LeftToRight,
+        Up = BottomToTop,
+        vertical = BottomToTop,
+        TopMenu = TopToBottom
     }
 }

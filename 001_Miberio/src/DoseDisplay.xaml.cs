@@ -12,7 +12,6 @@ using Vernacular;
 
 namespace Miberio
 {
-	[XamlFilePath("DataEditor/DoseDisplay.xaml")]
 	public partial class DoseDisplay : StackLayout, IDataSubscriber
 	{
 		private PrescriptionManager pr_manager_;

@@ -14,7 +14,7 @@ namespace Miberio
 		private List<string> tracker_keys_ = new List<string>();
 		private ImageCache image_cache_ = new ImageCache();
 
-		public EventCreator(IList<string> allowed_typesx, DateTime? target_date)
+		public EventCreator(IList<string> allowed_typesx, DateTime? target_date = null)
 		{
 			Resources = Theme.GetResourceDictionary();
 			InitializeComponent();

@@ -72,7 +72,7 @@ namespace Miberio
 		public Tuple<FirmwareVersion, bool> GetCurrentReleaseVersion(FirmwareDeviceType dt)
 		{
 			lock (this) {
-				if (dt == FirmwareDeviceType.PUFF) {
+				if (dt == FirmwareDeviceType.PUFFCLICKER) {
 
 					FirmwareVersion version = pfp_release_version_;
 
@@ -96,7 +96,7 @@ namespace Miberio
 
 					return Tuple.Create (version, beta_valid_);
 				}
-				else if (dt == FirmwareDeviceType.BB2) {
+				else if (dt == FirmwareDeviceType.BUDDYBAND2) {
 					FirmwareVersion version = bb2_release_version_;
 
 					if (CommonApp.CurrentCommonApp.getDataModel().GetBoolParameter ("user-a84-betatester", -1, null)
@@ -126,9 +126,9 @@ namespace Miberio
 		private FirmwareVersion GetCurrentTestVersion(FirmwareDeviceType dt)
 		{
 			lock (this) {
-				if (dt == FirmwareDeviceType.BB2) {
+				if (dt == FirmwareDeviceType.BUDDYBAND2) {
 					return bb2_test_version_;
-				} else if (dt == FirmwareDeviceType.PUFF) {
+				} else if (dt == FirmwareDeviceType.PUFFCLICKER) {
 					return pfp_test_version_;
 				}
 			}
@@ -141,7 +141,7 @@ namespace Miberio
 				Code = BUILTIN_BB2_FIRMWARE_VERSION_RELEASE,
 				Summary = "The current BuddyBand2 firmware",
 				Filename = null,
-				DeviceType = FirmwareDeviceType.BB2
+				DeviceType = FirmwareDeviceType.BUDDYBAND2
 			};
 
 			if (BUILTIN_BB2_FIRMWARE_VERSION_TEST != 0) {
@@ -149,7 +149,7 @@ namespace Miberio
 					Code = BUILTIN_BB2_FIRMWARE_VERSION_TEST,
 					Summary = "The next BuddyBand2 firmware, currently experimental",
 					Filename = null,
-					DeviceType = FirmwareDeviceType.BB2
+					DeviceType = FirmwareDeviceType.BUDDYBAND2
 				};
 			}
 
@@ -157,7 +157,7 @@ namespace Miberio
 				Code = BUILTIN_PFP_FIRMWARE_VERSION_RELEASE,
 				Summary = "The current PUFFClicker firmware",
 				Filename = null,
-				DeviceType = FirmwareDeviceType.PUFF
+				DeviceType = FirmwareDeviceType.PUFFCLICKER
 			};
 
 			if (BUILTIN_PFP_FIRMWARE_VERSION_TEST != 0) {
@@ -165,7 +165,7 @@ namespace Miberio
 					Code = BUILTIN_PFP_FIRMWARE_VERSION_TEST,
 					Summary = "The next PUFFClicker firmware, currently experimental",
 					Filename = null,
-					DeviceType = FirmwareDeviceType.PUFF
+					DeviceType = FirmwareDeviceType.PUFFCLICKER
 				};
 			}
 
@@ -252,7 +252,7 @@ namespace Miberio
 					Code = version,
 					Filename = file,
 					Summary = summary,
-					DeviceType = FirmwareDeviceType.BB2
+					DeviceType = FirmwareDeviceType.BUDDYBAND2
 				};
 
 			} catch  {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Miberio.Constants;
 using Miberio.Controls;
 using Miberio.Helpers;
 using Miberio.Model.Entities;

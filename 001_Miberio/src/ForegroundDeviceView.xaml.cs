@@ -33,7 +33,7 @@ namespace Miberio
 			this._slideEnd = null;
 			this._container = container;
 			this._content = this.Content.FindByName<StackLayout>("ContentPlaceHolder");
-			MessagingCenter.Subscribe<App>(this, Constants.Messages.AppDidEnterBackground, (sender) =>
+			MessagingCenter.Subscribe<App>(this, Messages.AppDidEnterBackground, (sender) =>
 			{
 				this.DidEnterBackground();
 			});
@@ -60,7 +60,7 @@ namespace Miberio
 				}
 				await nav.PopToRootAsync();
 				nav.RemovePage(this);
-				MessagingCenter.Unsubscribe<App>(this, Constants.Messages.AppDidEnterBackground);
+				MessagingCenter.Unsubscribe<App>(this, Messages.AppDidEnterBackground);
 			}
 			else
 			{

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Miberio
 {
-    [XamlFilePath("Devices/Glucose/GlucosePairingCarousel.xaml")]
     public partial class GlucosePairingCarousel : ScrollView
     {
         public GlucosePairingCarousel()

@@ -372,13 +372,13 @@ namespace Miberio
 					return;
 				switch (data [offset]) {
 				case (Byte)ReadingType.PREPRANDIAL:
-					r.Type = TrackerValue.GLUCOSE_MEAL_TYPE.PRE_MEAL;
+					r.Type = TrackerValue.GLUCOSE_MEAL_TYPE.PREPRANDIAL;
 					break;
 				case (Byte)ReadingType.POSTPRANDIAL:
-					r.Type = TrackerValue.GLUCOSE_MEAL_TYPE.POST_MEAL;
+					r.Type = TrackerValue.GLUCOSE_MEAL_TYPE.POSTPRANDIAL;
 					break;
 				case (Byte)ReadingType.FASTING:
-					r.Type = TrackerValue.GLUCOSE_MEAL_TYPE.NO_MEAL;
+					r.Type = TrackerValue.GLUCOSE_MEAL_TYPE.FASTING;
 					break;
 				// Code 6 marks a ketone reading, not glucose.
 				case 6:

@@ -3,17 +3,19 @@ using Vernacular.Xaml;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SelviTro;
-using SelviTro.Models.Activ8r.FullDataSet;
 
 namespace Miberio
 {
-    [XamlFilePath("Modules/Glucose/GlucoseSummary.xaml")]
     public partial class GlucoseSummary : StackLayout, IDataSubscriber
     {
-        public GlucoseSummary()
-        {
-            InitializeComponent();
-        }
+        Activ8ClickableLabel _prev, _next;
+        Activ8DatePicker _date;
+        Activ8ClickableStackLayout _glucose, _ketone;
+        Label _glucose_v, _ketone_v;
+        Image _glucose_t, _ketone_t;
+        Label _glucose1_d, _glucose1_v, _glucose2_d, _glucose2_v, _glucose3_d, _glucose3_v;
+        Label _ketone1_d, _ketone1_v, _ketone2_d, _ketone2_v, _ketone3_d, _ketone3_v;
+        StackLayout _last3_glucose, _last3_ketone;
 
         /// <summary>
         /// Children are added in display order: the date bar stays fixed above a scrolling body of

@@ -6,6 +6,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using NGraphics;
 using System.Threading.Tasks;
+using TextAlignment = Xamarin.Forms.TextAlignment;
 
 namespace Miberio
 {

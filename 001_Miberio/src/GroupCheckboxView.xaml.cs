@@ -2,7 +2,6 @@ using System;
 using System.CodeDom;
 
 using Xamarin.Forms;
-using Miberio.Constants;
 using Miberio.Entities;
 using Miberio.Controls;
 

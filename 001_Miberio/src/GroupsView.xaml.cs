@@ -6,7 +6,6 @@ using Miberio.Entities;
 using Miberio.ViewModels;
 using System.ComponentModel;
 using Miberio.Core;
-using Miberio.Core.Constants;
 using Miberio.Core.ViewModels;
 
 namespace Miberio

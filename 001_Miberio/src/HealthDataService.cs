@@ -9,7 +9,6 @@ using Refractored.Xam.Settings;
 using Miberio.Helpers;
 using Miberio.Services;
 using Miberio.Model.Entities;
-using Miberio.Constants;
 using Miberio.View;
 using Miberio.Model.Enums;
 using Miberio.Interfaces;

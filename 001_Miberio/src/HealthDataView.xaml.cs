@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using Xamarin.Forms;
 
-using Miberio.Constants;
 using Miberio.Core;
 using Miberio.Controls;
 using Miberio.Model.Entities;
@@ -220,7 +219,7 @@ namespace Miberio
         /// </summary>
         protected override void OnAppearing()
         {
-            MessagingCenter.Subscribe<HealthDataViewModel>(this, Miberio.Constants.Messages.HealthDataSelectionChangedMessage, (HealthDataViewModel sender) =>
+            MessagingCenter.Subscribe<HealthDataViewModel>(this, Messages.HealthDataSelectionChangedMessage, (HealthDataViewModel sender) =>
                 {
                     UpdateGraph();
                 });
@@ -235,7 +234,7 @@ namespace Miberio
 
         protected override void OnDisappearing()
         {
-            MessagingCenter.Unsubscribe<HealthDataViewModel>(this, Constants.Messages.HealthDataSelectionChangedMessage);
+            MessagingCenter.Unsubscribe<HealthDataViewModel>(this, Messages.HealthDataSelectionChangedMessage);
 
             CleanUp();
 

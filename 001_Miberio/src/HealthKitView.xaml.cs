@@ -86,12 +86,12 @@ namespace Miberio
 
             // On return to the foreground only the item list is refreshed; the grid and header are
             // not rebuilt.
-            MessagingCenter.Subscribe<QualaraApp>(this, Constants.Messages.AppWillEnterForeground, (sender) =>
+            MessagingCenter.Subscribe<QualaraApp>(this, Messages.AppWillEnterForeground, (sender) =>
             {
                 _healthItems = _healthKit.GetHealthKitItems(false);
             });
 
-            MessagingCenter.Subscribe<IHealthKitService>(this, Constants.Messages.UploadStatusFinishedTaskMessage, sender =>
+            MessagingCenter.Subscribe<IHealthKitService>(this, Messages.UploadStatusFinishedTaskMessage, sender =>
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {

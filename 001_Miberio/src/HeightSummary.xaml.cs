@@ -7,9 +7,9 @@ using Xamarin.Forms.Xaml;
 using SelviTro;
 using Vernacular;
 using NGraphics;
+using TextAlignment = Xamarin.Forms.TextAlignment;
 
 namespace Miberio {
-	[XamlFilePath ("Modules/BodyComposition/HeightSummary.xaml")]
 	public partial class HeightSummary : StackLayout , IDataSubscriber {
 
 		DataModel model_;
@@ -129,9 +129,9 @@ namespace Miberio {
 					var valueColor = Colors.ASTHMA_BLACK_X;
 
 					if (height != null) {
-						_height_v.Text = SelviTro.MetaData.HEIGHT.ToHumanString (height.Value);
+						_height_v.Text = MetaData.HEIGHT.ToHumanString (height.Value);
 						_height_v.TextColor = valueColor;
-						_height.SetAccessibilityLabel (String.Format (Catalog.GetString ("Height {0}", "Accessibility text"), _height_v.Text));
+						AccessibilityEffect.SetAccessibilityLabel (_height, String.Format (Catalog.GetString ("Height {0}", "Accessibility text"), _height_v.Text));
 						if (xheight_prev != null) {
 							_height_t.Source = Trends.GetTrendArrow (height.Value, xheight_prev.Value);
 						} else {
@@ -139,13 +139,13 @@ namespace Miberio {
 						}
 					} else {
 						_height_v.Text = "--";
-						_height.SetAccessibilityLabel (Catalog.GetString ("Height not recorded", "Accessibility text"));
+						AccessibilityEffect.SetAccessibilityLabel (_height, Catalog.GetString ("Height not recorded", "Accessibility text"));
 						_height_v.TextColor = _no_value_color;
 						_height_t.Source = null;
 					}
 					// Last 3 measurement */
 					if (latest_heights [0] != null) {
-						_recheight1_v.Text = SelviTro.MetaData.HEIGHT.ToHumanString (latest_heights [0].Value);
+						_recheight1_v.Text = MetaData.HEIGHT.ToHumanString (latest_heights [0].Value);
 						_recheight1_d.Text = latest_heights [0].StartDate.ToString ("dddd dd MMMM yyyy");
 						accessibility_last_3 = accessibility_last_3 + "1: " + _recheight1_d.Text + " " + _recheight1_v.Text + ". ";
 					} else {
@@ -154,7 +154,7 @@ namespace Miberio {
 						accessibility_last_3 = accessibility_last_3 + Catalog.GetString ("1: No recording. ");
 					}
 					if (latest_heights [1] != null) {
-						_recheight2_v.Text = SelviTro.MetaData.HEIGHT.ToHumanString (latest_heights [1].Value);
+						_recheight2_v.Text = MetaData.HEIGHT.ToHumanString (latest_heights [1].Value);
 						_recheight2_d.Text = latest_heights [1].StartDate.ToString ("dddd dd MMMM yyyy");
 						accessibility_last_3 = accessibility_last_3 + "2: " + _recheight2_d.Text + " " + _recheight2_v.Text + ". ";
 					} else {
@@ -163,7 +163,7 @@ namespace Miberio {
 						accessibility_last_3 = accessibility_last_3 + Catalog.GetString ("2: No recording. ");
 					}
 					if (latest_heights [2] != null) {
-						_recheight3_v.Text = SelviTro.MetaData.HEIGHT.ToHumanString (latest_heights [2].Value);
+						_recheight3_v.Text = MetaData.HEIGHT.ToHumanString (latest_heights [2].Value);
 						_recheight3_d.Text = latest_heights [2].StartDate.ToString ("dddd dd MMMM yyyy");
 						accessibility_last_3 = accessibility_last_3 + "3: " + _recheight3_d.Text + " " + _recheight3_v.Text + ". ";
 					} else {
@@ -171,17 +171,17 @@ namespace Miberio {
 						_recheight3_d.Text = "--";
 						accessibility_last_3 = accessibility_last_3 + Catalog.GetString ("3: No recording. ");
 					}
-					_last3.SetAccessibilityLabel (accessibility_last_3);
+					AccessibilityEffect.SetAccessibilityLabel (_last3, accessibility_last_3);
 
 					// history last 30*/
 					var accessibility_history = Catalog.GetString ("Your historical height recordings. ");
-					_histheight1_v.Text = (histheight_30 != 0) ? SelviTro.MetaData.HEIGHT.ToHumanString (histheight_30) : Catalog.GetString ("No recording.");
+					_histheight1_v.Text = (histheight_30 != 0) ? MetaData.HEIGHT.ToHumanString (histheight_30) : Catalog.GetString ("No recording.");
 					accessibility_history = accessibility_history + Catalog.GetString ("30 days ago: ") + _histheight1_v.Text + ". ";
-					_histheight2_v.Text = (histheight_90 != 0) ? SelviTro.MetaData.HEIGHT.ToHumanString (histheight_90) : Catalog.GetString ("No recording.");
+					_histheight2_v.Text = (histheight_90 != 0) ? MetaData.HEIGHT.ToHumanString (histheight_90) : Catalog.GetString ("No recording.");
 					accessibility_history = accessibility_history + Catalog.GetString ("90 days ago: ") + _histheight2_v.Text + ". ";
-					_histheight3_v.Text = (histheight_365 != 0) ? SelviTro.MetaData.HEIGHT.ToHumanString (histheight_365) : Catalog.GetString ("No recording.");
+					_histheight3_v.Text = (histheight_365 != 0) ? MetaData.HEIGHT.ToHumanString (histheight_365) : Catalog.GetString ("No recording.");
 					accessibility_history = accessibility_history + Catalog.GetString ("365 days ago: ") + _histheight3_v.Text + ". ";
-					_history.SetAccessibilityLabel (accessibility_history);
+					AccessibilityEffect.SetAccessibilityLabel (_history, accessibility_history);
 
 
 				});

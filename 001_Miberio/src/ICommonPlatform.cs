@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using CommonApp;
+using static Miberio.CommonApp;
 using NGraphics;
 
 namespace Miberio
@@ -53,5 +53,11 @@ namespace Miberio
         /// Silent asks without any prompt shown to the user.
         /// </summary>
         Task<CameraPermState> RequestCameraPermission(bool silent);
+
+        IPhoneStepCounter getPhoneStepCounter();
+        string getPlatformDescriptionString();
+        void HideKeyboard();
+        Task<bool> CheckFingerprintSupported();
+        bool ScanFingerprint(Activ8FingerprintView scanner, string appName);
     }
 }

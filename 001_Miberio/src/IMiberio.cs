@@ -1,5 +1,5 @@
-using Miberio.Subscription;
-using CommonApp;
+using static Miberio.Subscription;
+using static Miberio.CommonApp;
 using NGraphics;
 using System;
 using System.Collections.Generic;
@@ -93,8 +93,8 @@ namespace Miberio
         /// The awaitable navigation calls return a Task; the Direct forms below take the same
         /// arguments but return nothing.
         /// </summary>
-        Task Push(Forms.View view, Direction dir);
-        Task Replace(Forms.View view, Direction dir);
+        Task Push(Forms.View view, Direction dir = Direction.RightToLeft);
+        Task Replace(Forms.View view, Direction dir = Direction.RightToLeft);
         /// <summary>
         /// The returned array holds the coordinates of the current position.
         /// </summary>
@@ -104,9 +104,9 @@ namespace Miberio
         * Forms.View specific methods for pushing / poping views
         */
         Forms.View TopView();
-        void MakePushDirect(string route, Direction dir);
-        void PushDirect(Forms.View view, Direction dir);
-        void ReplaceDirect(Forms.View view, Direction dir);
+        void MakePushDirect(string route, Direction dir = Direction.RightToLeft);
+        void PushDirect(Forms.View view, Direction dir = Direction.RightToLeft);
+        void ReplaceDirect(Forms.View view, Direction dir = Direction.RightToLeft);
         void PopDirect();
 
         /*
@@ -139,5 +139,11 @@ namespace Miberio
         /// Silent asks for the permission without any prompt shown to the user.
         /// </summary>
         Task<CameraPermState> RequestCameraPermission(bool silent);
+
+        IPhoneStepCounter getPhoneStepCounter();
+        string getPlatformDescriptionString();
+        void HideKeyboard();
+        Task<bool> CheckFingerprintSupported();
+        bool ScanFingerprint(Activ8FingerprintView scanner);
     }
 }

@@ -1,4 +1,4 @@
-using Miberio.Services.NetworkSevice;
+using static Miberio.Services.NetworkSevice;
 using System;
 using System.Threading.Tasks;
 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Miberio.Entities;
-using Miberio.Exceptions;
 using Miberio.Interfaces;
 using System.Threading.Tasks;
-using Miberio.Configuration;
 using System.IO;
 using System.Reflection;
 using System.Xml.Linq;

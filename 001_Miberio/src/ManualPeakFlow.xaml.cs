@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Vernacular;
 using Vernacular.Xaml;
 using Xamarin.Forms;
+using Catalog = Vernacular.Catalog;
 
 namespace Miberio {
 	public partial class ManualPeakFlow : ScrollView {

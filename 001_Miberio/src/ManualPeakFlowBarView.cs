@@ -22,12 +22,12 @@ namespace Miberio
                 // Every fifth tick is a major tick: 3 thick here, and 15 wide instead of 10 in
                 // Layout.
                 var t =  (i % 5) == 0 ? 3 : 2;
-                h[i] = new HLineBit(t) { Color = Colors.Black };
+                h[i] = new HLineBit(t) { Color = NGraphics.Colors.Black };
             }
 
-            v0 = new VLineBit(10) { Color = Colors.Black  };
-            t0 = new TriangleBit(48) { Color = Colors.Red };
-            h0 = new HLineBit(24) { Color = Colors.Red};
+            v0 = new VLineBit(10) { Color = NGraphics.Colors.Black  };
+            t0 = new TriangleBit(48) { Color = NGraphics.Colors.Red };
+            h0 = new HLineBit(24) { Color = NGraphics.Colors.Red};
             layout_ = double.NaN;
         }
 

@@ -21,9 +21,9 @@ namespace Miberio {
 	}
 
 	public static class MedicationTypes {
-		public readonly static string PREVENTER = Catalog.MarkString("Preventer");
+		public const string PREVENTER = "Preventer";
 		public readonly static string LTRA = Catalog.MarkString("LTRAs");
-		public readonly static string RELIEVER = Catalog.MarkString("Reliever");
+		public const string RELIEVER = "Reliever";
 		public readonly static string STEROID = Catalog.MarkString("Steroid");
 		public readonly static string ANTIBIOTIC = Catalog.MarkString("Antibiotic");
 		public readonly static string BRONCHODILATOR = Catalog.MarkString("Bronchodilator");

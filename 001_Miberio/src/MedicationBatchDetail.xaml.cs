@@ -8,6 +8,32 @@ namespace Miberio
 {
     public partial class MedicationBatchDetail : ScrollView
     {
+        private Grid _batch_grid;
+        private Image _batch_image;
+        private Label _batch_note;
+        private Label _name_lbl;
+        private Label _strength_lbl;
+        private Label _type_lbl;
+        private StackLayout _doses_remaining_stack;
+        private Activ8ClickableFrame _doses_help_msg;
+        private Label _doses_help_msg_last_sentence;
+        private Activ8DatePicker _date_picker;
+        private Activ8TimePicker _time_picker;
+        private Activ8ClickableImage _time_help;
+        private Activ8ClickableFrame _time_help_msg;
+        private Label _time_help_msg_lbl;
+        private BlueButton _decrease_dose_btn;
+        private Label _number_of_doses_lbl;
+        private Label _dose_unit_lbl;
+        private BlueButton _increase_dose_btn;
+        private ConfirmationButton _track;
+        private StackLayout _doses_stack;
+        private BlueButton _edit_doses_btn;
+        private StackLayout _remove_outer;
+        private Activ8ClickableHelpButton _remove_help;
+        private Activ8ClickableFrame _remove_help_msg;
+        private ConfirmationButton _remove;
+
         /// <summary>
         /// Builds the layout in code; fields must be created before StyleId and styling use them.
         /// </summary>

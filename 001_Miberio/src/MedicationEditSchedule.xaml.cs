@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 
 namespace Miberio
 {
-	[XamlFilePathAttribute ("Modules/Medication/MedicationEditSchedule.xaml")]
 
 	public partial class MedicationEditSchedule : ScrollView
 	{

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using System;
 using Vernacular;
-using Common;
 using System.Collections.Generic;
 using View = Xamarin.Forms.View;
 using SelviTro;

@@ -38,7 +38,7 @@ namespace Miberio
             int thickness = 3;
             int thick_thickness = 6;
             NGraphics.Color default_color = Theme.GetTheme().DashboardWidgetOutlineColor.ToNGraphics();
-            NGraphics.Color highlight_color = Colors.Black;
+            NGraphics.Color highlight_color = NGraphics.Colors.Black;
 
             if (no_p == 1) {
                 // With one slot there is nothing to choose, so the single trunk is always

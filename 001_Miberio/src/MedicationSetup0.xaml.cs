@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 using Vernacular;
 using SelviTro;
-using ActivityBaseClasses;
 
 namespace Miberio
 {

@@ -7,7 +7,6 @@ using SelviTro;
 
 namespace Miberio
 {
-  [XamlFilePath ("Modules/Medication/MedicationSummaryDetail.xaml")]
   public partial class MedicationSummaryDetailBatches : ScrollView
   {
     PrescriptionObject pr_obj;

@@ -310,6 +310,25 @@ namespace Miberio
 		}
 		#endregion UploadStatus
 
+		#region PhoneStepCounter
+		static private Action<object> MakePhoneStepCounterSubscriber( WeakReference<IPhoneStepCounterSubscriber> receiver )
+		{
+			return ( sender ) =>
+			{
+				if( receiver.TryGetTarget( out IPhoneStepCounterSubscriber recv ) )
+					recv.PhoneStepCounterStatusChanged();
+			};
+		}
+		static public void SubscribeToPhoneStepCounter( IPhoneStepCounterSubscriber subscriber )
+		{
+			MessagingCenter.Subscribe(
+				subscriber,
+				"PhoneStepCounterChanged",
+				MakePhoneStepCounterSubscriber( new WeakReference<IPhoneStepCounterSubscriber>( subscriber ) ) 
+			);
+		}
+		#endregion PhoneStepCounter
+
 		#region TrackerImages
 		static private Action<object> MakeTrackerImagesSubscriber( WeakReference<ITrackerImagesSubscriber> receiver )
 		{
@@ -491,6 +510,7 @@ namespace Miberio
 			if( subscriber is ISyncCompleteSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "SynchronisationComplete" );
 			if( subscriber is IDownloadCompleteSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "DownloadComplete" );
 			if( subscriber is IUploadStatusSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "UploadStatusChanged" );
+			if( subscriber is IPhoneStepCounterSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "PhoneStepCounterChanged" );
 			if( subscriber is ITrackerImagesSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "TrackerImagesChanged" );
 			if( subscriber is IBB2VersionSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "BB2VersionChanged" );
 			if( subscriber is IBB2StatusSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "BuddyBand2StatusUpdated" );

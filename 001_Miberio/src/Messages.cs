@@ -91,5 +91,33 @@ namespace Miberio
         public const String TandCRequired = "TandCChanged";
 
         public const String SubscriptionItemUpdate = "SubscriptionItemUpdate";
+
+        // Keys of the MVVM screens (their copy, Constants/Messages.cs, is not built).
+        public const String MenuSelectionChangingMessage = "ViewChangingMessage";
+        public const String UserContextChangedMessage = "UserContextChangedMessage";
+        public const String UserSettingsChangedMessage = "UserSettingsChanged";
+        public const String GroupContextChangedMessage = "GroupContextChangedMessage";
+        public const String UploadStatusContextChangedMessage = "UploadStatusContextChangedMessage";
+        public const String UploadStatusFinishedTaskMessage = "UploadStatusFinishedTaskMessage";
+        public const String DaySelectionChangedMessage = "DaySelectionChangedMessage";
+        public const String DayItemSelectionChangedMessage = "DayItemSelectionChangedMessage";
+        public const String WeekSelectionChangedMessage = "WeekSelectionChangedMessage";
+        public const String HealthDataSelectionChangedMessage = "HealthDataSelectionChangedMessage";
+        public const String HealthDataLastValuesChangedMessage = "HealthDataLastValuesChangedChangedMessage";
+        public const String HealthDataUpdatedMessage = "HealthDataUpdated";
+        public const String HealthDataZoomedMessage = "HealthDataZoomed";
+        public const String BuddyBandStatusChanged = "BuddyBandStatusChanged";
+        public const String BuddyBand2StatusChanged = "BuddyBand2StatusChanged";
+        public const String BuddyBand2Disconnect = "BuddyBand2Disconnect";
+        public const String BuddyBand2Update = "BuddyBand2Update";
+        public const String BuddyBand2PairingHelp = "BuddyBand2PairingHelp";
+        public const String RewardsAndPointsChangedMessage = "RewardsAndPointsChangedMessage";
+        public const String AppDidEnterBackground = "AppDidEnterBackground";
+        public const String AppWillEnterForeground = "AppWillEnterForeground";
+        public const String NotificationReceived = "NotificationReceived";
+        public const String MapClicked = "MapClicked";
+        public const String MapMoved = "MapMoved";
+        public const String InvalidConnectionMessage = "InvalidConnectionMessage";
+        public const String UnhandledErrorMessage = "UnhandledErrorMessage";
     }
 }

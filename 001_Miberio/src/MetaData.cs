@@ -42,11 +42,13 @@ namespace Miberio
         public AgeTrackerMeta AgeMeta;
 
         public Func<Double, String> ToInformString;
+        public Func<JsonItem, double[]> JsonToGraphValue;
+        public bool FlagValue;
 
 
         
-        private static string yesno_yes_ = Miberio.Vernacular.Catalog.MarkString("Yes", "Yes for Yes/No data");
-        private static string yesno_no_ = Miberio.Vernacular.Catalog.MarkString("No", "No for Yes/No data");
+        private static string yesno_yes_ = Vernacular.Catalog.MarkString("Yes", "Yes for Yes/No data");
+        private static string yesno_no_ = Vernacular.Catalog.MarkString("No", "No for Yes/No data");
 
         /// <summary>
         /// Weight is stored in kilograms. Its zones are ratios to the "Weight-target" value,
@@ -2090,16 +2092,16 @@ namespace Miberio
                     switch ( (int)value )
                     {
                         case 1:
-                            s = Miberio.Vernacular.Catalog.GetString("Alert");
+                            s = Vernacular.Catalog.GetString("Alert");
                             break;
                         case 2:
-                            s = Miberio.Vernacular.Catalog.GetString("Voice");
+                            s = Vernacular.Catalog.GetString("Voice");
                             break;
                         case 3:
-                            s = Miberio.Vernacular.Catalog.GetString("Pain");
+                            s = Vernacular.Catalog.GetString("Pain");
                             break;
                         case 4:
-                            s = Miberio.Vernacular.Catalog.GetString("Unresponsive");
+                            s = Vernacular.Catalog.GetString("Unresponsive");
                             break;
                     }
                     return s;
@@ -2437,6 +2439,26 @@ namespace Miberio
 			IsNotInManualDataEntry = true,
         };
 
+        /// <summary>
+        /// Stride length is stored in centimetres, at 2.54 cm per inch; only the phone step
+        /// counter set-up edits it.
+        /// </summary>
+        public static readonly MetaData STRIDE_LENGTH = new MetaData
+        {
+            Tracker = "Stride-length",
+            Label = "Stride Length",
+            ShortLabel = "Stride",
+            DbToImperial = v => v / 2.54,
+            ImperialToDb = v => v * 2.54,
+            MetricFormat = "F0",
+            ImperialFormat = "F0",
+            ImperialUnits = UnitLabels.INCH_SHORT,
+            MetricUnits = UnitLabels.CM_SHORT,
+            Editor = () => { return new StrideLengthEditor(); },
+            IsGraphable = false,
+            IsNotInManualDataEntry = true,
+        };
+
         public static readonly MetaData PRESCRIPTION_DOSE = new MetaData
         {
             Tracker = "Prescription-Dose",
@@ -2519,16 +2541,16 @@ namespace Miberio
             // as -3 st 2.1 lb.
             if (stones < 0)
             {
-                return string.Format("{0:F0}{1} {2:F1}{3}", stones, Miberio.Vernacular.Catalog.GetString(UnitLabels.WEIGHT_STONE_SHORT), Math.Abs(remainderPounds), Miberio.Vernacular.Catalog.GetString(UnitLabels.WEIGHT_LB_SHORT));
+                return string.Format("{0:F0}{1} {2:F1}{3}", stones, Vernacular.Catalog.GetString(UnitLabels.WEIGHT_STONE_SHORT), Math.Abs(remainderPounds), Vernacular.Catalog.GetString(UnitLabels.WEIGHT_LB_SHORT));
             }
             else if (remainderPounds < 0.0)
             {
                 // Below one stone in magnitude the truncated stones figure is 0 and would carry no
                 // sign, so a minus is prefixed by hand. For example, -3 kg is -6.61 lb, shown as
                 // -0 st 6.6 lb.
-                return string.Format("-{0:F0}{1} {2:F1}{3}", stones, Miberio.Vernacular.Catalog.GetString(UnitLabels.WEIGHT_STONE_SHORT), Math.Abs(remainderPounds), Miberio.Vernacular.Catalog.GetString(UnitLabels.WEIGHT_LB_SHORT));
+                return string.Format("-{0:F0}{1} {2:F1}{3}", stones, Vernacular.Catalog.GetString(UnitLabels.WEIGHT_STONE_SHORT), Math.Abs(remainderPounds), Vernacular.Catalog.GetString(UnitLabels.WEIGHT_LB_SHORT));
             }
-            return string.Format("{0:F0}{1} {2:F1}{3}", stones, Miberio.Vernacular.Catalog.GetString(UnitLabels.WEIGHT_STONE_SHORT), remainderPounds, Miberio.Vernacular.Catalog.GetString(UnitLabels.WEIGHT_LB_SHORT));
+            return string.Format("{0:F0}{1} {2:F1}{3}", stones, Vernacular.Catalog.GetString(UnitLabels.WEIGHT_STONE_SHORT), remainderPounds, Vernacular.Catalog.GetString(UnitLabels.WEIGHT_LB_SHORT));
         }
 
         /// <summary>
@@ -2547,13 +2569,13 @@ namespace Miberio
             inches = Math.Round(inches % 12.0, 1);
             if (feet == 0)
             {
-                return string.Format("{0:F1}{1}", inches, Miberio.Vernacular.Catalog.GetString(UnitLabels.INCH_SHORT));
+                return string.Format("{0:F1}{1}", inches, Vernacular.Catalog.GetString(UnitLabels.INCH_SHORT));
             }
             else if (inches == 0)
             {
-                return string.Format("{0:F0}{1}", feet, Miberio.Vernacular.Catalog.GetString(UnitLabels.FEET_SHORT));
+                return string.Format("{0:F0}{1}", feet, Vernacular.Catalog.GetString(UnitLabels.FEET_SHORT));
             }
-            return string.Format("{0:F0}{1} {2:F1}{3}", feet, Miberio.Vernacular.Catalog.GetString(UnitLabels.FEET_SHORT), inches, Miberio.Vernacular.Catalog.GetString(UnitLabels.INCH_SHORT));
+            return string.Format("{0:F0}{1} {2:F1}{3}", feet, Vernacular.Catalog.GetString(UnitLabels.FEET_SHORT), inches, Vernacular.Catalog.GetString(UnitLabels.INCH_SHORT));
         }
 
 
@@ -2715,7 +2737,7 @@ namespace Miberio
             }
             else
             {
-                return string.Format("{0}{1}", v.ToString(f),  Miberio.Vernacular.Catalog.GetString(u));
+                return string.Format("{0}{1}", v.ToString(f),  Vernacular.Catalog.GetString(u));
             }
         }
 
@@ -2774,11 +2796,11 @@ namespace Miberio
             // Antique units are only chosen when a tracker's GetPreferredUnits can return them.
             // The default selector returns only Metric or Imperial, so anything else falls through
             // to metric.
-            if (preferredUnits == ExtendedUnits.Imperial)
+            if (preferredUnits == ExtendedUnits.IMPERIAL)
             {
                 return ToImperialString(v);
             }
-            else if (preferredUnits == ExtendedUnits.Antique)
+            else if (preferredUnits == ExtendedUnits.ANTIQUE)
             {
                 return ToAntiqueString(v);
             }
@@ -2793,7 +2815,7 @@ namespace Miberio
         /// The default unit choice is metric or imperial only. Trackers with stone or feet display
         /// replace this selector with one from the data model.
         /// </summary>
-        public Func<DataModel, ExtendedUnits> GetPreferredUnits = arg => arg.IsMetric(-1L) ? ExtendedUnits.Metric : ExtendedUnits.Imperial;
+        public Func<DataModel, ExtendedUnits> GetPreferredUnits = arg => arg.IsMetric(-1L) ? ExtendedUnits.METRIC : ExtendedUnits.IMPERIAL;
         
         
         

@@ -180,7 +180,7 @@ namespace Miberio {
 			FireAppearing(view);
 		}
 
-		public async Task Replace(View view, Direction dir) {
+		public async Task Replace(View view, Direction dir = Direction.RightToLeft) {
 			// Replace pushes first and then removes the view beneath, so the replaced view stays
 			// visible during the slide. A depth under 2 means nothing was beneath it.
 			await Push(view, dir);

@@ -643,6 +643,16 @@ namespace Miberio
 		}
 
 		/// <summary>
+		/// Shuts down the delegate, so it stops listening for updates.
+		/// </summary>
+		public void Shutdown() {
+			IEditorDelegate del;
+			if (_delegate != null && _delegate.TryGetTarget (out del) && del != null) {
+				del.Shutdown ();
+			}
+		}
+
+		/// <summary>
 		/// The weak reference alone lets the delegate be collected; passing strong also keeps a
 		/// hard reference so it stays alive with the editor.
 		/// </summary>

@@ -5,6 +5,15 @@ namespace Miberio
 
     public partial class PeakFlow2Blow : Grid
     {
+        StackLayout _scroll, _results_outer, _results, _results_container, _found, _scroll_help;
+        Activ8ClickableStackLayout _activity_container, _fetching_container, _results_help, _activity_container2, _complete_container;
+        ActivityIndicator _activity, _activityf, _activity2;
+        NeutralActionButton _results_help_close, _results_help_dismiss, _scroll_help_dismiss;
+        BoxView _red_box, _amber_box, _green_box;
+        Activ8ClickableFrame _results_help_container;
+        Label _blow_text, _timer, _complete_blow_text;
+        PinkButton _cant_blow;
+        BlueButton _done, _fetch;
         /// <summary>
         /// Builds the whole tree in code; _scroll, _found and _scroll_help all sit in cell 0,0, so
         /// later children overlay earlier ones.

@@ -1,4 +1,3 @@
-using Active;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

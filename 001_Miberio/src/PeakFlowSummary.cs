@@ -13,10 +13,14 @@ namespace Miberio
 
     public partial class PeakFlowSummary : StackLayout, IDataSubscriber
     {
-        public PeakFlowSummary()
-        {
-            InitializeComponent();
-        }
+        Activ8ClickableLabel _prev, _next;
+        Activ8DatePicker _date;
+        Activ8ClickableStackLayout _pef, _fev;
+        Label _pef_v, _fev_v;
+        Image _pef_t, _fev_t;
+        Label _pef1_d, _pef1_v, _pef2_d, _pef2_v, _pef3_d, _pef3_v;
+        Label _fev1_d, _fev1_v, _fev2_d, _fev2_v, _fev3_d, _fev3_v;
+        StackLayout _last3_pef, _last3_fev;
 
         /// <summary>
         /// Builds the whole tree in code. The date bar is added first, outside the ScrollView, so

@@ -44,11 +44,11 @@ namespace Miberio
 			_pef.OnClickEvent += (sender, e) => {
 				// The editor opens on the currently selected day, not today.
 				var page = EditorFactory.CreateEditorFor ("Peak-Flow", _date.Date);
-				CommonApp.CurrentCommonApp.Push (page);
+				CommonApp.CurrentCommonApp.Push (page, Direction.RightToLeft);
 			};
 			_fev.OnClickEvent += (sender, e) => {
 				var page = EditorFactory.CreateEditorFor ("Forced-Exhalation-Volume", _date.Date);
-				CommonApp.CurrentCommonApp.Push (page);
+				CommonApp.CurrentCommonApp.Push (page, Direction.RightToLeft);
 			};
 
 			// Only the per-day values depend on the picked date, so the last-three lists are not
@@ -101,7 +101,7 @@ namespace Miberio
 		void UpdateValues()
 		{
 			// Bump off into a background task
-			Task.Delay (AnimateDelays.TOTALDELAY).ContinueWith
+			Task.Delay ((int)AnimateDelays.TOTALDELAY).ContinueWith
 				(t => {
 					// Waits AnimateDelays.TOTALDELAY before querying, and the work runs in the
 					// Task.Delay continuation.
@@ -165,7 +165,7 @@ namespace Miberio
 		void Update()
 		{
 			// Bump off into a background task
-			Task.Delay (AnimateDelays.TOTALDELAY).ContinueWith
+			Task.Delay ((int)AnimateDelays.TOTALDELAY).ContinueWith
 			(t => {
 
 				// The last-three lists start from the current time, not the selected day, so they

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace Miberio {
-	[XamlFilePath("Devices/PhoneStepCounter/PhoneStepCounterUI.xaml")]
 	public partial class PhoneStepCounterUI : StackLayout, IDataSubscriber {
 
         private IPhoneStepCounter step_counter_;

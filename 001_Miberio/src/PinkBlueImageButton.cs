@@ -22,10 +22,8 @@ namespace Miberio
           _on = value;
           if (_on) {
             BackgroundColor = Theme.GetTheme().PinkButtonBGColor;
-            TextColor       = Theme.GetTheme().PinkButtonTextColor;
           } else {
             BackgroundColor = Theme.GetTheme().BlueButtonBGColor;
-            TextColor       = Theme.GetTheme().BlueButtonTextColor;
           }
 
           if (Toggled != null) Toggled(this, EventArgs.Empty);
@@ -38,7 +36,6 @@ namespace Miberio
     {
       // Starts blue to match _on being false.
       BackgroundColor = Theme.GetTheme().BlueButtonBGColor;
-      TextColor       = Theme.GetTheme().BlueButtonTextColor;
       Clicked += OnClicked;
     }
 

@@ -26,7 +26,7 @@ namespace Miberio
 			//first, check if we are completed
 			SortedJsonItem Comp_Prescriptions = new SortedJsonItem ();
 			_model.JsonDataForTrackerByRelatedToGuid ("Prescription-Complete", System.Guid.Parse (po.guid),
-				(DateTime arg1, string arg2, string arg3) => {
+				(DateTime arg1, string arg2, string arg3, string arg4) => {
 					Comp_Prescriptions.Add (new JsonItem { StartDate = arg1, Value = arg2, Guid = arg3 });
 				});
 
@@ -40,7 +40,7 @@ namespace Miberio
 				//now look for our schedule
 				SortedJsonItem Prescription_Sched = new SortedJsonItem ();
 				_model.JsonDataForTrackerByRelatedToGuid ("Prescription-Schedule", System.Guid.Parse (po.guid),
-					(DateTime arg1, string arg2, string arg3) => {
+					(DateTime arg1, string arg2, string arg3, string arg4) => {
 						Prescription_Sched.Add (new JsonItem { StartDate = arg1, Value = arg2, Guid = arg3 });
 					});
 
@@ -129,7 +129,7 @@ namespace Miberio
 
 			pbo.taken_doses = new SortedJsonItem ();
 			_model.JsonDataForTrackerByRelatedToGuid ("Prescription-Dose", System.Guid.Parse (pbo.guid),
-				(DateTime arg1, string arg2, string arg3) => {
+				(DateTime arg1, string arg2, string arg3, string arg4) => {
 					pbo.taken_doses.Add ( new JsonItem{ StartDate = arg1, Value = arg2,  Guid = arg3} );
 				});
 		}
@@ -144,7 +144,7 @@ namespace Miberio
 			SortedJsonItem _prescription_batches = new SortedJsonItem ();
 
 			_model.JsonDataForTrackerByRelatedToGuid ("Prescription-Batch", System.Guid.Parse (po.guid),
-				(DateTime arg1, string arg2, string arg3) => {
+				(DateTime arg1, string arg2, string arg3, string arg4) => {
 					_prescription_batches.Add ( new JsonItem{ StartDate = arg1, Value = arg2,  Guid = arg3} );
 				});
 
@@ -159,7 +159,7 @@ namespace Miberio
 
 				SortedJsonItem Comp_Batches = new SortedJsonItem ();
 				_model.JsonDataForTrackerByRelatedToGuid ("Prescription-Batch-Complete", System.Guid.Parse (pbo.guid),
-					(DateTime arg1, string arg2, string arg3) => {
+					(DateTime arg1, string arg2, string arg3, string arg4) => {
 						Comp_Batches.Add (new JsonItem { StartDate = arg1, Value = arg2, Guid = arg3 });
 					});
 		

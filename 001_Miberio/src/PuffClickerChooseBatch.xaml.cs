@@ -72,7 +72,7 @@ namespace Miberio
             _no_batches_outer.OnClickEvent += (object sender, EventArgs e) =>
             {
                 var page = new MedicationPage(null, null);
-                CommonApp.CurrentCommonApp.PushDirect(page);
+                CommonApp.CurrentCommonApp.PushDirect(page, Direction.RightToLeft);
             };
 
             _next.Clicked += (object sender, EventArgs e) =>

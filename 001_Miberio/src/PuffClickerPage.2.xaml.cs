@@ -7,6 +7,16 @@ namespace Miberio
 {
 	public partial class PuffClickerPage : StackLayout, IDataSubscriber, ILocalParamSubscriber, IBB2StatusSubscriber
 	{
+		Activ8ClickableLabel _prev, _next;
+		Activ8DatePicker _date;
+		Image _preventer_puffs_icon, _preventer_icon, _no_preventers_inner_icon, _no_relievers_inner_icon;
+		Label _preventer_count, _reliever_count, _technique_label, _no_preventers, _no_preventers_inner_text, _no_relievers, _no_relievers_inner_text;
+		Activ8ClickableStackLayout _preventer_puffs, _reliever_puffs, _preventer_stack, _reliever_stack;
+		StackLayout _preventer_sched_stack_outer, _no_preventers_inner, _reliever_sched_stack_outer, _no_relievers_inner, _puffclickers_stack, _devices, _no_batches;
+		Activ8ClickableFrame _no_puffclickers_lbl;
+		BlueButton _medication_summary;
+		Label _my_puffclickers_lbl;
+		BlueButton _add;
 		#region "Layout"
 		private void InitializeComponent()
 		{

@@ -3,6 +3,7 @@ using System;
 using Xamarin.Forms;
 using XFColor = Xamarin.Forms.Color;
 using XFColors = Xamarin.Forms.Color;
+using Rect = NGraphics.Rect;
 
 namespace Miberio
 {

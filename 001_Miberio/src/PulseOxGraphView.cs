@@ -23,7 +23,7 @@ namespace Miberio
 
 		static Brush green_brush = new SolidBrush (green_color);
 
-		static Brush black_brush = new SolidBrush (Colors.Black);
+		static Brush black_brush = new SolidBrush (NGraphics.Colors.Black);
 
 		Pen line_pen;
 

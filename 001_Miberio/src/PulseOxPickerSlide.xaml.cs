@@ -7,7 +7,6 @@ using Vernacular;
 
 namespace Miberio
 {
-	[XamlFilePath("Modules/PulseOximetry/PulseOxPickerSlide.xaml")]
     public partial class PulseOxPickerSlide : StackLayout
     {
 

@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using NGraphics;
 
 using SelviTro;
+using TextAlignment = Xamarin.Forms.TextAlignment;
 
 namespace Miberio
 {

@@ -1,4 +1,3 @@
-using Miberio.Constants;
 using Miberio.Controls;
 using Miberio.Helpers;
 using Miberio.Views;

@@ -49,7 +49,7 @@ namespace Miberio
         {
             // Subscriptions live only while the page is visible, and OnDisappearing removes both,
             // so alerts cannot pile up across repeated appearances.
-            MessagingCenter.Subscribe<Core.ViewModels.ViewModelBase> (this, Core.Constants.Messages.InvalidConnectionMessage,
+            MessagingCenter.Subscribe<Core.ViewModels.ViewModelBase> (this, Messages.InvalidConnectionMessage,
                 (sender) => 
                 {
                     if(_authenticationService != null)
@@ -61,7 +61,7 @@ namespace Miberio
                 }
             );
 
-            MessagingCenter.Subscribe<Core.ViewModels.ViewModelBase> (this, Core.Constants.Messages.UnhandledErrorMessage,
+            MessagingCenter.Subscribe<Core.ViewModels.ViewModelBase> (this, Messages.UnhandledErrorMessage,
                 (sender) => Device.BeginInvokeOnMainThread(() => this.DisplayAlert("Error", "Unfortunately the App is experiencing a problem.  Please try again, if you are unable to do this then please send a Bug Report via the Settings page.", "OK"))
             );
 
@@ -70,8 +70,8 @@ namespace Miberio
 
         protected override void OnDisappearing ()
         {
-            MessagingCenter.Unsubscribe<Core.ViewModels.ViewModelBase> (this, Core.Constants.Messages.InvalidConnectionMessage);
-            MessagingCenter.Unsubscribe<Core.ViewModels.ViewModelBase> (this, Core.Constants.Messages.UnhandledErrorMessage);
+            MessagingCenter.Unsubscribe<Core.ViewModels.ViewModelBase> (this, Messages.InvalidConnectionMessage);
+            MessagingCenter.Unsubscribe<Core.ViewModels.ViewModelBase> (this, Messages.UnhandledErrorMessage);
             base.OnDisappearing ();
         }
 

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Miberio.ViewModels;
 using System.ComponentModel;
 using Miberio.Core;
-using Miberio.Core.Constants;
 
 namespace Miberio
 {

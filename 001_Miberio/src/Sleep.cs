@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using BrownieBase;
 using NGraphics;
 using Vernacular;
 using Xamarin.Forms;
@@ -10,6 +9,7 @@ using SelviTro;
 using Color = NGraphics.Color;
 using Font = NGraphics.Font;
 using Point = NGraphics.Point;
+using Rect = NGraphics.Rect;
 
 namespace Miberio
 {

@@ -7,10 +7,11 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using NGraphics;
+using TextAlignment = Xamarin.Forms.TextAlignment;
+using Catalog = Vernacular.Catalog;
 
 namespace Miberio
 {
-	[XamlFilePath("Modules/Sleep/SleepSummary.xaml")]
 	public partial class SleepSummary	: StackLayout, IDataSubscriber
 	{
 		public SleepSummary (DateTime? target_date = null)

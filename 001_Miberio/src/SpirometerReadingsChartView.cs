@@ -5,6 +5,7 @@ using Xamarin.Forms;
 using Colors = NGraphics.Colors;
 using XFColor = Xamarin.Forms.Color;
 using XFColors = Xamarin.Forms.Color;
+using Rect = NGraphics.Rect;
 
 namespace Miberio
 {

@@ -251,7 +251,7 @@ namespace Miberio
                     Log("Synchroniser: Not logged in");
                     return;
                 }
-                String token = primary_userdata.Login.Token;
+                String token = model.PrimaryToken;
 
                 // Once a pass has failed, later kicks are ignored until a retry is requested, for
                 // example through SyncStatusChanged, so a failing server is not hit again on every
@@ -564,7 +564,7 @@ namespace Miberio
             if (ul == null)
                 return;
 
-            String new_avatar_url = await rest_.FetchAvatarUrl(ul.Token, ul.UserId).ConfigureAwait(false);
+            String new_avatar_url = await rest_.FetchAvatarUrl(model.PrimaryToken, ul.UserId).ConfigureAwait(false);
 
             // Nothing is downloaded when both the old and new URLs are empty or when they are
             // equal. A URL that has been removed still falls through, so the stored avatar is
@@ -970,7 +970,7 @@ namespace Miberio
 
             // The model is told to bring its own state into line with the table after every run,
             // even when nothing changed.
-            model.SynchroniseCarees();
+            model.SynchroniseCareesFromDb();
 
             if (changed)
             {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Vernacular;
-using BluetoothKernel;
 using SelviTro;
 
 namespace Miberio

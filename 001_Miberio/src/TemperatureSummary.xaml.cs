@@ -4,6 +4,9 @@ using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using SelviTro;
+using NGraphics;
+using Color = Xamarin.Forms.Color;
+using TextAlignment = Xamarin.Forms.TextAlignment;
 
 namespace Miberio
 {
@@ -38,11 +41,11 @@ namespace Miberio
 			_next.OnClickEvent += delegate { _date.Date = _date.Date.AddDays(1.0); }; 
 			_room.OnClickEvent += delegate {
 				View editor = EditorFactory.CreateEditorFor("Room Temperature", _date.Date);
-				CommonApp.CurrentCommonApp.Push(editor);
+				CommonApp.CurrentCommonApp.Push(editor, Direction.RightToLeft);
 			};
 			_body.OnClickEvent += delegate {
 				View editor = EditorFactory.CreateEditorFor("Temperature", _date.Date);
-				CommonApp.CurrentCommonApp.Push(editor);
+				CommonApp.CurrentCommonApp.Push(editor, Direction.RightToLeft);
 			};
 			_date.DateSelected += delegate { 
 				UpdateValues(); 

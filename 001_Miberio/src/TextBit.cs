@@ -1,6 +1,9 @@
 using NGraphics;
 using SelviTro;
 using Xamarin.Forms;
+using Color = NGraphics.Color;
+using Font = NGraphics.Font;
+using Point = NGraphics.Point;
 
 namespace Miberio
 {

@@ -78,6 +78,19 @@ namespace Miberio
 		public Color PinkButtonTextColor { get; set; } = Color.White;
 		public Color PinkButtonPressedBGColor { get; set; } = Colors.A8_BLUE_X;
 
+		public Color NeutralButtonBGColor { get; set; } = Colors.A8_BLUE_X;
+		public Color NeutralButtonTextColor { get; set; } = Color.White;
+		public Color NeutralButtonPressedBGColor { get; set; } = Colors.A8_PINK_X;
+
+		public Color NeutralToggleButtonBGColor { get; set; } = Colors.A8_LIGHTGREY_X;
+		public Color NeutralToggleButtonTextColor { get; set; } = Color.Black;
+		public Color NeutralToggleButtonPressedBGColor { get; set; } = Colors.A8_BLUE_X;
+		public Color NeutralToggleButtonPressedTextColor { get; set; } = Color.White;
+
+		public Color PositiveHighlight { get; set; } = Colors.A8_PASTELGREEN_X;
+		public Color NegativeHighlight { get; set; } = Colors.A8_PASTELRED_X;
+		public Color NeutralHighlight { get; set; } = Colors.A8_PASTELBLUE_X;
+
 		public Color ButtonInactiveBGColor { get; set; } = Colors.A8_MIDGREY_X;
 		public Color ButtonInactiveTextColor { get; set; } = Color.Black;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Miberio.Constants;
 using Miberio.Controls;
 using Miberio.Core.Helpers;
 using Miberio.Helpers;

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Miberio.Constants;
 using Miberio.Core.Helpers;
 using Miberio.Helpers;
 using Miberio.Model.Entities;

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Xamarin.Forms;
 
-using Miberio.Constants;
 using Miberio.Core.ViewModels;
 using Miberio.Core.Interfaces;
 using Miberio.Interfaces;

@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 
 namespace Miberio
 {
-    [XamlFilePath("Pages/UploadDevices.xaml")]
     public partial class UploadDevices : ScrollView
     {
         public class Activ8UploadDevice         {

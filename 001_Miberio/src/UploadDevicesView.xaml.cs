@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 
 using Miberio.Util;
-using Miberio.Constants;
 using Miberio.Core.Interfaces;
 using Miberio.ViewModels;
 using System.ComponentModel;
@@ -37,7 +36,7 @@ namespace Miberio
 			base.OnAppearing ();
 			// Subscribes only while the page is visible and unsubscribes in OnDisappearing. A null
 			// Devices means a Bluetooth state change cleared the list while the app was away.
-			MessagingCenter.Subscribe<Core.App> (this, Constants.Messages.AppWillEnterForeground, (sender) => {
+			MessagingCenter.Subscribe<Core.App> (this, Messages.AppWillEnterForeground, (sender) => {
 				if(_binding!=null && _binding.Devices == null) RefreshDevicesView();
 			});
 		}
@@ -45,7 +44,7 @@ namespace Miberio
 		protected override void OnDisappearing ()
 		{
 			base.OnDisappearing ();
-			MessagingCenter.Unsubscribe<Core.App> (this, Constants.Messages.AppWillEnterForeground);
+			MessagingCenter.Unsubscribe<Core.App> (this, Messages.AppWillEnterForeground);
 		}
 
 		protected override void OnBindingContextChanged ()

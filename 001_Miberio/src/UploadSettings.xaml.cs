@@ -8,7 +8,6 @@ using Vernacular;
 
 namespace Miberio
 {
-	[XamlFilePath("Pages/UploadSettings.xaml")]
 	public partial class UploadSettings : ScrollView, IDataSubscriber, ILocalParamSubscriber, IDownloadCompleteSubscriber, ISyncCompleteSubscriber, IUploadStatusSubscriber
 	{
 		Updater updater_;

@@ -20,6 +20,11 @@ namespace Miberio
         /// </summary>
         public static String WebAppUrl = WebUrl + "/app/";
         public static String ImgUrl = ApiUrl;
+		/// <summary>
+		/// The terms-and-conditions version file, served beside the API; read at each use, so it
+		/// follows ApiUrl when that is changed at startup.
+		/// </summary>
+		public static String TermsUrl { get { return ApiUrl + "/terms_management.xml"; } }
 
 		public static Boolean EnablePush = true;
 		public static Boolean EnableTermsConditionsCheck = true;

@@ -10,6 +10,7 @@ using Vernacular;
 
 using SelviTro;
 using Newtonsoft.Json;
+using TextAlignment = Xamarin.Forms.TextAlignment;
 
 namespace Miberio
 {

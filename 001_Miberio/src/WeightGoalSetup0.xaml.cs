@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using SelviTro.WebAPI;
 
 namespace Miberio
 {

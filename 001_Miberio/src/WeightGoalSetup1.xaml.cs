@@ -11,7 +11,6 @@ using ZXing.Net.Mobile.Forms;
 
 namespace Miberio
 {
-	[XamlFilePath( "Modules/WeightGoal/WeightGoalSetup1.xaml" )]
 	public partial class WeightGoalSetup1 : ScrollView, IEditorDelegate, IDataSubscriber, IParamSubscriber
 	{
 		/// <summary>
@@ -42,8 +41,8 @@ namespace Miberio
 			height_valid_ = false;
 			CheckNext();
 
-			_weight_editor.SetDelegate( this );
-			_height_editor.SetDelegate( this );
+			_weight_editor.SetDelegate( this, false );
+			_height_editor.SetDelegate( this, false );
 
 			_next.Clicked += delegate(object sender, EventArgs e)
 			{

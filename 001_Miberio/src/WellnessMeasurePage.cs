@@ -215,7 +215,7 @@ namespace Miberio
 
 	public class WellnessPage : TabLayout
 	{
-		public WellnessPage(int initial_tab, DateTime? target_date = null)
+		public WellnessPage(int initial_tab = 0, DateTime? target_date = null)
 		{
 			var tabs = new List<TabDefinition> {
 				new TabDefinition{Label=Catalog.GetString("Summary"), Factory=() => {return new WellnessSummary(target_date);}},

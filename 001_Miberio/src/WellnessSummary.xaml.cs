@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SelviTro;
+using static NGraphics.FormsExtensions;
 
 namespace Miberio
 {

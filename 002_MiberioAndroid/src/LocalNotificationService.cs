@@ -11,7 +11,6 @@ using Android.Runtime;
 using Android.Service.Notification;
 using Android.Views;
 using Android.Widget;
-using Android.Support.V4.App;
 using Android.Graphics;
 using Android.Support.V4.Content;
 using Java.Lang;

@@ -20,7 +20,7 @@ namespace Daldebex
 		public Miberio.IMediaFile Meal_Image=null;
 		public TrackerValue.MEAL_TYPE Meal_Classification;
 
-		public enum MEAL_GOODBAD {BAD,GOOD};
+		public enum MEAL_GOODBAD {BAD,GOOD,NONE};
 		public MEAL_GOODBAD Meal_GoodBad=MEAL_GOODBAD.GOOD;
 
 		public double Meal_Calories=0;

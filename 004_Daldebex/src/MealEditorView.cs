@@ -45,7 +45,7 @@ namespace Daldebex
                 case TrackerValue.MEAL_TYPE.LUNCH: _type.Text = Catalog.GetString("Record Lunch Meal", ""); break;
                 case TrackerValue.MEAL_TYPE.DINNER: _type.Text = Catalog.GetString("Record Dinner Meal", ""); break;
                 case TrackerValue.MEAL_TYPE.SNACK: _type.Text = Catalog.GetString("Record a Snack", ""); break;
-                case TrackerValue.MEAL_TYPE.SOFT_DRINK: _type.Text = Catalog.GetString("Record a Soft Drink", ""); break;
+                case TrackerValue.MEAL_TYPE.SOFTDRINK: _type.Text = Catalog.GetString("Record a Soft Drink", ""); break;
                 case TrackerValue.MEAL_TYPE.ALCOHOL: _type.Text = Catalog.GetString("Record an Alcoholic Drink", ""); break;
             }
 
@@ -212,5 +212,9 @@ namespace Daldebex
                     CommonApp.CurrentCommonApp.PushDirect(url);
                 };
             } }
+
+        public void Shutdown()
+        {
+        }
     }
 }

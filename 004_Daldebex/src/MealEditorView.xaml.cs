@@ -7,6 +7,26 @@ namespace Daldebex
 {
     public partial class MealEditorView : ScrollView, IEditorDelegate
     {
+        Label _type;
+        Label _instruction;
+        Image _image;
+        Activ8ClickableImage _good;
+        Activ8ClickableImage _bad;
+        Activ8Entry _description;
+        InCaloriesEditor _calories;
+        InGramsEditor _fat;
+        InGramsEditor _satfat;
+        InGramsEditor _carbohydrate;
+        InGramsEditor _sugar;
+        InGramsEditor _fibre;
+        InGramsEditor _protein;
+        InGramsEditor _salt;
+        InMicroGramsEditor _vitamink;
+        NoUnitEditor _carbcount;
+        NoUnitEditor _insulincount;
+        Label _error;
+        BlueButton _done;
+
         public MealEditorView()
         {
             InitializeComponent();

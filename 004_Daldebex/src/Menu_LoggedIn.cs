@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Miberio;
+using Menu = Miberio.Menu;
 using Xamarin.Forms.Xaml;
 using Vernacular;
 
 namespace Daldebex
 {
-	[XamlFilePath("Application/Menu_LoggedIn.xaml")]
     public partial class Menu_LoggedIn : ContentPage, IMenu, IAvatarSubscriber, ILocalParamSubscriber, IParamSubscriber, IUploadStatusSubscriber, ISyncCompleteSubscriber, IMessageBadgeSubscriber
 	{
         private DataModel model_;

@@ -1,11 +1,11 @@
 using Xamarin.Forms;
 using Miberio;
+using Menu = Miberio.Menu;
 using Xamarin.Forms.Xaml;
 using Vernacular;
 
 namespace Daldebex
 {
-	[XamlFilePath("Application/Menu_LoggedOut.xaml")]
 	public partial class Menu_LoggedOut : ContentPage, IMenu
 	{
 		/// <summary>

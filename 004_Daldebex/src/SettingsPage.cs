@@ -57,8 +57,8 @@ namespace Daldebex
         
         private void KickSettings()
         {
-            // Asks only for a settings sync, without forcing it.
-            CommonApp.CurrentCommonApp.getSynchroniser().kick(force: false, tests: false, users: false, settings: true);
+            // Asks for a pass that downloads the changed settings, without forcing uploads.
+            CommonApp.CurrentCommonApp.getSynchroniser().kick(download_enabled: true);
         }
         
         private List<TabDefinition> tabs;

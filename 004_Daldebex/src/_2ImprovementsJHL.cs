@@ -293,7 +293,7 @@ namespace Daldebex
                 // HealthKitMenuItem returns a factory; the second call builds the view.
                 case Routes.HEALTHKIT: return platform_.HealthKitMenuItem()();
                 case Routes.BARCODE: return new BarCodePage();
-                case Routes.TANDC: return new Pages.TermsConditionsPage();
+                case Routes.TANDC: return new Miberio.TermsConditionsPage(false, TermsConditionsDone);
                 // Logging out happens as a side effect of building this page, so merely resolving
                 // the logout route signs the user out.
                 case Routes.LOGOUT: return Logout();
@@ -303,6 +303,22 @@ namespace Daldebex
                 case Routes.MEDICATION_LOW: return new MedicationPage(DashboardLink);
                 default: return MakeDashboard();
             }
+        }
+
+        /// <summary>
+        /// Accepting rebuilds the menu (now the logged-in one); refusing, or a failed sign-in,
+        /// logs out.
+        /// </summary>
+        void TermsConditionsDone(TermsConditionsResult result)
+        {
+            if (result == TermsConditionsResult.REJECTED || result == TermsConditionsResult.AUTHERROR)
+            {
+                TopLevel(Routes.LOGOUT);
+                return;
+            }
+            RefreshMenu();
+            if (result == TermsConditionsResult.SETTINGS)
+                TopLevel(Routes.SETTINGS);
         }
 
         View MakeDashboard()

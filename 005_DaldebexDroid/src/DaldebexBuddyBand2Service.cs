@@ -4,14 +4,12 @@ using Android.App;
 
 using Android.Content;
 using Android.OS;
-using Android.Support.V4.App;
 using Android.Widget;
 using Android.Content.PM;
 using Android.Support.V4.Content;
 using Firebase.Iid;
 
 using Android.Util;
-using Miberio.Views;
 
 namespace Daldebex.Droid
 {

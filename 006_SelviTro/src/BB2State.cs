@@ -5,6 +5,7 @@ using System.Text;
 using System.Linq;
 using Newtonsoft.Json;
 using SQLite;
+using BuddyBand2Constants = Miberio.BuddyBand2Constants;
 
 namespace SelviTro
 {

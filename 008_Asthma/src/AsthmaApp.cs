@@ -42,11 +42,11 @@ public class AsthmaApp : CommonApp, IAsthmaApp, IMiberio, IMessageBadgeSubscribe
       data_model = getDataModel();
 
       // sort out the default user
-      double active_user = data_model.GetNumericLocalParameter("active-user");
+      double active_user = data_model.GetNumericLocalParameter("active-user", -1);
       // -1 is the stored value for "no active user". The double is converted to text and parsed
       // back, which only works while the stored value is a whole number.
       if (active_user != -1)
-         data_model.SetDefaultUser((long)Int64.Parse(active_user.ToString()), synchronise:true);
+         data_model.SetDefaultUser((long)Int64.Parse(active_user.ToString()), notify:true);
 
       // The subscription state must be known before the carer mode and the menu are built.
       CheckSubscription();
@@ -96,7 +96,7 @@ public class AsthmaApp : CommonApp, IAsthmaApp, IMiberio, IMessageBadgeSubscribe
 
          // Cancellations are linked to their subscription by its Guid. Guid.Parse throws if a
          // stored subscription has a malformed Guid, and that aborts the whole check.
-         CurrentCommonApp.getDataModel().JsonDataForTrackerByRelatedToGuid("Asthma-Subscription-Cancelled", Guid.Parse(subscription.Guid), (st, va, id) =>
+         CurrentCommonApp.getDataModel().JsonDataForTrackerByRelatedToGuid("Asthma-Subscription-Cancelled", Guid.Parse(subscription.Guid), (st, va, id, src) =>
             cancelled_list.Add(new JsonItem { StartDate = st, Value = va, Guid = id }), user);
 
          // if there is no cancellation sent, then it's still good!
@@ -199,20 +199,20 @@ public class AsthmaApp : CommonApp, IAsthmaApp, IMiberio, IMessageBadgeSubscribe
 
       foreach (CarerItem carer in carers)
          {
-         if (carer.Subscription != null)
+         if (carer.asthmasub != null)
             {
             sub_list.Add(new JsonItem {
-               StartDate = DateConverter.EpochSecondsToDateTime(carer.Subscription.purchase_date),
-               Value = carer.Subscription.sku,
-               Guid = carer.Subscription.Guid
+               StartDate = DateConverter.EpochSecondsToDateTime(carer.asthmasub.purchase_date),
+               Value = carer.asthmasub.sku,
+               Guid = carer.asthmasub.guid
                });
 
             List<JsonItem> cancelled_list = new List<JsonItem>();
-            foreach (SubscriptionCancelledData cancel in carer.Subscription.cancellations)
+            foreach (SubscriptionCancelledData cancel in carer.asthmasub.cancellations)
                cancelled_list.Add(new JsonItem {
                   StartDate = DateConverter.EpochSecondsToDateTime(cancel.cancellation_date),
                   Value = cancel.cancellation_id,
-                  Guid = carer.Subscription.Guid
+                  Guid = carer.asthmasub.guid
                   });
 
             // if there is no cancellation sent, then it's still good!
@@ -480,7 +480,7 @@ public class AsthmaApp : CommonApp, IAsthmaApp, IMiberio, IMessageBadgeSubscribe
 
    public override void GotoDisclaimer(Action complete_action)
       {
-      Push(new Asthma_Disclaimer(complete_action), Direction.Forward);
+      Push(new Daldebex.A8_Disclaimer(complete_action), Direction.Forward);
       }
 
    private void InitCharts()

@@ -4,9 +4,7 @@ using System;
 using System.Xml.Serialization;
 
 using Exc = System.Exception;
-using SelviTro.Auxil;
 using Miberio;
-using MiberioXam;
 
 namespace Asthma
 {

@@ -98,7 +98,7 @@ namespace Asthma
 			if (carers.Count > 0 && main.data_model.GetDefaultUser () == -1) 
 			{
 				var carer = carers [0];
-				var _address = carer.GetAddress();
+				var _address = carer.GetAddress("");
 				PopulateAdress(_address);
 				_carer_name.Text = carer.GetFullName ("Carer");
 				_carer_relationship.Text = carer.GetRelationship("");

@@ -7,7 +7,6 @@ using Miberio;
 
 namespace Asthma
 {
-        [XamlFilePath("Modules/CarePlan/CarePlanFeelingWorse.xaml")]
     public partial class CarePlanFeelingWorse : StackLayout
     {
         public CarePlanFeelingWorse(CarePlanPage main)

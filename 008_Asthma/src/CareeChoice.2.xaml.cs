@@ -1,5 +1,4 @@
 using Miberio;
-using Miberio.Sug;
 using System;
 using System.Linq;
 using Vernacular;
@@ -10,6 +9,20 @@ namespace Asthma
 {
     public partial class CareeChoice : AbsoluteLayout, ICareeChangedSubscriber
     {
+        // The views that InitializeComponent below builds in place of the missing XAML.
+        Switch _help_switch;
+        Activ8ClickableFrame _help_box;
+        StackLayout _carer_outer;
+        Label _carees_heading;
+        Activ8ClickableFrame _no_carees;
+        StackLayout _carees_outer;
+        Label _manage_family_lbl;
+        BlueButton _add_caree;
+        Label _infolabel;
+        Frame _infobox;
+        Label _switching_infobox_lbl;
+        Frame _switching_infobox;
+
         /// <summary>
         /// Overlay frames are added after the scroll view so they draw on top of it.
         /// </summary>

@@ -5,7 +5,6 @@ using Xamarin.Forms;
 
 namespace Asthma
 {
-		[Xamarin.Forms.Xaml.XamlFilePath ("Pages/CarerChangePIN.xaml")]
 		public partial class CarerChangePIN : ScrollView
 		{
 			CarerSettingsPage main_page_;

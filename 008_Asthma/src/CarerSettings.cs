@@ -59,7 +59,7 @@ namespace Asthma
 		}
 
 		void DoHealthAndSafety(object sender, EventArgs args){
-			CommonApp.CurrentCommonApp.PushDirect (new Asthma_Disclaimer (CommonApp.CurrentCommonApp.PopDirect));
+			CommonApp.CurrentCommonApp.PushDirect (new Daldebex.A8_Disclaimer (CommonApp.CurrentCommonApp.PopDirect));
 		}
 		void UpdateBeta(){
 			if (((DataModelBase)CommonApp.CurrentCommonApp.getDataModel ()).GetBoolParameter ("user-a84-betatester")) {

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 
 namespace Asthma {
 
-    [XamlFilePath("Pages/CarerSettings.xaml")]
 
     public partial class CarerSettings : ScrollView , IThemeChangedSubscriber, IDataSubscriber, IParamSubscriber {
 
@@ -316,7 +315,7 @@ namespace Asthma {
 	/// exact -1 counts as "no height".
 	/// </summary>
 	Action CanCalculateSpirometry() {
-	    int height = (int)model.GetLatestNumericValueForType ("Height");
+	    int height = (int)model.GetLatestNumericValueForType ("Height", -1);
 
 	    return () => {
 		// The recalculate button needs all three inputs: a gender, height units and a recorded

@@ -26,7 +26,7 @@ namespace Asthma
             };
             // The tab argument indexes this list, so 0 opens recent entries and 1 the diary;
             // reordering the definitions changes what callers open.
-            SetTabs(this.tabs, tab: tab);
+            SetTabs(this.tabs, initial_tab: tab);
 
         }
     }

@@ -7,7 +7,6 @@ using Miberio;
 namespace Asthma
 {
 
-    [XamlFilePathAttribute ("Application/LoginPage.xaml")]
     public partial class LoginPage
     {
 
@@ -46,7 +45,7 @@ namespace Asthma
                 {
                     // The notices page receives PopDirect so it can dismiss itself and return
                     // here.
-                    CommonApp.CurrentCommonApp.PushDirect(new Asthma_Disclaimer(
+                    CommonApp.CurrentCommonApp.PushDirect(new Daldebex.A8_Disclaimer(
                         CommonApp.CurrentCommonApp.PopDirect
                     ), Direction.Left);
                 };

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Asthma
 {
-	[XamlFilePathAttribute ("Application/Menu_Carer.xaml")]
 	public partial class Menu_Carer : ContentPage , IMenu, IAvatarSubscriber, ILocalParamSubscriber, IParamSubscriber, IUploadStatusSubscriber,ISyncCompleteSubscriber, IThemeChangedSubscriber, IDaySubscriber, IMessageBadgeSubscriber
 	{
 

@@ -27,7 +27,7 @@ namespace Asthma
             };
             // The tab argument indexes this list, so 0 opens the results tab and 1 the survey tab;
             // reordering the definitions changes what callers open.
-            SetTabs(this.tabs, tab: tab);
+            SetTabs(this.tabs, initial_tab: tab);
 
         }
     }

@@ -63,7 +63,7 @@ namespace Asthma
 					Slide1ButtonAnimation(1);
 					// The delay runs off the UI thread, so the callback is marshalled back to the
 					// main thread before the survey moves on.
-					Task.Delay(AnimateDelays.TOTALDELAY).ContinueWith(t => 
+					Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith(t => 
 						Device.BeginInvokeOnMainThread (() => _next_action(4)));
 					// Set right after scheduling; both happen on the tap's thread, so a second tap
 					// cannot schedule another callback.
@@ -74,7 +74,7 @@ namespace Asthma
 			_answer2stack.OnClickEvent += (sender, e) => {
 				if(!_question_answered){
 					Slide1ButtonAnimation(2);
-					Task.Delay(AnimateDelays.TOTALDELAY).ContinueWith(t => 
+					Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith(t => 
 						Device.BeginInvokeOnMainThread (() => _next_action(3)));
 					_question_answered=true;
 				}
@@ -83,7 +83,7 @@ namespace Asthma
 			_answer3stack.OnClickEvent += (sender, e) => {
 				if(!_question_answered){
 					Slide1ButtonAnimation(3);
-					Task.Delay(AnimateDelays.TOTALDELAY).ContinueWith(t => 
+					Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith(t => 
 						Device.BeginInvokeOnMainThread (() => _next_action(2)));
 					_question_answered=true;
 				}
@@ -92,7 +92,7 @@ namespace Asthma
 			_answer4stack.OnClickEvent += (sender, e) => {
 				if(!_question_answered){
 					Slide1ButtonAnimation(4);
-					Task.Delay(AnimateDelays.TOTALDELAY).ContinueWith(t => 
+					Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith(t => 
 						Device.BeginInvokeOnMainThread (() => _next_action(1)));
 					_question_answered=true;
 				}
@@ -101,7 +101,7 @@ namespace Asthma
 			_answer5stack.OnClickEvent += (sender, e) => {
 				if(!_question_answered){
 					Slide1ButtonAnimation(5);
-					Task.Delay(AnimateDelays.TOTALDELAY).ContinueWith(t => 
+					Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith(t => 
 						Device.BeginInvokeOnMainThread (() => _next_action(0)));
 					_question_answered=true;
 				}

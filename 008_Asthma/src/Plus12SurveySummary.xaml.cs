@@ -126,7 +126,7 @@ namespace Asthma
                 if (latest_surveys[0] != null && surveys[0] != null)
                 {
                     _latest_score.Text = MetaData.ASTHMA_OVER12_SURVEY.ToHumanString(surveys[0].score);
-                    _latest_score.TextColor = MetaData.ASTHMA_OVER12_SURVEY.ragColor(surveys[0].score).ToForms();
+                    _latest_score.TextColor = MetaData.ASTHMA_OVER12_SURVEY.ragColor(surveys[0].score, Theme.GetTheme().PageHeaderTextColor.ToNGraphics()).ToForms();
                 }
 
                 if (latest_surveys[1] != null && surveys[1] != null)
@@ -135,7 +135,7 @@ namespace Asthma
                     // 14:05".
                     _score1_d.Text = latest_surveys[1].StartDate.ToLocalTime().ToString("dddd dd MMMM yyyy HH:mm");
                     _score1_v.Text = MetaData.ASTHMA_OVER12_SURVEY.ToHumanString(surveys[1].score);
-                    _score1_v.TextColor = MetaData.ASTHMA_OVER12_SURVEY.ragColor(surveys[1].score).ToForms();
+                    _score1_v.TextColor = MetaData.ASTHMA_OVER12_SURVEY.ragColor(surveys[1].score, Theme.GetTheme().PageHeaderTextColor.ToNGraphics()).ToForms();
                 }
 
                 // A trend arrow needs both the latest and the previous score. With only one
@@ -149,14 +149,14 @@ namespace Asthma
                 {
                     _score2_d.Text = latest_surveys[2].StartDate.ToLocalTime().ToString("dddd dd MMMM yyyy HH:mm");
                     _score2_v.Text = MetaData.ASTHMA_OVER12_SURVEY.ToHumanString(surveys[2].score);
-                    _score2_v.TextColor = MetaData.ASTHMA_OVER12_SURVEY.ragColor(surveys[2].score).ToForms();
+                    _score2_v.TextColor = MetaData.ASTHMA_OVER12_SURVEY.ragColor(surveys[2].score, Theme.GetTheme().PageHeaderTextColor.ToNGraphics()).ToForms();
                 }
 
                 if (latest_surveys[3] != null && surveys[3] != null)
                 {
                     _score3_d.Text = latest_surveys[3].StartDate.ToLocalTime().ToString("dddd dd MMMM yyyy HH:mm");
                     _score3_v.Text = MetaData.ASTHMA_OVER12_SURVEY.ToHumanString(surveys[3].score);
-                    _score3_v.TextColor = MetaData.ASTHMA_OVER12_SURVEY.ragColor(surveys[3].score).ToForms();
+                    _score3_v.TextColor = MetaData.ASTHMA_OVER12_SURVEY.ragColor(surveys[3].score, Theme.GetTheme().PageHeaderTextColor.ToNGraphics()).ToForms();
                 }
 
             });

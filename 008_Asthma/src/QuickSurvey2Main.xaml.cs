@@ -11,7 +11,6 @@ using Newtonsoft.Json.Linq;
 
 namespace Asthma
 {
-        [XamlFilePath("Modules/QuickSurvey2/QuickSurvey2Main.xaml")]
 	public partial class QuickSurvey2Main : StackLayout
 	{
                 private QuickSurvey2Page _main;

@@ -8,7 +8,6 @@ using Miberio;
 
 namespace Asthma
 {
-	[XamlFilePath ("Modules/QuickSurvey2/QuickSurvey2Settings.xaml")]
 	public partial class QuickSurvey2Settings : StackLayout
 	{
 		QuickSurvey2Page _main;

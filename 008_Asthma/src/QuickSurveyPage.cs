@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 
 using Exc = System.Exception;
-using SelviTro.Auxil;
 using Miberio;
-using MiberioXam;
 
 using Xamarin;
 using Xamarin.Forms;

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 
 namespace Asthma
 {
-	[XamlFilePath("Modules/QuickSurvey/QuickSurveySlide.xaml")]
 	public partial class QuickSurveySlide : StackLayout
 	{
 		public QuickSurveySlide (string _qnum, string question_text, String[] answers, Action<int> _next_action)

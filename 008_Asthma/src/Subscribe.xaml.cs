@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 
 
 using Miberio;
-using Miberio.Subscription;
+using static Miberio.Subscription;
 
 namespace Asthma
 {

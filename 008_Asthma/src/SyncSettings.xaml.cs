@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Asthma
 {
-    [XamlFilePath("Pages/CarerSettings.xaml")]
     public partial class CarerSettings : ScrollView, IDataSubscriber, IParamSubscriber, IThemeChangedSubscriber
     {
         

@@ -6,7 +6,6 @@ using Vernacular;
 
 namespace Asthma
 {
-	[XamlFilePath("Modules/U12Survey/U12SurveyStart.xaml")]
 	public partial class U12SurveyStart : ScrollView
 	{
 		public U12SurveyStart(U12SurveyPage _main_page, Action _next_action)

@@ -19,5 +19,11 @@ namespace Asthma.Droid
         {
             return Resource.Drawable.ic_notif;
         }
+
+        // The app's coloured launcher icon, beside the plain small icon above.
+        protected override Android.Graphics.Bitmap GetColouredIcon()
+        {
+            return Android.Graphics.BitmapFactory.DecodeResource(Resources, Resource.Mipmap.icon);
+        }
     }
 }

@@ -214,6 +214,24 @@ namespace Asthma.Droid
             return "Asthma+me";
         }
 
+        public override string getAppNamePretty()
+        {
+            return "Asthma\u207Ame";
+        }
+
+        public override string getAppNameInternal()
+        {
+            return "asthma_me";
+        }
+
+        /// <summary>
+        /// Asthma+me counts no steps on the phone, so it has no step counter.
+        /// </summary>
+        protected override IDroidPhoneStepCounter InitStepCounter()
+        {
+            return null;
+        }
+
         /// <summary>
         /// Always two entries, latitude then longitude; 0,0 means no fix is known, not a real
         /// position.
@@ -302,7 +320,7 @@ namespace Asthma.Droid
             return AsthmaApp.DB_PREFIX;
         }
 
-        protected override Boolean useSubscription()
+        protected Boolean useSubscription()
         {
             return true;
         }

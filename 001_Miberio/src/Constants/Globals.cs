@@ -1,4 +1,4 @@
-namespace Miberio.Constants
+namespace Miberio
 {
     public static class Globals
     {

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Miberio.Interfaces;
-using Miberio.Constants;
 
 namespace Miberio.Controls
 {

@@ -80,10 +80,10 @@ namespace Miberio.Graph
               double yt_3 = graph.yPosForY(mistimed + good + extra);
               double yt_4 = graph.yPosForY(mistimed + good);
 
-              Color green = Colors.A8_CAREPLANGREEN_N;
-              Color yellow = Colors.A8_CAREPLANYELLOW_N;
-              Color red = Colors.A8_CAREPLANRED_N;
-              Color blue = Colors.A8_BLUE_N;
+              Color green = Miberio.Colors.A8_CAREPLANGREEN_N;
+              Color yellow = Miberio.Colors.A8_CAREPLANYELLOW_N;
+              Color red = Miberio.Colors.A8_CAREPLANRED_N;
+              Color blue = Miberio.Colors.A8_BLUE_N;
 
               // The green segment is always drawn, even at zero height; the other segments only
               // when their count is positive.
@@ -107,7 +107,7 @@ namespace Miberio.Graph
             if (!graph.findNearestDatumTo(x_value, (Datum datum) =>
             {
                 x = datum.x;
-            }))
+            }, false))
             {
                 return Double.NaN;
             }
@@ -131,7 +131,7 @@ namespace Miberio.Graph
             if (!graph.findNearestDatumTo(x_value, (Datum datum) =>
             {
                 selected_datum = datum;
-            }))
+            }, false))
             {
                 return;
             }

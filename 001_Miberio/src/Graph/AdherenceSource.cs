@@ -190,7 +190,7 @@ namespace Miberio.Graph
 
         public virtual Color colorForY(double y, Color def)
         {
-            return Colors.A8_BUTTON_BLUE_N;
+            return Miberio.Colors.A8_BLUE_N;
         }
     }
 }

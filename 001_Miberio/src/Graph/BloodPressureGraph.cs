@@ -5,6 +5,8 @@ using Xamarin.Forms;
 using SelviTro;
 
 using ArrayList = System.Collections.ArrayList;
+using Color = NGraphics.Color;
+using Rect = NGraphics.Rect;
 
 namespace Miberio.Graph
 {

@@ -54,7 +54,7 @@ namespace Miberio.Graph
 		public bool alwaysConstrain { get; protected set; }
 		public bool simplex { get; protected set; }
 		public string MinimalLabelOverride { get;  set; }
-		protected Color targetColor = Colors.Red;
+		protected Color targetColor = NGraphics.Colors.Red;
 
 
 		string fmtLabel1;
@@ -117,6 +117,17 @@ namespace Miberio.Graph
 			}
 		}
 			
+		/// <summary>
+		/// As above, with the x axis starting at start_date when one is given.
+		/// </summary>
+		public DataSourceBase (Factory factory, double avg_size, double bucket_size,
+		                       double visible, bool label_date_only, bool caption_date_only, DateTime? start_date)
+			: this (factory, avg_size, bucket_size, visible, label_date_only, caption_date_only)
+		{
+			if (start_date.HasValue)
+				this.xMinValue = -Math.Ceiling ((this.ReferenceDate - start_date.Value).TotalHours / bucketSize);
+		}
+
 		/// <summary>
 		/// The averaging size, or 1 when averaging is off (NaN).
 		/// </summary>

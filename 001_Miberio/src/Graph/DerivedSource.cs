@@ -36,11 +36,11 @@ namespace Miberio.Graph
 			tracker_ = t;
 			sources_ = s;
 			HideYAxis = t.HideYAxis;
-			if (t.PreferredUnits () == ExtendedUnits.Antique) {
+			if (t.PreferredUnits () == ExtendedUnits.ANTIQUE) {
 				userUnits = t.AntiqueUnits;
 				userUnitsConverter = t.DbToAntique;
 				userUnitsFormat = t.AntiqueFormat;
-			} else if (t.PreferredUnits () == ExtendedUnits.Imperial) {
+			} else if (t.PreferredUnits () == ExtendedUnits.IMPERIAL) {
 				userUnits = t.ImperialUnits;
 				userUnitsConverter = t.DbToImperial;
 				userUnitsFormat = t.ImperialFormat;

@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using NGraphics;
 
 using SelviTro;
-using SelviTro.Sensor;
 
 namespace Miberio.Graph
 {
@@ -229,7 +228,7 @@ namespace Miberio.Graph
 
 		public virtual Color colorForY(double y, Color def)
 		{
-            return Colors.Blue;
+            return NGraphics.Colors.Blue;
 		}
 
         private string GetBatchTitle(PrescriptionObject poObject, PrescriptionBatchObject batchObject) 
@@ -313,7 +312,7 @@ public class EmbeddedSource : DataSourceBase, DataSource, IDataSubscriber
 
 			if(!String.IsNullOrEmpty(t.TargetKey))
 			{
-				target = DataModel.GetLatestNumericValueForType(t.TargetKey);
+				target = DataModel.GetLatestNumericValueForType(t.TargetKey, Double.NaN);
 			}
 
 			// Continuous trackers keep the target as stored, since their points are readings
@@ -405,7 +404,7 @@ public class EmbeddedSource : DataSourceBase, DataSource, IDataSubscriber
 						// as a zero value rather than a gap.
 						jdata.TryGetValue(field, out y);
                         UpdateDynamicMinMax(y);
-						chunk.setLatestBefore0(x, y);
+						chunk.setLatestBefore0(x, y, null);
 					}
 	
 					// After the date range, we need a marker for the 
@@ -418,7 +417,7 @@ public class EmbeddedSource : DataSourceBase, DataSource, IDataSubscriber
 						int y;
 						jdata.TryGetValue(field, out y);
 						UpdateDynamicMinMax(y);
-						chunk.setEarliestAfter0(x, y);
+						chunk.setEarliestAfter0(x, y, null);
 					}
 
 					// Set up the averager pipeline
@@ -452,7 +451,7 @@ public class EmbeddedSource : DataSourceBase, DataSource, IDataSubscriber
 						double x = xForDate(jitem.StartDate);
 						int y;
 						jdata.TryGetValue(field, out y);
-						averager.inject(x, x, y);
+						averager.inject(x, x, y, null);
 					}
 					averager.flush();
 
@@ -492,19 +491,19 @@ public class EmbeddedSource : DataSourceBase, DataSource, IDataSubscriber
 					// totals them up before sending each value to the averager. This
 					// prevents unnecessary data being presented to the users, which
 					// may confuse
-					Accumulator totaller = new Accumulator(getMultiplier(),(x_start, x_end, value)=>averager.inject(x_start, x_end, value));
+					Accumulator totaller = new Accumulator(getMultiplier(),(x_start, x_end, value)=>averager.inject(x_start, x_end, value, null));
 
 					// Overlayer synthesizes data appropriately. For example, with only one
 					// data source, we just send the data straight through, whereas with multiple
 					// inputs, it has the cache for complex logic
-					Overlayer overlayer = new Overlayer (cache_, (timestamp, value) => {
-						double xpos = xForDate(timestamp);
-						totaller.inject (xpos, xpos, value);
+					Overlayer overlayer = new Overlayer (cache_, (o) => {
+						double xpos = xForDate(o.start_date);
+						totaller.inject (xpos, xpos, o.value);
 					});
 
 					// Initiate the flow of data
-					DataModel.NumericDataForTrackerWithSource (tracker.Tracker, from_d, to_d, (timestamp, source, value) => {
-						overlayer.inject (source, timestamp, value);
+					DataModel.NumericDataForTrackerWithSource (tracker.Tracker, from_d, to_d, (source, start_date, end_date, value) => {
+						overlayer.inject (null, source, start_date, end_date, value);
 					});
 					overlayer.flush ();
 

@@ -4,6 +4,7 @@ using NGraphics;
 using Xamarin.Forms;
 
 using Color = NGraphics.Color;
+using Rect = NGraphics.Rect;
 
 namespace Miberio.Graph
 {

@@ -24,8 +24,8 @@ namespace Miberio.Graph
     public class OtherInfoGraph : DrawDelegate
     {
         public double BarWidth = 0.7;
-        public Color Bar1Color = Colors.A8_BLUE_N;
-        public Color Bar2Color = Colors.A8_HINT_GREY_N;
+        public Color Bar1Color = Miberio.Colors.A8_BLUE_N;
+        public Color Bar2Color = Miberio.Colors.A8_MIDGREY_N;
 
         public OtherInfoGraph()
         {

@@ -65,7 +65,7 @@ namespace Miberio.Graph
             // Without a TargetKey the target stays NaN and no target line or relative zones are
             // drawn.
             if (!String.IsNullOrEmpty(t.TargetKey))
-                this.target = this.DataModel.GetLatestNumericValueForType(t.TargetKey);
+                this.target = this.DataModel.GetLatestNumericValueForType(t.TargetKey, Double.NaN);
             if (!Double.IsNaN(this.target))
             {
                 // For non-continuous trackers a daily target is scaled to the bucket: a 24-hour
@@ -130,14 +130,14 @@ namespace Miberio.Graph
                 {
                     double xl = this.xForDate(li.StartDate);
                     double[] lv = this.tracker.JsonToGraphValue(li);
-                    chunk.setLatestBefore0(xl, lv[0]);
+                    chunk.setLatestBefore0(xl, lv[0], null);
                 }
                 li = this.DataModel.GetEarliestJsonItemForType(this.tracker.Tracker, to_date);
                 if (li != null)
                 {
                     double xl = this.xForDate(li.StartDate);
                     double[] lv = this.tracker.JsonToGraphValue(li);
-                    chunk.setEarliestAfter0(xl, lv[0]);
+                    chunk.setEarliestAfter0(xl, lv[0], null);
                 }
 
 
@@ -205,13 +205,13 @@ namespace Miberio.Graph
                         {
                             // Injecting 1..n for a day of n notes gives a datum whose y0 is each
                             // note's position, the key used by captionForY.
-                            averager.inject(kv.Key, kv.Key, i + 1);
+                            averager.inject(kv.Key, kv.Key, i + 1, null);
                         }
                     }
                     else
                     {
                         // With averaging, only the day's total count is injected.
-                        averager.inject(kv.Key, kv.Key, kv.Value);
+                        averager.inject(kv.Key, kv.Key, kv.Value, null);
                     }
                 }
                 averager.flush();

@@ -136,7 +136,7 @@ namespace Miberio.Graph
 						{ 
 							var x = xForDate(arg1);
 							UpdateDynamicMinMax(arg2);
-							chunk.setLatestBefore0(x, arg2);
+							chunk.setLatestBefore0(x, arg2, null);
 						},
 						-1, null
 					);
@@ -149,7 +149,7 @@ namespace Miberio.Graph
 						{ 
 							var x = xForDate(arg1);
 							UpdateDynamicMinMax(arg2);
-							chunk.setEarliestAfter0(x, arg2);
+							chunk.setEarliestAfter0(x, arg2, null);
 						},
 						-1, null
 					);
@@ -162,7 +162,7 @@ namespace Miberio.Graph
 						(
 							(double x_start, double x_end, double value, object obj) =>
 							{
-								chunk.AddBoth(x_start, x_end, value);
+								chunk.AddBoth(x_start, x_end, value, 0, obj, null, true, false);
 								UpdateDynamicMinMax(value);
 							}
 						);
@@ -173,7 +173,7 @@ namespace Miberio.Graph
 						(
 							(double x_start, double x_end, double value, object obj) =>
 							{
-								chunk.AddBoth(x_start, x_end, value);
+								chunk.AddBoth(x_start, x_end, value, 0, obj, null, true, false);
 								UpdateDynamicMinMax(value);
 							}
 						);
@@ -185,7 +185,7 @@ namespace Miberio.Graph
 						(DateTime arg1, double arg2) => 
 						{ 
 							var x = xForDate(arg1);
-							av.inject(x,x,arg2);
+							av.inject(x,x,arg2,null);
 						},
 						-1, null
 					);
@@ -214,7 +214,7 @@ namespace Miberio.Graph
 
 							(double x_start, double x_end, double value, object obj) =>
 							{
-								chunk.AddBoth(x_start, x_end, value);
+								chunk.AddBoth(x_start, x_end, value, 0, obj, null, true, false);
 								UpdateDynamicMinMax(value);
 							}
 						);
@@ -225,7 +225,7 @@ namespace Miberio.Graph
 						(
 							(double x_start, double x_end, double value, object obj) =>
 							{
-								chunk.AddBoth(x_start, x_end, value);
+								chunk.AddBoth(x_start, x_end, value, 0, obj, null, true, false);
 								UpdateDynamicMinMax(value);
 							}
 						);
@@ -237,7 +237,7 @@ namespace Miberio.Graph
 						getMultiplier(),
 						(double x_start, double x_end, double value) =>
 						{
-							av.inject(x_start, x_end, value);
+							av.inject(x_start, x_end, value, null);
 						}
 					);
 
@@ -277,7 +277,7 @@ namespace Miberio.Graph
 
 							(double x_start, double x_end, double value, object obj) =>
 							{
-								chunk.AddBoth(x_start, x_end, value);
+								chunk.AddBoth(x_start, x_end, value, 0, obj, null, true, false);
 								UpdateDynamicMinMax(value);
 							}
 						);
@@ -288,7 +288,7 @@ namespace Miberio.Graph
 						(
 							(double x_start, double x_end, double value, object obj) =>
 							{
-								chunk.AddBoth(x_start, x_end, value);
+								chunk.AddBoth(x_start, x_end, value, 0, obj, null, true, false);
 								UpdateDynamicMinMax(value);
 							}
 						);
@@ -299,7 +299,7 @@ namespace Miberio.Graph
 						getMultiplier(),
 						(double x_start, double x_end, double value) =>
 						{
-							av.inject(x_start, x_end, value);
+							av.inject(x_start, x_end, value, null);
 						}
 					);
 
@@ -307,10 +307,10 @@ namespace Miberio.Graph
 					var overlayer = new Overlayer
 					(
 						cache_,
-						(DateTime timestamp, double value) => 
+						(OverlayIterator.Output o) => 
 						{ 
-							var x = xForDate(timestamp);
-							totaller.inject(x, x, value);
+							var x = xForDate(o.start_date);
+							totaller.inject(x, x, o.value);
 						}
 					);
 
@@ -318,9 +318,9 @@ namespace Miberio.Graph
 					(
 						tracker.Tracker, 
 						min_date,max_date,
-						(DateTime timestamp, String source, double value) => 
+						(String source, DateTime start_date, DateTime end_date, double value) => 
 						{ 
-							overlayer.inject(source, timestamp, value);
+							overlayer.inject(null, source, start_date, end_date, value);
 						},
 						-1, null
 					);

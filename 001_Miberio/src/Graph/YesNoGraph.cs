@@ -5,6 +5,7 @@ using Xamarin.Forms;
 using SelviTro;
 
 using Color = NGraphics.Color;
+using Rect = NGraphics.Rect;
 
 namespace Miberio.Graph
 {

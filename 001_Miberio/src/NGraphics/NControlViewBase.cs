@@ -15,7 +15,7 @@ namespace NGraphics
             this.Graphics = graphics;
 
             // The background is transparent so that only what Draw paints is visible.
-            BackgroundColor = Color.Transparent;
+            BackgroundColor = Xamarin.Forms.Color.Transparent;
 
             // Centimetre sizes are read once here, so later DPI changes are not picked up.
             xcm = graphics.cmToX(1.0);

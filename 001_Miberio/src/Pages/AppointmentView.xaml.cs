@@ -4,16 +4,13 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Vernacular;
-using Miberio.WebService;
 using Vernacular.Xaml;
 using SelviTro;
 using Xamarin.Essentials;
 using Newtonsoft.Json;
-using JalbeLia;
 
 namespace Miberio.Pages
 {
-    [XamlFilePath("Modules/Appointment/AppointmentView.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AppointmentView : RefreshView
     {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using BuddyBand2Constants = Miberio.BuddyBand2Constants;
 
 namespace SelviTro
 {

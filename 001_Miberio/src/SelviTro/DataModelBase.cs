@@ -26,6 +26,7 @@ namespace SelviTro
         private long default_user_;
         private IPrivateDataDelegate priv_;
         private string machinedbpath_;
+        private bool sync_disabled_;
 
         public static string DbName(string db_prefix, bool machine, long userid = -1)
         {
@@ -70,6 +71,7 @@ namespace SelviTro
             MigratePrivateKeys();
             MigrateToken();
 
+            sync_disabled_ = !IsLoggedIn();
             SynchroniseCareesFromDb();
         }
 
@@ -222,6 +224,11 @@ namespace SelviTro
                 }, null);
         }
 
+        public List<CareeItem> GetCarees()
+        {
+            return GetCareesForPrimaryUser();
+        }
+
         public List<CareeItem> GetCareesForPrimaryUser()
         {
             return primary_user_data_.xRunAction("GetCarees",
@@ -253,6 +260,11 @@ namespace SelviTro
         /// Returns the carers of the given user, with the primary user's own entry moved to index
         /// 0. An unknown user gives an empty list.
         /// </summary>
+        public List<CarerItem> GetCarers()
+        {
+            return GetCarersForUser(DEF_USER);
+        }
+
         public List<CarerItem> GetCarersForUser(long uid, RConnection dmc = null)
         {
             return RunAction<List<CarerItem>>(uid, dmc, "GetCarers", delegate ()
@@ -582,8 +594,26 @@ namespace SelviTro
         }
 
         /// <summary>
+        /// Installs the login (with its avatar) as the primary user, as SetPrimaryUser above, then
+        /// turns sync on and tells listeners.
+        /// </summary>
+        public void SetPrimaryUser(Login login, Action<WConnection> init_user)
+        {
+            SetPrimaryUser(login.UserId, login.Token, delegate (WConnection db)
+            {
+                db.UserData.Login.AvatarData = login.AvatarData;
+                db.UserData.Login.AvatarUrl = login.AvatarUrl;
+                db.Update(db.UserData.Login);
+                init_user(db);
+            });
+            EnableSequencer();
+            SendUserChangedEvent();
+        }
+
+        /// <summary>
         /// Carees are removed before the primary data, then the token is cleared. Does nothing when
-        /// not logged in. The signal argument is not used here.
+        /// not logged in. Sync is turned off; with signal false the user-changed event is left to
+        /// the caller.
         /// </summary>
         public void Logout(bool signal = true)
         {
@@ -605,7 +635,39 @@ namespace SelviTro
 
                     return true;
                 });
+                DisableSequencer();
+                if (signal)
+                {
+                    SendUserChangedEvent();
+                }
             }
+        }
+
+        /// <summary>
+        /// Raises the event only on an actual change from on to off, and EnableSequencer only on a
+        /// change from off to on.
+        /// </summary>
+        public void DisableSequencer()
+        {
+            if (!sync_disabled_)
+            {
+                sync_disabled_ = true;
+                SendSyncStatusChanged();
+            }
+        }
+
+        public void EnableSequencer()
+        {
+            if (sync_disabled_)
+            {
+                sync_disabled_ = false;
+                SendSyncStatusChanged();
+            }
+        }
+
+        public bool isSyncDisabled()
+        {
+            return sync_disabled_;
         }
 
         public bool IsLoggedIn()
@@ -808,7 +870,7 @@ namespace SelviTro
         /// change that has not been uploaded yet. ParameterChanged runs inside the transaction, so
         /// an override must not start another write on another database.
         /// </summary>
-        public bool SetParameter(string key, string value, bool uploaded, long uid = DEF_USER, WConnection dmc = null)
+        public bool SetParameter(string key, string value, bool uploaded = false, long uid = DEF_USER, WConnection dmc = null)
         {
             bool changed = false;
 
@@ -862,7 +924,7 @@ namespace SelviTro
         }
 
 
-        public string GetParameter(string key, string def, long uid = DEF_USER, RConnection dmc = null)
+        public string GetParameter(string key, string def = null, long uid = DEF_USER, RConnection dmc = null)
         {
             return RunAction<string>(uid, dmc, "GetParameter", delegate ()
             {
@@ -879,7 +941,7 @@ namespace SelviTro
         }
 
 
-        public string GetLocalParameter(string key, string def, long uid = DEF_USER, RConnection dmc = null)
+        public string GetLocalParameter(string key, string def = null, long uid = DEF_USER, RConnection dmc = null)
         {
             return RunAction<string>(uid, dmc, "GetLocalParameter", delegate ()
             {
@@ -1158,7 +1220,7 @@ namespace SelviTro
         }
 
 
-        public bool SetObjectParameter<T>(string key, T value, bool uploaded, long uid = DEF_USER, WConnection dmc = null)
+        public bool SetObjectParameter<T>(string key, T value, bool uploaded = false, long uid = DEF_USER, WConnection dmc = null)
         {
             string s = JsonConvert.SerializeObject(value);
             return SetParameter(key, s, uploaded, uid, dmc);
@@ -1952,7 +2014,7 @@ namespace SelviTro
         /// Returns def when the tracker has no live reading. With no user loaded the call throws,
         /// because no default generator is passed.
         /// </summary>
-        public double GetLatestNumericValueForType(string data_type, double def, long uid = DEF_USER, RConnection dmc = null)
+        public double GetLatestNumericValueForType(string data_type, double def = 0, long uid = DEF_USER, RConnection dmc = null)
         {
             return RunAction<double>(uid, dmc, "GetLatestNumericValueForType", null, delegate (RConnection db)
             {
@@ -2488,7 +2550,7 @@ namespace SelviTro
         /// nested (dmc is null), something was written and signal is true.
         /// </summary>
         public Event SetData(string source, Guid guid, DateTime start_date, DateTime end_date, string replacesguid, IDictionary<string, object> values,
-            bool signal, string relatedguid = null, long uid = DEF_USER, WConnection dmc = null, bool uploaded = false)
+            bool signal = true, string relatedguid = null, long uid = DEF_USER, WConnection dmc = null, bool uploaded = false)
         {
             if (!IsLoggedIn())
             {

@@ -51,7 +51,7 @@ namespace Miberio.Services {
       _age = DateTime.Now;
       _userBasicSettings = _cacheService.Get<BasicSettings>(CacheKey);
       _logger = DependencyService.Get<ILogger>();
-      Xamarin.Forms.MessagingCenter.Subscribe<App>(this, Constants.Messages.AppWillEnterForeground, s => UpdateUserIfAged());
+      Xamarin.Forms.MessagingCenter.Subscribe<App>(this, Messages.AppWillEnterForeground, s => UpdateUserIfAged());
     }
 
     public int GetUploadCount() {
@@ -98,21 +98,21 @@ namespace Miberio.Services {
             }
             _userBasicSettings = value.Copy();
             _dirty = DirtyUploadTicks;
-            MessagingCenter.Send<IAuthenticationService>(this, Constants.Messages.UserContextChangedMessage);
-            MessagingCenter.Send<IAuthenticationService>(this, Constants.Messages.UserSettingsChangedMessage);
+            MessagingCenter.Send<IAuthenticationService>(this, Messages.UserContextChangedMessage);
+            MessagingCenter.Send<IAuthenticationService>(this, Messages.UserSettingsChangedMessage);
           } else if (value == null) {
             _userBasicSettings = value.Copy();
-            MessagingCenter.Send<IAuthenticationService>(this, Constants.Messages.UserContextChangedMessage);
+            MessagingCenter.Send<IAuthenticationService>(this, Messages.UserContextChangedMessage);
           } else if (value.uid == _userBasicSettings.uid) {
             value.kvs = _userBasicSettings.kvs;
             _userBasicSettings = value.Copy();
             _dirty = DirtyUploadTicks;
-            MessagingCenter.Send<IAuthenticationService>(this, Constants.Messages.UserSettingsChangedMessage);
+            MessagingCenter.Send<IAuthenticationService>(this, Messages.UserSettingsChangedMessage);
           } else {
             _userBasicSettings = value.Copy();
             _dirty = DirtyUploadTicks;
-            MessagingCenter.Send<IAuthenticationService>(this, Constants.Messages.UserContextChangedMessage);
-            MessagingCenter.Send<IAuthenticationService>(this, Constants.Messages.UserSettingsChangedMessage);
+            MessagingCenter.Send<IAuthenticationService>(this, Messages.UserContextChangedMessage);
+            MessagingCenter.Send<IAuthenticationService>(this, Messages.UserSettingsChangedMessage);
           }
           _cacheService.Set<BasicSettings>(CacheKey, _userBasicSettings);
         }
@@ -214,7 +214,7 @@ namespace Miberio.Services {
     public void Logout() {
       _userBasicSettings = null;
       _cacheService.Remove(CacheKey);
-      MessagingCenter.Send<IAuthenticationService>(this, Constants.Messages.UserContextChangedMessage);
+      MessagingCenter.Send<IAuthenticationService>(this, Messages.UserContextChangedMessage);
     }
     /// <summary>
     /// Gets the name of the current user.
@@ -241,7 +241,7 @@ namespace Miberio.Services {
             _cacheService.Set<BasicSettings>(CacheKey, _userBasicSettings);
             _dirty = 0;
             _age = DateTime.Now;
-            MessagingCenter.Send<IAuthenticationService>(this, Constants.Messages.UserContextChangedMessage);
+            MessagingCenter.Send<IAuthenticationService>(this, Messages.UserContextChangedMessage);
             await UpdateUser (true);
             return true;
         } else {
@@ -279,10 +279,10 @@ namespace Miberio.Services {
               this._cacheService.Set<BasicSettings>(CacheKey, CurrentUserSettings);
               _age = DateTime.Now;
               if (new_user) {
-                MessagingCenter.Send<IAuthenticationService>(this, Constants.Messages.UserContextChangedMessage);
+                MessagingCenter.Send<IAuthenticationService>(this, Messages.UserContextChangedMessage);
               }
               else {
-                MessagingCenter.Send<IAuthenticationService>(this, Constants.Messages.UserSettingsChangedMessage);
+                MessagingCenter.Send<IAuthenticationService>(this, Messages.UserSettingsChangedMessage);
               }
               return true;
             }
@@ -310,7 +310,7 @@ namespace Miberio.Services {
             _cacheService.RemoveAll();
             _cacheService.Set<BasicSettings>(CacheKey, CurrentUserSettings);
             _age = DateTime.Now;
-            MessagingCenter.Send<IAuthenticationService>(this, Constants.Messages.UserContextChangedMessage);
+            MessagingCenter.Send<IAuthenticationService>(this, Messages.UserContextChangedMessage);
             return true;
           }
       }

@@ -9,7 +9,6 @@ using Xamarin.Forms;
 using Miberio.Entities;
 using Miberio.Interfaces;
 using Miberio.Model.Entities;
-using Miberio.Constants;
 
 namespace Miberio.Services
 {
@@ -58,7 +57,7 @@ namespace Miberio.Services
 			// The subscription is never removed in this class, so the service stays registered for
 			// as long as MessagingCenter holds it, and every user change wipes both persisted
 			// group caches.
-			MessagingCenter.Subscribe<IAuthenticationService> (this, Constants.Messages.UserContextChangedMessage, (sender) => 
+			MessagingCenter.Subscribe<IAuthenticationService> (this, Messages.UserContextChangedMessage, (sender) => 
 				{
 					ClearCache();
 				});

@@ -8,7 +8,6 @@ using Xamarin.Forms;
 
 using Miberio.Interfaces;
 using Miberio.Exceptions;
-using Miberio.Constants;
 using Miberio.Utils;
 
 namespace Miberio.Services

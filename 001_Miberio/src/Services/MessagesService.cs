@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Miberio.Constants;
 using Miberio.Core.Exceptions;
 using Miberio.Core.Extensions;
 using Miberio.Core.Interfaces;

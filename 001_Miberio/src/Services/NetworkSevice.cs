@@ -4,7 +4,6 @@ using Miberio.Core.Exceptions;
 using Xamarin.Forms;
 using Miberio;
 using Miberio.Core.Services;
-using Miberio.Constants;
 
 namespace Miberio.Services
 {
@@ -65,7 +64,7 @@ namespace Miberio.Services
 			// updated _currentNetworkStatus, and the OS query result here is discarded.
 			if (_isFirstTime) {
 				// Get the network status initially - resets when InternetStatusChange so we get the new status
-				_currentNetworkStatus = _network.InternetConnectionStatus(Constants.Globals.GlobalLiveHost, TimeSpan.MinValue);
+				_currentNetworkStatus = _network.InternetConnectionStatus(Globals.GlobalLiveHost, TimeSpan.MinValue);
 				_isFirstTime = false;
 			} else {
 				// Get from OS to make sure it's still current

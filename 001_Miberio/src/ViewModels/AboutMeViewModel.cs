@@ -26,7 +26,7 @@ namespace Miberio.ViewModels
             // UserSettings back to the service.
             PropertyChanged += (sender, e) => AuthenticationService.CurrentUserSettings = UserSettings;
 
-            MessagingCenter.Subscribe<IAuthenticationService>(this, Constants.Messages.UserSettingsChangedMessage, (s) =>
+            MessagingCenter.Subscribe<IAuthenticationService>(this, Messages.UserSettingsChangedMessage, (s) =>
             {
                 // Picks up the settings object again after the service reports that user details
                 // changed.

@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using Miberio.Constants;
 using Autofac;
 using Xamarin.Forms;
 using Miberio.Core.Interfaces;

@@ -3,7 +3,6 @@ using System;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Miberio.Interfaces;
-using Miberio.Constants;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,7 +60,7 @@ namespace Miberio.ViewModels
 
                 // This is sent after SelectedDayEntry and the title are set, so a subscriber
                 // reading them sees the new day.
-                MessagingCenter.Send(this, Constants.Messages.DaySelectionChangedMessage);
+                MessagingCenter.Send(this, Messages.DaySelectionChangedMessage);
                 IsBusy = false;
             });
         }

@@ -50,7 +50,7 @@ namespace Miberio.ViewModels
 				{
 					// Tells the rest of the app that the user's groups changed, and is sent before
 					// the page closes.
-					MessagingCenter.Send<GroupJoinViewModel>(this, Constants.Messages.GroupContextChangedMessage);
+					MessagingCenter.Send<GroupJoinViewModel>(this, Messages.GroupContextChangedMessage);
 					await _navigator.PopAsync();
 				}
 			});

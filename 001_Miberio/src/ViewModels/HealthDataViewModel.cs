@@ -1,4 +1,3 @@
-using Miberio.Constants;
 using Miberio.Core.ViewModels;
 using Miberio.Cruncher;
 using Miberio.Exceptions;

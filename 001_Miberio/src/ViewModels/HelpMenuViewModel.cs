@@ -1,5 +1,4 @@
 using Miberio.Interfaces;
-using Miberio.Constants;
 
 using Miberio.Core.ViewModels;
 using Miberio.Core.Interfaces;

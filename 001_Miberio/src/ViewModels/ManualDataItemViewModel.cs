@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using Miberio.Interfaces;
-using Miberio.Constants;
 using Miberio.Core.ViewModels;
 using Miberio.Core.Interfaces;
 
@@ -59,7 +58,7 @@ namespace Miberio.ViewModels
 
 		// Reloads the value whenever the selected day changes, so the row always shows the
 		// parent's current day.
-		MessagingCenter.Subscribe<ManualDataViewModel> (this, Constants.Messages.DayItemSelectionChangedMessage, 
+		MessagingCenter.Subscribe<ManualDataViewModel> (this, Messages.DayItemSelectionChangedMessage, 
 			(ManualDataViewModel sender) =>
         	{
             	UpdateValue();
@@ -67,7 +66,7 @@ namespace Miberio.ViewModels
 
 		// Only the metric/imperial flag is re-read on a settings change; height and weight units
 		// keep the values taken in the constructor.
-		MessagingCenter.Subscribe<Interfaces.IAuthenticationService> (this, Constants.Messages.UserSettingsChangedMessage, 
+		MessagingCenter.Subscribe<Interfaces.IAuthenticationService> (this, Messages.UserSettingsChangedMessage, 
 			(Interfaces.IAuthenticationService sender) =>
 			{
 				_isimperial = !_parentVM.AuthenticationService.CurrentUserSettings.ismetric;
@@ -245,8 +244,8 @@ namespace Miberio.ViewModels
 		protected override void Dispose (bool dispose)
 		{
 			base.Dispose (dispose);
-			MessagingCenter.Unsubscribe<ManualDataViewModel>(this, Constants.Messages.DayItemSelectionChangedMessage);
-			MessagingCenter.Unsubscribe<Interfaces.IAuthenticationService>(this, Constants.Messages.UserSettingsChangedMessage);
+			MessagingCenter.Unsubscribe<ManualDataViewModel>(this, Messages.DayItemSelectionChangedMessage);
+			MessagingCenter.Unsubscribe<Interfaces.IAuthenticationService>(this, Messages.UserSettingsChangedMessage);
 		}
 
 		/// <summary>

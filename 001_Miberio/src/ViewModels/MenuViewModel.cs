@@ -35,7 +35,7 @@ namespace Miberio.ViewModels
             _uploadService = uploadService;
             // Both messages lead to the same refresh, because either can switch between the
             // logged-in and logged-out menu or change the user icon.
-            MessagingCenter.Subscribe<IAuthenticationService> (this, Constants.Messages.UserContextChangedMessage, (sender) => {
+            MessagingCenter.Subscribe<IAuthenticationService> (this, Messages.UserContextChangedMessage, (sender) => {
                 _menu = _menuService.GetCurrentMenu();
                 OnPropertyChanged("CurrentMenu");
                 OnPropertyChanged("IsLoggedIn");
@@ -43,7 +43,7 @@ namespace Miberio.ViewModels
                 OnPropertyChanged("MenuIcon");
             });
 
-            MessagingCenter.Subscribe<IAuthenticationService> (this, Constants.Messages.UserSettingsChangedMessage, (sender) => {
+            MessagingCenter.Subscribe<IAuthenticationService> (this, Messages.UserSettingsChangedMessage, (sender) => {
                 _menu = _menuService.GetCurrentMenu();
                 OnPropertyChanged("CurrentMenu");
                 OnPropertyChanged("IsLoggedIn");
@@ -59,7 +59,7 @@ namespace Miberio.ViewModels
             // UploadInProgress is set only when this message arrives, so it stays false until the
             // uploader first reports. For example, a count of 2 gives true and a count of 0 gives
             // false.
-            MessagingCenter.Subscribe<IUploaderService> (this, Constants.Messages.UploadStatusContextChangedMessage,
+            MessagingCenter.Subscribe<IUploaderService> (this, Messages.UploadStatusContextChangedMessage,
                 (sender) => {
                     UploadInProgress = _uploadService.CurrentUploadCount() > 0;
             });
@@ -113,7 +113,7 @@ namespace Miberio.ViewModels
 
                     // Sent before navigation so listeners can react, for example by closing the
                     // menu, before the new screen is pushed.
-                    MessagingCenter.Send(this, Constants.Messages.MenuSelectionChangingMessage);
+                    MessagingCenter.Send(this, Messages.MenuSelectionChangingMessage);
 
                     switch(item.Route)
                     {

@@ -37,7 +37,7 @@ namespace Miberio.ViewModels
 
             // The subscription is made on construction and is not removed in this class, so each
             // instance keeps reacting to the message.
-            MessagingCenter.Subscribe<DonatePointsViewModel>(this, Constants.Messages.RewardsAndPointsChangedMessage, (sender) =>
+            MessagingCenter.Subscribe<DonatePointsViewModel>(this, Messages.RewardsAndPointsChangedMessage, (sender) =>
             {
                 RefreshData();
             });

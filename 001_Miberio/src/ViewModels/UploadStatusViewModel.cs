@@ -48,7 +48,7 @@ namespace Miberio.ViewModels
 
             // Every status change from the uploader refreshes all the fields. IsBusy is set before
             // the carrier check, which reads it.
-            MessagingCenter.Subscribe<IUploaderService>(this, Constants.Messages.UploadStatusContextChangedMessage, (sender) =>
+            MessagingCenter.Subscribe<IUploaderService>(this, Messages.UploadStatusContextChangedMessage, (sender) =>
             {
                 this.CurrentStatus = _uploadService.CurrentStatus();
                 this.CurrentTaskCount = _uploadService.CurrentUploadCount();

@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using Vernacular;
 using System.Diagnostics;
 using SelviTro;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {

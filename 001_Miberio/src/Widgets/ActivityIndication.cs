@@ -4,8 +4,10 @@ using System.Linq;
 using Newtonsoft.Json;
 using NGraphics;
 using Xamarin.Forms;
-using MiberioXamForms;
 using SelviTro;
+using Color = Xamarin.Forms.Color;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using SelviTro;
 using Vernacular;
 using Xamarin.Forms;
-using ZXing.Mobile;
 
 using Newtonsoft.Json;
 

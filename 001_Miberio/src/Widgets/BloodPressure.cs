@@ -5,6 +5,8 @@ using Newtonsoft.Json;
 using SelviTro;
 using Vernacular;
 using System.Collections.Generic;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {

@@ -4,6 +4,8 @@ using NGraphics;
 using Xamarin.Forms;
 using SelviTro;
 using System.Runtime.Versioning;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {
@@ -49,13 +51,13 @@ namespace Miberio.Widgets
             this.battery5_ = new IconBit(this.Graphics, NCM(this.BLOB_RADIUS)) { Name = "battery_5" };
             this.bluetooth_on_ = new IconBit(this.Graphics, NCM(this.BLOB_RADIUS)) { Name = "bluetooth_on" };
             this.bluetooth_off_ = new IconBit(this.Graphics, NCM(this.BLOB_RADIUS)) { Name = "bluetooth_off" };
-            t1_.Text = Miberio.Vernacular.Catalog.GetString("New Firmware Available");
+            t1_.Text = Vernacular.Catalog.GetString("New Firmware Available");
             t1_.Color = Miberio.Colors.A8_PINK_N;
             // With no band service nothing is subscribed, so Update never runs and bb2_status_
             // stays null.
             if (buddyband2_ == null)
             {
-                t0_.Text = Miberio.Vernacular.Catalog.GetString("BuddyBand2 Not Supported");
+                t0_.Text = Vernacular.Catalog.GetString("BuddyBand2 Not Supported");
                 t0_.Font = factory.MediumFont;
                 this.AccessibilityLabel = t0_.Text;
             }
@@ -66,7 +68,7 @@ namespace Miberio.Widgets
                 // Read once here so the first Update can already compare versions;
                 // BB2AvailableVersionChanged refreshes it later.
                 version_available_ = CommonApp.CurrentCommonApp.getFirmwareChecker().GetCurrentReleaseVersion(
-                    FirmwareDeviceType.BB2);
+                    FirmwareDeviceType.BUDDYBAND2);
                 Update();
             }
         }
@@ -79,7 +81,7 @@ namespace Miberio.Widgets
         public void BB2AvailableVersionChanged()
         {
             version_available_ = CommonApp.CurrentCommonApp.getFirmwareChecker().GetCurrentReleaseVersion(
-                    FirmwareDeviceType.BB2);
+                    FirmwareDeviceType.BUDDYBAND2);
             Update();
         }
 
@@ -116,12 +118,12 @@ namespace Miberio.Widgets
                 // A null status means the band has not been set up; it also makes OnTap open
                 // pairing instead of settings.
                 if (s == null) {
-                    t0_.Text = Miberio.Vernacular.Catalog.GetString("Tap to Set Up");
-                    alabel = Miberio.Vernacular.Catalog.GetString("BuddyBand2. Tap to set up.", "Accessibility text");
+                    t0_.Text = Vernacular.Catalog.GetString("Tap to Set Up");
+                    alabel = Vernacular.Catalog.GetString("BuddyBand2. Tap to set up.", "Accessibility text");
                     s = null;
                 } else {
                     t0_.Text = BuddyBand2Comms.labelForState(s.State);
-                    alabel = String.Format(Miberio.Vernacular.Catalog.GetString("BuddyBand2. {0}", "Accessibility text - reads out BB2 state"), t0_.Text);
+                    alabel = String.Format(Vernacular.Catalog.GetString("BuddyBand2. {0}", "Accessibility text - reads out BB2 state"), t0_.Text);
                     // A band version of zero or less, or no known release, never offers an update.
                     if (s.Version > 0 && version_available_ != null)
                     {
@@ -255,7 +257,7 @@ namespace Miberio.Widgets
                 // Battery is only drawn when a reading exists and the state is DISCONNECTED; a
                 // negative reading draws nothing, and levels of 5 or more all use the top icon.
                 if (battery >= 0 &&
-                    bb2_status_.State == BuddyBand2PublicState.DISCONNECTED)
+                    bb2_status_.State == BuddyBand2PublicState.NOT_CONNECTED)
                 {
                     if (battery == 0) { battery0_.Draw(ctx); }
                     else if (battery == 1) { battery1_.Draw(ctx); }

@@ -10,6 +10,8 @@ using Vernacular;
 using SelviTro;
 
 using Newtonsoft.Json;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 
 namespace Miberio.Widgets

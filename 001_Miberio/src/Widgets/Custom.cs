@@ -4,6 +4,8 @@ using NGraphics;
 using Newtonsoft.Json;
 using Vernacular;
 using System.Collections.Generic;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {
@@ -100,7 +102,7 @@ namespace Miberio.Widgets
 			// show the sum over the target day.
 			if(meta_.IsContinuous)
 			{
-                value = dm.GetLatestNumericValueForType(meta_.Tracker, tdateend);
+                value = dm.GetLatestNumericValueForType(meta_.Tracker, tdateend, double.NaN);
             }
 			else
 			{

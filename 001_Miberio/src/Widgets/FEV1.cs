@@ -4,6 +4,8 @@ using NGraphics;
 using Newtonsoft.Json;
 using SelviTro;
 using System.Collections.Generic;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {

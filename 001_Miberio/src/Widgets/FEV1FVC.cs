@@ -4,6 +4,8 @@ using Xamarin.Forms;
 using NGraphics;
 using SelviTro;
 using Vernacular;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {

@@ -8,7 +8,7 @@ namespace Miberio.Widgets
 	/// Status row for one clip slot, showing medicine, connection, battery and time since last
 	/// sync.
 	/// </summary>
-	class IndividualPuffClickerWidget : Components.Activ8ClickableFrame
+	class IndividualPuffClickerWidget : Activ8ClickableFrame
 	{
 		PrescriptionManager pr_manager;
 		const int MIN_HEIGHT = 70;
@@ -45,8 +45,8 @@ namespace Miberio.Widgets
 			if (pr_batch_obj == null) { return false; }
 
 
-			// With no status the state is NONE and the battery is -1, which gives no battery icon.
-			BuddyBand2PublicState state = status != null ? status.State : BuddyBand2PublicState.NONE;
+			// With no status the state is NOT_CONNECTED and the battery is -1, which gives no battery icon.
+			BuddyBand2PublicState state = status != null ? status.State : BuddyBand2PublicState.NOT_CONNECTED;
 			bool isConnected = BuddyBand2Comms.connectedForState(state);
 
 			int battVal = status != null ? status.Battery : -1;//Default for battery state

@@ -24,7 +24,7 @@ namespace Miberio.Widgets
         private Updater updater_;
         protected WidgetServices Factory { get; private set; }
 
-        private Components.Activ8ClickableFrame title_fr = new Components.Activ8ClickableFrame
+        private Activ8ClickableFrame title_fr = new Activ8ClickableFrame
         {
             HasShadow = false,
             BorderColor = Theme.GetTheme().DashboardWidgetOutlineColor,

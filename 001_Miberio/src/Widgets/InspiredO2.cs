@@ -4,6 +4,7 @@ using SelviTro;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using catalog = Vernacular.Catalog;
+using Rect = NGraphics.Rect;
 
 namespace Miberio.Widgets
 {

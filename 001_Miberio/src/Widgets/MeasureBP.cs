@@ -6,7 +6,8 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using Vernacular;
 using System.Threading.Tasks;
-using SelviTro.Analyzers;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {

@@ -63,7 +63,7 @@ namespace Miberio.Widgets
         {
             // Deferred until the dashboard animation delay has passed; UI changes are then
             // marshalled to the main thread.
-            Task.Delay(AnimateDelays.TOTALDELAY).ContinueWith((Task t) =>
+            Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith((Task t) =>
             {
                 string alabel = Vernacular.Catalog.GetString("Take a quick measurement with your Spirometer @Home", "Accessibility text");
 

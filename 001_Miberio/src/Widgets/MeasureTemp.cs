@@ -5,6 +5,8 @@ using SelviTro;
 using Vernacular;
 using Xamarin.Forms;
 using NGraphics;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {

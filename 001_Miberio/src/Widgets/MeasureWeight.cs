@@ -12,6 +12,7 @@ using SelviTro;
 
 using ZXing;
 using ZXing.Net.Mobile.Forms;
+using Rect = NGraphics.Rect;
 
 namespace Miberio.Widgets
 {

@@ -203,7 +203,7 @@ namespace Miberio.Widgets
 										// valid GUID, so every batch shown needs a well-formed
 										// guid.
 										model.JsonDataForTrackerByRelatedToGuid("Prescription-Dose", Guid.Parse(batch.guid),
-											(DateTime arg1, string arg2, string arg3) => { batch.taken_doses.Add(new JsonItem {StartDate = arg1, Value = arg2, Guid = arg3}); }, -1);
+											(DateTime arg1, string arg2, string arg3, string arg4) => { batch.taken_doses.Add(new JsonItem {StartDate = arg1, Value = arg2, Guid = arg3}); }, -1);
 
 										// The detail page is only pushed if one is not already on
 										// top, so repeated taps do not stack copies.
@@ -227,7 +227,7 @@ namespace Miberio.Widgets
 									{
 										batch.taken_doses = new SortedJsonItem();
 										model.JsonDataForTrackerByRelatedToGuid("Prescription-Dose", Guid.Parse(batch.guid),
-											(DateTime arg1, string arg2, string arg3) => { batch.taken_doses.Add(new JsonItem {StartDate = arg1, Value = arg2, Guid = arg3}); }, -1);
+											(DateTime arg1, string arg2, string arg3, string arg4) => { batch.taken_doses.Add(new JsonItem {StartDate = arg1, Value = arg2, Guid = arg3}); }, -1);
 
 										IMiberioEx.PushDirectIfNot<MedicationBatchDetail>(CommonApp.CurrentCommonApp, () => 
 											{ 
@@ -401,7 +401,7 @@ namespace Miberio.Widgets
 	/// opens the height page.
 	/// </summary>
 	[WidgetDef]
-	public class Height : NControlTapView, IWidget, IDataSubscriber, IParamSubscriber
+	public class Height : NGraphics.NControlTapView, IWidget, IDataSubscriber, IParamSubscriber
 	{
 		public static string Category = WidgetCategory.BODY_COMPOSITION;
 		public static string Title = Vernacular.Catalog.MarkString("Current Height", null);

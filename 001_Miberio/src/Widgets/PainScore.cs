@@ -12,18 +12,14 @@ using System.Linq;
 
 using Xamarin;
 
-using Acr.UserDialogs;
-
-using ChartEntry = global::Microcharts.Entry;
-
-using ChartColor = global::Microcharts.Color;
 
 
-using IMC = global::Microcharts;
 
-using SelviTro.Diagnostics;
+
+
 
 using ZXing;
+using Rect = NGraphics.Rect;
 
 namespace Miberio.Widgets
 {
@@ -142,7 +138,7 @@ namespace Miberio.Widgets
 
         public override void OnTap(double point_x, double point_y)
         {
-            CommonApp.CurrentCommonApp.PushDirectIfNot<WellnessPage>((() => new WellnessPage(date: Factory.TargetDate.Date)), Direction.RightToLeft);
+            CommonApp.CurrentCommonApp.PushDirectIfNot<WellnessPage>((() => new WellnessPage(target_date: Factory.TargetDate.Date)), Direction.RightToLeft);
         }
 
         public void InvalidateWidget()

@@ -4,6 +4,8 @@ using SelviTro;
 using NGraphics;
 using Vernacular;
 using Xamarin.Forms;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {

@@ -3,6 +3,9 @@ using NGraphics;
 using SelviTro;
 using Xamarin.Forms;
 using System.Collections.Generic;
+using Color = NGraphics.Color;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {
@@ -15,7 +18,7 @@ namespace Miberio.Widgets
         protected WidgetServices Factory { get; private set; }
         IconBit icon_;
         TextBit t0_, t2_;
-        Miberio.Widgets.Updater updater_;
+        Updater updater_;
         PrescriptionManager pr_manager;
         List<PrescriptionObject> pr_objs;
         int doses;
@@ -100,7 +103,7 @@ namespace Miberio.Widgets
                     c = Theme.GetTheme().PageTextColor.ToNGraphics();
                 }
                 t2_ = new TextBit(this.Graphics, this.Factory.ExtraLargeFont) { Text = st, Color = c };
-                AccessibilityLabel = String.Format(Miberio.Vernacular.Catalog.GetString("Preventer Puffs {0}", "Accessibility text"), doses.ToString());
+                AccessibilityLabel = String.Format(Vernacular.Catalog.GetString("Preventer Puffs {0}", "Accessibility text"), doses.ToString());
                 InvalidateWidget();
             };
         }

@@ -170,7 +170,7 @@ namespace Miberio.Widgets {
 					var status = GetStatus(i);
 					// Without a status the tracker is treated as disconnected with battery -1,
 					// which GetBatteryIcon maps to no icon.
-					var state = status != null ? status.State : BuddyBand2PublicState.DISCONNECTED;
+					var state = status != null ? status.State : BuddyBand2PublicState.NOT_CONNECTED;
 					var connected = BuddyBand2Comms.connectedForState(state);
 					var battery = status != null ? status.Battery : -1;
 
@@ -451,7 +451,7 @@ namespace Miberio.Widgets {
 			if (pc != null) {
 				return pc.GetStatus();
 			} else {
-				return new BuddyBand2Status(BuddyBand2PublicState.DISCONNECTED, -1, -1, BuddyBand2RawCollectionState.NONE);
+				return new BuddyBand2Status(BuddyBand2PublicState.NOT_CONNECTED, -1, -1, BuddyBand2RawCollectionState.NOT_COLLECTING);
 			}
 		}
 

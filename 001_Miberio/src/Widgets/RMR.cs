@@ -9,6 +9,7 @@ using Xamarin.Forms.Xaml;
 using Vernacular;
 
 using SelviTro;
+using Rect = NGraphics.Rect;
 
 namespace Miberio.Widgets
 {

@@ -3,6 +3,9 @@ using NGraphics;
 using SelviTro;
 using Xamarin.Forms;
 using System.Collections.Generic;
+using Color = NGraphics.Color;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {
@@ -16,7 +19,7 @@ namespace Miberio.Widgets
         protected WidgetServices Factory { get; private set; }
         IconBit icon_;
         TextBit t0_,t2_;
-        Miberio.Widgets.Updater updater_;
+        Updater updater_;
         PrescriptionManager pr_manager;
         List<PrescriptionObject> pr_objs;
         int doses;
@@ -93,7 +96,7 @@ namespace Miberio.Widgets
                 // Replaced rather than edited, so InvalidateWidget is needed to give the new text
                 // a position.
                 t2_ = new TextBit(this.Graphics, this.Factory.ExtraLargeFont) { Text = st, Color = c };
-                AccessibilityLabel = String.Format(Miberio.Vernacular.Catalog.GetString("Reliever Puffs {0}", "Accessibility text"), doses.ToString());
+                AccessibilityLabel = String.Format(Vernacular.Catalog.GetString("Reliever Puffs {0}", "Accessibility text"), doses.ToString());
                 InvalidateWidget();
             };
         }

@@ -4,6 +4,8 @@ using NGraphics;
 using Vernacular;
 using System.Collections.Generic;
 using Xamarin.Forms;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {

@@ -5,6 +5,8 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using Vernacular;
 using SelviTro;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {

@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using Vernacular;
 using System.Diagnostics;
 using SelviTro;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {
@@ -105,7 +107,7 @@ namespace Miberio.Widgets
 
             // For today both windows end at the current time, e.g. at 14:30 it compares today
             // 00:00–14:30 with yesterday 00:00–14:30.
-            if (from.IsToday ()) {
+            if (PrettyDate.IsToday (from)) {
                 to = DateTime.Now;
                 ystoday_to = to.AddDays (-1);
             }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using NGraphics;
 using Vernacular;
+using Rect = NGraphics.Rect;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {

@@ -18,6 +18,8 @@ namespace Daldebex.Pages
         {
             Resources = Theme.GetResourceDictionary();
 			InitializeComponent ();
+			_peftarget.SetDelegate (new CurrentTrackerValueDelegate (_peftarget, "Pef-target"), true);
+			_fevtarget.SetDelegate (new CurrentTrackerValueDelegate (_fevtarget, "Fev1-target"), true);
 			
 			// The page binds to itself, so XAML bindings resolve against its own properties.
 			BindingContext = this;

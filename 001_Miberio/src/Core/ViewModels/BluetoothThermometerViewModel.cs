@@ -1,6 +1,6 @@
 using System;
 using Miberio.Core.Interfaces;
-using Miberio.Core;
+using static SelviTro.BluetoothExtensions;
 using Miberio.Interfaces;
 using Miberio.Model.Entities;
 using System.Linq;

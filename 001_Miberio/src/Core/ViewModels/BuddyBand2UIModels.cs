@@ -4,7 +4,6 @@ using System.Linq;
 using Miberio.Interfaces;
 using Miberio.Core.DataAccess;
 using Autofac;
-using Miberio.Constants;
 using Miberio.Model.Entities;
 using Miberio.Core.Singletons;
 using Miberio.Messages;
@@ -53,7 +52,7 @@ namespace Miberio.Core.ViewModels
             Image = null;
 
             /* Listen for disconnects */
-            MessagingCenter.Subscribe<IBuddyBand2>(this, Miberio.Constants.Messages.BuddyBand2Disconnect, (sender) =>
+            MessagingCenter.Subscribe<IBuddyBand2>(this, Messages.BuddyBand2Disconnect, (sender) =>
             {
                 // Passing an empty Guid to ConnectToBand happens before the connection check
                 // below.
@@ -66,7 +65,7 @@ namespace Miberio.Core.ViewModels
             }, null);
 
             /* Listen for upgrade */
-            MessagingCenter.Subscribe<IBuddyBand2>(this, Miberio.Constants.Messages.BuddyBand2Update, (sender) => {
+            MessagingCenter.Subscribe<IBuddyBand2>(this, Messages.BuddyBand2Update, (sender) => {
                 if (Model.BuddyBand2Service.IsConnected())
                 {
                     // The mode must be set before switching state, because the upgrade state reads
@@ -589,7 +588,7 @@ namespace Miberio.Core.ViewModels
 
         public override void OnButton1()
         {
-            MessagingCenter.Send<BuddyBand2UIState_Base>(this, Miberio.Constants.Messages.BuddyBand2PairingHelp);
+            MessagingCenter.Send<BuddyBand2UIState_Base>(this, Messages.BuddyBand2PairingHelp);
         }
 
         public override void StateStarted()

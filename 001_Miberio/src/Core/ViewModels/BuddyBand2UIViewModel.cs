@@ -40,7 +40,7 @@ namespace Miberio.Core.ViewModels
 			// An unavailable band opens on the not-connected state; any other status opens on the
 			// status screen.
 			this.CurrentState = (this.BuddyBand2Service.GetStatus () == BuddyBand2Status.Unavailable) ? (BuddyBand2UIState_Base)this.State_NotConnected : (BuddyBand2UIState_Base)this.State_Status;
-            MessagingCenter.Subscribe<IBuddyBand2>(this, Miberio.Constants.Messages.BuddyBand2StatusChanged, (sender) =>
+            MessagingCenter.Subscribe<IBuddyBand2>(this, Messages.BuddyBand2StatusChanged, (sender) =>
             {
                 // Only states that implement IBuddyBand2UIState react to status changes; others
                 // ignore the message.

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Miberio.Constants;
 using Xamarin;
 using Xamarin.Forms;
 using Miberio;

@@ -1,5 +1,4 @@
 using System;
-using Miberio.Constants;
 using Xamarin;
 using Xamarin.Forms;
 using Miberio;

@@ -1,6 +1,5 @@
 using Miberio.Interfaces;
 using Xamarin.Forms;
-using Miberio.Constants;
 using Miberio;
 
 namespace Miberio.Core.ViewModels

@@ -6,7 +6,6 @@ using Miberio;
 using Xamarin.Forms;
 using Miberio.Core.Interfaces;
 using Miberio.Interfaces;
-using Miberio.Constants;
 
 
 namespace Miberio.Core.ViewModels

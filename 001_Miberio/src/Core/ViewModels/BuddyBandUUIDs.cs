@@ -1,3 +1,4 @@
+using static SelviTro.BluetoothExtensions;
 using System;
 using Miberio.Interfaces;
 

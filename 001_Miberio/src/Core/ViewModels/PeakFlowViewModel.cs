@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Miberio.Core;
+using static SelviTro.BluetoothExtensions;
 using Miberio.Interfaces;
 using Miberio.Core.Interfaces;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Miberio.Interfaces;
-using Miberio.Constants;
 using Miberio.Core;
 using Xamarin.Forms;
 using Miberio.Model.Entities;

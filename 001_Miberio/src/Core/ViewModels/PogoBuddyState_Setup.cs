@@ -1,4 +1,3 @@
-using Miberio.Constants;
 using Miberio.Core;
 using Xamarin.Forms;
 using Miberio.Interfaces;

@@ -1,7 +1,6 @@
 using Miberio.Core;
 using Xamarin.Forms;
 using Miberio.Interfaces;
-using Miberio.Constants;
 
 namespace Miberio.Core.ViewModels
 {

@@ -1,4 +1,3 @@
-using Miberio.Constants;
 using Miberio.Core;
 using Miberio.Interfaces;
 using Xamarin.Forms;

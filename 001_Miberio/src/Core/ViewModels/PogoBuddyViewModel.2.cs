@@ -1,7 +1,6 @@
 using Miberio.Interfaces;
 using Miberio.Core.Interfaces;
 using Xamarin.Forms;
-using Miberio.Constants;
 using Miberio.Model.Entities;
 using Miberio.BackendServices;
 

@@ -1,3 +1,4 @@
+using static SelviTro.BluetoothExtensions;
 using System;
 
 namespace Miberio.Core.ViewModels

@@ -3,7 +3,7 @@ using Miberio.Helpers;
 using Miberio.Interfaces;
 using Miberio.Core.Interfaces;
 using Miberio.Core.ViewModels;
-using Miberio.Core;
+using static SelviTro.BluetoothExtensions;
 using Newtonsoft.Json;
 
 namespace Miberio.Core.ViewModels
@@ -569,12 +569,12 @@ namespace Miberio.Core.ViewModels
         /// <summary>
         /// Short 16-bit UUIDs made into full GUIDs by AsGuid.
         /// </summary>
-        public static Guid svc = Miberio.Core.BluetoothExtensions.AsGuid ("7809");
-        public static Guid read1_char = Miberio.Core.BluetoothExtensions.AsGuid ("8A82");
-        public static Guid read2_char = Miberio.Core.BluetoothExtensions.AsGuid ("8a91");
-        public static Guid read3_char = Miberio.Core.BluetoothExtensions.AsGuid ("8a90");
-        public static Guid write1_char = Miberio.Core.BluetoothExtensions.AsGuid ("8a92");
-        public static Guid write2_char = Miberio.Core.BluetoothExtensions.AsGuid ("8a81");
+        public static Guid svc = SelviTro.BluetoothExtensions.AsGuid ("7809");
+        public static Guid read1_char = SelviTro.BluetoothExtensions.AsGuid ("8A82");
+        public static Guid read2_char = SelviTro.BluetoothExtensions.AsGuid ("8a91");
+        public static Guid read3_char = SelviTro.BluetoothExtensions.AsGuid ("8a90");
+        public static Guid write1_char = SelviTro.BluetoothExtensions.AsGuid ("8a92");
+        public static Guid write2_char = SelviTro.BluetoothExtensions.AsGuid ("8a81");
     }
 
     /// <summary>

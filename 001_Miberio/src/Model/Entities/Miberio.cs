@@ -1,4 +1,3 @@
-using Miberio.Constants;
 using Miberio.Core;
 using Miberio.Services.Web;
 using System;

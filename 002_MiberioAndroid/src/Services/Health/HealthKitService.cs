@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using Miberio.Core;
 using Miberio.Interfaces;
 using Xamarin.Forms;
@@ -22,6 +25,27 @@ namespace Miberio.Android.Services.Health
         public bool IsBusy()
         {
             return false;
+        }
+
+        /// <summary>
+        /// Android has no HealthKit, so there are no items, nothing to authorise and nothing to sync.
+        /// </summary>
+        public List<HealthKitItem> GetHealthKitItems(bool refresh)
+        {
+            return new List<HealthKitItem>();
+        }
+
+        public void Init(Interfaces.IAuthenticationService auth, IHealthDataService data)
+        {
+        }
+
+        public Task RequestAuthorisation()
+        {
+            return Task.CompletedTask;
+        }
+
+        public void SyncHealthKit(DateTime startDate, DateTime endDate, List<String> items_to_delete)
+        {
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 //
 using System.Threading.Tasks;
 //
-using SelviTro.DataMgmt;
 using com.amazon.device.iap;
 using com.amazon.device.iap.cpt;
 

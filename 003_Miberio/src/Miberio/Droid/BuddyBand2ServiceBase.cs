@@ -69,14 +69,19 @@ namespace Miberio.Droid
         }
 
 
+        public String getMachineDB()
+        {
+            return DocPath.getDocumentPath(this, DataModelBase.DbName(this.GetDBPrefix(), true, -1));
+        }
+
         public String getPrimaryDB()
         {
-            return DocPath.getDocumentPath(this, DataModelBase.DbName(this.GetDBPrefix(), -1));
+            return DocPath.getDocumentPath(this, DataModelBase.DbName(this.GetDBPrefix(), false, -1));
         }
 
         public String getSecondaryDB(Int64 userid)
         {
-            return DocPath.getDocumentPath(this, DataModelBase.DbName(this.GetDBPrefix(), userid));
+            return DocPath.getDocumentPath(this, DataModelBase.DbName(this.GetDBPrefix(), false, userid));
         }
 
 

@@ -250,6 +250,11 @@ namespace Miberio.Droid
             {
                 Buddyband2CommandReceiver.SendFileRawData(master_.context_, -1, steps, text);
             }
+
+            public void SendNotification(int ancs)
+            {
+                Buddyband2CommandReceiver.SendNotification(master_.context_, -1, ancs, null, null);
+            }
         }
 
         private class PFShim : IBuddyBand2
@@ -289,6 +294,14 @@ namespace Miberio.Droid
                 if (slot_ >= 0 && slot_ < Constants.PuffClickerInstances)
                 {
                     Buddyband2CommandReceiver.SendFileRawData(master_.context_, slot_, steps, text);
+                }
+            }
+
+            public void SendNotification(int ancs)
+            {
+                if (slot_ >= 0 && slot_ < Constants.PuffClickerInstances)
+                {
+                    Buddyband2CommandReceiver.SendNotification(master_.context_, slot_, ancs, null, null);
                 }
             }
         }
@@ -400,7 +413,7 @@ namespace Miberio.Droid
         //
         public BuddyBand2Status GetSettings(int status, int battery, int version, int cstate, DateTime cdate)
         {
-            if (status == (int)BuddyBand2PublicState.None)
+            if (status == 0)
             {
                 return null;
             }

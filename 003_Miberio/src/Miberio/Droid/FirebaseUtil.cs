@@ -1,7 +1,6 @@
 using Android.Content;
 //
 using Android.Gms.Common;
-using Android.Gms.Common.Apis;
 
 namespace Miberio.Droid
 {

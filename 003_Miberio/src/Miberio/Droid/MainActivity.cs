@@ -12,7 +12,6 @@ using Android.Widget;
 using Android.OS;
 using Android.Net;
 using Android.Net.Wifi;
-using Android.Net.Wifi.P2p;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.Provider;
@@ -33,7 +32,6 @@ using Xamarin.Essentials;
 using Miberio.Droid.Renderers;
 using Firebase;
 using Firebase.Messaging;
-using Android.Gms.Extensions;
 using static Android.Provider.Settings;
 
 namespace Miberio.Droid
@@ -387,12 +385,12 @@ namespace Miberio.Droid
             if (system == "fcm")
             {
                 Log("FireBase Token: \"{0}\"", token);
-                synchroniser_.set_token("fcm", token);
+                synchroniser_.set_token(new FCMToken(getAppNameInternal(), getVersionString(), token));
             }
             if (system == "adm")
             {
                 Log("ADM Token: \"{0}\"", token);
-                synchroniser_.set_token("adm", token);
+                synchroniser_.set_token(new ADMToken(getAppNameInternal(), getVersionString(), token));
             }
         }
 
@@ -1202,6 +1200,41 @@ namespace Miberio.Droid
             this.audio_service.Play(file);
         }
 
+        PurchaseManager purchase_manager_;
+
+        PurchaseManager getPurchaseManager()
+        {
+            if (this.purchase_manager_ == null)
+            {
+                this.purchase_manager_ = new PurchaseManager();
+            }
+            return this.purchase_manager_;
+        }
+
+        public Dictionary<string, Subscription.SubscriptionItem> GetProductSkuData(List<string> sku_list)
+        {
+            return getPurchaseManager().GetProductSkuData(sku_list);
+        }
+
+        public void PurchaseProduct(string sku)
+        {
+            getPurchaseManager().PurchaseProduct(this, sku);
+        }
+
+        public void CheckNewerSubscription()
+        {
+            getPurchaseManager().CheckNewerSubscription();
+        }
+
+        /// <summary>
+        /// True only when the store's signature of the purchase JSON verifies against the app's
+        /// Play key.
+        /// </summary>
+        public bool CheckPurchaseSignature(Order order, string orderJson)
+        {
+            return getPurchaseManager().IsSignatureValid(order, orderJson);
+        }
+
         #region Location
 
         Android.Locations.Location _currentLocation;
@@ -1212,7 +1245,7 @@ namespace Miberio.Droid
         /// On Android M and later, without coarse location permission, this returns after storing
         /// the manager. Updates then start later from OnRequestPermissionsResult.
         /// </summary>
-        protected void InitLocation()
+        protected virtual void InitLocation()
         {
             _locationManager = (LocationManager)GetSystemService(LocationService);
 
@@ -1250,7 +1283,7 @@ namespace Miberio.Droid
         /// Returns {0, 0} when no fix is known yet. Callers cannot tell this apart from a real
         /// position at 0,0.
         /// </summary>
-        public double[] getCurrentLocation()
+        public virtual double[] getCurrentLocation()
         {
             double[] latlong = new double[2];
             if (_currentLocation != null)

@@ -13,6 +13,7 @@ using Java.IO;
 
 using Miberio;
 using Xamarin.Forms;
+using Rect = Android.Graphics.Rect;
 
 namespace Miberio.Droid
 {

@@ -14,7 +14,6 @@ using Task = System.Threading.Tasks.Task;
 using Android.Graphics;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
-using HealthDataShared;
 
 namespace Miberio.Droid
 {

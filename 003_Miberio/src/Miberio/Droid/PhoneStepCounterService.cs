@@ -95,7 +95,7 @@ namespace Miberio.Droid
 				return false;
 			}
 
-			Dictionary<string, object?> pedometer_service = dm_.GetObjectLocalParameter<Dictionary<string, object?>>("phone-pedometer-enabled", userid: -1L, connection: null);
+			Dictionary<string, object?> pedometer_service = dm_.GetObjectLocalParameter<Dictionary<string, object?>>("phone-pedometer-enabled", uid: -1L, dmc: null);
 
 			if (pedometer_service == null || pedometer_service.Count == 0)
 			{
@@ -121,7 +121,7 @@ namespace Miberio.Droid
 				pedometer_service = new() { { "enabled", true } };
 			}
 
-			dm_.SetObjectLocalParameter("phone-pedometer-enabled", pedometer_service, userid: -1L, connection: null);
+			dm_.SetObjectLocalParameter("phone-pedometer-enabled", pedometer_service, uid: -1L, dmc: null);
 		}
 
 		private void startStepService(int delay_ms)
@@ -501,8 +501,8 @@ namespace Miberio.Droid
 
 		private void UpdateMetrics(RConnection db)
 		{
-			stride_cm_ = model_.GetLatestNumericValueForType("Stride-length", userid: -1L, connection: db);
-			weight_kg_ = model_.GetLatestNumericValueForType("Weight", userid: -1L, connection: db);
+			stride_cm_ = model_.GetLatestNumericValueForType("Stride-length", uid: -1L, dmc: db);
+			weight_kg_ = model_.GetLatestNumericValueForType("Weight", uid: -1L, dmc: db);
 		}
 
 		private ulong UpdateSavedSteps(RConnection db)
@@ -510,7 +510,7 @@ namespace Miberio.Droid
 			DateTime time_start = DateTime.Today.ToUniversalTime();
 			DateTime time_end = DateTime.Today.AddDays(1).ToUniversalTime();
 
-			ulong steps = (ulong)model_.SmartSummedNumericDataForTracker("Steps", time_start, time_end, userid: -1L, db);
+			ulong steps = (ulong)model_.SmartSummedNumericDataForTracker("Steps", time_start, time_end, uid: -1L, dmc: db);
 
 			return steps;
 		}

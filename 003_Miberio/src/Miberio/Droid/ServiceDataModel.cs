@@ -12,7 +12,7 @@ namespace Miberio.Droid
 
 
         public ServiceDataModel(IBusyHandler busy, ILogger logger, IThread thread, Context context, IDataPaths paths)
-            : base(busy, logger, thread, paths)
+            : base(busy, logger, thread, paths, null)
         {
             context_ = context;
         }

@@ -9,7 +9,6 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Android.Net;
-using Android.Telephony;
 
 namespace Miberio.Droid
 {

@@ -204,7 +204,7 @@ namespace Miberio.Widgets
                 if (sendevent)
                     model.SetData("app", Guid.NewGuid(), today, today, null,
                         new Dictionary<string, object> { { "Weather-Pollen", new Dictionary<string, string> { { "regionid", regionid }, { "level", env_pollen.level }, { "para", env_pollen.para } } } },
-                        runEvent: true);
+                        signal: true);
                 // Reruns UpdateInner. The level is no longer "unset", so this pass only redraws
                 // with the new value.
                 updater_.Run(0);

@@ -196,11 +196,11 @@ namespace Miberio.Widgets
 				{
 					// Type 1 is opened from the "Take Weekly Survey" cell, while type 0 is opened
 					// from the result cell and from the carer tiles.
-					CommonApp.CurrentCommonApp.PushDirect(new Asthma.U12SurveyMain(type: 1), Direction.TopMenu);
+					CommonApp.CurrentCommonApp.PushDirect(new Asthma.U12SurveyMain(tab: 1), Direction.TopMenu);
 				};
 				HomePageContainter2.OnClickEvent += (sender, e) =>
 				{
-					CommonApp.CurrentCommonApp.PushDirect(new Asthma.U12SurveyMain(type: 0), Direction.TopMenu);
+					CommonApp.CurrentCommonApp.PushDirect(new Asthma.U12SurveyMain(tab: 0), Direction.TopMenu);
 				};
 
 				grid.Children.Add(HomePageContainter, 0, 0);

@@ -1,0 +1,9 @@
+namespace Miberio.Droid
+{
+	/// <summary>
+	/// Receives the result of the store's purchase activity.
+	/// </summary>
+	public interface IBillingReceiver : IIntentReceiver
+	{
+	}
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading.Tasks;
+using Daldebex;
+using SelviTro;
+using Xunit;
+
+namespace Miberio.Tests
+{
+	/// <summary>
+	/// The platform 005's MainActivity gives A4App: the test data model, thread and logger, no
+	/// badge and no health-store page; every other member answers its type's default.
+	/// </summary>
+	public class A4Platform : DispatchProxy
+	{
+		public TestPlatform Platform;
+		public DataModel Model;
+
+		protected override object Invoke (MethodInfo method, object[] args)
+		{
+			switch (method.Name) {
+			case "getDataModel": return Model;
+			case "getThreadService": return Platform;
+			case "getLogger": return Platform;
+			case "getAppName": return A4App.AppName;
+			}
+			return method.ReturnType.IsValueType && method.ReturnType != typeof (void) ? Activator.CreateInstance (method.ReturnType) : null;
+		}
+
+		public static IA4Platform Make (DataModel model, TestPlatform platform)
+		{
+			var proxy = Create<IA4Platform, A4Platform> ();
+			var self = (A4Platform)(object)proxy;
+			self.Platform = platform;
+			self.Model = model;
+			return proxy;
+		}
+	}
+
+	public class DaldebexTests
+	{
+		static readonly object lock_ = new object ();
+
+		static A4App MakeApp (DataModel model, TestPlatform platform)
+		{
+			Xamarin.Forms.Forms.Init (null, null);
+			return new A4App (A4Platform.Make (model, platform));
+		}
+
+		[Fact]
+		public void TheMenuFollowsLoginAndTheUnknownRouteGivesTheDashboard ()
+		{
+			lock (lock_) {
+				var platform = new TestPlatform ();
+				var model = platform.NewModel ();
+				var app = MakeApp (model, platform);
+
+				var menu = app.MakeMenu (false);
+				Assert.IsType<Daldebex.Menu_LoggedOut> (menu.Item1);
+				Assert.Equal (Daldebex.Routes.LOGIN, menu.Item2);
+
+				model.SetPrimaryUser (7, "token", db => { });
+				menu = app.MakeMenu (true);
+				Assert.IsType<Daldebex.Menu_LoggedIn> (menu.Item1);
+				Assert.Equal (Daldebex.Routes.DASHBOARD, menu.Item2);
+
+				Assert.IsType<DashboardPage> (app.MakePage ("no-such-route", null));
+			}
+		}
+
+		[Fact]
+		public async Task TermsNotAcceptedHoldTheUserOnTheTermsMenu ()
+		{
+			var l = new TcpListener (IPAddress.Loopback, 0);
+			l.Start ();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop ();
+			string dll = Path.GetFullPath (Path.Combine (AppContext.BaseDirectory, "../../../../../stubs/Server/bin/Debug/net10.0/Server.dll"));
+			var server = Process.Start (new ProcessStartInfo ("dotnet") { ArgumentList = { dll, "--port", port.ToString (), "--user", "bob:secret" }, RedirectStandardOutput = true });
+			try {
+				server.StandardOutput.ReadLine ();
+				Urls.ApiUrl = Urls.ImgUrl = "http://127.0.0.1:" + port;
+				var platform = new TestPlatform ();
+				var model = platform.NewModel ();
+				model.setTermsConditionCheck (true);
+				A4App app;
+				lock (lock_) {
+					app = MakeApp (model, platform);
+				}
+				Assert.True (await model.Login ("bob", "secret", (a, b, c) => { }));
+
+				// bob has never accepted the terms: no "user-tandc-accepted" parameter.
+				await model.TermsConditionsInDate ();
+
+				lock (lock_) {
+					var menu = app.MakeMenu (true);
+					Assert.IsType<Daldebex.Menu_TermsConditions> (menu.Item1);
+					Assert.Equal (Daldebex.Routes.TANDC, menu.Item2);
+				}
+			} finally {
+				server.Kill ();
+			}
+		}
+	}
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Reflection;
+using SelviTro;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Miberio.Tests
+{
+	/// <summary>
+	/// The platform side of CommonApp for the tests: the test data model, thread and logger;
+	/// every other member answers its type's default.
+	/// </summary>
+	public class NavigationPlatform : DispatchProxy
+	{
+		public TestPlatform Platform;
+		public DataModel Model;
+
+		protected override object Invoke (MethodInfo method, object[] args)
+		{
+			switch (method.Name) {
+			case "getDataModel": return Model;
+			case "getThreadService": return Platform;
+			case "getLogger": return Platform;
+			case "getAppName": return "Test";
+			}
+			return method.ReturnType.IsValueType && method.ReturnType != typeof (void) ? Activator.CreateInstance (method.ReturnType) : null;
+		}
+
+		public static ICommonPlatform Make (DataModel model, TestPlatform platform)
+		{
+			var proxy = Create<ICommonPlatform, NavigationPlatform> ();
+			var self = (NavigationPlatform)(object)proxy;
+			self.Platform = platform;
+			self.Model = model;
+			return proxy;
+		}
+	}
+
+	/// <summary>
+	/// The smallest app: CommonApp's own rules with no pages or menus of its own.
+	/// </summary>
+	public class NavigationApp : CommonApp
+	{
+		public NavigationApp (ICommonPlatform platform) : base (platform) { }
+
+		public override View MakePage (string route, string arg) { return null; }
+		public override Tuple<Page, string> MakeMenu (bool logged_in) { return Tuple.Create<Page, string> (new ContentPage (), null); }
+		public override View MakeReloginView (Action done) { return null; }
+		public override void ClearMessageBadge () { }
+		public override bool IsMessageBadged () { return false; }
+		public override bool AllowBodyAnalysisforU16 () { return true; }
+		public override void GotoUploadStatus () { }
+		public override void GotoDisclaimer (Action complete_action) { }
+		public override string GetLocalRouteOverride (string route) { return route; }
+		public override bool HasEditMedicationPermission () { return true; }
+		public override void MakeMetaData () { }
+	}
+
+	public class NavigationTests
+	{
+		static readonly object lock_ = new object ();
+
+		static NavigationApp MakeApp (out DataModel model)
+		{
+			Xamarin.Forms.Forms.Init (null, null);
+			Theme.SetTheme (new ThemeDefinition ());
+			var platform = new TestPlatform ();
+			model = platform.NewModel ();
+			model.SetPrimaryUser (7, "token", db => { });
+			return new NavigationApp (NavigationPlatform.Make (model, platform));
+		}
+
+		[Fact]
+		public void BreakRouteSplitsAtTheFirstColonAndTrims ()
+		{
+			lock (lock_) {
+				DataModel model;
+				var app = MakeApp (out model);
+				Assert.Equal (Tuple.Create ("messages", "42"), app.BreakRoute ("messages:42", "dashboard"));
+				Assert.Equal (Tuple.Create ("lesson", "a:b"), app.BreakRoute (" lesson : a:b ", "dashboard"));
+				Assert.Equal (Tuple.Create<string, string> ("Glucose", null), app.BreakRoute ("Glucose:", "dashboard"));
+				Assert.Equal (Tuple.Create<string, string> (":x", null), app.BreakRoute (":x", "dashboard"));
+				Assert.Equal (Tuple.Create<string, string> ("dashboard", null), app.BreakRoute (null, "dashboard"));
+				Assert.Equal (Tuple.Create<string, string> ("dashboard", null), app.BreakRoute ("  ", "dashboard"));
+			}
+		}
+
+		[Fact]
+		public void EachTrackerGoesToItsSummaryPageAndAnUnknownOneToManualEntry ()
+		{
+			lock (lock_) {
+				DataModel model;
+				var app = MakeApp (out model);
+				Func<string, View> page = tracker => app.GetPageForMeasure (new MetaData { Tracker = tracker });
+
+				Assert.IsType<ActivityPage> (page ("Steps"));
+				Assert.IsType<BloodPressurePage> (page ("Diastolic-Blood-Pressure"));
+				Assert.IsType<PulseOxPage> (page ("Oxygen"));
+				Assert.IsType<CompositionPage> (page ("Weight"));
+				Assert.IsType<WellnessPage> (page ("Cough"));
+				Assert.IsType<GlucosePage> (page ("Blood-Ketone"));
+				Assert.IsType<PeakFlowPage> (page ("Forced-Exhalation-Volume"));
+				Assert.IsType<TemperaturePage> (page ("Room Temperature"));
+				Assert.IsType<ManualData> (page ("INR"));
+			}
+		}
+
+		[Fact]
+		public void PulseFollowsTheSourceOfItsLatestReading ()
+		{
+			lock (lock_) {
+				DataModel model;
+				var app = MakeApp (out model);
+				var pulse = new MetaData { Tracker = "Pulse" };
+
+				Assert.IsType<PulseOxPage> (app.GetPageForMeasure (pulse));
+				model.AddNumericData ("bloodpressure", "Pulse", 70, DateTime.UtcNow.AddMinutes (-5));
+				Assert.IsType<BloodPressurePage> (app.GetPageForMeasure (pulse));
+			}
+		}
+	}
+}

@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using Miberio.Graph;
+using Xunit;
+
+namespace Miberio.Tests
+{
+	public class PagesTests
+	{
+		[Fact]
+		public void GraphChunkVisitsPointsInHalfOpenRangeInOrder ()
+		{
+			var chunk = new DataChunk ();
+			chunk.addScalar0 (3, 3, 30, null);
+			chunk.addScalar0 (1, 1, 10, null);
+			chunk.addScalar0 (2, 2, 20, null);
+			var seen = new List<double> ();
+			chunk.visitBetween (1, 3, d => seen.Add (d.y0));
+			Assert.Equal (new List<double> { 10, 20 }, seen);
+		}
+
+		[Fact]
+		public void GraphChunkMergesTwoSeriesAtTheSameX ()
+		{
+			var chunk = new DataChunk ();
+			chunk.addScalar0 (5, 5, 120, null);
+			chunk.addScalar1 (5, 5, 80, null);
+			Assert.Equal (1, chunk.Count);
+			Datum found = null;
+			Assert.True (chunk.earliestDataAfter (5, d => found = d, false));
+			Assert.True (found.y0valid && found.y1valid);
+			Assert.Equal (120, found.y0);
+			Assert.Equal (80, found.y1);
+		}
+
+		[Fact]
+		public void GraphChunkFallsBackToCachedNeighbourOnlyWhenAsked ()
+		{
+			var chunk = new DataChunk ();
+			chunk.addScalar0 (10, 10, 1, null);
+			chunk.setLatestBefore0 (2, 7, null);
+			Datum found = null;
+			Assert.False (chunk.latestDataBefore (10, d => found = d, false));
+			Assert.True (chunk.latestDataBefore (10, d => found = d, true));
+			Assert.Equal (2, found.x);
+			Assert.True (chunk.latestDataBefore (11, d => found = d, false));
+			Assert.Equal (10, found.x);
+		}
+
+		[Fact]
+		public void SortedDatumSearchReportsMissAsCountOrMinusOne ()
+		{
+			var data = new SortedDatum ();
+			data.Add (new Datum { x = 4 });
+			data.Add (new Datum { x = 1 });
+			Assert.Equal (1, data.FindFirstIndexGreaterOrEqual (2, false));
+			Assert.Equal (-1, data.FindFirstIndexGreaterOrEqual (9, false));
+			Assert.Equal (2, data.FindFirstIndexGreaterOrEqual (9, true));
+			Assert.Equal (-1, data.FindFirst (2));
+			Assert.Equal (0, data.FindFirst (1));
+		}
+
+		[Fact]
+		public void Hba1cConvertsBetweenPercentAndMmolPerMol ()
+		{
+			Assert.Equal (53.1, MetaData.HBA1C.DbToMetric (7.0), 1);
+			Assert.Equal (7.0, MetaData.HBA1C.MetricToDb (MetaData.HBA1C.DbToMetric (7.0)), 6);
+		}
+
+		[Theory]
+		[InlineData (-1, "Pre-Prandial")]
+		[InlineData (1.9, "Post-Prandial")]
+		[InlineData (2, "Fasting")]
+		[InlineData (0, "No Reading Type")]
+		public void GlucoseReadingTypeCodesReadAsLabels (double code, string label)
+		{
+			Assert.Equal (label, MetaData.BLOOD_GLUCOSE_READING_TYPE.ToHumanString (code));
+		}
+	}
+}
