@@ -34,6 +34,14 @@ namespace Miberio
 				OnClickEvent (this, e);
 			}
 		}
+
+		/// <summary>
+		/// Drops every OnClickEvent handler, so a subclass can set a new one.
+		/// </summary>
+		public void RemoveSubscriptions ()
+		{
+			OnClickEvent = null;
+		}
 		
 	}
 }

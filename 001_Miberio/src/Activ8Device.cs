@@ -4,7 +4,6 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Miberio.Interfaces;
 using Miberio.Model.Entities;
-using Telerik.XamarinForms.Common;
 using Miberio.Model;
 using System.Linq;
 using Miberio.Helpers;

@@ -5,11 +5,9 @@ using Refractored.Xam.Settings;
 using Miberio.Core.Interfaces;
 using Miberio.Interfaces;
 using Miberio.Model.Entities;
-using Miberio.Utilities;
 using Miberio.ViewModels;
 using System.Linq;
 using Xamarin.Forms.Xaml;
-using Miberio.Utilities.Settings;
 
 namespace Miberio
 {

@@ -44,7 +44,7 @@ namespace Miberio
 						CommonApp.CameraPermState result = await CommonApp.CurrentCommonApp.RequestCameraPermission (true);
 						var p = result;
 						Device.BeginInvokeOnMainThread (() => {
-							if (p == CommonApp.CameraPermState.GRANTED) {
+							if (p == CommonApp.CameraPermState.ALLOWED) {
 								State = StateMachine.State_QR;
 							} else
 								State = StateMachine.State_PrepForScan;

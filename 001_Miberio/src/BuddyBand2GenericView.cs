@@ -113,7 +113,7 @@ namespace Miberio
 			if( camp_override )
 				return null;
 
-			return new DiscoveredBuddyBand2 { DeviceType = FirmwareDeviceType.DEVICE_TYPE_OPADEVICE };
+			return new DiscoveredBuddyBand2 { DeviceType = FirmwareDeviceType.BUDDYBAND2 };
 		}
 
 		public bool RunStateCheck()

@@ -9,6 +9,15 @@ namespace Miberio
     public partial class BuddyBand2SettingsView : ContentView, IBB2StatusSubscriber, IBB2VersionSubscriber, IParamSubscriber
     {
         /// <summary>
+        /// Lowest battery level (on the band's 0 to 5 scale) at which a firmware change is allowed.
+        /// </summary>
+        public const int BB2_MIN_UPGRADE_BATTERY = 3;
+
+        private static ushort DBLTAP_SLOW { get { return BuddyBand2Constants.DBLTAP_SLOW; } }
+        private static ushort DBLTAP_MED  { get { return BuddyBand2Constants.DBLTAP_MED; } }
+        private static ushort DBLTAP_FAST { get { return BuddyBand2Constants.DBLTAP_FAST; } }
+
+        /// <summary>
         /// Reloads the stored band settings and pushes each field into the controls. When force is
         /// false, only fields that differ from the in-memory copy are repainted. When force is
         /// true, every field is repainted even if the values are equal, as needed when the view is
@@ -18,7 +27,7 @@ namespace Miberio
         {
             // Waits for the animation delay before reading. The continuation runs off the UI
             // thread, so all control updates are marshalled back to the main thread below.
-            Task.Delay(AnimateDelays.TOTALDELAY).ContinueWith((t) =>
+            Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith((t) =>
             {
                 // The key and the -1 must match those used in SendChanged, or the view reads a
                 // different entry from the one it writes.

@@ -245,13 +245,13 @@ namespace Miberio
             buddyband2_ = CommonApp.CurrentCommonApp.getBuddyBand2 ();
 
             // The box is hidden before the view is pushed. The view opens only while data is
-            // Ready; otherwise the box stays hidden until the next status update.
+            // COLLECTED; otherwise the box stays hidden until the next status update.
             _raw_action.Clicked += (sender, e) => {
                 BuddyBand2Status status = buddyband2_.GetStatus ();
 
                 _raw_box.IsVisible = false;
 
-                if (status.RawDataState == BuddyBand2RawCollectionState.Ready) {
+                if (status.RawDataState == BuddyBand2RawCollectionState.COLLECTED) {
                     CommonApp.CurrentCommonApp.PushDirect (new BuddyBand2RawDataView (buddyband2_, status.RawDataTime), Direction.RightToLeft);
                 }
             };
@@ -297,9 +297,9 @@ namespace Miberio
         /// changes are marshalled back through BeginInvokeOnMainThread.
         /// </summary>
         private void UpdateFirmware() {
-            Task.Delay (AnimateDelays.TOTALDELAY).ContinueWith ((t) => {
+            Task.Delay ((int)AnimateDelays.TOTALDELAY).ContinueWith ((t) => {
                 BuddyBand2Status           status            = buddyband2_.GetStatus ();
-                Tuple<FirmwareVersion,bool> version_available = CommonApp.CurrentCommonApp.getFirmwareChecker().GetCurrentReleaseVersion (FirmwareDeviceType.BB2);
+                Tuple<FirmwareVersion,bool> version_available = CommonApp.CurrentCommonApp.getFirmwareChecker().GetCurrentReleaseVersion (FirmwareDeviceType.BUDDYBAND2);
 
                 bool   show_updowngrade  = false;
                 bool   allow_updowngrade = false;
@@ -315,7 +315,7 @@ namespace Miberio
                 if (status != null) {
                     // The offer is considered only in these states and only when the band reports
                     // a version.
-                    if ((status.State == BuddyBand2PublicState.CheckTooHot) || (status.State == BuddyBand2PublicState.CheckTooCold) || (status.State == BuddyBand2PublicState.FetchFota)) {
+                    if ((status.State == BuddyBand2PublicState.CONFIGURING) || (status.State == BuddyBand2PublicState.SYNCHRONISING) || (status.State == BuddyBand2PublicState.TRACKING)) {
                         if (status.Version > 0 && version_available != null) {
                             // When Item2 is true, any differing release is offered, downgrades
                             // included. Otherwise only a higher code is offered, for example 12
@@ -329,9 +329,9 @@ namespace Miberio
                             }
 
                             // The offer can be shown but still blocked. The action is enabled only
-                            // in FetchFota with enough battery; otherwise the warning is shown
+                            // in TRACKING with enough battery; otherwise the warning is shown
                             // instead.
-                            if (show_updowngrade && status.Battery >= BB2_MIN_UPGRADE_BATTERY && status.State == BuddyBand2PublicState.FetchFota) {
+                            if (show_updowngrade && status.Battery >= BB2_MIN_UPGRADE_BATTERY && status.State == BuddyBand2PublicState.TRACKING) {
                                 allow_updowngrade  = true;
                                 version_available_ = version_available;
                                 version_current_   = status.Version;
@@ -339,10 +339,10 @@ namespace Miberio
                         }
                     }
 
-                    // The battery icon is set only in FetchFota. In other states, or for a
+                    // The battery icon is set only in TRACKING. In other states, or for a
                     // negative level, it stays null and the image is cleared. Levels of 5 and
                     // above use the same icon.
-                    if (status.State == BuddyBand2PublicState.FetchFota) {
+                    if (status.State == BuddyBand2PublicState.TRACKING) {
                         if        (status.Battery == 0) {
                             battery_imgname = "battery_0";
                         } else if (status.Battery == 1) {
@@ -394,14 +394,14 @@ namespace Miberio
                         return;
                     }
 
-                    if (status.RawDataState == BuddyBand2RawCollectionState.Ready) {
+                    if (status.RawDataState == BuddyBand2RawCollectionState.COLLECTED) {
                         // The raw data time is converted to local time before both the informal
                         // date and the clock time are formatted.
                         var       ready = status.RawDataTime.ToLocalTime ();
                         _raw_date.Text     =  string.Format ("{0} at {1:T}", PrettyDate.InformalDate (ready), ready);
                         _raw_box.IsVisible = true;
                         _bb2_collecting.IsVisible = false;
-                    } else if (status.RawDataState == BuddyBand2RawCollectionState.Collecting) {
+                    } else if (status.RawDataState == BuddyBand2RawCollectionState.COLLECTING) {
                         _raw_box.IsVisible = false;
                         _bb2_collecting.IsVisible = true;
                     } else {

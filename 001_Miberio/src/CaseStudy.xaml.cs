@@ -44,7 +44,7 @@ namespace Miberio
 			Dictionary<string, Dictionary<string, Dictionary<string, string>>> alert_statuses = null
 		)
 		{
-			factory = new Graph.Factory(true);
+			factory = new Graph.Factory();
 
 			// Without a start date the charts end on today.
 			if (!startDate.HasValue)

@@ -36,6 +36,13 @@ namespace Miberio
         public abstract View MakePage(string route, string arg);
         public abstract Tuple<Page,string> MakeMenu(bool logged_in);
         public abstract View MakeReloginView(Action done);
+        /// <summary>
+        /// The web site's password reset request page, the one the apps' login pages open; the user
+        /// leaves it with Back, so done is not called by it.
+        /// </summary>
+        public virtual View MakePasswordReset(Action done) {
+            return WebFactory.MakeExternalWebPage(Urls.WebUrl + "/authentication/request_reset/", Vernacular.Catalog.GetString("Reset Password"));
+        }
 
         public abstract void ClearMessageBadge();
         public abstract bool IsMessageBadged();

@@ -12,7 +12,7 @@ namespace Miberio
 {
 	public class CompositionPage : TabLayout
 	{
-		public CompositionPage(int initial_tab, DateTime? target_date=null)
+		public CompositionPage(int initial_tab = 0, DateTime? target_date=null)
 		{
 			bool hide_analysis = false;
 

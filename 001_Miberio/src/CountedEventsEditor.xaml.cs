@@ -96,7 +96,7 @@ namespace Miberio
             {
                 // An event counts as protected if the rule says so, or if it comes from an overlay
                 // source and holds any overlay-type item.
-                bool protect = Protection.IsProtected(ev);
+                bool protect = Protection.IsProtected(ev.Source, ev.NumericItems.Keys);
                 bool overlay = Protection.IsOverlaySource(ev.Source);
                 if (!protect)
                 {

@@ -136,7 +136,7 @@ namespace Miberio
                 foreach (var event_data in data_) {
                     // Protected events show a "Protected" label in place of the edit link in their
                     // header row.
-                    bool protected_event = Protection.IsProtected(event_data);
+                    bool protected_event = Protection.IsProtected(event_data.Source, event_data.NumericItems.Keys);
                     // Reset per event so every event that has a continuous or non-bulk value gets
                     // its own time and source header rows, emitted once before its first value
                     // row.
@@ -181,7 +181,7 @@ namespace Miberio
                                             click.OnClickEvent += (object sender, EventArgs e) => {
                                                 // The editor receives this page's tracked types so
                                                 // it can limit itself to the same measures.
-                                                CommonApp.CurrentCommonApp.Push(new SingleEventEditor(event_data,data_types_), direction:Direction.RightToLeft);
+                                                CommonApp.CurrentCommonApp.Push(new SingleEventEditor(event_data,data_types_), dir:Direction.RightToLeft);
                                             };
                                             table.Children.Add (click, 2, 4, row, row + 1);
                                         }
@@ -314,7 +314,7 @@ namespace Miberio
                     click_cum.OnClickEvent += (object sender, EventArgs e) => {
                         // The totals editor gets the whole day's collection and the picked date,
                         // not only the bulk entries.
-                        CommonApp.CurrentCommonApp.Push(new CountedEventsEditor(data_, _date.Date), direction:Direction.RightToLeft);
+                        CommonApp.CurrentCommonApp.Push(new CountedEventsEditor(data_, _date.Date), dir:Direction.RightToLeft);
                     };
 
                     int row = AddRow();

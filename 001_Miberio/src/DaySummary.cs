@@ -25,7 +25,7 @@ namespace Miberio
 				return;
 
 			foreach (var evt in events) {
-				IsProtected |= Protection.IsProtected (evt);
+				IsProtected |= Protection.IsProtected (evt.Source, evt.NumericItems.Keys);
 				bool flgOverlaySource = Protection.IsOverlaySource (evt.Source);
 				foreach (var keyValue in evt.NumericItems) {
 					var meta = CommonApp.CurrentCommonApp.getDataModel ().FindMetadata (keyValue.Key);

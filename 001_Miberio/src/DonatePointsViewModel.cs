@@ -8,7 +8,6 @@ using Miberio.Entities;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Miberio.Core.Interfaces;
-using Miberio.Views.UserSetup;
 using Miberio.Model;
 using Xamarin.Forms.Xaml;
 

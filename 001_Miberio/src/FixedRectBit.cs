@@ -23,6 +23,7 @@ namespace Miberio
 		public Rect Position
 		{
 			get { return _position; }
+			set { _position = value; }
 		}
 
 		public virtual void Draw(ICanvas ctx)

@@ -14,7 +14,7 @@ namespace Miberio
 		/// </summary>
 		System.Action<IList<string>, string> external_measure_done_ = null;
 
-		public GlucosePage (int initial_tab, DateTime? target_date = null)
+		public GlucosePage (int initial_tab = 0, DateTime? target_date = null)
 		{
 			var tabs = new List<TabLayout.TabDefinition> {
 				new TabDefinition { 

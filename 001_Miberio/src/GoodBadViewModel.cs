@@ -2,8 +2,6 @@ using System;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Miberio.Core.ViewModels;
-using Miberio.Core.Services.Media;
-using Miberio.Core.Extensions;
 using Miberio.Core.Interfaces;
 using Miberio.Model.Entities;
 using Miberio.Interfaces;

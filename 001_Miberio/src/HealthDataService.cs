@@ -9,11 +9,9 @@ using Refractored.Xam.Settings;
 using Miberio.Helpers;
 using Miberio.Services;
 using Miberio.Model.Entities;
-using Miberio.View;
 using Miberio.Model.Enums;
 using Miberio.Interfaces;
 using Miberio.Core.Interfaces;
-using Miberio.LanguageResources;
 using Newtonsoft.Json;
 
 namespace Miberio

@@ -17,9 +17,8 @@ namespace Miberio
                 new TabLayout.TabDefinition() { Label = Vernacular.Catalog.GetString("Summary"), Factory = () => { return new HeightSummary(); }  },
                 new TabLayout.TabDefinition() { Label = Vernacular.Catalog.GetString("Charts"), Factory = () =>
                     {
-                        // Chart data comes from the "composition" activity trackers, with dates
-                        // rounded down and no clone against the parent.
-                        return new GraphPage(TrackerGroups.CreateTrackerListForActivity("composition"), "graph-composition", clone_against_parent:false, round_down_dates:true);
+                        // Chart data comes from the "composition" activity trackers.
+                        return new GraphPage(TrackerGroups.CreateTrackerListForActivity("composition"), "graph-composition", false, true);
                     }
                 },
             };

@@ -1,6 +1,5 @@
 using Miberio.Core;
 using Miberio.Core.ViewModels;
-using Miberio.Model.Helpers;
 using System;
 using Miberio.Controls;
 using Xamarin.Forms;

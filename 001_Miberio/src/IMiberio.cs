@@ -108,6 +108,7 @@ namespace Miberio
         void PushDirect(Forms.View view, Direction dir = Direction.RightToLeft);
         void ReplaceDirect(Forms.View view, Direction dir = Direction.RightToLeft);
         void PopDirect();
+        Forms.View MakePasswordReset(Action done);
 
         /*
         * Route-manipulating methods

@@ -1,5 +1,4 @@
 using System;
-using Miberio.Core.Common;
 using System.ComponentModel;
 
 namespace Miberio

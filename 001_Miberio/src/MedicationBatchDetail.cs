@@ -188,7 +188,7 @@ namespace Miberio
 				// end time, so 2 tablets give two records.
 				for(int i=0; i<_number_of_doses; ++i)
 				{
-                    data_model.SetData("app", Guid.NewGuid(), dt, dt, defaults: new System.Collections.Generic.Dictionary<string, object>() { { "Prescription-Dose", new System.Collections.Generic.Dictionary<string, object>() } }, batch: pr_batch_obj.guid);
+                    data_model.SetData("app", Guid.NewGuid(), dt, dt, null, new System.Collections.Generic.Dictionary<string, object>() { { "Prescription-Dose", new System.Collections.Generic.Dictionary<string, object>() } }, relatedguid: pr_batch_obj.guid);
 				}
                 // TidyUp runs when the confirmation finishes. It reloads the doses before checking
                 // what is left, so the check counts the records just written.
@@ -370,7 +370,7 @@ namespace Miberio
             var dt = DateTime.Now;
             // Closing a batch is stored as a completion record for its guid and not as a deletion.
             // The batches are then reloaded before the confirmation runs.
-            data_model.SetData("app", Guid.NewGuid(), dt, dt, defaults: new System.Collections.Generic.Dictionary<string, object>() { { "Prescription-Batch-Complete", new System.Collections.Generic.Dictionary<string, object>() } }, batch: _batch.guid);
+            data_model.SetData("app", Guid.NewGuid(), dt, dt, null, new System.Collections.Generic.Dictionary<string, object>() { { "Prescription-Batch-Complete", new System.Collections.Generic.Dictionary<string, object>() } }, relatedguid: _batch.guid);
             pr_manager.UpdateBatches(pr_obj);
             _remove.ShowConfirmation(InvokeCompleteAction());
         }

@@ -33,7 +33,7 @@ namespace Miberio
         {
             main_page_ = main_page;
             model_ = CommonApp.CurrentCommonApp.getDataModel();
-            String uid = model_.PrimaryUser.UserId;
+            long uid = model_.PrimaryUser.UserId;
             hide_information_disclaimer = model_.GetBoolLocalParameter("seen-medication-disclaimer", false, uid);
 
             // The flow always opens on the introduction screen; the disclaimer check happens only
@@ -127,7 +127,7 @@ namespace Miberio
                             { "enable_notifications", true }
                         }
                     }
-                }, prescription_id: origin.ToString());
+                }, relatedguid: origin.ToString());
 
             // The Prescription measure is refreshed before the summary opens, so the summary sees
             // the new record.

@@ -497,6 +497,25 @@ namespace Miberio
 		}
 		#endregion SubscriptionItemUpdate
 
+		#region FingerprintUpdate
+		static private Action<object, ISet<string>> MakeFingerprintUpdateSubscriber( WeakReference<IFingerprintUpdateSubscriber> receiver )
+		{
+			return ( sender, obj ) =>
+			{
+				if( receiver.TryGetTarget( out IFingerprintUpdateSubscriber recv ) )
+					recv.FingerprintItemUpdate( obj );
+			};
+		}
+		static public void SubscribeToFingerprintUpdateStatus( IFingerprintUpdateSubscriber subscriber )
+		{
+			MessagingCenter.Subscribe(
+				subscriber,
+				"FingerprintUpdate",
+				MakeFingerprintUpdateSubscriber( new WeakReference<IFingerprintUpdateSubscriber>( subscriber ) ) 
+			);
+		}
+		#endregion FingerprintUpdate
+
 		/// <summary>
 		/// Removes every message the subscriber's interfaces allow. The type arguments must match
 		/// those used in Subscribe, or the entry is not found. Any message whose interface is not
@@ -524,6 +543,7 @@ namespace Miberio
 			if( subscriber is IApplicationBadgeSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "ApplicationBadgeChanged" );
 			if( subscriber is ITandCRequiredSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "TandCChanged" );
 			if( subscriber is ISubscriptionItemUpdateSubscriber ) MessagingCenter.Unsubscribe< Object, ISet<String> >( subscriber, "SubscriptionItemUpdate" );
+			if( subscriber is IFingerprintUpdateSubscriber ) MessagingCenter.Unsubscribe< Object, ISet<String> >( subscriber, "FingerprintUpdate" );
 		}
 
 		#region Sender Helpers

@@ -1077,6 +1077,24 @@ namespace Miberio
         };
 
         /// <summary>
+        /// FVC (forced vital capacity) in litres, as the spirometer saves it; it has no target or zones.
+        /// </summary>
+        public static readonly MetaData FVC = new MetaData
+        {
+            Tracker = "FVC",
+            Label = Vernacular.Catalog.MarkString("Forced Vital Capacity"),
+            ShortLabel = Vernacular.Catalog.MarkString("FVC", "a persons FVC"),
+            MetricFormat = "F2",
+            ImperialFormat = "F2",
+            ImperialUnits = UnitLabels.LITERS_SHORT,
+            MetricUnits = UnitLabels.LITERS_SHORT,
+            Editor = () => { return new InLitresEditor(); },
+            PlainIcon = "tracker_icon_peak_flow",
+            StdMaximum = 5.0,
+            StdMinimum = 0.0,
+        };
+
+        /// <summary>
         /// The Tracker string must match PEF.TargetKey.
         /// </summary>
         public static readonly MetaData PEF_TARGET = new MetaData

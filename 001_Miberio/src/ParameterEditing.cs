@@ -15,7 +15,7 @@ namespace Miberio
 		string				off_value_;
 		bool				def_;
 
-		public BoolLocalParameterEditor(string param_name, string on_value, string off_value, bool def) {
+		public BoolLocalParameterEditor(string param_name, string on_value, string off_value, bool def = false) {
 			model_ = CommonApp.CurrentCommonApp.getDataModel();
 			param_name_ = param_name;
 			on_value_ = on_value;
@@ -169,7 +169,7 @@ namespace Miberio
 		/// <summary>
 		/// Any out-of-range index maps to the first value, so a write always stores a valid choice.
 		/// </summary>
-		string GetSelectedValue() {
+		protected string GetSelectedValue() {
 			var si = SelectedIndex;
 			if (si < 0) {
 				return items_ [0];

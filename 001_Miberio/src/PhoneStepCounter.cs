@@ -54,7 +54,7 @@ namespace Miberio
 	{
 		internal IPhoneStepCounter step_counter_;
 		Action<IList<string>,string> done_action_;
-		public PhoneStepCounterPage (Action<IList<string>, string> done_action) : base(true)
+		public PhoneStepCounterPage (Action<IList<string>, string> done_action) : base()
 		{
 			done_action_ = done_action;
 			step_counter_ = CommonApp.CurrentCommonApp.getPhoneStepCounter();

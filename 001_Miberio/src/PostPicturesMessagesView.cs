@@ -1,12 +1,10 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using Miberio.Core.Resx;
 using Miberio.ViewModels;
 using Xamarin.Forms;
 using Miberio.Entities;
 using Miberio.Services;
-using Miberio.Core.Types;
 using Xamarin.Forms.Xaml;
 
 namespace Miberio

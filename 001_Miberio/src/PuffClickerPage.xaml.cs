@@ -371,7 +371,7 @@ namespace Miberio
 				
 				// Offer a firmware update only when the device is connected, reports a valid
 				// version, and the current release code is newer than that version.
-				if (status == null || status.State != BuddyBand2PublicState.Connected || status.Version < 0 || new_check.Item1.Code <= status.Version)
+				if (status == null || status.State != BuddyBand2PublicState.TRACKING || status.Version < 0 || new_check.Item1.Code <= status.Version)
 					new_check = null;
 
 				CommonApp.CurrentCommonApp.PushDirect(new PuffClickerSettings(slot, new_check != null ? new_check.Item1 : null), Direction.RightToLeft);
@@ -534,7 +534,7 @@ namespace Miberio
 		{
 			var manager = CommonApp.CurrentCommonApp.getPuffClicker(slot);
 			if (manager == null)
-				return new BuddyBand2Status(BuddyBand2PublicState.NotFound, -1, -1, BuddyBand2RawCollectionState.Off, DateTime.MinValue);
+				return new BuddyBand2Status(BuddyBand2PublicState.NOT_CONNECTED, -1, -1, BuddyBand2RawCollectionState.NOT_COLLECTING, DateTime.MinValue);
 			return manager.GetStatus();
 		}
 

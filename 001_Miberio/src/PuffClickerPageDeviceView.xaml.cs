@@ -75,8 +75,8 @@ namespace Miberio
             var pbo = pr_manager.GetBatchFromGuid(settings.Description);
             if (pbo == null) return;
 
-            // A missing status is shown as the none state.
-            var st = status == null ? BuddyBand2PublicState.none : status.State;
+            // A missing status is shown as the NOT_CONNECTED state.
+            var st = status == null ? BuddyBand2PublicState.NOT_CONNECTED : status.State;
             var has_connection = BuddyBand2Comms.connectedForState(st);
 
             // With no status the battery level is -1, which falls outside 0..5, so GetBatteryIcon

@@ -46,7 +46,7 @@ namespace Miberio
             List<PrescriptionObject> prescriptions = pr_manager.Prescriptions;
             model = app_.getDataModel ();
 
-            BuddyBand2SettingsView.DEVICE_TYPE dt = GetConfig(slot).DeviceType;
+            FirmwareDeviceType dt = GetConfig(slot).DeviceType;
 
             SetupStepsEnabled ();
 
@@ -121,7 +121,7 @@ namespace Miberio
             // BeginInvokeOnMainThread call.
             Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith((t) => { 
                 BuddyBand2Status status = GetStatus (slot_);
-                Tuple<FirmwareVersion, bool> version_available = CommonApp.CurrentCommonApp.getFirmwareChecker ().GetCurrentReleaseVersion (FirmwareDeviceType.PuffClicker);
+                Tuple<FirmwareVersion, bool> version_available = CommonApp.CurrentCommonApp.getFirmwareChecker ().GetCurrentReleaseVersion (FirmwareDeviceType.PUFFCLICKER);
 
                 bool show_updowngrade = false;
                 bool allow_updowngrade = false;
@@ -147,11 +147,11 @@ namespace Miberio
                         }
                     
                         // The box can still show with the warning text when the battery is below
-                        // BB2_MIN_UPGRADE_BATTERY or the clicker is not ACTIVE; only then is the
+                        // BB2_MIN_UPGRADE_BATTERY or the clicker is not TRACKING; only then is the
                         // action button hidden.
                         if(show_updowngrade && 
                             status.Battery >= BuddyBand2SettingsView.BB2_MIN_UPGRADE_BATTERY && 
-                            status.State == BuddyBand2PublicState.ACTIVE)
+                            status.State == BuddyBand2PublicState.TRACKING)
                         {
                             allow_updowngrade = true;
                             this.version_available_ = version_available;
@@ -258,7 +258,7 @@ namespace Miberio
             if(pb != null) {
                 return pb.GetStatus ();
             }
-            return new BuddyBand2Status (BuddyBand2PublicState.UNPAIRED, -1, -1, BuddyBand2RawCollectionState.READY_TO_COLLECT, DateTime.MinValue);
+            return new BuddyBand2Status (BuddyBand2PublicState.NOT_CONNECTED, -1, -1, BuddyBand2RawCollectionState.NOT_COLLECTING, DateTime.MinValue);
         }
             
 		private async void ForgetPUFFClicker(object sender, EventArgs args)

@@ -58,9 +58,9 @@ namespace Miberio
 			var batch = main.pr_manager.GetBatchFromGuid(cfg.Description);
 			if (batch == null) return;
 			var status = main.GetStatus(slot);
-			// A missing status is shown as BB2_HALTED and battery -1, so the card still renders
+			// A missing status is shown as NOT_CONNECTED and battery -1, so the card still renders
 			// when the device has never reported.
-			var state = status != null ? status.State : BuddyBand2PublicState.BB2_HALTED;
+			var state = status != null ? status.State : BuddyBand2PublicState.NOT_CONNECTED;
 			bool connected = BuddyBand2Comms.connectedForState(state);
 			var battery = status != null ? status.Battery : -1;
 

@@ -17,7 +17,7 @@ namespace Miberio
         /// <summary>
         /// initial_tab indexes the tab list: 0 Summary, 1 Charts, 2 Measure.
         /// </summary>
-        public PulseOxPage (int initial_tab, DateTime? target_date = null) 
+        public PulseOxPage (int initial_tab = 0, DateTime? target_date = null) 
         {
             var tabs = new List<TabDefinition> {
                 new TabDefinition 

@@ -16,7 +16,7 @@ namespace Miberio
 		/// <param name="initial_tab">Initial tab</param>
 		/// <param name="target_date">Target date</param>
 
-		public TemperaturePage (int initial_tab, DateTime? target_date = null)
+		public TemperaturePage (int initial_tab = 0, DateTime? target_date = null)
 		{
 			List<TabDefinition> tabs = new List<TabDefinition>
 			{

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using Miberio.ActivDeviceManager;
 using Miberio.Controls;
 using Miberio.Helpers;
 using Autofac;

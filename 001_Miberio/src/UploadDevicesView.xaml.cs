@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 
-using Miberio.Util;
 using Miberio.Core.Interfaces;
 using Miberio.ViewModels;
 using System.ComponentModel;

@@ -1,6 +1,7 @@
 using NGraphics;
 using Xamarin.Forms;
 using Miberio;
+using Colors = Miberio.Colors;
 namespace Asthma
 {
     /// <summary>

@@ -8,7 +8,6 @@ using Miberio;
 
 namespace Asthma
 {
-  [XamlFilePath ("Modules/CarePlan/CarePlanEveryDay.xaml")]
   public partial class CarePlanEveryDay : StackLayout
   {
     PrescriptionManager pr_manager;

@@ -22,7 +22,7 @@ namespace Asthma
 				Factory = () => Miberio.WebFactory.MakeWebPage (
 					page: "asthma_registration/#/reg_1",
 					title: Catalog.GetString ("Caree Registration"),
-					url: "asthma/registration/"
+					route: "asthma/registration/"
 				)
 			});
 			tabs.Add (new TabDefinition{
@@ -30,7 +30,7 @@ namespace Asthma
 				Factory = () => Miberio.WebFactory.MakeWebPage (
 					page: "asthma_registration/#/reg_0d",
 					title: Catalog.GetString ("Remove Caree"),
-					url: "manage_family/"
+					route: "manage_family/"
 				)
 			});
 			SetTabs (tabs);

@@ -20,7 +20,7 @@ namespace Asthma
 				Factory = () => Miberio.WebFactory.MakeWebPage (
 					page: "messages_themed",
 					title: Catalog.GetString ("My Messages"),
-					url: "asthma/messages/"
+					route: "asthma/messages/"
 				)
 			});
 			tabs.Add (new TabDefinition{
@@ -28,7 +28,7 @@ namespace Asthma
 				Factory = () => Miberio.WebFactory.MakeWebPage (
 					page: "groups_themed",
 					title: Catalog.GetString ("My Groups"),
-					url: "asthma/groups/"
+					route: "asthma/groups/"
 				)
 			});
 			// Both definitions must be in the list before this call.

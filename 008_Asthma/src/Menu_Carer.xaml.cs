@@ -6,6 +6,7 @@ using Miberio;
 using Vernacular;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Menu = Miberio.Menu;
 
 namespace Asthma
 {

@@ -20,7 +20,7 @@ namespace Asthma
 
 			menu.AddMenuEntry (Vernacular.Catalog.GetString("Login"), "menu_settings", "login");
 			menu.AddMenuEntry (Vernacular.Catalog.GetString("Help"), "icon_help", "help", deferTapNotification: true);
-			menu.AddMenuEntry (Vernacular.Catalog.GetString("Bug Report"), "menu_messages", icon_filename: null, 
+			menu.AddMenuEntry (Vernacular.Catalog.GetString("Bug Report"), "menu_messages", route: null, 
 				callback: () => {
 				Miberio.CommonApp.CurrentCommonApp.sendBugReport(); }
 			);

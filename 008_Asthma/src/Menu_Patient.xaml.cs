@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using Miberio;
 using SelviTro;
 using System.Threading.Tasks;
+using Menu = Miberio.Menu;
 
 namespace Asthma
 {

@@ -10,6 +10,8 @@ using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;
+using TextAlignment = Xamarin.Forms.TextAlignment;
+using Colors = Miberio.Colors;
 
 namespace Asthma
 {

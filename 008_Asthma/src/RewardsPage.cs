@@ -27,12 +27,12 @@ namespace Asthma
                 new TabDefinition
                 {
                     Label = Catalog.GetString("Summary"),
-                    Factory = () => WebFactory.MakeWebPage("asthma_rewards", Catalog.GetString("Rewards"), relative_uri: "asthma/child_rewards/", extra_data: carerMode),
+                    Factory = () => WebFactory.MakeWebPage("asthma_rewards", Catalog.GetString("Rewards"), route: "asthma/child_rewards/", tags: new Dictionary<string, string>(carerMode)),
                 },
                 new TabDefinition
                 {
                     Label = Catalog.GetString("Setup"),
-                    Factory = () => WebFactory.MakeWebPage("asthma_rewards/#/setup_0/", title: Catalog.GetString("Rewards"), relative_uri: "asthma/parent_rewards/"),
+                    Factory = () => WebFactory.MakeWebPage("asthma_rewards/#/setup_0/", title: Catalog.GetString("Rewards"), route: "asthma/parent_rewards/"),
                 },
             };
 
@@ -43,7 +43,7 @@ namespace Asthma
         void KickSettings()
         {
             // Forces both upload and download of synced settings without a full past-month resync.
-            CommonApp.CurrentCommonApp.getSynchroniser().kick(logPerformance: false, force: false, forceUpload: true, force_download: true, allPastMonth: false);
+            CommonApp.CurrentCommonApp.getSynchroniser().kick(upload_parms: true, download_enabled: true);
         }
     }
 }

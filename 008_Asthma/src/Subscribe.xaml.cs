@@ -10,7 +10,6 @@ using static Miberio.Subscription;
 
 namespace Asthma
 {
-	[XamlFilePath("Pages/Subscribe.xaml")]
 	public partial class Subscribe : AbsoluteLayout, ISubscriptionItemUpdateSubscriber
 	{
 		Dictionary<string,SubscriptionItem> subscriptionItems;

@@ -7,6 +7,8 @@ using Xamarin.Forms;
 using Miberio;
 using SelviTro;
 using NGraphics;
+using TextAlignment = Xamarin.Forms.TextAlignment;
+using Colors = Miberio.Colors;
 
 namespace Asthma
 {

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Miberio.Helpers;
 using Miberio.Interfaces;
-using Miberio.Behaviours;
 
 namespace Miberio.Controls
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Xamarin.Forms;
-using Miberio.Core.Controls;
 using Miberio.Helpers;
 
 namespace Miberio.Controls

@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 
-using Miberio.Annotations;
 
 namespace Miberio.Controls
 {

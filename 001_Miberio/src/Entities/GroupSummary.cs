@@ -1,4 +1,3 @@
-using Miberio.Core.Interfaces.Api;
 namespace Miberio.Entities
 {
     /// <summary>

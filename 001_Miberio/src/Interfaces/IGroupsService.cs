@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Miberio.Entities;
-using Miberio.Core.API;
 using System.Threading.Tasks;
 using Miberio.Model.Entities;
 namespace Miberio.Interfaces

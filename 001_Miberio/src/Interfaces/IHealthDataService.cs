@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Miberio.Model;
-using Miberio.Core.API;
-using Miberio.Core.Utils;
 using System.Threading.Tasks;
 using Miberio.Model.Entities;
 using Miberio.Model.Enums;

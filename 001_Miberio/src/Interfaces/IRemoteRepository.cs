@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Miberio.Core.API;
 using Miberio.Model;
 using Miberio.Entities;
-using Miberio.Core.Utils;
 using System.Threading.Tasks;
 using Miberio.Model.Entities;
 

@@ -79,17 +79,17 @@ namespace Miberio.Pages
             // open. Deleted entries are included so that replaced appointments can be drawn under
             // Cancelled.
             CommonApp.CurrentCommonApp.getDataModel().JsonDataForTrackerWithDeleted(
-                dc_: "Appt",
-                from_: DateTime.Now.AddMinutes(-60),
-                to_: DateTime.MaxValue,
-                aah_: (start_date, value, guid, replacedbyguid) =>
+                "Appt",
+                DateTime.Now.AddMinutes(-60),
+                DateTime.MaxValue,
+                (start_date, value, guid, replacedbyguid) =>
                 {
                     // The appointment opened from a push message is already drawn in
                     // _notification, so it is left out here to avoid showing it twice.
                     if (appt_ != null && appt_.guid == guid) return; //don't display anything if this is a notification.
                     appt_list.Add(new JsonItem { Guid = guid, StartDate = start_date, Value = value, ReplacedByGuid = replacedbyguid });
                 }, 
-                min_year_: -1);
+                -1);
             var now = DateTime.Now;
             var processed_cancels = new List<string>();
             var current_appts = new List<JsonItem>();
@@ -129,14 +129,14 @@ namespace Miberio.Pages
                 // Parse payload containing cancellation reason and parse
                 var cancel_data = new CancelledAppointmentData();
                 CommonApp.CurrentCommonApp.getDataModel().JsonDataForTrackerByGuid(
-                    dc_: "Appt-Cancel",
-                    guid_: Guid.Parse(item.ReplacedByGuid),
-                    aah_: (startDate, value, guid) =>
+                    "Appt-Cancel",
+                    Guid.Parse(item.ReplacedByGuid),
+                    (startDate, value, guid) =>
                     {
                         cancel_data.reason = value;
                         cancel_data.guid = appt.guid;
                     },
-                    min_year_: -1
+                    -1
                 );
 
                 // The cancellation payload is stored as JSON, so a plain string reason comes back
@@ -447,9 +447,9 @@ namespace Miberio.Pages
                                 // The new record replaces the tracker entry through
                                 // appt.event_guid, which turns the live appointment into a
                                 // replaced one on the next redraw.
-                                CommonApp.CurrentCommonApp.getDataModel().SetData(dc_: "app", guid_: Guid.NewGuid(), start_date_:now, end_date_:now, replaces_guid_:appt.event_guid, data_:new Dictionary<string, object>{
+                                CommonApp.CurrentCommonApp.getDataModel().SetData("app", Guid.NewGuid(), now, now, appt.event_guid, new Dictionary<string, object>{
                                     ["Appt-Cancel"] = cancel_reason
-                                },is_final: true);
+                                },true);
                                 cancelled_lbl.IsVisible = true;
                                 // The card is updated in place right away. The resync queued by
                                 // Cancel then moves it to the cancelled list.

@@ -10,10 +10,8 @@ using Xamarin.Forms;
 
 using Miberio.Core;
 using Miberio.Core.Interfaces;
-using Miberio.Core.Scaffolds;
 using Miberio.Interfaces;
 using Miberio.Model.Entities;
-using Miberio.ViewModel;
 
 namespace Miberio.Services {
   /// <summary>

@@ -7,8 +7,6 @@ using Miberio.Entities;
 using Xamarin.Forms;
 
 using Miberio.Interfaces;
-using Miberio.Exceptions;
-using Miberio.Utils;
 
 namespace Miberio.Services
 {

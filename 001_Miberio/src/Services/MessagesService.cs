@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Miberio.Core.Exceptions;
-using Miberio.Core.Extensions;
 using Miberio.Core.Interfaces;
 using Miberio.Interfaces;
 using Miberio.Model.Entities;
-using Miberio.ServiceReferenceActiv8r;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Miberio.Interfaces;
 using Miberio.Entities;
-using Miberio.Repository;
 
 namespace Miberio.Services
 {

@@ -1,7 +1,6 @@
 using System;
 using Miberio.Core.Interfaces;
 using Miberio.Model.Entities;
-using Miberio.Core.Helpers;
 using Xamarin.Forms;
 using Newtonsoft.Json;
 using Miberio.Helpers;

@@ -2,10 +2,8 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Miberio.Core.Interfaces;
-using Miberio.Core.Services.Media;
 using Miberio.Core.ViewModels;
 using Miberio.Entities;
-using Miberio.Enums;
 using Xamarin.Forms;
 using Miberio.Model.Enums;
 

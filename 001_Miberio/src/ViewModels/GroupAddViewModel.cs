@@ -4,7 +4,6 @@ using Miberio.Core.Interfaces;
 using Miberio.Core.ViewModels;
 using Miberio.Entities;
 using Miberio.Interfaces;
-using Miberio.Repository;
 using Xamarin.Forms;
 
 namespace Miberio.ViewModels

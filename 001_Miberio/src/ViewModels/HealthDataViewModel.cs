@@ -1,10 +1,7 @@
 using Miberio.Core.ViewModels;
-using Miberio.Cruncher;
-using Miberio.Exceptions;
 using Miberio.Interfaces;
 using Miberio.Model.Entities;
 using Miberio.Model.Enums;
-using Miberio.Services.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Linq;

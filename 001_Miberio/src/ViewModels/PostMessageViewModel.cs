@@ -5,8 +5,6 @@ using System.Windows.Input;
 using Miberio.Model.Entities;
 using Miberio.Interfaces;
 using System.Threading.Tasks;
-using Miberio.Core.Services.Media;
-using Miberio.Core.Extensions;
 using Miberio.Core.Interfaces;
 
 namespace Miberio.ViewModels

@@ -5,14 +5,10 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Miberio.Core.Interfaces;
 using Miberio.Entities;
-using Miberio.Webservices.Response;
 using Xamarin.Forms;
-using Miberio.Core.Helpers;
 using Miberio.ViewModels;
 using Xamarin.Forms.Internals;
 using TinyIoC;
-using Miberio.Core.Interface.Analytics;
-using Miberio.Core.Types;
 using Miberio.Helpers;
 using Miberio.Interfaces;
 

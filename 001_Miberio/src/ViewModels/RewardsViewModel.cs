@@ -1,5 +1,4 @@
 using System;
-using Miberio.Core.Helpers;
 using Miberio.Core.Interfaces;
 using Miberio.Core.ViewModels;
 using Miberio.Helpers;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Miberio.Interfaces;
-using Miberio.Api;
-using Miberio.Core.Interfaces.Configuration;
 using Miberio.Helpers;
 using Miberio.Core.ViewModels;
 using Xamarin.Forms;
@@ -11,9 +9,7 @@ using Miberio.Entities;
 
 namespace Miberio.ViewModels
 {
-    using Miberio.Core.Enums;
     using Miberio.Core.Interfaces;
-    using Miberio.Core.Messages;
     using Miberio.Services;
 
     public class ShopDetailViewModel : ViewModelBase

@@ -7,7 +7,6 @@ using Miberio.Core.ViewModels;
 using Miberio.Core.Interfaces;
 using System;
 using Miberio.Entities;
-using Miberio.Enums;
 
 namespace Miberio.ViewModels
 {

@@ -5,7 +5,6 @@ using Miberio.Core.Interfaces;
 using Miberio.Model.Entities;
 using Miberio.Core.ViewModels;
 using Autofac;
-using Miberio.Core.ViewModels.Test;
 
 namespace Miberio.ViewModels
 {

@@ -4,7 +4,7 @@ using Miberio.Core.Interfaces;
 using Miberio.Core.ViewModels;
 using Xamarin.Forms;
 using System;
-using Miberio.Services.NetworkSevice;
+using static Miberio.Services.NetworkSevice;
 
 namespace Miberio.ViewModels
 {

@@ -2,7 +2,6 @@ using System;
 using Miberio.Core;
 using Miberio.Interfaces;
 using Miberio.Core.Interfaces;
-using Miberio.Core.Models.BTManager;
 
 namespace Miberio.Core.ViewModels
 {

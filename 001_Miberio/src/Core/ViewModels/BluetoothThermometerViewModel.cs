@@ -4,7 +4,6 @@ using static SelviTro.BluetoothExtensions;
 using Miberio.Interfaces;
 using Miberio.Model.Entities;
 using System.Linq;
-using Miberio.Model.Data;
 
 namespace Miberio.Core.ViewModels {
 	/*

@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Miberio.Interfaces;
-using Miberio.Core.DataAccess;
 using Autofac;
 using Miberio.Model.Entities;
-using Miberio.Core.Singletons;
-using Miberio.Messages;
-using Miberio.Model.Forms;
 using System.Net.Http;
 using Xamarin.Forms;
 

@@ -12,6 +12,7 @@ namespace Miberio.Core.ViewModels
         const int TicksPerSecond = 4;
 
         string _topText, _bottomText, _image, _button1Label, _button1Style, _button2Label, _button2Style;
+        bool _isBusy;
         int _ticksLeft;
 
         public DeviceState(ForegroundDeviceViewModel model, string name) : base(name)
@@ -43,6 +44,7 @@ namespace Miberio.Core.ViewModels
         public string Button1Style { get { return _button1Style; } set { _button1Style = value; OnPropertyChanged(); } }
         public string Button2Label { get { return _button2Label; } set { _button2Label = value; OnPropertyChanged(); } }
         public string Button2Style { get { return _button2Style; } set { _button2Style = value; OnPropertyChanged(); } }
+        public bool IsBusy { get { return _isBusy; } set { _isBusy = value; OnPropertyChanged(); } }
 
         public virtual void OnButton1()
         {

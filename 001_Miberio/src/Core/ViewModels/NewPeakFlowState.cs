@@ -1,4 +1,3 @@
-using Miberio.Core.Enums;
 
 namespace Miberio.Core.ViewModels
 {

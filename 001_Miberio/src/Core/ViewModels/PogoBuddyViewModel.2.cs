@@ -2,7 +2,6 @@ using Miberio.Interfaces;
 using Miberio.Core.Interfaces;
 using Xamarin.Forms;
 using Miberio.Model.Entities;
-using Miberio.BackendServices;
 
 namespace Miberio.Core.ViewModels
 {

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Miberio.Core.Interfaces;
 using Miberio.Interfaces;
-using Miberio.Interfaces.Helpers;
 
 using Miberio.Core;
 

@@ -1,4 +1,3 @@
-using Miberio.Model.Common;
 
 namespace Miberio.Core.ViewModels
 {

@@ -31,7 +31,7 @@ namespace Miberio.Core.ViewModels
 			}
 			else
 			{
-				this.Model.Bluetooth.connectDevice(this._known_device, BluetoothSmartScalesViewModel.svc1);
+				this.Model.Bluetooth.connectDevice(this._known_device, BluetoothSmartScalesViewModel.svc1, null);
 			}
 
 			this.Model.IsBusy = true;
@@ -54,7 +54,7 @@ namespace Miberio.Core.ViewModels
 			Logger.Log("Found Scales: {0}", uuid);
 			this._known_device = uuid;
 
-			this.Model.Bluetooth.connectDevice(uuid, BluetoothSmartScalesViewModel.svc1);
+			this.Model.Bluetooth.connectDevice(uuid, BluetoothSmartScalesViewModel.svc1, null);
 		}
 
 		public override void OnBluetoothDeviceConnected()

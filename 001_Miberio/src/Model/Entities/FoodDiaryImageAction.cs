@@ -1,4 +1,3 @@
-using Miberio.Core.Models.Entities;
 using Miberio.Model.Enums;
 using System;
 

@@ -1,5 +1,4 @@
 using Miberio.Core;
-using Miberio.Services.Web;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,22 +9,16 @@ using System.Net.Http;
 using Newtonsoft.Json;
 using Miberio.Core.Interfaces;
 using Miberio.Core.Services;
-using Miberio.Controllers;
 using Autofac;
 using Miberio.Core.ViewModels;
 using Miberio.Model.Enums;
-using Miberio.View;
 using Miberio.ViewModels;
-using Miberio.Factories;
 using Miberio.Helpers;
 using Miberio.Interfaces;
 using Miberio.Services;
-using Miberio.Services.Mocks;
-using Miberio.Services.Web.JSON;
 using Telerik.XamarinForms.Chart;
 using Miberio.Controls;
 using Miberio.Model.Entities;
-using Miberio.Services.Web.Entities;
 
 namespace Miberio.Model.Entities
 {

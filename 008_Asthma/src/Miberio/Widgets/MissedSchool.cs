@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SelviTro;
 using Vernacular;
+using Rect = NGraphics.Rect;
 
 namespace Miberio.Widgets
 {

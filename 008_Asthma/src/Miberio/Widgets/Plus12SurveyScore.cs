@@ -5,6 +5,7 @@ using SelviTro;
 using Xamarin.Forms;
 using NGraphics;
 using Miberio;
+using Rect = NGraphics.Rect;
 
 
 namespace Miberio.Widgets

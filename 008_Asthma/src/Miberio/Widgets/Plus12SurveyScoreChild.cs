@@ -6,6 +6,8 @@ using SelviTro;
 using Xamarin.Forms;
 using Newtonsoft.Json;
 using Vernacular;
+using TextAlignment = Xamarin.Forms.TextAlignment;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {

@@ -6,6 +6,7 @@ using Miberio;
 using SelviTro;
 using Asthma;
 using Vernacular;
+using Rect = NGraphics.Rect;
 
 namespace Miberio.Widgets
 {

@@ -7,6 +7,8 @@ using SelviTro;
 using Newtonsoft.Json;
 using NGraphics;
 using Asthma;
+using TextAlignment = Xamarin.Forms.TextAlignment;
+using Size = Xamarin.Forms.Size;
 
 namespace Miberio.Widgets
 {
