@@ -20,6 +20,18 @@ namespace Miberio
             }
         }
 
+        /// <summary>
+        /// Colour of the input box's outline, drawn by the platform renderer.
+        /// </summary>
+        public static readonly BindableProperty BorderColorProperty =
+            BindableProperty.Create("BorderColor", typeof(Color), typeof(Activ8DatePicker), Color.Transparent);
+
+        public Color BorderColor
+        {
+            get { return (Color)GetValue(BorderColorProperty); }
+            set { SetValue(BorderColorProperty, value); }
+        }
+
         public Activ8DatePicker() : base() {
             // The background uses the date picker colour, not the input box one.
             BackgroundColor = Theme.GetTheme().DatePickerBGColor;

@@ -4,6 +4,18 @@ namespace Miberio
 {
     public class Activ8Entry : Entry
     {
+        /// <summary>
+        /// Colour of the input box's outline, drawn by the platform renderer.
+        /// </summary>
+        public static readonly BindableProperty BorderColorProperty =
+            BindableProperty.Create("BorderColor", typeof(Color), typeof(Activ8Entry), Color.Transparent);
+
+        public Color BorderColor
+        {
+            get { return (Color)GetValue(BorderColorProperty); }
+            set { SetValue(BorderColorProperty, value); }
+        }
+
         public Activ8Entry()
         {
             BackgroundColor = Theme.GetTheme().InputBoxBGColor;

@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using ZXing.Mobile;
 using System.Collections.Generic;
 using System;
 using ZXing.Net.Mobile.Forms;

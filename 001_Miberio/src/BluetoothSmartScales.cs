@@ -47,7 +47,7 @@ namespace Miberio
             CommonApp.CurrentCommonApp.getLogger(),
             CommonApp.CurrentCommonApp.getBluetoothManager(),
             "Smart Scales",
-            d)
+            d, true)
         {
             DataModel = CommonApp.CurrentCommonApp.getDataModel();
             State_Placement = new ScalesState_Placement(this);
@@ -90,9 +90,9 @@ namespace Miberio
 			// Unit code: 1 kilograms, 2 pounds, 4 stones and pounds; any other unit falls back to
 			// kilograms.
 			Byte he = 0x01;
-			if (u == ExtendedUnits.POUNDS)
+			if (u == ExtendedUnits.IMPERIAL)
 				he = 0x02;
-			if (u == ExtendedUnits.STONES_AND_POUNDS)
+			if (u == ExtendedUnits.ANTIQUE)
 				he = 0x04;
 
 			data [0] = 0xFE;

@@ -102,7 +102,7 @@ namespace Miberio
 				public void Ping() {
 					var setting = new byte[] { 0xf5, 0x11, 0x02, 0x00, 0x00, 0x00, 0xff };
 					var units = MetaData.BODY_TEMPERATURE.PreferredUnits();
-					bool is_celsius = (units == ExtendedUnits.CELSIUS);
+					bool is_celsius = (units == ExtendedUnits.METRIC);
 					setting [0] = 0xf5;
 					setting [1] = 0x11;
 					setting [2] = 2;

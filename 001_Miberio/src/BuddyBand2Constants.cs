@@ -84,6 +84,27 @@ namespace Miberio
         public static int RECONNECT1_TICKS = 6;                                                         // Start of reconnect sequence
         public static int RECONNECT2_TICKS = 6;                                                         // Time to wait to connect
         public static int RETRY_TICKS = 3;
+        public static int CONNECT_TICKS = 6;                                                            // Time to wait to connect, as RECONNECT2_TICKS
+        public static int CONNECT_RETRY_TICKS = 3;                                                      // Wait after a failed connect, as RETRY_TICKS
+
+        /// <summary>
+        /// Shake detection sent to the band (SETUP_SHAKER). The firmware's own tuning is not in the
+        /// tree; these are the plainest values the message takes: no filtering, one shake in a
+        /// one-unit window, the whole 16-bit integral range, one sample, no hysteresis.
+        /// </summary>
+        public static int SHAKER_FILTER_SHIFT = 0;
+        public static int SHAKER_MIN_SHAKES = 1;
+        public static int SHAKER_TIME_WINDOW = 1;
+        public static int SHAKER_MIN_INTEGRAL = 0;
+        public static int SHAKER_MAX_INTEGRAL = 0xFFFF;
+        public static int SHAKER_COUNT_SAMPLES = 1;
+        public static int SHAKER_HYSTERESIS = 0;
+
+        /// <summary>
+        /// Notification that only buzzes the device to pick it out. No code of its own is in the
+        /// tree; it is the generic "other" category, 0.
+        /// </summary>
+        public const byte NOTIFICATION_BuzzDevice = 0;
 
         //Firmware Constants
         public static int BUILTIN_FIRMWARE_VERSION = 29;

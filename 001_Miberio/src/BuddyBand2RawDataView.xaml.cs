@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using SelviTro;
 
 namespace Miberio

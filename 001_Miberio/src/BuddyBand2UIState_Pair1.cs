@@ -27,7 +27,7 @@ namespace Miberio
 			payload[4] = (byte)((user_id >> 16) & 0xFF);
 			payload[5] = (byte)((user_id >> 24) & 0xFF);
 
-			StateMachine.Bluetooth.writeCharacteristic(SelviTro.BuddyBand2Constants.write_char, payload);
+			StateMachine.Bluetooth.writeCharacteristic(BuddyBand2Constants.write_char, payload);
             Log("Initiated bond for user {0}", user_id);
 		}
 
@@ -74,7 +74,7 @@ namespace Miberio
         {
             byte[] payload = new byte[1];
             payload[0] = 0x40;
-            StateMachine.Bluetooth.writeCharacteristic(SelviTro.BuddyBand2Constants.write_char, payload);
+            StateMachine.Bluetooth.writeCharacteristic(BuddyBand2Constants.write_char, payload);
             Log("Requested Version");
         }
 
@@ -102,7 +102,7 @@ namespace Miberio
 			payload[3] = (byte)((pin_code >> 16) & 0xFF);
 			payload[4] = (byte)((pin_code >> 24) & 0xFF);
 
-			StateMachine.Bluetooth.writeCharacteristic(SelviTro.BuddyBand2Constants.write_char, payload);
+			StateMachine.Bluetooth.writeCharacteristic(BuddyBand2Constants.write_char, payload);
 		}
 
 		public override void OnBluetoothDeviceConnected()

@@ -129,7 +129,7 @@ namespace Miberio
 
                 StepCount = val.ToString();
 
-                SetStepsFill(val, Authentication.CurrentUserSettings.step_target);
+                SetStepsFill(val, (float)Authentication.CurrentUserSettings.step_target);
             }
         }
 

@@ -208,6 +208,8 @@ namespace Miberio
         }
 
         public virtual void Initialise() {
+            // The app's resources hold the theme's colours, which views built in code read from it.
+            Resources = Theme.GetResourceDictionary();
             bool logged_in = platform_.getDataModel().IsLoggedIn();
             Tuple<Page, string> menu = MakeMenu(logged_in);
             string starting_route = menu.Item2;
@@ -308,12 +310,12 @@ namespace Miberio
         }
 
         /// <summary>
-        /// Each contact helper first calls the platform with true to check that a handler exists,
-        /// without launching it. It then asks the user, and only after OK calls again with false on
-        /// the main thread to actually launch.
+        /// Each contact helper first calls the platform with true (the bug report with a null info)
+        /// to check that a handler exists, without launching it. It then asks the user, and only
+        /// after OK calls again with false (an info) on the main thread to actually launch.
         /// </summary>
         private async Task sendBugReportRaw() {
-            if (!platform_.sendBugReport(getAppName(), true)) {
+            if (!platform_.sendBugReport(getAppName(), null)) {
                 await DisplayAlert1(Vernacular.Catalog.GetString("Can't send bug report"),
                     Vernacular.Catalog.GetString("To send a bug report, we need to be able to access a mail application"),
                     Vernacular.Catalog.GetString("Cancel"));
@@ -324,7 +326,7 @@ namespace Miberio
                 Vernacular.Catalog.GetString("\nWe will start your Email application with a template bug report, including system information and log files.\n\nPlease fill in as much information as you can about what you were doing and what went wrong."),
 				Vernacular.Catalog.GetString("OK"),
                 Vernacular.Catalog.GetString("Cancel"))) {
-                Device.BeginInvokeOnMainThread(()=>{platform_.sendBugReport(getAppName(), false);});
+                Device.BeginInvokeOnMainThread(()=>{platform_.sendBugReport(getAppName(), new BugReportInfo());});
             }
         }
 

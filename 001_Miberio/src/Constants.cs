@@ -95,6 +95,13 @@ namespace Miberio
 
         public static readonly double MENU_SPACING = 1;
 
+        /// <summary>
+        /// Corner radius and outline width of the input boxes (entries, date pickers), as the
+        /// platform renderers draw them; the radius matches the frames' CornerRadius of 6.
+        /// </summary>
+        public static readonly float inputCornerRadius = 6f;
+        public static readonly int inputBorderThickness = 2;
+
 		/// <summary>
 		/// These are multipliers, not pixel sizes. A single-height widget uses 0.86 units and a
 		/// double-height one uses 1.8, which is slightly more than twice a single, to make up for

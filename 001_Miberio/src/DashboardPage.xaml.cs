@@ -325,7 +325,7 @@ namespace Miberio
 				// ParamsUpdated on the selection key.
 				Task.Run(()=>
 				                       {
-					CommonApp.CurrentCommonApp.getDataModel().SetNumericParameter(config_.SaveKey, to_set);
+					CommonApp.CurrentCommonApp.getDataModel().SetNumericParameter(config_.SaveKey, to_set, false);
 				});
 			}
 		}

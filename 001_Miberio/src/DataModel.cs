@@ -454,6 +454,29 @@ namespace Miberio
 		}
 
 		/// <summary>
+		/// Asks the server whether the primary user's token is still taken, by reading the user's
+		/// parameters: a refused token is AUTH_ERROR, any other failure NET_ERROR.
+		/// </summary>
+		public async Task<CheckAuthResult> CheckAuth()
+		{
+			var login = PrimaryUser;
+			if (login == null) return CheckAuthResult.AUTH_ERROR;
+			try
+			{
+				await rest_.GetParameters(PrimaryToken, login.UserId).ConfigureAwait(false);
+				return CheckAuthResult.OK;
+			}
+			catch (NetworkAuthException)
+			{
+				return CheckAuthResult.AUTH_ERROR;
+			}
+			catch (Exception)
+			{
+				return CheckAuthResult.NET_ERROR;
+			}
+		}
+
+		/// <summary>
 		/// An override or a WiFi connection always allows upload; otherwise upload is blocked only
 		/// when the local "wifi-only-upload" setting is true, and it defaults to false.
 		/// </summary>

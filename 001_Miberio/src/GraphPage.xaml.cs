@@ -177,7 +177,7 @@ namespace Miberio
         void OnAppearing ()
         {
             // hide/show the all button
-            if (CommonApp.CurrentCommonApp.getDataModel().GetBoolLocalParameter("load-uptodate"))
+            if (CommonApp.CurrentCommonApp.getDataModel().GetBoolLocalParameter("load-uptodate", false))
             {
                 _avg_load.IsVisible = false;
                 _range_load.IsVisible = false;
@@ -194,7 +194,7 @@ namespace Miberio
                 _range_all.IsVisible = false;
             
                 // warn 
-                if (!CommonApp.CurrentCommonApp.getDataModel().GetBoolLocalParameter("load-warned"))
+                if (!CommonApp.CurrentCommonApp.getDataModel().GetBoolLocalParameter("load-warned", false))
                 {
                     Task.Run(() => Device.BeginInvokeOnMainThread(() => CommonApp.CurrentCommonApp.DisplayAlert1(
                         Vernacular.Catalog.GetString("Historical Data"),

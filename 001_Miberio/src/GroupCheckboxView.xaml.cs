@@ -7,7 +7,7 @@ using Miberio.Controls;
 
 namespace Miberio
 {
-	public partial class GroupCheckboxView : Activ8ClickableStackLayout
+	public partial class GroupCheckboxView : Controls.Activ8ClickableStackLayout
 	{
 		/// <summary>
 		/// Receives the row's group and the checkbox state after the toggle.

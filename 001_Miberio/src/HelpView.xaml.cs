@@ -37,16 +37,16 @@ namespace Miberio
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            RootView rv = App.CurrentApp.MasterMainPage as RootView;
-            rv.EnableMenuGesture(false);
+            MasterDetailPage rv = Application.Current.MainPage as MasterDetailPage;
+            rv.IsGestureEnabled = false;
             this.HelpContent.Focus();
             
         }
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            RootView rv = App.CurrentApp.MasterMainPage as RootView;
-            rv.EnableMenuGesture(true);
+            MasterDetailPage rv = Application.Current.MainPage as MasterDetailPage;
+            rv.IsGestureEnabled = true;
         }
         /// <summary>
         /// With no navigation supplied, the button does nothing.

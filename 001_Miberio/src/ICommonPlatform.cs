@@ -20,9 +20,10 @@ namespace Miberio
         Task<IMediaFile> getGalleryImage();
         byte[] ResizeImage(byte[] image, float width, float height);
         /// <summary>
-        /// Returns a bool, where IMiberio.sendBugReport returns nothing.
+        /// Returns a bool, where IMiberio.sendBugReport returns nothing. A null info only checks that
+        /// a mail application exists; with an info the mail is started, carrying its details.
         /// </summary>
-        bool sendBugReport(string app_name, bool test);
+        bool sendBugReport(string app_name, BugReportInfo info);
         bool sendSupportContact(string app_name, bool test);
         bool sendSupportTel(bool test);
         bool call112(bool test);

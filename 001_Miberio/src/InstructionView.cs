@@ -88,6 +88,10 @@ namespace Miberio
 
 	public class InstructionSlide : StackLayout
 	{
+		public InstructionSlide (int success_index, int fail_index, InstructionView i_view, string title, string body, string forward, string back)
+			: this (success_index, fail_index, i_view, title, body, null, forward, back)
+		{
+		}
 
 		public InstructionSlide (int success_index, int fail_index, InstructionView i_view, string instruction1_text, string instruction2_text, string image, string button1_text, string button2_text)
 		{

@@ -123,7 +123,7 @@ namespace Miberio
             //Full UIflow flipped bulding start to finish producing a live UI
             _puffclicker_choice_flow.Children.Clear();
             _puffclicker_choice_flow.Children.Add(
-                new MedicationPuffclickerChoice(number_of_puffclickers));
+                new MedicationPuffclickerChoice(number_of_puffclickers, selected_pc));
 
 
             Grid ui_batch_outter = new Grid();

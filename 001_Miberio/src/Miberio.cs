@@ -508,7 +508,7 @@ namespace Miberio {
 		}
 	}
 
-	class MisaToWrapper : ContentPage {
+	public class MisaToWrapper : ContentPage {
 		public MisaToWrapper() : base() {
 			Content = new NavigationView();
 		}

@@ -244,7 +244,7 @@ namespace Miberio
 		void Update(object sender, EventArgs args) {
 			if (!refreshing_) {
 				// Dates are stored in UTC and shown in local time; Refresh converts back.
-				model_.SetDateParameter (param_name_, Date.ToUniversalTime());
+				model_.SetDateParameter (param_name_, Date.ToUniversalTime(), false);
 			}
 		}
 
@@ -874,7 +874,7 @@ namespace Miberio
 		}
 
 		public double SetValue(GenericEditor context, double value) {
-			model_.SetNumericParameter (name_, value);
+			model_.SetNumericParameter (name_, value, false);
 			return value;
 		}
 

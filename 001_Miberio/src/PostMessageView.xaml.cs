@@ -10,8 +10,8 @@ namespace Miberio
 	{
 
         Activ8ToggleButton _button_gallery, _button_photo;        
-        Activ8ClickableLabel _label_addPicture;
-        Activ8ClickableStackLayout _layout_removePicture;
+        Controls.Activ8ClickableLabel _label_addPicture;
+        Controls.Activ8ClickableStackLayout _layout_removePicture;
 		PostMessageViewModel _binding;
          
 		StackLayout _layout_imageContainer;

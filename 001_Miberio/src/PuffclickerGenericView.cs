@@ -155,7 +155,7 @@ namespace Miberio
 			byte[] hwid = new byte[6] { manufacturer[4], manufacturer[5], manufacturer[6], manufacturer[7], manufacturer[8], manufacturer[9] };
 			// Only variant 2 is returned. Variant 3 passes the header check but still gives null.
 			if (manufacturer[2] == 2)
-				return new DiscoveredBuddyBand2 { DeviceType = FirmwareDeviceType.DEVICE_TYPE_PUFFCLICKER, HardwareID = hwid };
+				return new DiscoveredBuddyBand2 { DeviceType = FirmwareDeviceType.PUFFCLICKER, HardwareID = hwid };
 
 			return null;
 		}

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using NControl.Abstractions;
 using NGraphics;
+using Miberio.Core.ViewModels;
 
 namespace Miberio
 {

@@ -21,6 +21,7 @@ namespace Miberio
         private IBusyHandler busy_;
         private RestClient rest_;
         private Semaphore signal_;
+        private SemaphoreSlim pass_lock_ = new SemaphoreSlim(1, 1);
 
         private volatile SynchroniserState actual_state_;
 
@@ -203,7 +204,7 @@ namespace Miberio
                     // Passes run synchronously on this thread, so two passes never overlap; the
                     // local model reference is dropped again in the finally block so this loop
                     // never keeps the model alive between waits.
-                    Pass(model).Wait();
+                    LockedPass(model).Wait();
                 }
                 finally
                 {
@@ -351,6 +352,53 @@ namespace Miberio
                 ignore_errors_ = false;
                 model.SendSynchronisationCompleteEvent();
                 model.SendDownloadCompleteEvent();
+            }
+        }
+
+        /// <summary>
+        /// Runs one pass now and tells how it ended. Forced, it runs past an earlier error and the
+        /// wifi-only setting, as kick(retry_errors, upload_override) lets the next pass do.
+        /// </summary>
+        public async Task<SynchroniserPassResult> SpecialPass(bool force)
+        {
+            DataModel model;
+            if (!weak_model_.TryGetTarget(out model) || model == null)
+            {
+                return SynchroniserPassResult.DISABLED;
+            }
+            if (force)
+            {
+                lock (this)
+                {
+                    upload_override_enabled_ = true;
+                    ignore_errors_ = true;
+                }
+            }
+            await LockedPass(model);
+            switch (actual_state_)
+            {
+                case SynchroniserState.DISABLED:
+                    return SynchroniserPassResult.DISABLED;
+                case SynchroniserState.NOT_AUTHED:
+                    return SynchroniserPassResult.AUTH_ERROR;
+                case SynchroniserState.NETWORK_ERROR:
+                    return SynchroniserPassResult.NET_ERROR;
+                default:
+                    return SynchroniserPassResult.OK;
+            }
+        }
+
+        // One pass at a time, whether the sequencer or SpecialPass runs it.
+        private async Task LockedPass(DataModel model)
+        {
+            await pass_lock_.WaitAsync();
+            try
+            {
+                await Pass(model);
+            }
+            finally
+            {
+                pass_lock_.Release();
             }
         }
 

@@ -11,6 +11,11 @@ namespace Asthma {
     public partial class CarerSettings : ScrollView , IThemeChangedSubscriber, IDataSubscriber, IParamSubscriber {
 
 	DataModel model = CommonApp.CurrentCommonApp.getDataModel ();
+	bool viewing_caree;
+	Updater updater_;
+	List<Label> _list_of_labels;
+	List<Label> _list_of_headers;
+	List<Activ8DividingBar> _list_of_dividing_bars;
 
 	public CarerSettings() {
 	    // Having at least one carer marks this account as a caree.

@@ -11,36 +11,6 @@ using Xunit;
 
 namespace Miberio.Tests
 {
-	/// <summary>
-	/// The platform 005's MainActivity gives A4App: the test data model, thread and logger, no
-	/// badge and no health-store page; every other member answers its type's default.
-	/// </summary>
-	public class A4Platform : DispatchProxy
-	{
-		public TestPlatform Platform;
-		public DataModel Model;
-
-		protected override object Invoke (MethodInfo method, object[] args)
-		{
-			switch (method.Name) {
-			case "getDataModel": return Model;
-			case "getThreadService": return Platform;
-			case "getLogger": return Platform;
-			case "getAppName": return A4App.AppName;
-			}
-			return method.ReturnType.IsValueType && method.ReturnType != typeof (void) ? Activator.CreateInstance (method.ReturnType) : null;
-		}
-
-		public static IA4Platform Make (DataModel model, TestPlatform platform)
-		{
-			var proxy = Create<IA4Platform, A4Platform> ();
-			var self = (A4Platform)(object)proxy;
-			self.Platform = platform;
-			self.Model = model;
-			return proxy;
-		}
-	}
-
 	public class DaldebexTests
 	{
 		static readonly object lock_ = new object ();
@@ -48,7 +18,7 @@ namespace Miberio.Tests
 		static A4App MakeApp (DataModel model, TestPlatform platform)
 		{
 			Xamarin.Forms.Forms.Init (null, null);
-			return new A4App (A4Platform.Make (model, platform));
+			return new A4App (TestCommonPlatform.Make<IA4Platform> (model, platform, A4App.AppName));
 		}
 
 		[Fact]
@@ -83,8 +53,8 @@ namespace Miberio.Tests
 			var server = Process.Start (new ProcessStartInfo ("dotnet") { ArgumentList = { dll, "--port", port.ToString (), "--user", "bob:secret" }, RedirectStandardOutput = true });
 			try {
 				server.StandardOutput.ReadLine ();
-				Urls.ApiUrl = Urls.ImgUrl = "http://127.0.0.1:" + port;
 				var platform = new TestPlatform ();
+				Urls.ApiUrl = Urls.ImgUrl = "http://127.0.0.1:" + port;
 				var model = platform.NewModel ();
 				model.setTermsConditionCheck (true);
 				A4App app;

@@ -11,6 +11,9 @@ using SelviTro;
 using Xamarin.Forms;
 using Xunit;
 
+// The apps and the server address are process-wide (Application.Current, Urls): the tests run one at a time.
+[assembly: CollectionBehavior (DisableTestParallelization = true)]
+
 namespace Miberio.Tests
 {
 	/// <summary>
@@ -22,7 +25,10 @@ namespace Miberio.Tests
 		public readonly string Dir = Path.Combine (Path.GetTempPath (), "miberio-" + Guid.NewGuid ().ToString ("N"));
 		int busy_;
 
-		public TestPlatform () { Directory.CreateDirectory (Dir); }
+		/// <summary>No test reaches the hosts the code names: until a test starts its own server, the apps talk to a closed local port.</summary>
+		static TestPlatform () { Urls.ApiUrl = Urls.ImgUrl = Urls.WebUrl = "http://127.0.0.1:9"; }
+
+		public TestPlatform () { Directory.CreateDirectory (Dir); Xamarin.Forms.Forms.Init (null, null); }
 
 		public bool incBusy () { Interlocked.Increment (ref busy_); return true; }
 		public void decBusy (bool bv) { Interlocked.Decrement (ref busy_); }
@@ -62,7 +68,9 @@ namespace Miberio.Tests
 		[Fact]
 		public void OnlyLocalEventsWaitForUploadAndAReplacedReadingIsHidden ()
 		{
-			var dm = new TestPlatform ().NewModel ();
+			var platform = new TestPlatform ();
+			var dm = platform.NewModel ();
+			Application.Current = new TestApp (TestCommonPlatform.Make<ICommonPlatform> (dm, platform));   // InsertEvent reads the app's model
 			var when = DateTime.UtcNow.AddHours (-2);
 			var from_server = new RawEvent { guid = Guid.NewGuid ().ToString (), start_date = when, end_date = when, source = "app",
 				data_types = new List<string> { "Weight" }, data = new List<object> { 80.0 } };
@@ -80,11 +88,74 @@ namespace Miberio.Tests
 		}
 	}
 
-	/// <summary>The few platform services the synchroniser asks the app for; everything else answers its default.</summary>
+	/// <summary>A Bluetooth link that connects at once and keeps what is written to the device.</summary>
+	public class TestBluetooth : IBluetoothManager, IBluetoothCore
+	{
+		public IBluetoothDelegate User;
+		public List<byte[]> Written = new List<byte[]> ();
+
+		public IBluetoothCore openBluetooth (string module_name, IBluetoothDelegate user, bool lockout) { User = user; return this; }
+		public bool isBluetoothSupported () { return true; }
+		public void Shutdown () { }
+		public void closeBluetooth () { }
+		public void startScanning () { }
+		public void connectDevice (Guid identifier, ServiceDescriptor svc1, ServiceDescriptor svc2, ServiceDescriptor svc3) { }
+		public void resetToIdle () { }
+		public void startNotifying (Guid characteristic) { }
+		public void readCharacteristic (Guid characteristic) { }
+		public void writeCharacteristic (Guid characteristic, byte[] data) { lock (Written) Written.Add (data); }
+		public Guid getConnectedDevice () { return Guid.Empty; }
+		public bool notAuthorized () { return false; }
+		public bool notPowered () { return false; }
+		public bool locationRequiredAndNotEnabled () { return false; }
+		public Guid getPairedDeviceByName (string name) { return Guid.Empty; }
+		public void reInitialise () { }
+	}
+
+	public class BandTests : IBuddyBand2Delegate
+	{
+		public void BuddyBand2StatusChanged () { }
+
+		[Fact]
+		public void StepsTheBandStreamsAreStoredOnceTheStreamEnds ()
+		{
+			var p = new TestPlatform ();
+			var dm = p.NewModel ();
+			dm.SetPrimaryUser (7, "token", db => { });
+			BuddyBand2Proxy.setSettings (dm, new BuddyBand2Settings { BluetoothID = Guid.NewGuid () });
+			var bt = new TestBluetooth ();
+			var band = new BuddyBand2 (dm, p, p, bt, this, false);
+			band.Init ();
+			Action<byte[]> rx = data => bt.User.dataReceived (Miberio.BuddyBand2Constants.read_char, data);
+
+			bt.User.deviceConnected ();
+			rx (new byte[] { 0x40, 0, 0, 20 });   // version 20, not in pair mode
+			rx (new byte[] { 0x82, 0 });          // time set
+			rx (new byte[] { 0x81, 0 });          // user set
+			rx (new byte[] { 0x83, 0 });          // alarm set: the stream is asked for from the start
+			rx (new byte[] { 0x42, 5, (byte)'w', (byte)'h', (byte)':', (byte)'0', 0 });
+			var t = DateTime.Now.AddHours (-1);   // firmware before 30 keeps local time
+			rx (new byte[] { 0x44, 6, 0, (byte)(t.Year - 2000), (byte)(t.Month - 1), (byte)(t.Day - 1), (byte)t.Hour, (byte)t.Minute });
+			rx (new byte[] { 0x44, 7, 0x40, 120, 0, 30 });   // minutes 0 and 2 walked, minute 1 empty
+			Assert.Equal (0, dm.SummedNumericDataForTracker ("Steps", DateTime.UtcNow.AddHours (-3), DateTime.UtcNow));
+			rx (new byte[] { 0x48 });
+			band.TearDown ();
+
+			Assert.Equal (150, dm.SummedNumericDataForTracker ("Steps", DateTime.UtcNow.AddHours (-3), DateTime.UtcNow));
+			Assert.Equal ("BuddyBand2", dm.GetLatestNumericItemForType ("Steps").Source);
+		}
+	}
+
+	/// <summary>
+	/// The platform an app head gives its app (ICommonPlatform, IA4Platform, IAsthmaPlatform): the test data model,
+	/// thread and logger, a synchroniser on them, the app's name; every other member answers its type's default.
+	/// </summary>
 	public class TestCommonPlatform : DispatchProxy
 	{
 		public TestPlatform Platform;
 		public DataModel Model;
+		public string Name;
+		Synchroniser sync_;
 
 		protected override object Invoke (MethodInfo m, object[] args)
 		{
@@ -92,9 +163,22 @@ namespace Miberio.Tests
 			case "getDataModel": return Model;
 			case "getThreadService": return Platform;
 			case "getLogger": return Platform;
+			case "getAppName": return Name;
 			case "isWifiConnected": return true;
+			case "getGraphicsPlatform": return new NGraphics.AndroidPlatform ();
+			case "getSynchroniser": return sync_ ?? (sync_ = new Synchroniser (Platform, Platform, Platform, Model));
 			}
 			return m.ReturnType.IsValueType && m.ReturnType != typeof (void) ? Activator.CreateInstance (m.ReturnType) : null;
+		}
+
+		public static T Make<T> (DataModel model, TestPlatform platform, string name = "Test") where T : class
+		{
+			var proxy = Create<T, TestCommonPlatform> ();
+			var self = (TestCommonPlatform)(object)proxy;
+			self.Platform = platform;
+			self.Model = model;
+			self.Name = name;
+			return proxy;
 		}
 	}
 
@@ -127,14 +211,11 @@ namespace Miberio.Tests
 			var server = Process.Start (new ProcessStartInfo ("dotnet") { ArgumentList = { dll, "--port", port.ToString (), "--user", "alice:secret" }, RedirectStandardOutput = true });
 			try {
 				server.StandardOutput.ReadLine ();
+				var platform = new TestPlatform ();
 				Urls.ApiUrl = Urls.ImgUrl = "http://127.0.0.1:" + port;
 				Urls.EnableTermsConditionsCheck = false;
-
-				var platform = new TestPlatform ();
 				var dm = platform.NewModel ();
-				var cp = DispatchProxy.Create<ICommonPlatform, TestCommonPlatform> ();
-				((TestCommonPlatform)(object)cp).Platform = platform;
-				((TestCommonPlatform)(object)cp).Model = dm;
+				var cp = TestCommonPlatform.Make<ICommonPlatform> (dm, platform);
 				Application.Current = new TestApp (cp);
 
 				Assert.True (await dm.Login ("alice", "secret", (a, b, c) => { }));

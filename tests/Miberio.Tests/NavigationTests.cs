@@ -7,41 +7,11 @@ using Xunit;
 namespace Miberio.Tests
 {
 	/// <summary>
-	/// The platform side of CommonApp for the tests: the test data model, thread and logger;
-	/// every other member answers its type's default.
-	/// </summary>
-	public class NavigationPlatform : DispatchProxy
-	{
-		public TestPlatform Platform;
-		public DataModel Model;
-
-		protected override object Invoke (MethodInfo method, object[] args)
-		{
-			switch (method.Name) {
-			case "getDataModel": return Model;
-			case "getThreadService": return Platform;
-			case "getLogger": return Platform;
-			case "getAppName": return "Test";
-			}
-			return method.ReturnType.IsValueType && method.ReturnType != typeof (void) ? Activator.CreateInstance (method.ReturnType) : null;
-		}
-
-		public static ICommonPlatform Make (DataModel model, TestPlatform platform)
-		{
-			var proxy = Create<ICommonPlatform, NavigationPlatform> ();
-			var self = (NavigationPlatform)(object)proxy;
-			self.Platform = platform;
-			self.Model = model;
-			return proxy;
-		}
-	}
-
-	/// <summary>
 	/// The smallest app: CommonApp's own rules with no pages or menus of its own.
 	/// </summary>
 	public class NavigationApp : CommonApp
 	{
-		public NavigationApp (ICommonPlatform platform) : base (platform) { }
+		public NavigationApp (ICommonPlatform platform) : base (platform) { Resources = Theme.GetResourceDictionary (); }
 
 		public override View MakePage (string route, string arg) { return null; }
 		public override Tuple<Page, string> MakeMenu (bool logged_in) { return Tuple.Create<Page, string> (new ContentPage (), null); }
@@ -67,7 +37,7 @@ namespace Miberio.Tests
 			var platform = new TestPlatform ();
 			model = platform.NewModel ();
 			model.SetPrimaryUser (7, "token", db => { });
-			return new NavigationApp (NavigationPlatform.Make (model, platform));
+			return new NavigationApp (TestCommonPlatform.Make<ICommonPlatform> (model, platform, "Test"));
 		}
 
 		[Fact]

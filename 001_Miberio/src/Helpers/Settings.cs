@@ -12,6 +12,11 @@ namespace Miberio.Helpers
   /// </summary>
   public static class Settings
   {
+        /// <summary>
+        /// A group's PrivacyRating as the server sends it.
+        /// </summary>
+        public enum GroupPrivacyRating { Public, Private, SemiPrivate }
+
         private const string SettingsKey = "settings_key";
         private const string UsernameKey = "username_key";
         private const string PasswordKey = "password_key";

@@ -12,9 +12,17 @@ namespace Miberio.Interfaces
     {
         Task<List<Group>> GetGroupsAsync();
         Task<List<Group>> SearchGroupsAsync(string search);
+        /// <summary>
+        /// All groups when showAll is set, otherwise the groups matching search.
+        /// </summary>
+        Task<List<Group>> GetGroupsAsync(int uid, string search, bool showAll);
         Task<List<Message>> GetGroupMessagesAsync(int groupID, DateTime sinceDate);
         Task<GroupSummary> GetGroupSummaryAsync(int groupID);
         Task<bool> CreateGroupAsync(Group group);
+        /// <summary>
+        /// Creates the group when its ID is 0, otherwise updates it.
+        /// </summary>
+        Task<bool> SaveGroupAsync(int uid, Group group);
         Task<bool> LeaveGroupAsync(int groupID, int uid);
         Task<bool> JoinGroupAsync(int groupID, int uid);
         Task<bool> InviteGroupAsync(int groupID, string email);
@@ -25,6 +33,7 @@ namespace Miberio.Interfaces
         Task<bool> CheckGroupsChanged();
 
         Task<List<Adventure>> GetAdventures(int uid);
+        Task<List<Adventure>> GetAdventures();
         Task<Adventure> GetFullAdventure(int adventureId);
     }
 }

@@ -48,6 +48,7 @@ namespace Miberio.Interfaces
         Task<bool> JoinGroupAsync2(String token, int groupID);
         Task<bool> InviteGroupAsync2(String token, int groupID, String email);
         Task<GroupSummary> GetGroupDataSummaryAsync2(string token, int groupID);
+        Task<GroupSummary> GetGroupDataSummaryAsync(int groupID);
         Task<List<Group>> SearchGroupsAsync2(string token, string search);
         Task<List<Message>> GetGroupMessagesAsync2(string token, int groupID, DateTime sinceDate);
 

@@ -14,6 +14,13 @@ namespace NGraphics
         {
         }
         /// <summary>
+        /// The platform reports both coordinates; a pan-tap view uses the horizontal one.
+        /// </summary>
+        public virtual void OnTap(double point_x, double point_y)
+        {
+            OnTap(point_x);
+        }
+        /// <summary>
         /// Overrides supply the starting pan position; the default is 0.
         /// </summary>
         public virtual double OnPanBegin(int direction) { return 0.0;}

@@ -61,7 +61,7 @@ namespace SelviTro
     {
         public IBluetoothCore Bluetooth { get; private set; }
         private IBluetoothManager bt_manager_;
-        private bool lockout_;
+        protected bool lockout_;
 
         public bool isBluetoothSupported { get; private set; }
 

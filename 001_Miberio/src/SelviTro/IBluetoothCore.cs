@@ -22,7 +22,7 @@ namespace SelviTro
         /// The three descriptors are the services to use on the device. The result comes as
         /// deviceConnected or deviceNotConnected.
         /// </summary>
-        void connectDevice(Guid identifier, ServiceDescriptor svc1, ServiceDescriptor svc2, ServiceDescriptor svc3);
+        void connectDevice(Guid identifier, ServiceDescriptor svc1, ServiceDescriptor svc2 = null, ServiceDescriptor svc3 = null);
         /// <summary>
         /// Used after failing to connect, when we disconnect, when the BT goes and we are not scanning, etc.
         /// </summary>

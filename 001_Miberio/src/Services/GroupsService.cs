@@ -143,6 +143,11 @@ namespace Miberio.Services
 		/// <summary>
 		/// Returns the summary information about the group
 		/// </summary>
+		public async Task<List<Group>> GetGroupsAsync(int uid, string search, bool showAll)
+		{
+			return await SearchGroupsAsync(showAll ? string.Empty : search);
+		}
+
 		public async Task<GroupSummary> GetGroupSummaryAsync(int groupID)
 		{
 			var connAvailable = await IsConnectionAvailableAsync();
@@ -181,6 +186,14 @@ namespace Miberio.Services
 			var id = await AuthenticationService.TryTwice <bool> (
 				bs => bs == null ? Task.FromResult (false) : SoapService.CreateGroupAsync2 (bs.token, group));
 			return id;
+		}
+
+		/// <summary>
+		/// The server creates the group when its ID is 0 and updates it otherwise.
+		/// </summary>
+		public async Task<bool> SaveGroupAsync(int uid, Group group)
+		{
+			return await CreateGroupAsync(group);
 		}
 
 		/// <summary>
@@ -249,6 +262,11 @@ namespace Miberio.Services
 				CacheService.Set(AdventuresCacheKey, _memoryAdventureCache);
 			}
 			return filteredList;
+		}
+
+		public async Task<List<Adventure>> GetAdventures()
+		{
+			return await GetAdventures(AuthenticationService.CurrentUserSettings.uid);
 		}
 
 		public async Task<Adventure> GetFullAdventure(int adventureId)

@@ -116,7 +116,7 @@ namespace Miberio.Services
 
         static XDocument GetDocument (string filename)
         {
-            Assembly assembly = typeof(MenuViewModel).GetTypeInfo().Assembly;
+            Assembly assembly = typeof(MenuService).GetTypeInfo().Assembly;
 
             XDocument doc;
             // The resource name is the default namespace plus the folder path, so renaming the

@@ -120,9 +120,8 @@ namespace Miberio.ViewModels
         private async Task<bool> RefreshData()
         {
             var dates = new List<string>();
-            // The end date is start plus six days, giving a seven-day range that includes both
-            // ends.
-            _weekEntry = await _healthDataService.GetWeeksDiaryEntry(_startOfWeek, _startOfWeek.AddDays(6));
+            // The service reads the seven days from the start of the week.
+            _weekEntry = await _healthDataService.GetFoodDiaryDataWeeklyAsync(_startOfWeek);
             // The title takes the first and last day entries returned by the service, for example
             // "4 Oct - 10 Oct".
             CurrentWeekTitle = $"{_weekEntry.DayEntries.FirstOrDefault().Date.ToString(_dateFormat)} - {_weekEntry.DayEntries.LastOrDefault().Date.ToString(_dateFormat)}";

@@ -53,7 +53,7 @@ namespace Miberio.ViewModels
 
         public async Task RefreshData()
         {
-            Rewards = await _healthDataService.GetRewardsListAsync();
+            Rewards = await _healthDataService.GetRewardPointsAsync();
         }
 
         private bool _canDonate;

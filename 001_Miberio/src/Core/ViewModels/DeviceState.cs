@@ -4,7 +4,7 @@ using Miberio.Core.Interfaces;
 namespace Miberio.Core.ViewModels
 {
     /// <summary>
-    /// A step with two lines of text, an image and up to two buttons, shown by GenericDeviceSlide.
+    /// A step with two lines of text, an image and up to two buttons.
     /// StartTimer counts the view model's quarter-second ticks and calls OnTimer when it runs out.
     /// </summary>
     public class DeviceState : BaseDeviceState
@@ -18,7 +18,6 @@ namespace Miberio.Core.ViewModels
         public DeviceState(ForegroundDeviceViewModel model, string name) : base(name)
         {
             RawModel = model;
-            Slide = typeof(GenericDeviceSlide);
         }
 
         public ForegroundDeviceViewModel RawModel { get; private set; }

@@ -3,6 +3,11 @@ using System;
 using NGraphics;
 using NControl.Abstractions;
 using Xamarin.Forms;
+using Rect = NGraphics.Rect;
+using Font = NGraphics.Font;
+using Color = NGraphics.Color;
+using Brush = NGraphics.Brush;
+using TextAlignment = NGraphics.TextAlignment;
 
 using Miberio.Helpers;
 using System.Runtime.InteropServices;

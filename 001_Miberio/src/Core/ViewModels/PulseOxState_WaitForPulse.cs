@@ -45,7 +45,7 @@ namespace Miberio.Core.ViewModels
 		/// </summary>
 		public override void OnBluetoothDeviceDisconnected()
 		{
-			this.Model.Bluetooth.connectDevice (this._uuid, BluetoothPulseOxViewModel.svc1);
+			this.Model.Bluetooth.connectDevice (this._uuid, BluetoothPulseOxViewModel.svc1, null);
 
 			State = this.Model.State_Connecting;
 		}

@@ -49,7 +49,7 @@ namespace Miberio.Core.ViewModels
 				return;
 			}
 
-			this.Model.Bluetooth.connectDevice (uuid, BluetoothPulseOxViewModel.svc1);
+			this.Model.Bluetooth.connectDevice (uuid, BluetoothPulseOxViewModel.svc1, null);
 			State = this.Model.State_Connecting;
 		}
     }

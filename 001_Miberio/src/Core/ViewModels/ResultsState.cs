@@ -4,14 +4,13 @@ using System.Globalization;
 namespace Miberio.Core.ViewModels
 {
     /// <summary>
-    /// The last step of a device screen: the readings, shown by GenericResultsSlide. Setup takes
+    /// The last step of a device screen: the readings. Setup takes
     /// parallel arrays, one entry per reading.
     /// </summary>
     public class ResultsState : DeviceState
     {
         public ResultsState(ForegroundDeviceViewModel model, string name) : base(model, name)
         {
-            Slide = typeof(GenericResultsSlide);
             ResultLabels = ResultValues = ResultUnits = ResultHeaders = ResultIcons = new string[0];
         }
 

@@ -22,9 +22,9 @@ namespace Miberio.Modules.BloodPressure
       // Only the time is seeded here; the save step adds it to the picker's date, so both pickers
       // must be set before saving.
       _time.Time = DateTime.Now.TimeOfDay;
-      _sys.SetDelegate(this);
-      _dia.SetDelegate(this);
-      _hr.SetDelegate(this);
+      _sys.SetDelegate(this, false);
+      _dia.SetDelegate(this, false);
+      _hr.SetDelegate(this, false);
 
       _buy.Clicked += (sender, e) =>
       {

@@ -1,4 +1,4 @@
-using Miberio.Constants;
+using static SelviTro.BluetoothExtensions;
 using Miberio.Core;
 using Android.Bluetooth;
 using Android.Bluetooth.LE;
@@ -31,7 +31,7 @@ namespace Miberio.Android.Services.Devices
         private bool _scanning;
 
         //creates the timer instance for scanning tasks
-        private Miberio.Core.SimpleTimer _timer;
+        private Miberio.SimpleTimer _timer;
 
         //bluetooth manager if bluetooth is avaialable on this device
         public BluetoothManager Manager { get; private set; }
@@ -114,12 +114,12 @@ namespace Miberio.Android.Services.Devices
             _scanners = 0;
             _scanning = false;
 
-            _timer = new Core.SimpleTimer();
+            _timer = new SimpleTimer();
             _timer.PeriodicTimer(TimeSpan.FromSeconds(1), () => OnTimer());
 
             BTStatusMonitor.Instance.BTStateChange += OnBTStateChanged;
 
-            Xamarin.Forms.MessagingCenter.Subscribe<Core.App>(this, Constants.Messages.AppWillEnterForeground, (sender) =>
+            Xamarin.Forms.MessagingCenter.Subscribe<CommonApp>(this, Messages.AppWillEnterForeground, (sender) =>
             {
                 OnEnterForeground();
             });

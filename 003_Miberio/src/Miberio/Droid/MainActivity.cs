@@ -417,7 +417,7 @@ namespace Miberio.Droid
             string route = getRouteFromIntent(intent, false, model_.IsLoggedIn());
 
             if (!String.IsNullOrWhiteSpace(route))
-                CommonApp.CurrentCommonApp.GetAppStateMachine().SetRoute(route, true);
+                CommonApp.CurrentCommonApp.TopLevel(route);
         }
 
         /// <summary>
@@ -789,7 +789,6 @@ namespace Miberio.Droid
                     Window.ClearFlags(Android.Views.WindowManagerFlags.Secure);
             }
                 
-            CommonApp.CurrentCommonApp.Minimised();
             base.OnStop();
         }
 
@@ -875,7 +874,6 @@ namespace Miberio.Droid
             {
                 this.step_counter_.OnResume();
             }
-			CommonApp.CurrentCommonApp.Maximised();
         }
         
         public bool isWifiConnected()

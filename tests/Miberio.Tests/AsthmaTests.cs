@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Asthma;
+using Newtonsoft.Json.Linq;
+using SelviTro;
+using Xunit;
+
+namespace Miberio.Tests
+{
+	public class AsthmaTests
+	{
+		static readonly object lock_ = new object ();
+
+		/// <summary>A logged-in user's model holding one subscription bought a month ago, and a
+		/// cancellation of it dated cancel_in_days from now (none when null).</summary>
+		static DataModel ModelWithSubscription (TestPlatform platform, bool subscribed, int? cancel_in_days)
+		{
+			var model = platform.NewModel ();
+			model.SetPrimaryUser (7, "token", db => { });
+			if (subscribed) {
+				var sub = Guid.NewGuid ();
+				var bought = DateTime.Now.AddDays (-30);
+				model.SetData ("subscription/google", sub, bought, bought, null, new Dictionary<string, object> {
+					{ "Asthma-Subscription", new Dictionary<string, object> { { "sku", "com.miberio.asthma_me.1monthsub" } } }
+				});
+				if (cancel_in_days != null) {
+					var cancel = DateTime.Now.AddDays ((int)cancel_in_days);
+					model.SetData ("subscription/google", Guid.NewGuid (), cancel, cancel, null, new Dictionary<string, object> {
+						{ "Asthma-Subscription-Cancelled", new Dictionary<string, object> { { "sku", "com.miberio.asthma_me.1monthsub" } } }
+					}, relatedguid: sub.ToString ());
+				}
+			}
+			return model;
+		}
+
+		static AsthmaApp MakeApp (DataModel model, TestPlatform platform)
+		{
+			Xamarin.Forms.Forms.Init (null, null);
+			return new AsthmaApp (TestCommonPlatform.Make<IAsthmaPlatform> (model, platform, AsthmaApp.AppName));
+		}
+
+		[Theory]
+		[InlineData (false, null, Asthma.SubscriptionStatus.None, false)]
+		[InlineData (true, null, Asthma.SubscriptionStatus.Active, true)]
+		[InlineData (true, 30, Asthma.SubscriptionStatus.Active, true)]
+		[InlineData (true, 3, Asthma.SubscriptionStatus.Expiring, true)]
+		[InlineData (true, -1, Asthma.SubscriptionStatus.Expired, false)]
+		public void TheSubscriptionStatusGatesTheMenu (bool subscribed, int? cancel_in_days, Asthma.SubscriptionStatus status, bool menu_open)
+		{
+			lock (lock_) {
+				var platform = new TestPlatform ();
+				var app = MakeApp (ModelWithSubscription (platform, subscribed, cancel_in_days), platform);
+
+				Assert.Equal (status, app.GetSubscriptionStatus ());
+				Assert.Equal (menu_open, app.IsSubscribed ());
+
+				// A user with neither carers nor carees starts in carer mode.
+				var menu = app.MakeLoginMenu ();
+				if (menu_open) {
+					Assert.IsType<Menu_Carer> (menu.Item1);
+					Assert.Equal ("caree-choice", menu.Item2);
+				} else {
+					Assert.IsType<Menu_Unsubscribed> (menu.Item1);
+					Assert.Equal ("subscription", menu.Item2);
+				}
+			}
+		}
+
+		[Fact]
+		public void TheOver12SurveyScoreIsTheSumOfTheFiveAnswers ()
+		{
+			lock (lock_) {
+				var platform = new TestPlatform ();
+				var model = ModelWithSubscription (platform, true, null);
+				MakeApp (model, platform);
+
+				var survey = new Plus12SurveyPage ();
+				survey.q1_answer = 1;
+				survey.q2_answer = 2;
+				survey.q3_answer = 3;
+				survey.q4_answer = 4;
+				survey.q5_answer = 0;
+				survey.CompleteSurvey ();
+
+				var saved = model.GetLatestJsonItemForType ("Asthma-Over12-Survey", DateTime.Now.AddDays (1));
+				Assert.Equal (10, (int)JObject.Parse (saved.Value) ["score"]);
+			}
+		}
+	}
+}

@@ -1,0 +1,34 @@
+using Android.StandIn;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Miberio.Tests
+{
+	/// <summary>Each app started as Android starts it: the launcher activity, which starts MainActivity, which loads the app.</summary>
+	public class LaunchTests
+	{
+		static (View page, Page menu) Launch (System.Type splash)
+		{
+			Urls.ApiUrl = Urls.ImgUrl = Urls.WebUrl = "http://127.0.0.1:9";
+			Host.Launch (splash);
+			var main = (MasterDetailPage)Application.Current.MainPage;
+			return (((MisaToWrapper)main.Detail).TopView (), main.Master);
+		}
+
+		[Fact]
+		public void DaldebexStartsLoggedOutOnItsLoginPage ()
+		{
+			var (page, menu) = Launch (typeof (Daldebex.Droid.SplashScreen));
+			Assert.IsType<Daldebex.Pages.LoginPage> (page);
+			Assert.IsType<Daldebex.Menu_LoggedOut> (menu);
+		}
+
+		[Fact]
+		public void AsthmaStartsLoggedOutOnItsLoginPage ()
+		{
+			var (page, menu) = Launch (typeof (Asthma.Droid.SplashScreen));
+			Assert.IsType<Asthma.LoginPage> (page);
+			Assert.IsType<Asthma.Menu_LoggedOut> (menu);
+		}
+	}
+}
