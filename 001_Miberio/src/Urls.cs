@@ -21,10 +21,9 @@ namespace Miberio
         public static String WebAppUrl = WebUrl + "/app/";
         public static String ImgUrl = ApiUrl;
 		/// <summary>
-		/// The terms-and-conditions version file, served beside the API; read at each use, so it
-		/// follows ApiUrl when that is changed at startup.
+		/// The terms-and-conditions version file that DataModel checks.
 		/// </summary>
-		public static String TermsUrl { get { return ApiUrl + "/terms_management.xml"; } }
+		public static String TermsUrl = "https://www.healthtracker.example/terms_management.xml";
 
 		public static Boolean EnablePush = true;
 		public static Boolean EnableTermsConditionsCheck = true;

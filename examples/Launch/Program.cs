@@ -21,6 +21,7 @@ namespace Launch
 				var api = args [i + 1].TrimEnd ('/');
 				Miberio.Urls.ApiUrl = Miberio.Urls.ImgUrl = Miberio.Urls.WebUrl = api;
 				Miberio.Urls.WebAppUrl = api + "/app/";
+				Miberio.Urls.TermsUrl = api + "/terms_management.xml";
 				Miberio.Urls.ProbeUrl = new Uri (api).Authority;
 			}
 			Host.Launch (args [0] == "asthma" ? typeof (Asthma.Droid.SplashScreen) : typeof (Daldebex.Droid.SplashScreen));

@@ -55,6 +55,7 @@ namespace Miberio.Tests
 				server.StandardOutput.ReadLine ();
 				var platform = new TestPlatform ();
 				Urls.ApiUrl = Urls.ImgUrl = "http://127.0.0.1:" + port;
+				Urls.TermsUrl = Urls.ApiUrl + "/terms_management.xml";
 				var model = platform.NewModel ();
 				model.setTermsConditionCheck (true);
 				A4App app;

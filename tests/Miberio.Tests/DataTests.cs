@@ -26,7 +26,7 @@ namespace Miberio.Tests
 		int busy_;
 
 		/// <summary>No test reaches the hosts the code names: until a test starts its own server, the apps talk to a closed local port.</summary>
-		static TestPlatform () { Urls.ApiUrl = Urls.ImgUrl = Urls.WebUrl = "http://127.0.0.1:9"; }
+		static TestPlatform () { Urls.ApiUrl = Urls.ImgUrl = Urls.WebUrl = Urls.TermsUrl = "http://127.0.0.1:9"; }
 
 		public TestPlatform () { Directory.CreateDirectory (Dir); Xamarin.Forms.Forms.Init (null, null); }
 

@@ -9,7 +9,7 @@ namespace Miberio.Tests
 	{
 		static (View page, Page menu) Launch (System.Type splash)
 		{
-			Urls.ApiUrl = Urls.ImgUrl = Urls.WebUrl = "http://127.0.0.1:9";
+			Urls.ApiUrl = Urls.ImgUrl = Urls.WebUrl = Urls.TermsUrl = "http://127.0.0.1:9";
 			Host.Launch (splash);
 			var main = (MasterDetailPage)Application.Current.MainPage;
 			return (((MisaToWrapper)main.Detail).TopView (), main.Master);
