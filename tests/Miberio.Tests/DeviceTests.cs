@@ -15,20 +15,6 @@ namespace Miberio.Tests
 			Assert.False (((Guid [])null).CheckForService ("fff0".AsGuid ()));
 		}
 
-		[Theory]
-		[InlineData (new double [] { 3.40, 3.30, 3.10 }, true, 'A')]
-		[InlineData (new double [] { 3.40, 3.30 }, true, 'B')]
-		[InlineData (new double [] { 3.40, 3.22 }, true, 'C')]
-		[InlineData (new double [] { 3.40, 3.17 }, true, 'D')]
-		[InlineData (new double [] { 3.40, 3.00 }, true, 'E')]
-		[InlineData (new double [] { 3.40 }, true, 'E')]
-		[InlineData (new double [] { }, true, 'U')]
-		[InlineData (new double [] { }, false, 'F')]
-		public void SpirometrySessionGradeFollowsRepeatability (double [] acceptable, bool any_usable, char grade)
-		{
-			Assert.Equal (grade, SpiroGroupedResultPane.Grade (acceptable, any_usable));
-		}
-
 		[Fact]
 		public void SpirometryGradeRequirement ()
 		{

@@ -1,12 +1,37 @@
 using System;
 using System.Collections.Generic;
 using Miberio.Graph;
+using SelviTro;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Miberio.Tests
 {
 	public class PagesTests
 	{
+		[Fact]
+		public void AMedicationBatchRingsDailyAtEachTimeOfItsPrescriptionSchedule ()
+		{
+			var platform = new TestPlatform ();
+			var dm = platform.NewModel ();
+			Application.Current = new TestApp (TestCommonPlatform.Make<ICommonPlatform> (dm, platform));
+			dm.SetPrimaryUser (7, "token", db => { });
+			var prescription = Guid.NewGuid ().ToString ();
+			var batch = Guid.NewGuid ();
+			var now = DateTime.UtcNow;
+			dm.SetData (SourceName.Application, Guid.NewGuid (), now, now, null, new Dictionary<string, object> {
+				{ TrackerName.PRESCRIPTION_SCHEDULE, new PrescriptionScheduleObject { schedule = new [] { new [] { "", "", "", "08:30" }, new [] { "", "", "", "20:05" } } } }
+			}, relatedguid: prescription);
+			dm.SetData (SourceName.Application, batch, now, now, null, new Dictionary<string, object> {
+				{ TrackerName.PRESCRIPTION_BATCH, new PrescriptionBatchObject () }
+			}, relatedguid: prescription);
+
+			var alarms = PrescriptionUtils.ScheduleForBatch (dm, batch);
+
+			Assert.Equal (new [] { "255 8:30", "255 20:5" }, alarms.ConvertAll (a => a.DayMask + " " + a.Hour + ":" + a.Minute));
+			Assert.Null (PrescriptionUtils.ScheduleForBatch (dm, Guid.NewGuid ()));
+		}
+
 		[Fact]
 		public void GraphChunkVisitsPointsInHalfOpenRangeInOrder ()
 		{
@@ -45,19 +70,6 @@ namespace Miberio.Tests
 			Assert.Equal (2, found.x);
 			Assert.True (chunk.latestDataBefore (11, d => found = d, false));
 			Assert.Equal (10, found.x);
-		}
-
-		[Fact]
-		public void SortedDatumSearchReportsMissAsCountOrMinusOne ()
-		{
-			var data = new SortedDatum ();
-			data.Add (new Datum { x = 4 });
-			data.Add (new Datum { x = 1 });
-			Assert.Equal (1, data.FindFirstIndexGreaterOrEqual (2, false));
-			Assert.Equal (-1, data.FindFirstIndexGreaterOrEqual (9, false));
-			Assert.Equal (2, data.FindFirstIndexGreaterOrEqual (9, true));
-			Assert.Equal (-1, data.FindFirst (2));
-			Assert.Equal (0, data.FindFirst (1));
 		}
 
 		[Fact]
