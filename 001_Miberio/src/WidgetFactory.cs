@@ -118,7 +118,7 @@ namespace Miberio
 				if (annotation != null)
 				{
 					WidgetMeta meta = GetMeta(annotation, type);
-					if (type is TypeInfo)
+					if (meta != null)
 					{
 						if (annotation.CustomWidget)
 						{

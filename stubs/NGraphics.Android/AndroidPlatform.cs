@@ -65,10 +65,10 @@ namespace NGraphics
 			return Task.FromResult<Stream>(new FileStream(path, FileMode.Create, FileAccess.Write));
 		}
 
-		/// <summary>The app's drawables are not part of this host, so no resource image is found.</summary>
+		/// <summary>The app's drawables are not in the tree: each one is a blank square placeholder.</summary>
 		public IImage LoadResourceImage(string name)
 		{
-			return null;
+			return CreateImage(new Color[48 * 48], 48);
 		}
 
 		/// <summary>Pixels per dp: NGraphics draws in pixels, and text sizes are given in dp.</summary>

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -7,6 +9,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Daldebex;
 using SelviTro;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Miberio.Tests
@@ -40,6 +43,25 @@ namespace Miberio.Tests
 
 				Assert.IsType<DashboardPage> (app.MakePage ("no-such-route", null));
 			}
+		}
+
+		static IEnumerable<Element> Descendants (Element e)
+		{
+			return new [] { e }.Concat (e.LogicalChildren.SelectMany (Descendants));
+		}
+
+		[Fact]
+		public void TheDashboardShowsTheWidgetsOfItsDefaultLayout ()
+		{
+			var platform = new TestPlatform ();
+			var model = platform.NewModel ();
+			var app = MakeApp (model, platform);
+			model.SetPrimaryUser (7, "token", db => { });
+
+			var shown = Descendants (app.MakePage (Daldebex.Routes.DASHBOARD, null)).Select (e => e.GetType ()).ToList ();
+
+			Assert.Contains (typeof (Miberio.Widgets.Steps), shown);
+			Assert.Contains (typeof (Miberio.Widgets.WeightGoal), shown);
 		}
 
 		[Fact]
