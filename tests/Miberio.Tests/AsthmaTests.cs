@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Asthma;
 using Newtonsoft.Json.Linq;
 using SelviTro;
@@ -10,8 +9,6 @@ namespace Miberio.Tests
 {
 	public class AsthmaTests
 	{
-		static readonly object lock_ = new object ();
-
 		/// <summary>A logged-in user's model holding one subscription bought a month ago, and a
 		/// cancellation of it dated cancel_in_days from now (none when null).</summary>
 		static DataModel ModelWithSubscription (TestPlatform platform, bool subscribed, int? cancel_in_days)
@@ -48,44 +45,40 @@ namespace Miberio.Tests
 		[InlineData (true, -1, Asthma.SubscriptionStatus.Expired, false)]
 		public void TheSubscriptionStatusGatesTheMenu (bool subscribed, int? cancel_in_days, Asthma.SubscriptionStatus status, bool menu_open)
 		{
-			lock (lock_) {
-				var platform = new TestPlatform ();
-				var app = MakeApp (ModelWithSubscription (platform, subscribed, cancel_in_days), platform);
+			var platform = new TestPlatform ();
+			var app = MakeApp (ModelWithSubscription (platform, subscribed, cancel_in_days), platform);
 
-				Assert.Equal (status, app.GetSubscriptionStatus ());
-				Assert.Equal (menu_open, app.IsSubscribed ());
+			Assert.Equal (status, app.GetSubscriptionStatus ());
+			Assert.Equal (menu_open, app.IsSubscribed ());
 
-				// A user with neither carers nor carees starts in carer mode.
-				var menu = app.MakeLoginMenu ();
-				if (menu_open) {
-					Assert.IsType<Menu_Carer> (menu.Item1);
-					Assert.Equal ("caree-choice", menu.Item2);
-				} else {
-					Assert.IsType<Menu_Unsubscribed> (menu.Item1);
-					Assert.Equal ("subscription", menu.Item2);
-				}
+			// A user with neither carers nor carees starts in carer mode.
+			var menu = app.MakeLoginMenu ();
+			if (menu_open) {
+				Assert.IsType<Menu_Carer> (menu.Item1);
+				Assert.Equal ("caree-choice", menu.Item2);
+			} else {
+				Assert.IsType<Menu_Unsubscribed> (menu.Item1);
+				Assert.Equal ("subscription", menu.Item2);
 			}
 		}
 
 		[Fact]
 		public void TheOver12SurveyScoreIsTheSumOfTheFiveAnswers ()
 		{
-			lock (lock_) {
-				var platform = new TestPlatform ();
-				var model = ModelWithSubscription (platform, true, null);
-				MakeApp (model, platform);
+			var platform = new TestPlatform ();
+			var model = ModelWithSubscription (platform, true, null);
+			MakeApp (model, platform);
 
-				var survey = new Plus12SurveyPage ();
-				survey.q1_answer = 1;
-				survey.q2_answer = 2;
-				survey.q3_answer = 3;
-				survey.q4_answer = 4;
-				survey.q5_answer = 0;
-				survey.CompleteSurvey ();
+			var survey = new Plus12SurveyPage ();
+			survey.q1_answer = 1;
+			survey.q2_answer = 2;
+			survey.q3_answer = 3;
+			survey.q4_answer = 4;
+			survey.q5_answer = 0;
+			survey.CompleteSurvey ();
 
-				var saved = model.GetLatestJsonItemForType ("Asthma-Over12-Survey", DateTime.Now.AddDays (1));
-				Assert.Equal (10, (int)JObject.Parse (saved.Value) ["score"]);
-			}
+			var saved = model.GetLatestJsonItemForType ("Asthma-Over12-Survey", DateTime.Now.AddDays (1));
+			Assert.Equal (10, (int)JObject.Parse (saved.Value) ["score"]);
 		}
 	}
 }

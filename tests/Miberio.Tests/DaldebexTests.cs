@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using System.Threading.Tasks;
 using Daldebex;
 using SelviTro;
@@ -16,8 +11,6 @@ namespace Miberio.Tests
 {
 	public class DaldebexTests
 	{
-		static readonly object lock_ = new object ();
-
 		static A4App MakeApp (DataModel model, TestPlatform platform)
 		{
 			Xamarin.Forms.Forms.Init (null, null);
@@ -27,22 +20,20 @@ namespace Miberio.Tests
 		[Fact]
 		public void TheMenuFollowsLoginAndTheUnknownRouteGivesTheDashboard ()
 		{
-			lock (lock_) {
-				var platform = new TestPlatform ();
-				var model = platform.NewModel ();
-				var app = MakeApp (model, platform);
+			var platform = new TestPlatform ();
+			var model = platform.NewModel ();
+			var app = MakeApp (model, platform);
 
-				var menu = app.MakeMenu (false);
-				Assert.IsType<Daldebex.Menu_LoggedOut> (menu.Item1);
-				Assert.Equal (Daldebex.Routes.LOGIN, menu.Item2);
+			var menu = app.MakeMenu (false);
+			Assert.IsType<Daldebex.Menu_LoggedOut> (menu.Item1);
+			Assert.Equal (Daldebex.Routes.LOGIN, menu.Item2);
 
-				model.SetPrimaryUser (7, "token", db => { });
-				menu = app.MakeMenu (true);
-				Assert.IsType<Daldebex.Menu_LoggedIn> (menu.Item1);
-				Assert.Equal (Daldebex.Routes.DASHBOARD, menu.Item2);
+			model.SetPrimaryUser (7, "token", db => { });
+			menu = app.MakeMenu (true);
+			Assert.IsType<Daldebex.Menu_LoggedIn> (menu.Item1);
+			Assert.Equal (Daldebex.Routes.DASHBOARD, menu.Item2);
 
-				Assert.IsType<DashboardPage> (app.MakePage ("no-such-route", null));
-			}
+			Assert.IsType<DashboardPage> (app.MakePage ("no-such-route", null));
 		}
 
 		static IEnumerable<Element> Descendants (Element e)
@@ -67,33 +58,23 @@ namespace Miberio.Tests
 		[Fact]
 		public async Task TermsNotAcceptedHoldTheUserOnTheTermsMenu ()
 		{
-			var l = new TcpListener (IPAddress.Loopback, 0);
-			l.Start ();
-			int port = ((IPEndPoint)l.LocalEndpoint).Port;
-			l.Stop ();
-			string dll = Path.GetFullPath (Path.Combine (AppContext.BaseDirectory, "../../../../../stubs/Server/bin/Debug/net10.0/Server.dll"));
-			var server = Process.Start (new ProcessStartInfo ("dotnet") { ArgumentList = { dll, "--port", port.ToString (), "--user", "bob:secret" }, RedirectStandardOutput = true });
+			int port;
+			var server = TestServer.Start ("bob:secret", out port);
 			try {
-				server.StandardOutput.ReadLine ();
 				var platform = new TestPlatform ();
 				Urls.ApiUrl = Urls.ImgUrl = "http://127.0.0.1:" + port;
 				Urls.TermsUrl = Urls.ApiUrl + "/terms_management.xml";
 				var model = platform.NewModel ();
 				model.setTermsConditionCheck (true);
-				A4App app;
-				lock (lock_) {
-					app = MakeApp (model, platform);
-				}
+				var app = MakeApp (model, platform);
 				Assert.True (await model.Login ("bob", "secret", (a, b, c) => { }));
 
 				// bob has never accepted the terms: no "user-tandc-accepted" parameter.
 				await model.TermsConditionsInDate ();
 
-				lock (lock_) {
-					var menu = app.MakeMenu (true);
-					Assert.IsType<Daldebex.Menu_TermsConditions> (menu.Item1);
-					Assert.Equal (Daldebex.Routes.TANDC, menu.Item2);
-				}
+				var menu = app.MakeMenu (true);
+				Assert.IsType<Daldebex.Menu_TermsConditions> (menu.Item1);
+				Assert.Equal (Daldebex.Routes.TANDC, menu.Item2);
 			} finally {
 				server.Kill ();
 			}

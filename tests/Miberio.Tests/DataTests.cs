@@ -198,19 +198,30 @@ namespace Miberio.Tests
 		public override void MakeMetaData () { }
 	}
 
+	/// <summary>The REST server stand-in (stubs/Server), started on a free local port with one user.</summary>
+	public static class TestServer
+	{
+		public static Process Start (string user, out int port)
+		{
+			var l = new TcpListener (IPAddress.Loopback, 0);
+			l.Start ();
+			port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop ();
+			string dll = Path.GetFullPath (Path.Combine (AppContext.BaseDirectory, "../../../../../stubs/Server/bin/Debug/net10.0/Server.dll"));
+			var server = Process.Start (new ProcessStartInfo ("dotnet") { ArgumentList = { dll, "--port", port.ToString (), "--user", user }, RedirectStandardOutput = true });
+			server.StandardOutput.ReadLine ();
+			return server;
+		}
+	}
+
 	public class DataServerTests
 	{
 		[Fact]
 		public async Task AReadingUploadedBySyncIsDownloadedByAFreshLogin ()
 		{
-			var l = new TcpListener (IPAddress.Loopback, 0);
-			l.Start ();
-			int port = ((IPEndPoint)l.LocalEndpoint).Port;
-			l.Stop ();
-			string dll = Path.GetFullPath (Path.Combine (AppContext.BaseDirectory, "../../../../../stubs/Server/bin/Debug/net10.0/Server.dll"));
-			var server = Process.Start (new ProcessStartInfo ("dotnet") { ArgumentList = { dll, "--port", port.ToString (), "--user", "alice:secret" }, RedirectStandardOutput = true });
+			int port;
+			var server = TestServer.Start ("alice:secret", out port);
 			try {
-				server.StandardOutput.ReadLine ();
 				var platform = new TestPlatform ();
 				Urls.ApiUrl = Urls.ImgUrl = "http://127.0.0.1:" + port;
 				Urls.EnableTermsConditionsCheck = false;
