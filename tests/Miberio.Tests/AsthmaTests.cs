@@ -1,4 +1,5 @@
 using System;
+using Android.StandIn;
 using System.Collections.Generic;
 using Asthma;
 using Newtonsoft.Json.Linq;
@@ -45,40 +46,46 @@ namespace Miberio.Tests
 		[InlineData (true, -1, Asthma.SubscriptionStatus.Expired, false)]
 		public void TheSubscriptionStatusGatesTheMenu (bool subscribed, int? cancel_in_days, Asthma.SubscriptionStatus status, bool menu_open)
 		{
-			var platform = new TestPlatform ();
-			var app = MakeApp (ModelWithSubscription (platform, subscribed, cancel_in_days), platform);
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				var platform = new TestPlatform ();
+				var app = MakeApp (ModelWithSubscription (platform, subscribed, cancel_in_days), platform);
 
-			Assert.Equal (status, app.GetSubscriptionStatus ());
-			Assert.Equal (menu_open, app.IsSubscribed ());
+				Assert.Equal (status, app.GetSubscriptionStatus ());
+				Assert.Equal (menu_open, app.IsSubscribed ());
 
-			// A user with neither carers nor carees starts in carer mode.
-			var menu = app.MakeLoginMenu ();
-			if (menu_open) {
-				Assert.IsType<Menu_Carer> (menu.Item1);
-				Assert.Equal ("caree-choice", menu.Item2);
-			} else {
-				Assert.IsType<Menu_Unsubscribed> (menu.Item1);
-				Assert.Equal ("subscription", menu.Item2);
-			}
+				// A user with neither carers nor carees starts in carer mode.
+				var menu = app.MakeLoginMenu ();
+				if (menu_open) {
+					Assert.IsType<Menu_Carer> (menu.Item1);
+					Assert.Equal ("caree-choice", menu.Item2);
+				} else {
+					Assert.IsType<Menu_Unsubscribed> (menu.Item1);
+					Assert.Equal ("subscription", menu.Item2);
+				}
+			});
 		}
 
 		[Fact]
 		public void TheOver12SurveyScoreIsTheSumOfTheFiveAnswers ()
 		{
-			var platform = new TestPlatform ();
-			var model = ModelWithSubscription (platform, true, null);
-			MakeApp (model, platform);
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				var platform = new TestPlatform ();
+				var model = ModelWithSubscription (platform, true, null);
+				MakeApp (model, platform);
 
-			var survey = new Plus12SurveyPage ();
-			survey.q1_answer = 1;
-			survey.q2_answer = 2;
-			survey.q3_answer = 3;
-			survey.q4_answer = 4;
-			survey.q5_answer = 0;
-			survey.CompleteSurvey ();
+				var survey = new Plus12SurveyPage ();
+				survey.q1_answer = 1;
+				survey.q2_answer = 2;
+				survey.q3_answer = 3;
+				survey.q4_answer = 4;
+				survey.q5_answer = 0;
+				survey.CompleteSurvey ();
 
-			var saved = model.GetLatestJsonItemForType ("Asthma-Over12-Survey", DateTime.Now.AddDays (1));
-			Assert.Equal (10, (int)JObject.Parse (saved.Value) ["score"]);
+				var saved = model.GetLatestJsonItemForType ("Asthma-Over12-Survey", DateTime.Now.AddDays (1));
+				Assert.Equal (10, (int)JObject.Parse (saved.Value) ["score"]);
+			});
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using Android.StandIn;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -20,20 +21,23 @@ namespace Miberio.Tests
 		[Fact]
 		public void TheMenuFollowsLoginAndTheUnknownRouteGivesTheDashboard ()
 		{
-			var platform = new TestPlatform ();
-			var model = platform.NewModel ();
-			var app = MakeApp (model, platform);
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				var platform = new TestPlatform ();
+				var model = platform.NewModel ();
+				var app = MakeApp (model, platform);
 
-			var menu = app.MakeMenu (false);
-			Assert.IsType<Daldebex.Menu_LoggedOut> (menu.Item1);
-			Assert.Equal (Daldebex.Routes.LOGIN, menu.Item2);
+				var menu = app.MakeMenu (false);
+				Assert.IsType<Daldebex.Menu_LoggedOut> (menu.Item1);
+				Assert.Equal (Daldebex.Routes.LOGIN, menu.Item2);
 
-			model.SetPrimaryUser (7, "token", db => { });
-			menu = app.MakeMenu (true);
-			Assert.IsType<Daldebex.Menu_LoggedIn> (menu.Item1);
-			Assert.Equal (Daldebex.Routes.DASHBOARD, menu.Item2);
+				model.SetPrimaryUser (7, "token", db => { });
+				menu = app.MakeMenu (true);
+				Assert.IsType<Daldebex.Menu_LoggedIn> (menu.Item1);
+				Assert.Equal (Daldebex.Routes.DASHBOARD, menu.Item2);
 
-			Assert.IsType<DashboardPage> (app.MakePage ("no-such-route", null));
+				Assert.IsType<DashboardPage> (app.MakePage ("no-such-route", null));
+			});
 		}
 
 		static IEnumerable<Element> Descendants (Element e)
@@ -44,15 +48,18 @@ namespace Miberio.Tests
 		[Fact]
 		public void TheDashboardShowsTheWidgetsOfItsDefaultLayout ()
 		{
-			var platform = new TestPlatform ();
-			var model = platform.NewModel ();
-			var app = MakeApp (model, platform);
-			model.SetPrimaryUser (7, "token", db => { });
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				var platform = new TestPlatform ();
+				var model = platform.NewModel ();
+				var app = MakeApp (model, platform);
+				model.SetPrimaryUser (7, "token", db => { });
 
-			var shown = Descendants (app.MakePage (Daldebex.Routes.DASHBOARD, null)).Select (e => e.GetType ()).ToList ();
+				var shown = Descendants (app.MakePage (Daldebex.Routes.DASHBOARD, null)).Select (e => e.GetType ()).ToList ();
 
-			Assert.Contains (typeof (Miberio.Widgets.Steps), shown);
-			Assert.Contains (typeof (Miberio.Widgets.WeightGoal), shown);
+				Assert.Contains (typeof (Miberio.Widgets.Steps), shown);
+				Assert.Contains (typeof (Miberio.Widgets.WeightGoal), shown);
+			});
 		}
 
 		[Fact]

@@ -1,4 +1,5 @@
 using System;
+using Android.StandIn;
 using SelviTro;
 using Xamarin.Forms;
 using Xunit;
@@ -40,44 +41,53 @@ namespace Miberio.Tests
 		[Fact]
 		public void BreakRouteSplitsAtTheFirstColonAndTrims ()
 		{
-			DataModel model;
-			var app = MakeApp (out model);
-			Assert.Equal (Tuple.Create ("messages", "42"), app.BreakRoute ("messages:42", "dashboard"));
-			Assert.Equal (Tuple.Create ("lesson", "a:b"), app.BreakRoute (" lesson : a:b ", "dashboard"));
-			Assert.Equal (Tuple.Create<string, string> ("Glucose", null), app.BreakRoute ("Glucose:", "dashboard"));
-			Assert.Equal (Tuple.Create<string, string> (":x", null), app.BreakRoute (":x", "dashboard"));
-			Assert.Equal (Tuple.Create<string, string> ("dashboard", null), app.BreakRoute (null, "dashboard"));
-			Assert.Equal (Tuple.Create<string, string> ("dashboard", null), app.BreakRoute ("  ", "dashboard"));
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				DataModel model;
+				var app = MakeApp (out model);
+				Assert.Equal (Tuple.Create ("messages", "42"), app.BreakRoute ("messages:42", "dashboard"));
+				Assert.Equal (Tuple.Create ("lesson", "a:b"), app.BreakRoute (" lesson : a:b ", "dashboard"));
+				Assert.Equal (Tuple.Create<string, string> ("Glucose", null), app.BreakRoute ("Glucose:", "dashboard"));
+				Assert.Equal (Tuple.Create<string, string> (":x", null), app.BreakRoute (":x", "dashboard"));
+				Assert.Equal (Tuple.Create<string, string> ("dashboard", null), app.BreakRoute (null, "dashboard"));
+				Assert.Equal (Tuple.Create<string, string> ("dashboard", null), app.BreakRoute ("  ", "dashboard"));
+			});
 		}
 
 		[Fact]
 		public void EachTrackerGoesToItsSummaryPageAndAnUnknownOneToManualEntry ()
 		{
-			DataModel model;
-			var app = MakeApp (out model);
-			Func<string, View> page = tracker => app.GetPageForMeasure (new MetaData { Tracker = tracker });
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				DataModel model;
+				var app = MakeApp (out model);
+				Func<string, View> page = tracker => app.GetPageForMeasure (new MetaData { Tracker = tracker });
 
-			Assert.IsType<ActivityPage> (page ("Steps"));
-			Assert.IsType<BloodPressurePage> (page ("Diastolic-Blood-Pressure"));
-			Assert.IsType<PulseOxPage> (page ("Oxygen"));
-			Assert.IsType<CompositionPage> (page ("Weight"));
-			Assert.IsType<WellnessPage> (page ("Cough"));
-			Assert.IsType<GlucosePage> (page ("Blood-Ketone"));
-			Assert.IsType<PeakFlowPage> (page ("Forced-Exhalation-Volume"));
-			Assert.IsType<TemperaturePage> (page ("Room Temperature"));
-			Assert.IsType<ManualData> (page ("INR"));
+				Assert.IsType<ActivityPage> (page ("Steps"));
+				Assert.IsType<BloodPressurePage> (page ("Diastolic-Blood-Pressure"));
+				Assert.IsType<PulseOxPage> (page ("Oxygen"));
+				Assert.IsType<CompositionPage> (page ("Weight"));
+				Assert.IsType<WellnessPage> (page ("Cough"));
+				Assert.IsType<GlucosePage> (page ("Blood-Ketone"));
+				Assert.IsType<PeakFlowPage> (page ("Forced-Exhalation-Volume"));
+				Assert.IsType<TemperaturePage> (page ("Room Temperature"));
+				Assert.IsType<ManualData> (page ("INR"));
+			});
 		}
 
 		[Fact]
 		public void PulseFollowsTheSourceOfItsLatestReading ()
 		{
-			DataModel model;
-			var app = MakeApp (out model);
-			var pulse = new MetaData { Tracker = "Pulse" };
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				DataModel model;
+				var app = MakeApp (out model);
+				var pulse = new MetaData { Tracker = "Pulse" };
 
-			Assert.IsType<PulseOxPage> (app.GetPageForMeasure (pulse));
-			model.AddNumericData ("bloodpressure", "Pulse", 70, DateTime.UtcNow.AddMinutes (-5));
-			Assert.IsType<BloodPressurePage> (app.GetPageForMeasure (pulse));
+				Assert.IsType<PulseOxPage> (app.GetPageForMeasure (pulse));
+				model.AddNumericData ("bloodpressure", "Pulse", 70, DateTime.UtcNow.AddMinutes (-5));
+				Assert.IsType<BloodPressurePage> (app.GetPageForMeasure (pulse));
+			});
 		}
 	}
 }
