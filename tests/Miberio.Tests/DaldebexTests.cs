@@ -73,13 +73,15 @@ namespace Miberio.Tests
 				Urls.TermsUrl = Urls.ApiUrl + "/terms_management.xml";
 				var model = platform.NewModel ();
 				model.setTermsConditionCheck (true);
-				var app = MakeApp (model, platform);
+				A4App app = null;
+				Host.RunOnMainThread (() => app = MakeApp (model, platform));
 				Assert.True (await model.Login ("bob", "secret", (a, b, c) => { }));
 
 				// bob has never accepted the terms: no "user-tandc-accepted" parameter.
 				await model.TermsConditionsInDate ();
 
-				var menu = app.MakeMenu (true);
+				Tuple<Page, string> menu = null;
+				Host.RunOnMainThread (() => menu = app.MakeMenu (true));
 				Assert.IsType<Daldebex.Menu_TermsConditions> (menu.Item1);
 				Assert.Equal (Daldebex.Routes.TANDC, menu.Item2);
 			} finally {
