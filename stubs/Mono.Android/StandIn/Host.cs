@@ -8,7 +8,7 @@ using Android.OS;
 
 namespace Android.StandIn
 {
-	public static class Host
+	public static partial class Host
 	{
 		/// <summary>The data folder of the run: MIBERIO_DATA when set, else a new temporary folder.</summary>
 		public static string DataDir
