@@ -8,7 +8,8 @@ namespace Miberio
 {
 	/// <summary>
 	/// Manual data entry: lists the trackers open to manual entry (all of them, or those of one
-	/// tracker group such as "biomarkers") and opens the EventCreator for the one picked.
+	/// tracker group such as "biomarkers") and opens the entry screen of the one picked with the
+	/// others of its group, as the graphs' Add Data does, so a pair such as blood pressure is one reading.
 	/// </summary>
 	public class ManualData : StackLayout, IDataSubscriber
 	{
@@ -89,7 +90,7 @@ namespace Miberio
 				}
 			};
 			row.OnClickEvent += (object sender, EventArgs e) => {
-				CommonApp.CurrentCommonApp.Push(new EventCreator(new List<string> { md.Tracker }, target_date_ ?? DateTime.Now), Direction.RightToLeft);
+				CommonApp.CurrentCommonApp.Push(EditorFactory.CreateEditorFor(md.Tracker, target_date_), Direction.RightToLeft);
 			};
 			return row;
 		}

@@ -62,6 +62,44 @@ namespace Miberio.Tests
 			});
 		}
 
+		/// <summary>Types the value into the editor of the entry screen's block labelled with the tracker's label, as the user does.</summary>
+		static void Enter (View screen, DataModel model, string tracker, string text)
+		{
+			string label = model.FindMetadata (tracker).Label;
+			var editor = Descendants (screen).OfType<GenericEditor> ().Single (e => Descendants (e.Parent).OfType<Label> ().Any (l => l.Text == label));
+			var entry = Descendants (editor).OfType<Entry> ().First ();
+			entry.Text = text;
+			((IEntryController)entry).SendCompleted ();
+		}
+
+		[Fact]
+		public void BloodPressureEnteredFromTheManualDataListIsOneReading ()
+		{
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				var platform = new TestPlatform ();
+				var model = platform.NewModel ();
+				var app = MakeApp (model, platform);
+				model.SetPrimaryUser (7, "token", db => { });
+				app.RefreshMenu ();
+				app.TopLevel (Daldebex.Routes.MANUAL_DATA);
+
+				string label = model.FindMetadata ("Systolic-Blood-Pressure").Label;
+				var row = Descendants (app.TopView ()).OfType<Activ8ClickableStackLayout> ().First (r => r.Children.OfType<Label> ().Any (l => l.Text == label));
+				row.OnClick (row, EventArgs.Empty);
+				((IButtonController)Descendants (app.TopView ()).OfType<BlueButton> ().Single ()).SendClicked ();   // Add Data
+				var creator = (EventCreator)app.TopView ();
+				Enter (creator, model, "Systolic-Blood-Pressure", "125");
+				Enter (creator, model, "Diastolic-Blood-Pressure", "82");
+				creator.Save (null, EventArgs.Empty);
+
+				var sys = model.GetLatestNumericItemForType ("Systolic-Blood-Pressure");
+				var dia = model.GetLatestNumericItemForType ("Diastolic-Blood-Pressure");
+				Assert.Equal ((125.0, 82.0), (sys.Value, dia.Value));
+				Assert.Equal (sys.Guid, dia.Guid);
+			});
+		}
+
 		[Fact]
 		public async Task TermsNotAcceptedHoldTheUserOnTheTermsMenu ()
 		{
