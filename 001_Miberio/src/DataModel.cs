@@ -522,8 +522,8 @@ namespace Miberio
 
 		/// <summary>
 		/// A missing "user-tandc-accepted" parameter marks the terms invalid. Any failure while
-		/// fetching or parsing rethrows and leaves the state as it was, so a NOT_CHECKED state is
-		/// retried on the next sync.
+		/// fetching or parsing is rethrown as it came (a refused token stays a NetworkAuthException)
+		/// and leaves the state as it was, so a NOT_CHECKED state is retried on the next sync.
 		/// </summary>
 		public async Task checkTandCValueInDate(long user_id, string token)
 		{
@@ -571,7 +571,7 @@ namespace Miberio
 			catch (Exception)
 			{
 				Log("Error while fetching terms and conditions information - will retry on next sync");
-				throw new Exception();
+				throw;
 			}
 
 			if (!param_found)

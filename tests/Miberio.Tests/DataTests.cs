@@ -198,17 +198,22 @@ namespace Miberio.Tests
 		public override void MakeMetaData () { }
 	}
 
-	/// <summary>The REST server stand-in (stubs/Server), started on a free local port with one user.</summary>
+	/// <summary>The REST server stand-in (stubs/Server), started on a free local port with the users given ("alice:secret bob:pw").</summary>
 	public static class TestServer
 	{
-		public static Process Start (string user, out int port)
+		public static Process Start (string users, out int port)
 		{
 			var l = new TcpListener (IPAddress.Loopback, 0);
 			l.Start ();
 			port = ((IPEndPoint)l.LocalEndpoint).Port;
 			l.Stop ();
 			string dll = Path.GetFullPath (Path.Combine (AppContext.BaseDirectory, "../../../../../stubs/Server/bin/Debug/net10.0/Server.dll"));
-			var server = Process.Start (new ProcessStartInfo ("dotnet") { ArgumentList = { dll, "--port", port.ToString (), "--user", user }, RedirectStandardOutput = true });
+			var info = new ProcessStartInfo ("dotnet") { ArgumentList = { dll, "--port", port.ToString () }, RedirectStandardOutput = true };
+			foreach (string user in users.Split (' ')) {
+				info.ArgumentList.Add ("--user");
+				info.ArgumentList.Add (user);
+			}
+			var server = Process.Start (info);
 			server.StandardOutput.ReadLine ();
 			return server;
 		}
@@ -241,6 +246,27 @@ namespace Miberio.Tests
 				var fresh = new TestPlatform ().NewModel ();
 				Assert.True (await fresh.Login ("alice", "secret", (a, b, c) => { }));
 				Assert.Equal (71.5, fresh.GetLatestNumericItemForType ("Weight").Value);
+			} finally {
+				server.Kill ();
+			}
+		}
+
+		[Fact]
+		public async Task ATokenRefusedAtTheTermsCheckAsksTheUserToLogInAgain ()
+		{
+			int port;
+			var server = TestServer.Start ("alice:secret", out port);
+			try {
+				var platform = new TestPlatform ();
+				Urls.ApiUrl = Urls.ImgUrl = "http://127.0.0.1:" + port;
+				var dm = platform.NewModel ();
+				dm.setTermsConditionCheck (true);
+				Application.Current = new TestApp (TestCommonPlatform.Make<ICommonPlatform> (dm, platform));
+				dm.SetPrimaryUser (1, "token-of-an-earlier-run", db => { });   // as the app restarts with its stored login
+				dm.EnableSequencer ();
+
+				var sync = new Synchroniser (platform, platform, platform, dm);
+				Assert.Equal (SynchroniserPassResult.AUTH_ERROR, await sync.SpecialPass (true));
 			} finally {
 				server.Kill ();
 			}
