@@ -715,6 +715,9 @@ namespace Miberio
 					data.Token = new_login.token;
 					data.AvatarData = avatar_data;
 					data.AvatarUrl = avatar_url;
+					// Each login is a new user to the terms check, whichever way the last one
+					// logged out, as the logout route resets it.
+					resetTandCCheck();
 					SetPrimaryUser(data, (db) =>
 					{
 						InitUser(db, latest, custom_trackers, new_parameters, new_events, new_carers, new_carees);

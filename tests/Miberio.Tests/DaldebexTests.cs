@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Daldebex;
 using SelviTro;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace Miberio.Tests
@@ -123,6 +124,45 @@ namespace Miberio.Tests
 				Assert.IsType<Daldebex.Menu_TermsConditions> (menu.Item1);
 				Assert.Equal (Daldebex.Routes.TANDC, menu.Item2);
 			} finally {
+				server.Kill ();
+			}
+		}
+
+		[Fact]
+		public async Task AfterALogoutFromSettingsTheNextUserIsCheckedForTerms ()
+		{
+			int port;
+			var server = TestServer.Start ("alice:secret bob:pw", out port);
+			// The user answers OK to each question.
+			MessagingCenter.Subscribe<Page, AlertArguments> (this, Page.AlertSignalName, (page, alert) => alert.SetResult (true));
+			try {
+				var platform = new TestPlatform ();
+				Urls.ApiUrl = Urls.ImgUrl = "http://127.0.0.1:" + port;
+				Urls.TermsUrl = Urls.ApiUrl + "/terms_management.xml";
+				var model = platform.NewModel ();
+				model.setTermsConditionCheck (true);
+				A4App app = null;
+				Host.RunOnMainThread (() => { app = MakeApp (model, platform); app.RefreshMenu (); app.MainPage.IsPlatformEnabled = true; });   // shown, so it can ask
+				Assert.True (await model.Login ("alice", "secret", (a, b, c) => { }));
+				// alice accepts the terms on the web app, which tells the server.
+				await new RestClient (platform, platform).UploadParameters (model.PrimaryToken, model.PrimaryUser.UserId,
+					new List<RawParameter> { new RawParameter { id = "user-tandc-accepted", value = DateTime.UtcNow.ToString ("O") } });
+				await model.TermsConditionsInDate ();
+				Assert.True (model.IsTandCValid ());
+
+				Host.RunOnMainThread (() => {
+					app.TopLevel (Daldebex.Routes.SETTINGS);
+					((IButtonController)Descendants (app.TopView ()).OfType<Button> ().Single (b => b.Text == "Log Out")).SendClicked ();
+				});
+				Assert.False (model.IsLoggedIn ());
+				Assert.True (await model.Login ("bob", "pw", (a, b, c) => { }));
+				await model.TermsConditionsInDate ();
+
+				Tuple<Page, string> menu = null;
+				Host.RunOnMainThread (() => menu = app.MakeMenu (true));
+				Assert.IsType<Daldebex.Menu_TermsConditions> (menu.Item1);
+			} finally {
+				MessagingCenter.Unsubscribe<Page, AlertArguments> (this, Page.AlertSignalName);
 				server.Kill ();
 			}
 		}
