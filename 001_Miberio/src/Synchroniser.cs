@@ -129,9 +129,14 @@ namespace Miberio
                 return;
             }
 
-            // The fields are read without the lock and left unchanged, so a later pass still
-            // treats this token as registered.
-            Tuple<RegistrationToken, String> unreg = Tuple.Create(token_, token_user_);
+            // The token is kept and marked unregistered under the lock, as set_token does, so the
+            // pass after the next login registers it again.
+            Tuple<RegistrationToken, String> unreg = null;
+            lock (this)
+            {
+                unreg = Tuple.Create(token_, token_user_);
+                token_user_ = null;
+            }
 
             if (unreg != null && unreg.Item1 != null && unreg.Item2 != null)
             {

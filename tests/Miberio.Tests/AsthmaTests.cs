@@ -1,6 +1,8 @@
 using System;
 using Android.StandIn;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using Asthma;
 using Newtonsoft.Json.Linq;
 using SelviTro;
@@ -64,6 +66,33 @@ namespace Miberio.Tests
 					Assert.Equal ("subscription", menu.Item2);
 				}
 			});
+		}
+
+		[Fact]
+		public async Task ThePushTokenIsRegisteredAgainForTheUserAfterALogout ()
+		{
+			int port;
+			var server = TestServer.Start ("alice:secret bob:pw", out port);
+			try {
+				var platform = new TestPlatform ();
+				Urls.ApiUrl = Urls.ImgUrl = "http://127.0.0.1:" + port;
+				var model = platform.NewModel ();
+				model.setTermsConditionCheck (false);
+				AsthmaApp app = null;
+				Host.RunOnMainThread (() => { app = MakeApp (model, platform); app.RefreshMenu (); });
+				var sync = app.getSynchroniser ();
+				await sync.set_token (new Miberio.Droid.FCMToken (AsthmaApp.AppName, "1.0", "fcm-1"));   // as MainActivity hands on Firebase's token
+
+				Assert.True (await model.Login ("alice", "secret", (a, b, c) => { }));
+				await sync.SpecialPass (true);
+				Host.RunOnMainThread (() => app.MakePage (Routes.LOGOUT, null));
+				Assert.True (await model.Login ("bob", "pw", (a, b, c) => { }));
+				await sync.SpecialPass (true);
+			} finally {
+				server.Kill ();
+			}
+			var fcm = server.StandardOutput.ReadToEnd ().Split ('\n').Where (l => l.Contains ("/fcm/fcm-1/")).Select (l => l.Split (' ') [0]);
+			Assert.Equal (new [] { "PUT", "DELETE", "PUT" }, fcm);
 		}
 
 		[Fact]
