@@ -96,6 +96,23 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void TheResyncButtonShowsItsLabelAgainWhenTheResyncFails ()
+		{
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				var platform = new TestPlatform ();
+				MakeApp (ModelWithSubscription (platform, false, null), platform);
+				var page = new Subscribe ();
+				var resync = DaldebexTests.Descendants (page).OfType<NeutralToggleButton> ().Single ();
+
+				((Xamarin.Forms.IButtonController)resync).SendClicked ();
+				page.SubscriptionItemUpdate (new HashSet<string> { Subscription.SubscriptionMessages.ResyncFailed });
+
+				Assert.Equal ("Resync with app store", resync.Text);
+			});
+		}
+
+		[Fact]
 		public void TheOver12SurveyScoreIsTheSumOfTheFiveAnswers ()
 		{
 			// The apps live on the main thread, where their updaters post their work.

@@ -41,7 +41,7 @@ namespace Miberio.Tests
 			});
 		}
 
-		static IEnumerable<Element> Descendants (Element e)
+		internal static IEnumerable<Element> Descendants (Element e)
 		{
 			return new [] { e }.Concat (e.LogicalChildren.SelectMany (Descendants));
 		}
