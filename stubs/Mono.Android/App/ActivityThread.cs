@@ -213,6 +213,11 @@ namespace Android.App
 		internal static void StartActivity(Context from, Intent intent, int requestCode)
 		{
 			Type t = ResolveActivity(intent);
+			if (t == null && Android.StandIn.Host.OtherAppFor(intent) != null)
+			{
+				Android.StandIn.Host.StartOtherApp(intent);
+				return;
+			}
 			if (t == null)
 				throw new ActivityNotFoundException("No Activity found to handle " + Describe(intent));
 			var caller = from as Activity;

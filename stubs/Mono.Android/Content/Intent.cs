@@ -126,6 +126,11 @@ namespace Android.Content
 			return extras_ == null ? null : extras_.GetString(name);
 		}
 
+		public IList<IParcelable> GetParcelableArrayListExtra(string name)
+		{
+			return extras_ == null ? null : extras_.Get(name) as IList<IParcelable>;
+		}
+
 		public int GetIntExtra(string name, int defaultValue)
 		{
 			return extras_ == null ? defaultValue : extras_.Get(name, defaultValue);

@@ -40,7 +40,8 @@ namespace Android.Content.PM
 
 	/// <summary>
 	/// Knows the app's own activities (the [Activity] classes of the loaded assemblies) and the
-	/// hardware of the host: no camera, location and Bluetooth LE present. No other app is installed.
+	/// hardware of the host: no camera, location and Bluetooth LE present. Of the other apps, the
+	/// phone's browser, mail and phone apps are installed (Android.StandIn.Host keeps what they are sent).
 	/// </summary>
 	public class PackageManager : Java.Lang.Object
 	{
@@ -76,6 +77,8 @@ namespace Android.Content.PM
 			Type t = ActivityThread.ResolveActivity(intent);
 			if (t != null)
 				r.Add(new ResolveInfo { Component = new ComponentName(ActivityThread.PackageName, ActivityThread.ClassNameOf(t)) { Type = t } });
+			else if (Android.StandIn.Host.OtherAppFor(intent) is ComponentName other)
+				r.Add(new ResolveInfo { Component = other });
 			return r;
 		}
 
