@@ -9,7 +9,8 @@ namespace Miberio
 	/// <summary>
 	/// Manual data entry: lists the trackers open to manual entry (all of them, or those of one
 	/// tracker group such as "biomarkers") and opens the entry screen of the one picked with the
-	/// others of its group, as the graphs' Add Data does, so a pair such as blood pressure is one reading.
+	/// others of its group, as the graphs' Add Data does, so that a pair such as blood pressure
+	/// is stored as one reading.
 	/// </summary>
 	public class ManualData : StackLayout, IDataSubscriber
 	{
