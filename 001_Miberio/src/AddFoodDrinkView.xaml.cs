@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Miberio.ViewModels;
 using Miberio.Helpers;
-using Miberio.Helpers.DependencyServices;
 using Miberio.Model.Entities;
 
 namespace Miberio

@@ -4,12 +4,11 @@ using Miberio.Controls;
 using Miberio.Model.Entities;
 using Miberio.Interfaces;
 using Miberio.Core.Interfaces;
-using Miberio.Core.Input;
 using static Miberio.Constants;
 
 namespace Miberio
 {
-    public partial class AdventureItemView : Activ8ClickableStackLayout
+    public partial class AdventureItemView : Controls.Activ8ClickableStackLayout
     {
         //Ones we create to display in the list view dont set the BC so cant bubble up to parent
         public Adventure Adventure;

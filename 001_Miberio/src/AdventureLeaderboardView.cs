@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Autofac;
-using Miberio.Utilities;
 using Miberio.Controls;
+using Miberio.ViewModels;
 using Telerik.XamarinForms.Chart;
 using Xamarin.Forms;
 

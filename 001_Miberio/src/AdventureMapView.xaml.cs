@@ -5,7 +5,6 @@ using Miberio.Controls;
 using static Miberio.Constants;
 using Miberio.ViewModels;
 using Miberio.Core.Interfaces;
-using Miberio.Core.Input;
 using System.Linq;
 
 namespace Miberio

@@ -11,7 +11,7 @@ using Xamarin.Forms.Xaml;
 
 namespace Miberio
 {
-    public partial class AdventureTeamView : Activ8ClickableStackLayout
+    public partial class AdventureTeamView : Controls.Activ8ClickableStackLayout
     {
         private readonly INavigator _nav;
         private readonly IGroupsService _groupService;

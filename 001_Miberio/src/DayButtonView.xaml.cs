@@ -1,10 +1,9 @@
 using System;
 using Miberio.Controls;
-using Miberio.Core.Helpers;
 using Miberio.Helpers;
 using Miberio.Model.Entities;
 using Miberio.ViewModels;
-using Miberio.Views;
+using Day = Miberio.ViewModels.Day;
 using Autofac;
 using Xamarin.Forms;
 
@@ -34,7 +33,7 @@ namespace Miberio
 		public DayButtonView()
 		{
 			InitializeComponent();
-			Activ8ClickableStackLayout header = this.FindByName<Activ8ClickableStackLayout>("_day");
+			Controls.Activ8ClickableStackLayout header = this.FindByName<Controls.Activ8ClickableStackLayout>("_day");
 			header.ClickAction = OnClickAction;
 		}
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Miberio.Controls;
 using Miberio.Helpers;
 using Miberio.Model.Entities;
-using Miberio.Resources;
 using Miberio.ViewModels;
 using Newtonsoft.Json;
 using Telerik.XamarinForms.Chart;
@@ -29,10 +28,10 @@ namespace Miberio
 
             _layout = this.FindByName<StackLayout>("_chartLayout");
 
-            var backdate = this.FindByName<Activ8ClickableStackLayout>("_backDate");
+            var backdate = this.FindByName<Controls.Activ8ClickableStackLayout>("_backDate");
             backdate.ClickAction = OnBackDateAction;
 
-            var forwarddate = this.FindByName<Activ8ClickableStackLayout>("_forwardDate");
+            var forwarddate = this.FindByName<Controls.Activ8ClickableStackLayout>("_forwardDate");
             forwarddate.ClickAction = OnForwardDateAction;
         }
 

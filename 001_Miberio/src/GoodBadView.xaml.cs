@@ -16,10 +16,10 @@ namespace Miberio
             // Failures while locating named elements are swallowed, so the fields can stay null.
             try
             {
-                var layout = Content.FindByName<Activ8ClickableStackLayout>("_goodchoice");
+                var layout = Content.FindByName<Controls.Activ8ClickableStackLayout>("_goodchoice");
                 layout.ClickAction = OnClickAction;
 
-                layout = Content.FindByName<Activ8ClickableStackLayout>("_badchoice");
+                layout = Content.FindByName<Controls.Activ8ClickableStackLayout>("_badchoice");
                 layout.ClickAction = OnClickAction;
 
                 _myImage = Content.FindByName<Image>("_image");

@@ -6,6 +6,8 @@ using Miberio.Core.Interfaces;
 using Miberio.Model.Entities;
 using Miberio.Interfaces;
 using Miberio.Model.Enums;
+using Miberio.Core.Services.Media;
+using Miberio.Core.Extensions;
 
 namespace Miberio
 {

@@ -32,18 +32,18 @@ namespace Miberio
             // The buffer is allocated once with room for exactly one page, so it must be created
             // after _nDisplayedMessages has its value and never resized.
             _messages = new Message[_nDisplayedMessages];
-            _myEarlierButton = (Activ8ClickableLabel)Content.FindByName("_earlierButton");
-            _myEarlierButton.ClickAction = new Activ8ClickableLabel.ClickActionDelgate(OnClickAction);
+            _myEarlierButton = (Controls.Activ8ClickableLabel)Content.FindByName("_earlierButton");
+            _myEarlierButton.ClickAction = new Controls.Activ8ClickableLabel.ClickActionDelgate(OnClickAction);
 
-            _myLaterButton = (Activ8ClickableLabel)Content.FindByName("_laterButton");
-            _myLaterButton.ClickAction = new Activ8ClickableLabel.ClickActionDelgate(OnClickAction);
+            _myLaterButton = (Controls.Activ8ClickableLabel)Content.FindByName("_laterButton");
+            _myLaterButton.ClickAction = new Controls.Activ8ClickableLabel.ClickActionDelgate(OnClickAction);
             _myLaterButton.IsVisible = false;
 
-            _myInviteButton = (Activ8ClickableStackLayout)Content.FindByName("_inviteButton");
-            _myInviteButton.ClickAction = new Activ8ClickableStackLayout.ClickActionDelgate(OnInviteGroup);       
+            _myInviteButton = (Controls.Activ8ClickableStackLayout)Content.FindByName("_inviteButton");
+            _myInviteButton.ClickAction = new Controls.Activ8ClickableStackLayout.ClickActionDelgate(OnInviteGroup);       
 
-            _myAdminButton = (Activ8ClickableStackLayout)Content.FindByName("_adminButton");
-            _myAdminButton.ClickAction = new Activ8ClickableStackLayout.ClickActionDelgate(OnAdminGroup);       
+            _myAdminButton = (Controls.Activ8ClickableStackLayout)Content.FindByName("_adminButton");
+            _myAdminButton.ClickAction = new Controls.Activ8ClickableStackLayout.ClickActionDelgate(OnAdminGroup);       
 
 		}
 
@@ -205,9 +205,9 @@ namespace Miberio
         Message[] _messages;
         PageHeaderView _myPageFooter;
         StackLayout _myMessagesContainer;
-        Activ8ClickableLabel _myEarlierButton;
-        Activ8ClickableLabel _myLaterButton;
-        Activ8ClickableStackLayout _myAdminButton;
-        Activ8ClickableStackLayout _myInviteButton;
+        Controls.Activ8ClickableLabel _myEarlierButton;
+        Controls.Activ8ClickableLabel _myLaterButton;
+        Controls.Activ8ClickableStackLayout _myAdminButton;
+        Controls.Activ8ClickableStackLayout _myInviteButton;
     }
 }

@@ -20,9 +20,9 @@ namespace Miberio
       InitializeComponent ();
       // The find and create buttons are looked up by their XAML names; the lookups run after
       // InitializeComponent, which builds those elements.
-      Activ8ClickableStackLayout sl = this.Content.FindByName<Activ8ClickableStackLayout> ("_findGroup");
+      Controls.Activ8ClickableStackLayout sl = this.Content.FindByName<Controls.Activ8ClickableStackLayout> ("_findGroup");
       sl.ClickAction = OnFindGroup;
-      sl = this.Content.FindByName<Activ8ClickableStackLayout> ("_createGroup");
+      sl = this.Content.FindByName<Controls.Activ8ClickableStackLayout> ("_createGroup");
       sl.ClickAction = OnCreateGroup;
 
       _myGroupsContainer = this.FindByName<StackLayout>("_groupsContainer");

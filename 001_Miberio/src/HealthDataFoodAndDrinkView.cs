@@ -1,3 +1,6 @@
+// The XAML of the hand-written InitializeComponent below, found by its resource id as XamlG would record it.
+[assembly: Xamarin.Forms.Xaml.XamlResourceId("Miberio.src.HealthDataFoodAndDrinkView.xaml", "src/HealthDataFoodAndDrinkView.xaml", typeof(Miberio.HealthDataFoodAndDrinkView))]
+
 namespace Miberio
 {
 	using System;

@@ -1,3 +1,6 @@
+// The XAML of the hand-written InitializeComponent below, found by its resource id as XamlG would record it.
+[assembly: Xamarin.Forms.Xaml.XamlResourceId("Miberio.src.HealthDataTrackersView.xaml", "src/HealthDataTrackersView.xaml", typeof(Miberio.HealthDataTrackersView))]
+
 namespace Miberio
 {
     using System;
@@ -62,7 +65,7 @@ namespace Miberio
                     Font = UI.FontMicroBold, 
                     Action = tracker.Key, 
                     AutoToggle = true, 
-                    ClickAction = new Activ8ClickableStackLayout.ClickActionDelgate(OnClickAction),
+                    ClickAction = new Controls.Activ8ClickableStackLayout.ClickActionDelgate(OnClickAction),
                     Padding = new Thickness(4,4,4,4),
                     StyleId = "HealthData_" + tracker.Name + "Button_TestID"
                 };

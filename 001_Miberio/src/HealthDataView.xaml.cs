@@ -198,7 +198,7 @@ namespace Miberio
                 _preferredGraphType = GraphType.Line;
             }
 
-            if (_selectedPeriod == HealthTimePeriod.NotApplicable)
+            if (_selectedPeriod == HealthTimePeriod.NotSelected)
             {
                 _selectedPeriod = HealthTimePeriod.Week;
             }
@@ -228,7 +228,7 @@ namespace Miberio
 
             base.OnAppearing();
 
-            RootView r = App.CurrentApp.MasterMainPage as RootView;
+            RootView r = Application.Current.MainPage as RootView;
             r.EnableMenuGesture(false);
         }
 
@@ -238,7 +238,7 @@ namespace Miberio
 
             CleanUp();
 
-            RootView r = App.CurrentApp.MasterMainPage as RootView;
+            RootView r = Application.Current.MainPage as RootView;
             r.EnableMenuGesture(true);
 
             base.OnDisappearing();
@@ -837,19 +837,19 @@ namespace Miberio
 
             if (seriesName == "steps")
             {
-                result = _vm.UserAccount.step_target;
+                result = (float)_vm.UserAccount.step_target;
             }
             else if (seriesName == "weight")
             {
-                result = _vm.UserAccount.weight_target;
+                result = (float)_vm.UserAccount.weight_target;
             }
             else if (seriesName == "fev")
             {
-                result = _vm.UserAccount.fev1_target;
+                result = (float)_vm.UserAccount.fev1_target;
             }
             else if (seriesName == "pef")
             {
-                result = _vm.UserAccount.pef_target;
+                result = (float)_vm.UserAccount.pef_target;
             }
 
             string unit = null;

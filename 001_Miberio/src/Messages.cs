@@ -97,6 +97,7 @@ namespace Miberio
         public const String UserContextChangedMessage = "UserContextChangedMessage";
         public const String UserSettingsChangedMessage = "UserSettingsChanged";
         public const String GroupContextChangedMessage = "GroupContextChangedMessage";
+        public const String AlertUserMessage = "AlertUserMessage";
         public const String UploadStatusContextChangedMessage = "UploadStatusContextChangedMessage";
         public const String UploadStatusFinishedTaskMessage = "UploadStatusFinishedTaskMessage";
         public const String DaySelectionChangedMessage = "DaySelectionChangedMessage";

@@ -1,7 +1,5 @@
 using System;
 using System.ComponentModel;
-using Miberio.Core.Resx;
-using Miberio.Core.Types;
 using Miberio.Services;
 using Miberio.ViewModels;
 using Xamarin.Forms;

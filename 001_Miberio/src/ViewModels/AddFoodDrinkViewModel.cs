@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Miberio.Core.Interfaces;
+using Miberio.Core.Services.Media;
 using Miberio.Core.ViewModels;
 using Miberio.Entities;
 using Xamarin.Forms;

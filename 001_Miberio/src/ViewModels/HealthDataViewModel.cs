@@ -279,10 +279,10 @@ namespace Miberio.ViewModels
         {
             // Loads the local four-week range once. Later changes of period, date or type do not
             // reload it, and every series is filtered from this set.
-            var md = await _healthDataService.Cruncher.GetIndexedRange(HealthTimePeriod.Local4Weeks);
+            var md = await _healthDataService.GetHealthDataAsync(DateTime.Today.AddDays(-28), DateTime.Today);
             _metaData = md;
 
-            _allTrackers = await _authenticationService.GetTrackers();
+            _allTrackers = _healthDataService.GetHealthTrackers();
 
             // Health trackers are the subset whose IsHealthTracker flag is true. AllTrackers is
             // still kept for unit lookups.

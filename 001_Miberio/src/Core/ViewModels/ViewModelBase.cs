@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using Miberio.Core.Exceptions;
 
 namespace Miberio.Core.ViewModels
 {
@@ -43,6 +44,12 @@ namespace Miberio.Core.ViewModels
         }
 
         public List<string> ValidationErrors { get; } = new List<string>();
+
+        /// <summary>
+        /// Errors to show to the user; the view reads them when the view model sends
+        /// Messages.AlertUserMessage.
+        /// </summary>
+        public List<FriendlyException> Exceptions { get; } = new List<FriendlyException>();
 
         public virtual void Init()
         {
