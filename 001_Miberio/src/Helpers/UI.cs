@@ -58,15 +58,6 @@ namespace Miberio.Helpers
         public static readonly Color ColorSCDarkPink = Color.FromHex("#AD1457");
         public static readonly Color ColorSCLightPink = Color.FromHex("#F8BBD0");
 
-        // Blood pressure zones, from low through optimal to severe.
-        public static readonly Color ColorBPLow = ColorSCLightBlue;
-        public static readonly Color ColorBPOptimal = ColorSCMidGreen;
-        public static readonly Color ColorBPNormal = ColorSCLightGreen;
-        public static readonly Color ColorBPHighNormal = ColorSCYellow;
-        public static readonly Color ColorBPMild = ColorSCLightOrange;
-        public static readonly Color ColorBPModerate = ColorSCDarkOrange;
-        public static readonly Color ColorBPSevere = ColorSCDarkRed;
-
         public static Font FontUltraMicroPlain, FontMicroPlain, FontMicroBold, FontSmallPlain, FontSmallBold,
             FontMediumPlain, FontMediumBold, FontLargePlain, FontLargeBold, FontExtraLargePlain, FontExtraLargeBold,
             FontExtraExtraLargeBold;
