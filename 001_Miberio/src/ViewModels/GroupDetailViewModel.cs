@@ -29,7 +29,7 @@ namespace Miberio.ViewModels
 		/// _default_sinceDays further back.
 		/// </summary>
 		int _default_sinceDays = 21;
-		DateTime _sinceDate = DateTime.Now;
+		DateTime _sinceDate;
 		string _groupName = string.Empty;
 		string _tagLine = string.Empty;
 		string _description = string.Empty;
