@@ -99,25 +99,25 @@ namespace Miberio
 		/// </summary>
 		bool CheckBounds(int dataType, int dataPos, TrackerZone zone, float value){
 			if (dataType == BackendDataTypes.STEPS && dataPos == 1) {
-				float target = _authService.CurrentUserSettings.step_target;
+				float target = (float)_authService.CurrentUserSettings.step_target;
 				if (value >= zone.LowerBound * target && value < zone.UpperBound * target) {
 					return true;
 				}
 				return false;
 			} else if (dataType == BackendDataTypes.WEIGHT && dataPos == 1) {
-				float target = _authService.CurrentUserSettings.weight_target;
+				float target = (float)_authService.CurrentUserSettings.weight_target;
 				if (value >= zone.LowerBound * target && value < zone.UpperBound * target) {
 					return true;
 				}
 				return false;
 			} else if (dataType == BackendDataTypes.PEAKFLOW && dataPos == BackendDataTypes.DP_FEV) {
-				float target = _authService.CurrentUserSettings.fev1_target;
+				float target = (float)_authService.CurrentUserSettings.fev1_target;
 				if (value >= zone.LowerBound * target && value < zone.UpperBound * target) {
 					return true;
 				}
 				return false;
 			} else if (dataType == BackendDataTypes.PEAKFLOW && dataPos == BackendDataTypes.DP_PEF) {
-				float target = _authService.CurrentUserSettings.pef_target;
+				float target = (float)_authService.CurrentUserSettings.pef_target;
 				if (value >= zone.LowerBound * target && value < zone.UpperBound * target) {
 					return true;
 				}
@@ -193,7 +193,7 @@ namespace Miberio
 					}
 					var dataUnits = entry.units;
 					string dataUnits2 = string.Empty;
-					double dataValue = entry.value;
+					double dataValue = (double)entry.value;
 					// This stays -1 unless the conversion splits the value into two units. That
 					// decides which format is used below.
 					double dataValue2 = -1;

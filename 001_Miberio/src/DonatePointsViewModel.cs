@@ -44,23 +44,15 @@ namespace Miberio
                     // IsValid has ruled out index -1 but not an index past the end, so the index
                     // must still fit inside _groups.
                     var group = _groups[SelectedGroupIndex];
-                    var itemname = group.Name;
+                    var itemname = group.GroupName;
                     var answer = await _navigator.DisplayAlert("Confirm donation", "Donate " + PointsToDonate + " to " + itemname + "?", "Yes", "No");
                     if (answer)
                     {
-                        var points = new PointsDonation
-                        {
-                            Groupid = group.Id,
-                            Points = PointsToDonate,
-                            Accountid = _groupService.GetCurrentAccount().Id,
-                            Activityrewardsid = Rewards.Id,
-                            Time = DateTime.UtcNow
-                        };
-
                         // The user is told the outcome either way, and the page is popped after
                         // success and failure alike.
-                        if (await _healthService.CreateActivityRewardDonation(points, Rewards.UserId))
+                        if (await _healthService.DonateRewardsAsync(group.ID, PointsToDonate))
                         {
+                            MessagingCenter.Send(this, Messages.RewardsAndPointsChangedMessage);
                             await _navigator.DisplayAlert("Thank you!", "Your donation will improve the community leaderboard", "Done");
                         }
                         else
@@ -96,11 +88,7 @@ namespace Miberio
 
                     sb.Append(".");
                     var message = sb.ToString();
-                    await Mvm.Alert(
-                        string.Format(
-                            "Validation",
-                            message,
-                            "Ok"));
+                    await _navigator.DisplayAlert("Validation", message, "Ok");
                 }
                 return;
             });
@@ -168,7 +156,7 @@ namespace Miberio
         }
         public async Task RefreshData()
         {
-            var groupList = await _groupService.GetGroups();
+            var groupList = await _groupService.GetGroupsAsync();
             Groups = groupList;
         }
     }

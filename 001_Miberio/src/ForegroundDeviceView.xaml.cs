@@ -15,7 +15,7 @@ using Xamarin.Forms.Xaml;
 
 namespace Miberio
 {
-	public class ForegroundDeviceView : Activ8ContentPage
+	public partial class ForegroundDeviceView : Activ8ContentPage
 	{
 		ForegroundDeviceViewModel _binding;
 		BaseDeviceState _state;
@@ -215,15 +215,5 @@ namespace Miberio
 				this.SetState(localState);
 			}
 		}
-			
-		[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Forms.Build.Tasks.XamlG", "0.0.0.0")]
-		private void InitializeComponent()
-		{
-			global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(ForegroundDeviceView));
-			ContentPlaceHolder = this.FindByName<global::Xamarin.Forms.StackLayout>("ContentPlaceHolder");
-		}
-			
-		[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Forms.Build.Tasks.XamlG", "0.0.0.0")]
-		private global::Xamarin.Forms.StackLayout ContentPlaceHolder;
 	}
 }

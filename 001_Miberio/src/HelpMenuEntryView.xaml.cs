@@ -3,7 +3,6 @@ using Miberio.Controls;
 using Miberio.Core.Interfaces;
 using Miberio.Entities;
 using Miberio.Helpers;
-using Miberio.Services.Interface;
 using Miberio.ViewModels;
 using Xamarin.Forms;
 
@@ -11,7 +10,7 @@ namespace Miberio
 {
 	public partial class HelpMenuEntryView : StackLayout
     {
-        Activ8ClickableStackLayout _clickableStackLayout;
+        Controls.Activ8ClickableStackLayout _clickableStackLayout;
 
         private INavigator _navigator;
 
@@ -30,7 +29,7 @@ namespace Miberio
             _navigator = navigator;
             // The clickable stack is looked up by its XAML name after InitializeComponent, and its
             // ClickAction is pointed at this view's handler.
-            _clickableStackLayout = this.FindByName<Activ8ClickableStackLayout>("_categoryEntryClickableStack");
+            _clickableStackLayout = this.FindByName<Controls.Activ8ClickableStackLayout>("_categoryEntryClickableStack");
             _clickableStackLayout.ClickAction = this.OnClickAction;
 		}
 

@@ -1,12 +1,9 @@
 using System;
 using System.Net.Http;
 using System.Threading;
-using Miberio.Classes;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Miberio.ViewModels;
-using Miberio.Resources;
-using Miberio.Classes.Data;
 using Miberio.Controls;
 
 namespace Miberio
@@ -20,7 +17,7 @@ namespace Miberio
             this.BackButtonText = "Cancel";
 			InitializeComponent();
 
-            var loginbutton = (Activ8ClickableStackLayout) Content.FindByName("LoginButton");
+            var loginbutton = (Controls.Activ8ClickableStackLayout) Content.FindByName("LoginButton");
             loginbutton.ClickAction = OnLoginClicked;
 
             _userName = (Activ8Entry)Content.FindByName("UsernameEntry");

@@ -68,10 +68,10 @@ namespace Miberio
         {
             InitializeComponent ();
 
-            var picker1 = this.Content.FindByName<Activ8ClickableStackLayout>("_datePicker1");
+            var picker1 = this.Content.FindByName<Controls.Activ8ClickableStackLayout>("_datePicker1");
             picker1.ClickAction = PickDate;
 
-            var picker2 = this.Content.FindByName<Activ8ClickableStackLayout>("_datePicker2");
+            var picker2 = this.Content.FindByName<Controls.Activ8ClickableStackLayout>("_datePicker2");
             picker2.ClickAction = PickDate;
 
         }

@@ -19,8 +19,8 @@ namespace Miberio
 		public delegate void ClickActionDelgate(string action, string[] args);
 		public static readonly BindableProperty TitleProperty = BindableProperty.Create<PageHeaderView, string>(p => p.Title, string.Empty, BindingMode.OneWay);
 		public static readonly BindableProperty ActionProperty = BindableProperty.Create<PageHeaderView, string>(p => p.Action, string.Empty, BindingMode.OneWay);
-		Activ8ClickableLabel _actionLabel;
-		Activ8ClickableImage _actionIconImage;
+		Controls.Activ8ClickableLabel _actionLabel;
+		Controls.Activ8ClickableImage _actionIconImage;
 		Label _titleLabel;
 		Activ8Image _iconImage;
 
@@ -36,11 +36,11 @@ namespace Miberio
 
 			try
 			{
-				_actionLabel = this.FindByName<Activ8ClickableLabel>("_pageAction");
+				_actionLabel = this.FindByName<Controls.Activ8ClickableLabel>("_pageAction");
 				_actionLabel.IsVisible = false;
 				_actionLabel.ClickAction = OnClickAction;
 
-				_actionIconImage = this.FindByName<Activ8ClickableImage> ("_actionIcon");
+				_actionIconImage = this.FindByName<Controls.Activ8ClickableImage> ("_actionIcon");
 				_actionIconImage.IsVisible = false;
 				_actionIconImage.ClickAction = OnClickAction;
 

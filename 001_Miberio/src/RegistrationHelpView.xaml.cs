@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using Miberio.Core.Common;
 
 namespace Miberio
 {	

@@ -600,6 +600,16 @@ namespace Miberio
 		}
 
 		/// <summary>
+		/// Registers the user's details; false when the service refused them or failed.
+		/// </summary>
+		public Task<bool> RegisterAsync (System.Threading.CancellationToken cancellationToken)
+		{
+			IsBusy = true;
+			return AuthenticationService.RegisterUserAsync (FirstName, Surname, Email, Password, UserSettings)
+				.ContinueWith (t => { OnRegisterCompleted (t); return !t.IsFaulted && t.Result; });
+		}
+
+		/// <summary>
 		/// Runs as the continuation of the registration task. It always clears the busy flag, and
 		/// it sets an error message when the task faulted or returned false.
 		/// </summary>

@@ -1,11 +1,8 @@
 using Miberio.Controls;
 using Miberio.Helpers;
-using Miberio.Views;
 using Autofac;
 using Xamarin.Forms;
 using Miberio.ViewModels;
-using Screen = Miberio.Helpers.Screen;
-using Miberio.Core.Helpers;
 
 namespace Miberio
 {
@@ -19,7 +16,7 @@ namespace Miberio
 
 			_parent = parent;
 
-			var readTerms = this.FindByName<Activ8ClickableStackLayout>("_readTerms");
+			var readTerms = this.FindByName<Controls.Activ8ClickableStackLayout>("_readTerms");
 			readTerms.ClickAction = _parent.OnViewTermsClicked;
 			// The checkbox reports its own toggles straight to the parent.
 			_agreeToTermsCheckbox.ToggleAction = _parent.OnToggleAgreeToTermsCheckBox;

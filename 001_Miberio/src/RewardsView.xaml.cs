@@ -42,7 +42,7 @@ namespace Miberio
       _mySilverMedalsContainer = this.Content.FindByName<StackLayout> ("_silverMedals");
       _myBronzeMedalsContainer = this.Content.FindByName<StackLayout> ("_bronzeMedals");
 
-      Activ8ClickableStackLayout sl = this.Content.FindByName<Activ8ClickableStackLayout> ("_donatePoints");
+      Controls.Activ8ClickableStackLayout sl = this.Content.FindByName<Controls.Activ8ClickableStackLayout> ("_donatePoints");
       sl.ClickAction = OnDonatePoints;
     }
 

@@ -9,7 +9,7 @@ using Xamarin.Forms.Xaml;
 
 namespace Miberio
 {
-    public partial class ShopItemView : Activ8ClickableStackLayout
+    public partial class ShopItemView : Controls.Activ8ClickableStackLayout
     {
         private ShopItem _item;
         private ShopCategoryView _parent;

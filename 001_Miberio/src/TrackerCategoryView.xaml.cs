@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using Miberio.Controls;
-using Miberio.Core.Helpers;
 using Miberio.Helpers;
 using Miberio.Model.Entities;
 using Miberio.ViewModels;
-using Miberio.Views;
 using Autofac;
 using Xamarin.Forms;
 
@@ -19,7 +17,7 @@ namespace Miberio
 		private string _title;
 		private bool _collapsed;
 		private ManualDataView _parent;
-		private Activ8ClickableStackLayout header;
+		private Controls.Activ8ClickableStackLayout header;
 		private Activ8Label titleLabel;
 		private StackLayout trackers;
 		private Activ8Image disclosure;
@@ -34,7 +32,7 @@ namespace Miberio
 			_vm = vm;
 			_trackersList = trackersList;
 			InitializeComponent();
-			header = this.FindByName<Activ8ClickableStackLayout>("_header") as Activ8ClickableStackLayout;
+			header = this.FindByName<Controls.Activ8ClickableStackLayout>("_header") as Controls.Activ8ClickableStackLayout;
 			titleLabel = this.FindByName<Activ8Label>("_categoryTitle") as Activ8Label;
 			trackers = this.FindByName<StackLayout>("_trackers") as StackLayout;
 			disclosure = this.FindByName<Activ8Image>("_disclosure") as Activ8Image;

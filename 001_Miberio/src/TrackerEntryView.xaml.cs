@@ -1,10 +1,8 @@
 using System;
 using System.Threading.Tasks;
-using Miberio.Core.Helpers;
 using Miberio.Helpers;
 using Miberio.Model.Entities;
 using Miberio.ViewModels;
-using Miberio.Views;
 using Autofac;
 using Xamarin.Forms;
 

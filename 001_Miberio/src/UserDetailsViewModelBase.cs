@@ -183,6 +183,13 @@ namespace Miberio
 			set { UserSettings.height = FromLength (value); Changed ("Height", "BMI", "BMITarget"); }
 		}
 
+		/// <summary>
+		/// The second part of a two-part height; a height is kept in one unit (cm or inches), so zero.
+		/// </summary>
+		public float Height2 {
+			get { return 0; }
+		}
+
 		public float StrideLength {
 			get { return ToLength (UserSettings.stride); }
 			set { UserSettings.stride = FromLength (value); Changed ("StrideLength"); }

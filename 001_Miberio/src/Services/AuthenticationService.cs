@@ -164,7 +164,6 @@ namespace Miberio.Services {
                 _userBasicSettings.password.Length > 0 &&
                 null != _userBasicSettings.email &&
                 _userBasicSettings.email.Length > 0) {
-	            var reloginPage = new ReloginPage ();
 	            
 	            BasicSettings newsettings = (await _soapService.LoginAndValidateAsync( CurrentUserSettings.email, CurrentUserSettings.password ));
                 if (null != newsettings) {

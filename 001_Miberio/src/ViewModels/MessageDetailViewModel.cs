@@ -184,7 +184,7 @@ namespace Miberio.ViewModels
 		/// </summary>
 		public async override void Init()
 		{
-			this.Comments = await _messagesService.GetMessageComments (this.CurrentMessage.Id);
+			this.Comments = await _messagesService.GetMessageCommentsAsync (this.CurrentMessage.Id);
 			// Base Init runs only after the comments have arrived.
 			base.Init ();
 		}

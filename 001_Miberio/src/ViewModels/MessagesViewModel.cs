@@ -98,14 +98,14 @@ namespace Miberio.ViewModels
         {
             // Only the first 20 groups are requested; messages from any other group are dropped by
             // the filter below.
-            List<Group> groups = await _groupsService.GetMyGroupsAsync(20);
+            List<Group> groups = (await _groupsService.GetGroupsAsync()).Take(20).ToList();
 
             List<int> groupIds = groups.Select(x => x.ID).ToList();
 
             IsBusy = true;
 
             //get messages, extract 100
-            Task<List<Message>> recentMessagesTask = _messagesService.GetRecentMessagesForGroups(groupIds);
+            Task<List<Message>> recentMessagesTask = _messagesService.GetMessagesAsync();
             // The recent-message query and one refresh per group all run together; WhenAll waits
             // for every one, so a failure in any of them propagates here.
             IEnumerable<Task> runningTasks = new Task[] { recentMessagesTask }.Union(GetMessageTasks(groupIds));
@@ -140,13 +140,21 @@ namespace Miberio.ViewModels
                              });
         }
 
+        /// <summary>
+        /// Pull to refresh lists the messages again.
+        /// </summary>
+        public Task Refresh()
+        {
+            return GetMessages();
+        }
+
         private List<Task> GetMessageTasks(List<int> groupIds)
         {
             List<Task> messageTasks = new List<Task>();
 
             foreach (int id in groupIds)
             {
-                messageTasks.Add(_messagesService.RefreshMessagesForGroup(id));
+                messageTasks.Add(_messagesService.GetGroupMessagesAsync(id, _newestMessage));
             }
             return messageTasks;
         }

@@ -6,6 +6,7 @@ using Miberio.Model.Entities;
 using Miberio.Interfaces;
 using System.Threading.Tasks;
 using Miberio.Core.Interfaces;
+using XLabs.Platform.Services.Media;
 
 namespace Miberio.ViewModels
 {

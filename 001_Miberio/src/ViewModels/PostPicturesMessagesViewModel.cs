@@ -8,7 +8,6 @@ using Miberio.Entities;
 using Xamarin.Forms;
 using Miberio.ViewModels;
 using Xamarin.Forms.Internals;
-using TinyIoC;
 using Miberio.Helpers;
 using Miberio.Interfaces;
 
@@ -137,7 +136,7 @@ namespace Miberio.ViewModels
 
         public async Task GetGroups()
         {
-            Groups = await _groupService.GetRefreshAsync();
+            Groups = await _groupService.GetGroupsAsync();
         }
 
         #endregion
