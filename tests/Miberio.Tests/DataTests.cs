@@ -267,6 +267,7 @@ namespace Miberio.Tests
 
 				var sync = new Synchroniser (platform, platform, platform, dm);
 				Assert.Equal (SynchroniserPassResult.AUTH_ERROR, await sync.SpecialPass (true));
+				Android.StandIn.Host.WaitForIdle ();   // the AuthFailed message reaches this test's app, not the next test's
 			} finally {
 				server.Kill ();
 			}

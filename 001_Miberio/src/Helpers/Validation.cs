@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 
 namespace Miberio.Helpers
 {
@@ -71,6 +72,14 @@ namespace Miberio.Helpers
         public static float GetMaxStride(int unit)
         {
             return unit == 1 ? (float)Math.Round(MaxStrideCm / CmPerInch, 1) : MaxStrideCm;
+        }
+
+        /// <summary>
+        /// One @ with text before it, and a dot inside the text after it, with no spaces.
+        /// </summary>
+        public static bool IsEmail(string email)
+        {
+            return email != null && Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
         }
     }
 }
