@@ -338,6 +338,52 @@ namespace Miberio
             AsyncReport(sendBugReportRaw());
         }
 
+        /// <summary>
+        /// The bug report form, for the later menus: it sends through the same platform reporter,
+        /// filled in with the user's name and phone from their parameters.
+        /// </summary>
+        public void pushBugReporter() {
+            CloseMenu();
+            PushDirect(new BugReport(PopDirect));
+        }
+
+        public bool canSendBugReport(out string name, out string phone) {
+            var model = getDataModel();
+            name = String.Format("{0} {1}", model.GetParameter(ParameterName.FIRSTNAME, ""), model.GetParameter(ParameterName.LASTNAME, "")).Trim();
+            phone = model.GetParameter(ParameterName.USER_PHONE, "");
+            return platform_.sendBugReport(getAppName(), null);
+        }
+
+        public void sendBugReport(BugReportInfo info) {
+            platform_.sendBugReport(getAppName(), info);
+        }
+
+        /// <summary>
+        /// The routes both apps' logged-out menus and MakePage use for the start and help pages.
+        /// </summary>
+        public virtual string GetInitialRoute() {
+            return "login";
+        }
+
+        public virtual string GetHelpRoute() {
+            return "help";
+        }
+
+        /// <summary>
+        /// Asks the server again whether the terms are accepted, as the sync's check does; a failed
+        /// request counts as not accepted.
+        /// </summary>
+        public async Task<bool> RecheckTNC(bool initial_login) {
+            var model = getDataModel();
+            model.resetTandCCheck();
+            try {
+                await model.TermsConditionsInDate();
+            } catch (Exception) {
+                return false;
+            }
+            return model.IsTandCValid();
+        }
+
         private async Task sendSupportContactRaw() {
             if (!platform_.sendSupportContact(getAppName(), true)) {
                 await DisplayAlert1(Vernacular.Catalog.GetString("Can't send support email"),

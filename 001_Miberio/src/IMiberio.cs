@@ -70,6 +70,12 @@ namespace Miberio
         void Log(string msg, params object[] args);
         double cmToPx(double cm);
         void sendBugReport();
+        void sendBugReport(BugReportInfo info);
+        bool canSendBugReport(out string name, out string phone);
+        void pushBugReporter();
+        string GetInitialRoute();
+        string GetHelpRoute();
+        Task<bool> RecheckTNC(bool initial_login);
         void sendSupportContact();
         void sendSupportTel();
         void call112();

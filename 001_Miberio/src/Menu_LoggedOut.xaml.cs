@@ -19,8 +19,8 @@ namespace Miberio
             MessageCenterUtils.SubscribeToThemeChanged(this);
             var menu = new Menu();
             menu.AddMenuEntry(Catalog.GetString("Welcome"), "menu_settings", CommonApp.CurrentCommonApp.GetInitialRoute());
-            menu.AddMenuEntry(Catalog.GetString("Help"), "icon_help", CommonApp.CurrentCommonApp.GetHelpRoute(), hasContent: true);
-            menu.AddMenuEntry(Catalog.GetString("Bug Report"), "menu_messages", pressedAction: () => CommonApp.CurrentCommonApp.pushBugReporter());
+            menu.AddMenuEntry(Catalog.GetString("Help"), "icon_help", CommonApp.CurrentCommonApp.GetHelpRoute(), deferTapNotification: true);
+            menu.AddMenuEntry(Catalog.GetString("Bug Report"), "menu_messages", callback: () => CommonApp.CurrentCommonApp.pushBugReporter());
             _menu.Content = menu;
 
             _close.OnClickEvent += (sender, e) => CommonApp.CurrentCommonApp.CloseMenu();
