@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Miberio.Controls;
 using Miberio.Core.ViewModels;
 using Miberio.Core.Services;
-using Miberio.Renderers;
 using Autofac;
 using Xamarin.Forms.Xaml;
 
