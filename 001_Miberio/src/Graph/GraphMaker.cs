@@ -63,6 +63,7 @@ namespace Miberio.Graph {
         // Derived attributes
         double axisThickness;
         double tap_position_ = -1;
+        double tap_y_position_ = -1;
         int pan_direction_ = 0;
         double pan_position_ = 0;
         double pan_maximum_ = 1;
@@ -214,6 +215,12 @@ namespace Miberio.Graph {
         public double tapPosition {
             get {
                 return tap_position_;
+            }
+        }
+
+        public double tapYPosition {
+            get {
+                return tap_y_position_;
             }
         }
 
@@ -580,8 +587,9 @@ namespace Miberio.Graph {
 
         public event EventHandler OnTapEvent;
 
-        public void viewTapped(double position) {
+        public void viewTapped(double position, double position_y = -1) {
             tap_position_ = position;
+            tap_y_position_ = position_y;
 
             if(null != draw_delegate_ && IsBoundsValid() && draw_delegate_.viewTapped()) {
                 host_.Invalidate();

@@ -20,6 +20,7 @@ namespace Miberio.Graph
 		/// Callers must not assume this lies between xVisibleMin and xVisibleMax.
 		/// </summary>
 		double tapPosition { get; } // might be off screen
+		double tapYPosition { get; } // -1 when the view reports no y
 
 		// other qualities to help decide how to chunk it
 		DataSource DataSource { get; }

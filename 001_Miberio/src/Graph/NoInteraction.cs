@@ -142,8 +142,8 @@ namespace Miberio.Graph
 
 		public override void OnTap(double position_x,double position_y)
 		{
-			// Only the horizontal position matters to the graph, so the y coordinate is dropped.
-			Maker.viewTapped(position_x);
+			// The y coordinate is kept for draw delegates that pick a block within a bar.
+			Maker.viewTapped(position_x, position_y);
 		}
 
 		public override void Draw(ICanvas canvas, Rect rect)

@@ -54,7 +54,7 @@ namespace Miberio.Graph
             if (!graph.findNearestDatumTo(x_value, (Datum datum) =>
             {
                 x = datum.x;
-            }))
+            }, false))
             {
                 return Double.NaN;
             }
