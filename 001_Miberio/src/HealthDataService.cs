@@ -216,7 +216,7 @@ namespace Miberio
                 try
                 {
                     FoodDiaryItem foodItem = kp.Value;
-                    _logger.Log("HealthData: uploading fooditem {foodItem}", foodItem.MultipartIdentifier);
+                    _logger.Log("HealthData: uploading fooditem {0}", kp.Key);
                     var success = await AuthenticationService.TryTwice(async (bs) =>
                     {
                         if (bs == null)
@@ -263,7 +263,7 @@ namespace Miberio
                 try
                 {
                     DataPayload payload = kp.Value;
-                    _logger.Log("HealthData: uploading payload {multipartIdentifier}", payload.MultipartIdentifier);
+                    _logger.Log("HealthData: uploading payload {0}", kp.Key);
 
                     var success = await AuthenticationService.TryTwice(async (bs) =>
                     {

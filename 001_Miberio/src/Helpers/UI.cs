@@ -57,6 +57,14 @@ namespace Miberio.Helpers
         public static readonly Color ColorSCLightPurple = Color.FromHex("#CE93D8");
         public static readonly Color ColorSCDarkPink = Color.FromHex("#AD1457");
         public static readonly Color ColorSCLightPink = Color.FromHex("#F8BBD0");
+        // Blood pressure zones, from low through optimal and normal to severe, in the colours above.
+        public static readonly Color ColorBPLow = ColorSCSkyBlue;
+        public static readonly Color ColorBPOptimal = ColorSCDarkGreen;
+        public static readonly Color ColorBPNormal = ColorGBGreen;
+        public static readonly Color ColorBPHighNormal = ColorSCYellow;
+        public static readonly Color ColorBPMild = ColorGBOrange;
+        public static readonly Color ColorBPModerate = ColorSCDarkOrange;
+        public static readonly Color ColorBPSevere = ColorSCRed;
 
         public static Font FontUltraMicroPlain, FontMicroPlain, FontMicroBold, FontSmallPlain, FontSmallBold,
             FontMediumPlain, FontMediumBold, FontLargePlain, FontLargeBold, FontExtraLargePlain, FontExtraLargeBold,

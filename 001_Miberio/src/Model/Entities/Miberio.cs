@@ -176,43 +176,42 @@ namespace Miberio.Services
                 Task<bool> taskMessage = null;
 
                 // The platform background task is started before any upload, so uploads can carry
-                // on when the app leaves the foreground on iOS.
-                await _backgroundTask.CreateIOSTask();
+                // on when the app leaves the foreground on iOS; it ends when they have all run.
+                int background_task = _backgroundTask.StartBackgroundTask();
 
                 if (_currentBestConnection == BestConnectionType.WiFi)
                 {
-                    // Settings go up only after enough changes have built up, for example once
-                    // SettingsUpdated.Count reaches UploadSettingsFrequency.
-                    if ((SettingsUpdated != null) && (SettingsUpdated.Count >= SettingsService.UploadSettingsFrequency))
+                    // Settings go up only on Wi-Fi, as soon as a change is queued.
+                    if (_authenticationService.GetUploadCount() >= 1)
                     {
-                        taskSettings = UploadSettings();
+                        taskSettings = _authenticationService.UploadQueue();
                         tasks.Add(taskSettings);
                     }
                 }
 
-                // Health payloads go up as soon as one is queued, while food diaries and messages
-                // wait for their own batch sizes.
-                if (_healthDataService.PayloadQueue.Count >= 1)
+                // Health payloads, food diaries and messages go up as soon as one is queued.
+                if (_healthDataService.GetPayloadCount() >= 1)
                 {
-                    taskPayload = UploadPayloads();
+                    taskPayload = _healthDataService.UploadPayload();
                     tasks.Add(taskPayload);
                 }
 
-                if (_healthDataService.FoodDiaryQueue.Count >= HealthDataService.UploadFoodDiaryFrequency)
+                if (_healthDataService.GetFoodDiaryCount() >= 1)
                 {
-                    taskFoodDiary = UploadFoodDiaries();
+                    taskFoodDiary = _healthDataService.UploadFoodItems();
                     tasks.Add(taskFoodDiary);
                 }
 
-                if (_messageService.MessageQueue.Count >= MessagesService.UploadMessageFrequency)
+                if (_messageService.GetUploadCount() >= 1)
                 {
-                    taskMessage = UploadMessage();
+                    taskMessage = _messageService.UploadQueue();
                     tasks.Add(taskMessage);
                 }
 
                 // All uploads run at the same time; if one throws, WhenAll rethrows here and none
                 // of the results below are checked.
                 await Task.WhenAll(tasks.ToArray());
+                _backgroundTask.EndBackgroundTask(background_task);
 
 
                 // Faulted tasks are skipped because reading Result on them would throw.
