@@ -91,7 +91,7 @@ namespace Miberio
         /// Shared by all day and shortcut buttons: blue with white text when on, dark grey with
         /// mid-grey text when off.
         /// </summary>
-        private void SetState(Activ8ClickableStackLayout layout, Activ8Label label, bool state)
+        private void SetState(Controls.Activ8ClickableStackLayout layout, Activ8Label label, bool state)
         {
             layout.BackgroundColor = state ? UI.ColorBlue: UI.ColorDarkGrey;
             label.TextColor = state ? UI.ColorWhite : UI.ColorMidGrey;

@@ -4,9 +4,7 @@ using Miberio.Helpers;
 using Xamarin.Forms.Xaml;
 using System.Diagnostics.CodeAnalysis;
 using Xamarin.Forms;
-using Miberio.Bluetooth.BuddyBand;
 using Autofac;
-using Miberio.Services.Interfaces;
 
 namespace Miberio
 {

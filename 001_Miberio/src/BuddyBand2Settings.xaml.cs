@@ -4,7 +4,7 @@ using Miberio.Model.Entities;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-namespace Miberio
+namespace Miberio.Controls
 {
 	public partial class BuddyBand2Settings : ContentView
 	{
