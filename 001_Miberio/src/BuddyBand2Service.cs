@@ -72,7 +72,7 @@ namespace Miberio
 
 			MessagingCenter.Subscribe<IAuthenticationService>(this,Messages.UserContextChangedMessage, (s) => { this.ConnectUp(); }, null);
 			MessagingCenter.Subscribe<IAuthenticationService>(this,Messages.UserSettingsChangedMessage, (s) => { this.ConnectUp(); }, null);
-			MessagingCenter.Subscribe<Core.App,int>(this,Messages.NotificationReceived, (s,ancs) => { this.Notification(ancs); }, null);
+			MessagingCenter.Subscribe<Application,int>(this,Messages.NotificationReceived, (s,ancs) => { this.Notification(ancs); }, null);
 
 			ConnectUp();
 		}
@@ -188,9 +188,9 @@ namespace Miberio
 		}
                 public bool DisconnectFromBand(IBluetoothCore handle)
                 {
-                        // States after SEARCHING count as linked to a band. The open handle is
+                        // States after CONNECTING count as linked to a band. The open handle is
                         // handed to the caller before this service closes its own.
-                        if (Status > BuddyBand2Status.SEARCHING) {
+                        if (Status > BuddyBand2Status.CONNECTING) {
                                 // We were connected to a band
                                 handle.takeOverHandle(_bluetooth, false);
                                 _current_band = System.Guid.Empty;

@@ -87,7 +87,7 @@ namespace Miberio.Core.ViewModels
 
         public void BuddyBand2StatusChanged()
         {
-            if (Model.BuddyBand2Service.GetStatus() == BuddyBand2Status.DISCONNECTED)
+            if (Model.BuddyBand2Service.GetStatus() == BuddyBand2Status.NOT_CONNECTED)
                 State = Model.State_NotConnected;
             else
                 TopText = getStatus();
@@ -123,7 +123,7 @@ namespace Miberio.Core.ViewModels
 
         public void DoAbort()
         {
-            if (Model.BuddyBand2Service.GetStatus() == BuddyBand2Status.DISCONNECTED)
+            if (Model.BuddyBand2Service.GetStatus() == BuddyBand2Status.NOT_CONNECTED)
                 State = Model.State_NotConnected;
             else
                 State = Model.State_Status;
@@ -136,7 +136,7 @@ namespace Miberio.Core.ViewModels
 
         public void BuddyBand2StatusChanged()
         {
-            if (Model.BuddyBand2Service.GetStatus() == BuddyBand2Status.DISCONNECTED)
+            if (Model.BuddyBand2Service.GetStatus() == BuddyBand2Status.NOT_CONNECTED)
                 State = Model.State_NotConnected;
             else
                 TopText = getStatus();

@@ -37,9 +37,9 @@ namespace Miberio.Core.ViewModels
 		public override void OnButton1()
 		{
 			// Connecting to Guid.Empty unassigns the band; the screen only moves on once the
-			// service reports Unassigned.
+			// service reports NOT_CONNECTED.
 			Model.BuddyBandService.ConnectToBand(Guid.Empty);
-			if (Model.BuddyBandService.GetStatus() == BuddyBandStatus.Unassigned)
+			if (Model.BuddyBandService.GetStatus() == BuddyBandStatus.NOT_CONNECTED)
 			{
 				State = Model.State_NotConnected;
 			}

@@ -50,7 +50,7 @@ namespace Miberio.Core.ViewModels
 			State_Error = new BuddyBandUIState_Error(this);
 
 			// Status is read once here to choose the starting screen.
-			if (BuddyBandService.GetStatus() == BuddyBandStatus.Unassigned)
+			if (BuddyBandService.GetStatus() == BuddyBandStatus.NOT_CONNECTED)
 			{
 				CurrentState = State_NotConnected;
 			}

@@ -41,6 +41,7 @@ namespace Miberio.Core.ViewModels
         public string Image { get { return _image; } set { _image = value; OnPropertyChanged(); } }
         public string Button1Label { get { return _button1Label; } set { _button1Label = value; OnPropertyChanged(); } }
         public string Button1Style { get { return _button1Style; } set { _button1Style = value; OnPropertyChanged(); } }
+        public bool Button1Visible { get { return !string.IsNullOrEmpty(_button1Label); } }
         public string Button2Label { get { return _button2Label; } set { _button2Label = value; OnPropertyChanged(); } }
         public string Button2Style { get { return _button2Style; } set { _button2Style = value; OnPropertyChanged(); } }
         public bool IsBusy { get { return _isBusy; } set { _isBusy = value; OnPropertyChanged(); } }
