@@ -43,6 +43,7 @@ namespace Miberio
 
         public Func<Double, String> ToInformString;
         public Func<JsonItem, double[]> JsonToGraphValue;
+        public AsthmaInfoObject AsthmaInfo;
         public bool FlagValue;
 
 

@@ -168,8 +168,9 @@ namespace Miberio
             graph.Maker.DataSource = factory.CreateDataSource(Tracker, 
                 avgSize, 
                 bucketSize, 
-                bucketVisibility,
-                startDate);
+                bucketVisibility);
+            if (startDate.HasValue)
+                graph.Maker.panToX(graph.Maker.DataSource.xForDate(startDate.Value));
         }
 
         /// <summary>

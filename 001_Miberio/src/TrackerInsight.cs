@@ -111,7 +111,7 @@ namespace Miberio
 			});
 		}
 
-		void StyleGraph (Miberio.Graph.StaticGraphChunk graph_obj){
+		void StyleGraph (StaticGraphChunk graph_obj){
 			graph_obj.label.FontAttributes = FontAttributes.Bold;
 			graph_obj.label.VerticalTextAlignment = TextAlignment.Center;
 			graph_obj.stack.BackgroundColor = Theme.GetTheme().TopMenuBGColor;
@@ -1325,7 +1325,7 @@ namespace Miberio
 		/// </summary>
 		public List<GraphableData> GetData(){
 			try {
-				if (this.tracker.JsonStructure != null) {
+				if (this.tracker.JsonToGraphValue != null) {
 					return this.GetJsonData();
 				} else if (this.tracker.IsContinuous) {
 					return this.GetNumericData();
@@ -1393,7 +1393,7 @@ namespace Miberio
 		/// Pans the graph so the period start sits at its right edge.
 		/// </summary>
 		public void PanGraphToTarget(){
-			this.graph.graph.Maker.panToDate (startDate, Graph.SIDE.Right);
+			this.graph.graph.Maker.panToX (this.graph.graph.Maker.DataSource.xForDate (startDate));
 		}
 	}
 }
