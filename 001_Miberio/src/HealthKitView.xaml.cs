@@ -86,7 +86,7 @@ namespace Miberio
 
             // On return to the foreground only the item list is refreshed; the grid and header are
             // not rebuilt.
-            MessagingCenter.Subscribe<QualaraApp>(this, Messages.AppWillEnterForeground, (sender) =>
+            MessagingCenter.Subscribe<App>(this, Messages.AppWillEnterForeground, (sender) =>
             {
                 _healthItems = _healthKit.GetHealthKitItems(false);
             });

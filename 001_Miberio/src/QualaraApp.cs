@@ -41,7 +41,7 @@ namespace Miberio
             auth_.SetNetworkUIEnabled(false);
             // Subscribers receive this app instance as sender; network UI is already off when the
             // message arrives.
-            global::Xamarin.Forms.MessagingCenter.Send(this, Messages.AppDidEnterBackground);
+            global::Xamarin.Forms.MessagingCenter.Send<App>(this, Messages.AppDidEnterBackground);
         }
 
         protected override void OnResume()
@@ -49,7 +49,7 @@ namespace Miberio
             // Handle when your app resumes
             auth_.SetNetworkUIEnabled(true);
             // Network UI is re-enabled before foreground subscribers are notified.
-            global::Xamarin.Forms.MessagingCenter.Send(this, Messages.AppWillEnterForeground);
+            global::Xamarin.Forms.MessagingCenter.Send<App>(this, Messages.AppWillEnterForeground);
         }
     }
 }

@@ -18,6 +18,7 @@ namespace Miberio.Core.ViewModels
         public DeviceState(ForegroundDeviceViewModel model, string name) : base(name)
         {
             RawModel = model;
+            Slide = typeof(GenericDeviceSlide);
         }
 
         public ForegroundDeviceViewModel RawModel { get; private set; }

@@ -11,6 +11,7 @@ namespace Miberio.Core.ViewModels
     {
         public ResultsState(ForegroundDeviceViewModel model, string name) : base(model, name)
         {
+            Slide = typeof(GenericResultsSlide);
             ResultLabels = ResultValues = ResultUnits = ResultHeaders = ResultIcons = new string[0];
         }
 
