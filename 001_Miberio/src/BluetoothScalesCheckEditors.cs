@@ -28,4 +28,14 @@ namespace Miberio
         {
         }
     }
+
+    /// <summary>
+    /// The local flag BluetoothBloodPressure2.JumpToSetup reads to skip the cuff fit guide.
+    /// </summary>
+    public class SkipBP2ChecksEditor : BoolLocalParameterEditor
+    {
+        public SkipBP2ChecksEditor() : base("bloodpressure2-skip-check", "yes", "no")
+        {
+        }
+    }
 }

@@ -20,6 +20,7 @@ namespace Miberio {
 			InitializeComponent ();
 
             model_ = CommonApp.CurrentCommonApp.getDataModel();
+            height_input.SetDelegate(new CurrentTrackerValueDelegate(height_input, "Height"), true);
 
             // Reflect settings of initial values
             height_input.IsVisible = !(height_units_input.SelectedIndex == -1);

@@ -1,9 +1,130 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using Android.Bluetooth;
+using Android.StandIn;
+using Newtonsoft.Json.Linq;
 using SelviTro;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Miberio.Tests
 {
+	/// <summary>
+	/// The app as its user sees it: started from its launcher, what its front page shows, and the user's taps.
+	/// Every look at the app is made on its main thread.
+	/// </summary>
+	public static class User
+	{
+		/// <summary>Starts Daldebex afresh as Android does (no activity left from an earlier test) and logs in through its login page.</summary>
+		public static DataModel StartLoggedIn (int port, string name, string password)
+		{
+			Urls.ApiUrl = Urls.ImgUrl = Urls.WebUrl = "http://127.0.0.1:" + port;
+			Urls.EnableTermsConditionsCheck = false;
+			Host.RunOnMainThread (() => { foreach (var a in Host.Activities) a.Finish (); });
+			Host.WaitForIdle ();
+			Host.Launch (typeof (Daldebex.Droid.SplashScreen));
+			DataModel model = null;
+			Host.RunOnMainThread (() => {
+				model = CommonApp.CurrentCommonApp.getDataModel ();
+				var page = Shown ();
+				page.FindByName<Entry> ("_username").Text = name;
+				page.FindByName<Entry> ("_password").Text = password;
+				page.FindByName<Xamarin.Forms.Switch> ("_notices_read").IsToggled = true;
+				page.FindByName<Button> ("_login").SendClicked ();
+			});
+			WaitFor (() => model.IsLoggedIn () && Shown () is DashboardPage);
+			return model;
+		}
+
+		public static void LogOut ()
+		{
+			Host.RunOnMainThread (() => CommonApp.CurrentCommonApp.TopLevel (Daldebex.Routes.LOGOUT));
+			Host.WaitForIdle ();
+		}
+
+		public static View Shown ()
+		{
+			return ((MisaToWrapper)((MasterDetailPage)Application.Current.MainPage).Detail).TopView ();
+		}
+
+		static IEnumerable<Element> Descendants (Element e)
+		{
+			return new [] { e }.Concat (((IElementController)e).LogicalChildren.SelectMany (Descendants));
+		}
+
+		static IEnumerable<Element> Visible (Element e)
+		{
+			if (e is VisualElement v && !v.IsVisible)
+				return Enumerable.Empty<Element> ();
+			return new [] { e }.Concat (((IElementController)e).LogicalChildren.SelectMany (Visible));
+		}
+
+		static string TextOf (Element e)
+		{
+			return (e as Label)?.FormattedText?.ToString () ?? (e as Label)?.Text ?? (e as Button)?.Text;
+		}
+
+		/// <summary>The texts of the page in front, one per line.</summary>
+		public static string Texts ()
+		{
+			string texts = null;
+			Host.RunOnMainThread (() => texts = string.Join ("\n", Visible (Shown ()).Select (TextOf).Where (t => !string.IsNullOrWhiteSpace (t))));
+			return texts;
+		}
+
+		public static void WaitFor (Func<bool> condition, int seconds = 60)
+		{
+			var clock = Stopwatch.StartNew ();
+			for (;;) {
+				bool met = false;
+				Host.RunOnMainThread (() => met = condition ());
+				if (met)
+					return;
+				if (clock.Elapsed.TotalSeconds > seconds)
+					throw new TimeoutException ("Still showing:\n" + Texts ());
+				Thread.Sleep (100);
+			}
+		}
+
+		public static void WaitFor (string text, int seconds = 60)
+		{
+			WaitFor (() => Visible (Shown ()).Any (e => TextOf (e)?.Contains (text) == true), seconds);
+		}
+
+		/// <summary>Taps the button with the text, or the tappable element that shows the text, once it is shown.</summary>
+		public static void Tap (string text)
+		{
+			WaitFor (text);
+			Host.RunOnMainThread (() => {
+				var shown = Visible (Shown ()).ToList ();
+				var button = shown.OfType<Button> ().FirstOrDefault (b => b.Text == text);
+				if (button != null) {
+					button.SendClicked ();
+					return;
+				}
+				var target = shown.OfType<View> ().Last (v => v.GestureRecognizers.OfType<TapGestureRecognizer> ().Any () && Descendants (v).Any (e => TextOf (e) == text));
+				target.GestureRecognizers.OfType<TapGestureRecognizer> ().First ().SendTapped (target);
+			});
+			Host.WaitForIdle ();
+		}
+
+		/// <summary>The events the server holds for the user, as JSON.</summary>
+		public static string ServerEvents (int port, string name, string password)
+		{
+			using (var http = new HttpClient { BaseAddress = new Uri ("http://127.0.0.1:" + port + "/api/0.1/") }) {
+				var login = new StringContent (new JObject { ["username"] = name, ["password"] = password }.ToString (), Encoding.UTF8, "application/json");
+				var token = (string)JObject.Parse (http.PostAsync ("token", login).Result.Content.ReadAsStringAsync ().Result) ["token"];
+				http.DefaultRequestHeaders.Add ("Authorization", "token " + token);
+				return http.GetStringAsync ("events").Result;
+			}
+		}
+	}
+
 	public class DeviceTests
 	{
 		[Fact]
@@ -32,6 +153,78 @@ namespace Miberio.Tests
 			Assert.Equal (Math.Round (pef), pef);
 			Assert.True (pef > 100 && pef < 1000);
 			Assert.True (PeakFlowUtils.GetPefTarget (42, 170, true) > PeakFlowUtils.GetPefTarget (42, 170, false));
+		}
+
+		/// <summary>A value as the devices send it: a command byte, then the value little-endian.</summary>
+		static byte[] Le (byte command, uint value)
+		{
+			return new byte [] { command, (byte)value, (byte)(value >> 8), (byte)(value >> 16), (byte)(value >> 24) };
+		}
+
+		[Fact]
+		public void ABloodPressureMonitorPairsAndOnlyACompleteReadingIsShownStoredAndUploaded ()
+		{
+			int port;
+			var server = TestServer.Start ("bp:secret", out port);
+			BluetoothPeer monitor = null;
+			try {
+				var model = User.StartLoggedIn (port, "bp", "secret");
+
+				// The monitor as its protocol goes: a password when paired, a challenge that the app answers with
+				// password xor challenge, the clock set, then 0x22, after which it sends its reading and hangs up.
+				uint password = 0x5a3c9e71, challenge = 0x0f0f1234;
+				bool pairing = true, answered = false;
+				byte[] reading = null;
+				monitor = Host.AddBluetoothDevice ("C4:7C:8D:00:00:01", "BP Monitor", new byte [] { 3, 0x03, 0x09, 0x78 },
+					(BloodPressureContants.svc, BloodPressureContants.read1_char, GattProperty.Notify),
+					(BloodPressureContants.svc, BloodPressureContants.read2_char, GattProperty.Indicate),
+					(BloodPressureContants.svc, BloodPressureContants.read3_char, GattProperty.Read),
+					(BloodPressureContants.svc, BloodPressureContants.write1_char, GattProperty.Notify),
+					(BloodPressureContants.svc, BloodPressureContants.write2_char, GattProperty.Write));
+				monitor.Subscribed = c => {
+					if (c == BloodPressureContants.write1_char)
+						monitor.Notify (BloodPressureContants.read1_char, pairing ? Le (0xa0, password) : Le (0xa1, challenge));
+				};
+				monitor.Written = (c, data) => {
+					if (data [0] == 0x21)
+						monitor.Notify (BloodPressureContants.read1_char, Le (0xa1, challenge));
+					if (data [0] == 0x20)
+						answered = data.SequenceEqual (Le (0x20, password ^ challenge));
+					if (data [0] == 0x22) {
+						if (!pairing && answered && reading != null)
+							monitor.Notify (BloodPressureContants.read2_char, reading);
+						monitor.Disconnect ();
+					}
+				};
+
+				Host.RunOnMainThread (() => CommonApp.CurrentCommonApp.TopLevel (Daldebex.Routes.UPLOAD));
+				User.Tap ("Blood Pressure Monitor");
+				User.Tap ("Next");
+				User.WaitFor ("Monitor is ready");
+				pairing = false;
+				User.Tap ("Next");
+				User.Tap ("Next");
+				User.Tap ("Next");   // strapped on: the monitor hangs up without a reading
+				User.WaitFor ("There was an error.");
+				Assert.Null (model.GetLatestNumericItemForType ("Systolic-Blood-Pressure"));
+
+				uint now = (uint)(DateTime.Now - new DateTime (2010, 1, 1)).TotalSeconds;
+				reading = new byte [] { 0x3e, 128, 0, 84, 0, 0, 0, (byte)now, (byte)(now >> 8), (byte)(now >> 16), (byte)(now >> 24), 66 };
+				User.Tap ("Next");
+				User.Tap ("Next");
+				User.Tap ("Next");
+				User.WaitFor ("Blood pressure measurement successful");
+				User.WaitFor ("128mmHg");
+				Assert.Equal (128, model.GetLatestNumericItemForType ("Systolic-Blood-Pressure").Value);
+				Assert.Equal (84, model.GetLatestNumericItemForType ("Diastolic-Blood-Pressure").Value);
+				for (int i = 0; i < 100 && !User.ServerEvents (port, "bp", "secret").Contains ("Systolic-Blood-Pressure"); i++)
+					Thread.Sleep (300);
+				Assert.Contains ("Systolic-Blood-Pressure", User.ServerEvents (port, "bp", "secret"));
+			} finally {
+				monitor?.Remove ();
+				User.LogOut ();
+				server.Kill ();
+			}
 		}
 	}
 }

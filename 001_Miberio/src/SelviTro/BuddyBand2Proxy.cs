@@ -14,9 +14,12 @@ namespace SelviTro
             UpdateCurrentSettings();
         }
 
+        /// <summary>
+        /// A band exists once one is paired: the settings always exist, the device ID only then.
+        /// </summary>
         public bool isActive()
         {
-            return current_settings_ != null;
+            return current_settings_ != null && current_settings_.BluetoothID != Guid.Empty;
         }
 
         public static BuddyBand2Settings getSettings(DataModelBase model)
@@ -50,7 +53,6 @@ namespace SelviTro
 
         public void UpdateCurrentSettings()
         {
-            // getSettings never returns null, so after any refresh isActive reports true.
             current_settings_ = getSettings(model_);
         }
 

@@ -1,9 +1,12 @@
-// Stands in for Android.Bluetooth and Android.Bluetooth.LE: an adapter that is on, scans and finds no device; a connection to a device that is not in range fails after the usual timeout.
+// Stands in for Android.Bluetooth and Android.Bluetooth.LE: an adapter that is on; the devices a run or a test puts in range
+// (Android.StandIn.Host.AddBluetoothDevice) advertise to the scanner, and a connection to one carries bytes between the app and
+// whoever plays it (BluetoothPeer); a connection to a device that is not in range fails after the usual timeout.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.Content;
+using Android.StandIn;
 using Java.Util;
 
 namespace Android.Bluetooth
@@ -39,7 +42,10 @@ namespace Android.Bluetooth
 	[Flags]
 	public enum GattProperty
 	{
+		Read = 2,
 		WriteNoResponse = 4,
+		Write = 8,
+		Notify = 16,
 		Indicate = 32,
 	}
 
@@ -131,10 +137,10 @@ namespace Android.Bluetooth
 
 		public string Address { get; }
 
-		/// <summary>A device never seen has no name.</summary>
+		/// <summary>The name of the device in range at this address; a device never seen has none.</summary>
 		public string Name
 		{
-			get { return null; }
+			get { return BluetoothPeer.Find(Address)?.Name; }
 		}
 
 		public BluetoothGatt ConnectGatt(Context context, bool autoConnect, BluetoothGattCallback callback)
@@ -144,8 +150,10 @@ namespace Android.Bluetooth
 
 		public BluetoothGatt ConnectGatt(Context context, bool autoConnect, BluetoothGattCallback callback, BluetoothTransports transport)
 		{
-			var gatt = new BluetoothGatt(this, callback);
-			if (!autoConnect)
+			var gatt = new BluetoothGatt(this, callback, BluetoothPeer.Find(Address));
+			if (gatt.Peer != null)
+				gatt.Post(gatt.Connected);
+			else if (!autoConnect)
 				gatt.FailAfter(ConnectTimeout);
 			return gatt;
 		}
@@ -180,54 +188,166 @@ namespace Android.Bluetooth
 		public virtual void OnMtuChanged(BluetoothGatt gatt, int mtu, GattStatus status) { }
 	}
 
-	/// <summary>A link to a device that never answers: no service is ever discovered, and an operation on it fails.</summary>
+	/// <summary>
+	/// A link to a device. With a device in range its callbacks come one after another on a thread of their own, as Android's
+	/// binder thread gives them; a device out of range never answers and the operations on it fail.
+	/// </summary>
 	public sealed class BluetoothGatt : Java.Lang.Object
 	{
 		readonly BluetoothDevice device_;
 		readonly BluetoothGattCallback callback_;
+		readonly HashSet<BluetoothGattCharacteristic> notifying_ = new HashSet<BluetoothGattCharacteristic>();
+		Task callbacks_ = Task.CompletedTask;
+		bool connected_;
 		bool closed_;
 		bool reported_;
 
-		internal BluetoothGatt(BluetoothDevice device, BluetoothGattCallback callback)
+		internal BluetoothGatt(BluetoothDevice device, BluetoothGattCallback callback, BluetoothPeer peer)
 		{
 			device_ = device;
 			callback_ = callback;
+			Peer = peer;
 		}
 
+		internal BluetoothPeer Peer { get; }
+
 		public IList<BluetoothGattService> Services { get; } = new List<BluetoothGattService>();
+
+		/// <summary>Runs the callback after those posted before it, unless the link is closed by then.</summary>
+		internal void Post(Action callback)
+		{
+			lock (this)
+				callbacks_ = callbacks_.ContinueWith(t => { if (!closed_) callback(); }, TaskScheduler.Default);
+		}
 
 		internal void FailAfter(TimeSpan delay)
 		{
 			Task.Delay(delay).ContinueWith(t => ReportDisconnected((GattStatus)133));
 		}
 
-		void ReportDisconnected(GattStatus status)
+		internal void Connected()
+		{
+			if (!Peer.Attach(this))
+			{
+				ReportDisconnected((GattStatus)133);
+				return;
+			}
+			lock (this)
+				connected_ = true;
+			callback_.OnConnectionStateChange(this, GattStatus.Success, ProfileState.Connected);
+		}
+
+		internal void ReportDisconnected(GattStatus status)
 		{
 			lock (this)
 			{
 				if (closed_ || reported_)
 					return;
 				reported_ = true;
+				connected_ = false;
 			}
+			Peer?.Detach(this);
 			callback_.OnConnectionStateChange(this, status, ProfileState.Disconnected);
 		}
 
 		public void Disconnect()
 		{
-			Task.Run(() => ReportDisconnected(GattStatus.Success));
+			Post(() => ReportDisconnected(GattStatus.Success));
 		}
 
 		public void Close()
 		{
 			lock (this)
 				closed_ = true;
+			Peer?.Detach(this);
 		}
 
-		public bool DiscoverServices() { return false; }
-		public bool ReadCharacteristic(BluetoothGattCharacteristic characteristic) { return false; }
-		public bool WriteCharacteristic(BluetoothGattCharacteristic characteristic) { return false; }
-		public bool WriteDescriptor(BluetoothGattDescriptor descriptor) { return false; }
-		public bool SetCharacteristicNotification(BluetoothGattCharacteristic characteristic, bool enable) { return false; }
+		bool IsConnected
+		{
+			get { lock (this) return connected_ && !closed_; }
+		}
+
+		public bool DiscoverServices()
+		{
+			if (!IsConnected)
+				return false;
+			Post(() =>
+			{
+				lock (Services)
+					if (Services.Count == 0)
+						foreach (BluetoothGattService service in Peer.MakeServices())
+							Services.Add(service);
+				callback_.OnServicesDiscovered(this, GattStatus.Success);
+			});
+			return true;
+		}
+
+		public bool ReadCharacteristic(BluetoothGattCharacteristic characteristic)
+		{
+			if (!IsConnected)
+				return false;
+			Post(() =>
+			{
+				characteristic.SetValue(Peer.GetValue(characteristic.Uuid));
+				callback_.OnCharacteristicRead(this, characteristic, GattStatus.Success);
+			});
+			return true;
+		}
+
+		/// <summary>The app is told the write is done, then the device's player gets the bytes.</summary>
+		public bool WriteCharacteristic(BluetoothGattCharacteristic characteristic)
+		{
+			if (!IsConnected)
+				return false;
+			byte[] value = (byte[])characteristic.GetValue()?.Clone();
+			Post(() =>
+			{
+				callback_.OnCharacteristicWrite(this, characteristic, GattStatus.Success);
+				Peer.Write(characteristic.Uuid, value);
+			});
+			return true;
+		}
+
+		public bool WriteDescriptor(BluetoothGattDescriptor descriptor)
+		{
+			if (!IsConnected)
+				return false;
+			Post(() =>
+			{
+				callback_.OnDescriptorWrite(this, descriptor, GattStatus.Success);
+				Peer.DescriptorWritten(descriptor.Characteristic.Uuid, descriptor.Value);
+			});
+			return true;
+		}
+
+		/// <summary>Only the characteristics turned on here reach the app when the device notifies.</summary>
+		public bool SetCharacteristicNotification(BluetoothGattCharacteristic characteristic, bool enable)
+		{
+			if (!IsConnected)
+				return false;
+			lock (notifying_)
+			{
+				if (enable)
+					notifying_.Add(characteristic);
+				else
+					notifying_.Remove(characteristic);
+			}
+			return true;
+		}
+
+		internal void Notify(UUID uuid, byte[] value)
+		{
+			Post(() =>
+			{
+				BluetoothGattCharacteristic characteristic;
+				lock (notifying_)
+					characteristic = notifying_.FirstOrDefault(c => c.Uuid.Equals(uuid));
+				if (characteristic == null || !IsConnected)
+					return;
+				characteristic.SetValue((byte[])value.Clone());
+				callback_.OnCharacteristicChanged(this, characteristic);
+			});
+		}
 	}
 
 	public sealed class BluetoothGattService : Java.Lang.Object
@@ -282,6 +402,7 @@ namespace Android.Bluetooth
 		public BluetoothGattCharacteristic Characteristic { get; }
 
 		public bool SetValue(byte[] value) { value_ = value; return true; }
+		internal byte[] Value { get { return value_; } }
 	}
 }
 
@@ -289,6 +410,7 @@ namespace Android.Bluetooth.LE
 {
 	public enum ScanCallbackType
 	{
+		AllMatches = 1,
 		MatchLost = 4,
 	}
 
@@ -330,7 +452,7 @@ namespace Android.Bluetooth.LE
 		}
 	}
 
-	/// <summary>Scans run and report nothing, since no device advertises near this host.</summary>
+	/// <summary>While a scan runs, each device in range is reported to its callback at once and again every few seconds.</summary>
 	public sealed class BluetoothLeScanner : Java.Lang.Object
 	{
 		internal BluetoothLeScanner()
@@ -339,10 +461,12 @@ namespace Android.Bluetooth.LE
 
 		public void StartScan(ScanCallback callback)
 		{
+			BluetoothPeer.StartScan(callback);
 		}
 
 		public void StopScan(ScanCallback callback)
 		{
+			BluetoothPeer.StopScan(callback);
 		}
 	}
 }

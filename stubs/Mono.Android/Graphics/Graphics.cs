@@ -120,6 +120,14 @@ namespace Android.Graphics
 		public int Width { get { return Pixels.Width; } }
 		public int Height { get { return Pixels.Height; } }
 
+		/// <summary>Copies the colours (ARGB) of the given part, row by row, into pixels.</summary>
+		public void GetPixels(int[] pixels, int offset, int stride, int x, int y, int width, int height)
+		{
+			for (int row = 0; row < height; row++)
+				for (int col = 0; col < width; col++)
+					pixels[offset + row * stride + col] = (int)(uint)Pixels.GetPixel(x + col, y + row);
+		}
+
 		public enum CompressFormat
 		{
 			Jpeg,

@@ -1,4 +1,4 @@
-// Stands in for Android.Locations and Android.Hardware (sensors): the host has location providers that never get a fix, and no step counter sensor.
+// Stands in for Android.Locations: the host has location providers that never get a fix.
 using System;
 using System.Collections.Generic;
 using Android.OS;
@@ -85,75 +85,6 @@ namespace Android.Locations
 		{
 			lock (listeners_)
 				listeners_.Remove(listener);
-		}
-	}
-}
-
-namespace Android.Hardware
-{
-	public enum SensorType
-	{
-		StepCounter = 19,
-	}
-
-	public enum SensorDelay
-	{
-		Normal = 3,
-	}
-
-	public enum SensorStatus
-	{
-	}
-
-	public sealed class Sensor : Java.Lang.Object
-	{
-		internal Sensor(SensorType type)
-		{
-			Type = type;
-		}
-
-		public SensorType Type { get; }
-	}
-
-	public sealed class SensorEvent : Java.Lang.Object
-	{
-		internal SensorEvent(Sensor sensor, long timestamp, IList<float> values)
-		{
-			Sensor = sensor;
-			Timestamp = timestamp;
-			Values = values;
-		}
-
-		public Sensor Sensor { get; }
-		public long Timestamp { get; }
-		public IList<float> Values { get; }
-	}
-
-	public interface ISensorEventListener : Android.Runtime.IJavaObject
-	{
-		void OnAccuracyChanged(Sensor sensor, SensorStatus accuracy);
-		void OnSensorChanged(SensorEvent e);
-	}
-
-	/// <summary>This device has no sensors.</summary>
-	public class SensorManager : Java.Lang.Object
-	{
-		internal SensorManager()
-		{
-		}
-
-		public Sensor GetDefaultSensor(SensorType type)
-		{
-			return null;
-		}
-
-		public bool RegisterListener(ISensorEventListener listener, Sensor sensor, SensorDelay samplingPeriod)
-		{
-			return sensor != null;
-		}
-
-		public void UnregisterListener(ISensorEventListener listener)
-		{
 		}
 	}
 }

@@ -859,6 +859,7 @@ namespace Miberio.Droid
             {
                 this.step_counter_.OnPause();
             }
+            AppPaused();
             base.OnPause();
         }
 
@@ -874,6 +875,7 @@ namespace Miberio.Droid
             {
                 this.step_counter_.OnResume();
             }
+            AppResumed();
         }
         
         public bool isWifiConnected()
