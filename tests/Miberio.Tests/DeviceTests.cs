@@ -113,6 +113,26 @@ namespace Miberio.Tests
 			Host.WaitForIdle ();
 		}
 
+		/// <summary>Picks the entry with the text in the picker that offers it.</summary>
+		public static void Pick (string item)
+		{
+			WaitFor (() => Visible (Shown ()).OfType<Picker> ().Any (p => p.Items.Contains (item)));
+			Host.RunOnMainThread (() => {
+				var picker = Visible (Shown ()).OfType<Picker> ().First (p => p.Items.Contains (item));
+				picker.SelectedIndex = picker.Items.IndexOf (item);
+			});
+			Host.WaitForIdle ();
+		}
+
+		/// <summary>Taps the first entry of a list that matches, once one is listed.</summary>
+		public static void Choose<T> (Func<T, bool> entry)
+		{
+			Func<ListView> list = () => Visible (Shown ()).OfType<ListView> ().FirstOrDefault (l => l.ItemsSource?.OfType<T> ().Any (entry) == true);
+			WaitFor (() => list () != null);
+			Host.RunOnMainThread (() => list ().SelectedItem = list ().ItemsSource.OfType<T> ().First (entry));
+			Host.WaitForIdle ();
+		}
+
 		/// <summary>The events the server holds for the user, as JSON.</summary>
 		public static string ServerEvents (int port, string name, string password)
 		{
@@ -222,6 +242,60 @@ namespace Miberio.Tests
 				Assert.Contains ("Systolic-Blood-Pressure", User.ServerEvents (port, "bp", "secret"));
 			} finally {
 				monitor?.Remove ();
+				User.LogOut ();
+				server.Kill ();
+			}
+		}
+
+		[Fact]
+		public void APuffClickerPairsToTheMedicationBatchChosenForIt ()
+		{
+			int port;
+			var server = TestServer.Start ("puff:secret", out port);
+			BluetoothPeer clicker = null;
+			try {
+				var model = User.StartLoggedIn (port, "puff", "secret");
+				var prescription = Guid.NewGuid ();
+				var batch = Guid.NewGuid ();
+				Host.RunOnMainThread (() => {
+					var now = DateTime.UtcNow;
+					model.SetData (SourceName.Application, prescription, now, now, null, new Dictionary<string, object> {
+						{ TrackerName.PRESCRIPTION, new PrescriptionObject { type = MedicationTypes.PREVENTER, name = "Clenil" } } });
+					model.SetData (SourceName.Application, batch, now, now, null, new Dictionary<string, object> {
+						{ TrackerName.PRESCRIPTION_BATCH, new PrescriptionBatchObject { batch_note = "Blue inhaler", total_doses = 200 } } }, relatedguid: prescription.ToString ());
+				});
+
+				// A clicker in pairing mode (showing 42): it asks for a PIN when its version is asked for, and bonds when told to.
+				bool bonded = false;
+				clicker = Host.AddBluetoothDevice ("C4:7C:8D:00:00:02", "PUFFClicker", new byte [] { 11, 0xff, 124, 2, 2, 42, 1, 2, 3, 4, 5, 6 },
+					(BuddyBand2Constants.buddy_svc, BuddyBand2Constants.read_char, GattProperty.Notify),
+					(BuddyBand2Constants.buddy_svc, BuddyBand2Constants.write_char, GattProperty.Write));
+				clicker.Written = (c, data) => {
+					if (data [0] == 0x40)
+						clicker.Notify (BuddyBand2Constants.read_char, new byte [] { 0x40, 0, (byte)(bonded ? 0 : 1), 45 });
+					if (data [0] == 0x80) {
+						bonded = true;
+						clicker.Notify (BuddyBand2Constants.read_char, new byte [] { 0x80, 0x01 });
+					}
+				};
+
+				Host.RunOnMainThread (() => CommonApp.CurrentCommonApp.TopLevel (Daldebex.Routes.UPLOAD));
+				User.Tap ("PUFFClicker");
+				User.Tap ("Add a PUFFClicker");
+				User.Pick ("(Preventer) Blue inhaler");
+				User.Tap ("Next");
+				User.Tap ("Yes");   // it shows a two-digit number
+				User.Choose<DiscoveredBuddyBand2> (d => d.Identifier == "42");
+				User.WaitFor ("Is your PUFFClicker displaying the following number?");
+				User.Tap ("Yes");
+				User.WaitFor ("'Blue inhaler'");
+				User.WaitFor ("200/200 Puffs Remaining");
+
+				var paired = PuffClickerProxy.getSettings (model, 0);
+				Assert.Equal (batch.ToString (), paired.Description);
+				Assert.Equal (Guid.Parse ("00000000-0000-0000-0000-c47c8d000002"), paired.BluetoothID);
+			} finally {
+				clicker?.Remove ();
 				User.LogOut ();
 				server.Kill ();
 			}
