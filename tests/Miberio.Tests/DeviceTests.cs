@@ -300,5 +300,43 @@ namespace Miberio.Tests
 				server.Kill ();
 			}
 		}
+
+		[Fact]
+		public void StepsThePhonesSensorCountsAreStoredOnceActivityTrackingIsTurnedOn ()
+		{
+			int port;
+			var server = TestServer.Start ("walker:secret", out port);
+			try {
+				var model = User.StartLoggedIn (port, "walker", "secret");
+				Miberio.Widgets.ActivityTracking widget = null;
+				Host.RunOnMainThread (() => {
+					// What the step counter needs to know, entered before.
+					model.SetParameter ("user-units", ParameterValue.UNITS_METRIC);
+					model.SetParameter ("user-weight-units", ParameterValue.WEIGHT_UNITS_KG);
+					model.SetParameter ("user-height-units", ParameterValue.HEIGHT_UNITS_CM);
+					model.AddNumericData (SourceName.Application, "Height", 175, DateTime.UtcNow);
+					model.AddNumericData (SourceName.Application, "Weight", 70, DateTime.UtcNow);
+					model.AddNumericData (SourceName.Application, "Stride-length", 72, DateTime.UtcNow);
+					widget = new Miberio.Widgets.ActivityTracking (new WidgetServices ());
+				});
+				User.WaitFor (() => widget.AccessibilityLabel == "Off");
+
+				Host.RunOnMainThread (() => widget.OnTap (0, 0));
+				User.Tap ("Next");
+				User.WaitFor ("Cancel");
+				User.Tap ("Next");
+				User.Tap ("Turn On");
+				User.WaitFor (() => widget.AccessibilityLabel == "On");
+
+				User.WaitFor (() => Host.CountSteps (5000));
+				Host.CountSteps (5120);
+				Host.CountSteps (5120, DateTime.Now.AddMinutes (1));
+				User.WaitFor (() => model.SmartSummedNumericDataForTracker ("Steps", DateTime.Today.ToUniversalTime (), DateTime.Today.AddDays (1).ToUniversalTime ()) == 120);
+				Assert.Equal ("pedometer/phone/android", model.GetLatestNumericItemForType ("Steps").Source);
+			} finally {
+				User.LogOut ();
+				server.Kill ();
+			}
+		}
 	}
 }

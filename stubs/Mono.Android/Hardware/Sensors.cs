@@ -80,14 +80,15 @@ namespace Android.Hardware
 				listeners_.RemoveAll(kv => kv.Key == listener);
 		}
 
-		/// <summary>Gives each listener of the sensor the reading, on the calling thread (the sensor's own thread on a phone).</summary>
-		internal void Report(SensorType type, long timestamp, params float[] values)
+		/// <summary>Gives each listener of the sensor the reading, on the calling thread (the sensor's own thread on a phone); returns how many got it.</summary>
+		internal int Report(SensorType type, long timestamp, params float[] values)
 		{
 			List<KeyValuePair<ISensorEventListener, Sensor>> listeners;
 			lock (listeners_)
 				listeners = listeners_.Where(kv => kv.Value.Type == type).ToList();
 			foreach (var kv in listeners)
 				kv.Key.OnSensorChanged(new SensorEvent(kv.Value, timestamp, values));
+			return listeners.Count;
 		}
 	}
 }

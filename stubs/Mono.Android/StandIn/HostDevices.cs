@@ -24,13 +24,14 @@ namespace Android.StandIn
 
 		/// <summary>
 		/// The step counter reads the given total of steps since boot, at the given time (now if none): its listeners get it.
+		/// Returns whether anyone was listening.
 		/// </summary>
-		public static void CountSteps(long total, DateTime? at = null)
+		public static bool CountSteps(long total, DateTime? at = null)
 		{
 			long nanos = SystemClock.ElapsedRealtimeNanos();
 			if (at.HasValue)
 				nanos += (at.Value.ToUniversalTime() - DateTime.UtcNow).Ticks * 100;
-			((SensorManager)ActivityThread.GetSystemService(Context.SensorService)).Report(SensorType.StepCounter, nanos, total);
+			return ((SensorManager)ActivityThread.GetSystemService(Context.SensorService)).Report(SensorType.StepCounter, nanos, total) > 0;
 		}
 
 		/// <summary>What the camera sees, for the parts of the app that read it (the code scanner's platform part listens here).</summary>
