@@ -10,6 +10,7 @@ using Android.StandIn;
 using Newtonsoft.Json.Linq;
 using SelviTro;
 using Xamarin.Forms;
+using AlertArguments = Xamarin.Forms.Internals.AlertArguments;
 using Xunit;
 
 namespace Miberio.Tests
@@ -336,6 +337,47 @@ namespace Miberio.Tests
 			} finally {
 				User.LogOut ();
 				server.Kill ();
+			}
+		}
+
+		/// <summary>A picture of the QR code of the text, in a PNG file.</summary>
+		static string QrCodeImage (string text)
+		{
+			var code = new ZXing.QrCode.QRCodeWriter ().encode (text, ZXing.BarcodeFormat.QR_CODE, 240, 240);
+			var colours = new int [code.Width * code.Height];
+			for (int y = 0; y < code.Height; y++)
+				for (int x = 0; x < code.Width; x++)
+					colours [y * code.Width + x] = code [x, y] ? unchecked((int)0xff000000) : -1;
+			string file = System.IO.Path.Combine (Host.DataDir, Guid.NewGuid ().ToString ("N") + ".png");
+			using (var png = System.IO.File.Create (file))
+				Android.Graphics.Bitmap.CreateBitmap (colours, code.Width, code.Height, Android.Graphics.Bitmap.Config.Argb8888).Compress (Android.Graphics.Bitmap.CompressFormat.Png, 100, png);
+			return file;
+		}
+
+		[Fact]
+		public void AQrCodeShownToTheCameraOnScanQrCodeOpensItsPageAndAForeignCodeIsRefused ()
+		{
+			var alerts = new List<AlertArguments> ();
+			MessagingCenter.Subscribe<Page, AlertArguments> (alerts, Page.AlertSignalName, (page, alert) => alerts.Add (alert));
+			try {
+				Urls.ApiUrl = Urls.ImgUrl = Urls.WebUrl = "http://127.0.0.1:9";
+				Host.RunOnMainThread (() => { foreach (var a in Host.Activities) a.Finish (); });
+				Host.WaitForIdle ();
+				Host.Launch (typeof (Asthma.Droid.SplashScreen));
+				Host.RunOnMainThread (() => CommonApp.CurrentCommonApp.MakePushDirect (Asthma.Routes.BARCODE));   // what Scan QR Code does
+				User.WaitFor (() => User.Shown () is BarCodeScanner);
+
+				Host.ShowToCamera (QrCodeImage ("https://example.org/not-ours"));
+				User.WaitFor (() => alerts.Count == 1);
+				Assert.Equal ("Invalid Code", alerts [0].Title);
+				Assert.IsType<BarCodeScanner> (User.Shown ());
+				alerts [0].SetResult (true);
+
+				Host.ShowToCamera (QrCodeImage ("https://data.wellnessportal.example/qr/og/inhaler-check"));
+				User.WaitFor (() => User.Shown () is WebPage);
+				Assert.Single (alerts);
+			} finally {
+				MessagingCenter.Unsubscribe<Page, AlertArguments> (alerts, Page.AlertSignalName);
 			}
 		}
 	}
