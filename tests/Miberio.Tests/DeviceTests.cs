@@ -380,5 +380,17 @@ namespace Miberio.Tests
 				MessagingCenter.Unsubscribe<Page, AlertArguments> (alerts, Page.AlertSignalName);
 			}
 		}
+
+		[Fact]
+		public void ABuddyBand2ExistsOnlyWhilePaired ()
+		{
+			var dm = new TestPlatform ().NewModel ();
+			dm.SetPrimaryUser (7, "token", db => { });
+			Assert.False (new BuddyBand2Proxy (dm).isActive ());
+			BuddyBand2Proxy.setSettings (dm, new BuddyBand2Settings { BluetoothID = Guid.NewGuid () });
+			Assert.True (new BuddyBand2Proxy (dm).isActive ());
+			BuddyBand2Proxy.clearSettings (dm);
+			Assert.False (new BuddyBand2Proxy (dm).isActive ());
+		}
 	}
 }

@@ -69,9 +69,10 @@ namespace Android.Bluetooth
 
 		public BluetoothAdapter Adapter { get; } = new BluetoothAdapter();
 
+		/// <summary>The devices in range that some link is connected to.</summary>
 		public IList<BluetoothDevice> GetConnectedDevices(ProfileType profile)
 		{
-			return new List<BluetoothDevice>();
+			return BluetoothPeer.InRange().Where(p => p.IsConnected).Select(p => new BluetoothDevice(p.Address)).ToList();
 		}
 	}
 

@@ -92,6 +92,12 @@ namespace Android.StandIn
 			return peer;
 		}
 
+		internal static List<BluetoothPeer> InRange()
+		{
+			lock (in_range_)
+				return in_range_.ToList();
+		}
+
 		internal static BluetoothPeer Find(string address)
 		{
 			lock (in_range_)
@@ -115,13 +121,10 @@ namespace Android.StandIn
 		static void Advertise()
 		{
 			List<ScanCallback> scans;
-			List<BluetoothPeer> peers;
 			lock (scans_)
 				scans = scans_.ToList();
-			lock (in_range_)
-				peers = in_range_.ToList();
 			foreach (ScanCallback scan in scans)
-				foreach (BluetoothPeer peer in peers)
+				foreach (BluetoothPeer peer in InRange())
 					scan.OnScanResult(ScanCallbackType.AllMatches, new ScanResult(new BluetoothDevice(peer.Address), -60, new ScanRecord(peer.Advertisement)));
 		}
 
