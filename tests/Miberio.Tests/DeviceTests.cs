@@ -26,8 +26,7 @@ namespace Miberio.Tests
 		{
 			Urls.ApiUrl = Urls.ImgUrl = Urls.WebUrl = "http://127.0.0.1:" + port;
 			Urls.EnableTermsConditionsCheck = false;
-			Host.RunOnMainThread (() => { foreach (var a in Host.Activities) a.Finish (); });
-			Host.WaitForIdle ();
+			Close ();
 			Host.Launch (typeof (Daldebex.Droid.SplashScreen));
 			DataModel model = null;
 			Host.RunOnMainThread (() => {
@@ -42,9 +41,16 @@ namespace Miberio.Tests
 			return model;
 		}
 
+		/// <summary>Logs out, and leaves the app as Back does: its activities end, and the app with them.</summary>
 		public static void LogOut ()
 		{
 			Host.RunOnMainThread (() => CommonApp.CurrentCommonApp.TopLevel (Daldebex.Routes.LOGOUT));
+			Close ();
+		}
+
+		public static void Close ()
+		{
+			Host.RunOnMainThread (() => { foreach (var a in Host.Activities) a.Finish (); });
 			Host.WaitForIdle ();
 		}
 
@@ -361,8 +367,7 @@ namespace Miberio.Tests
 			MessagingCenter.Subscribe<Page, AlertArguments> (alerts, Page.AlertSignalName, (page, alert) => alerts.Add (alert));
 			try {
 				Urls.ApiUrl = Urls.ImgUrl = Urls.WebUrl = "http://127.0.0.1:9";
-				Host.RunOnMainThread (() => { foreach (var a in Host.Activities) a.Finish (); });
-				Host.WaitForIdle ();
+				User.Close ();
 				Host.Launch (typeof (Asthma.Droid.SplashScreen));
 				Host.RunOnMainThread (() => CommonApp.CurrentCommonApp.MakePushDirect (Asthma.Routes.BARCODE));   // what Scan QR Code does
 				User.WaitFor (() => User.Shown () is BarCodeScanner);
@@ -378,6 +383,7 @@ namespace Miberio.Tests
 				Assert.Single (alerts);
 			} finally {
 				MessagingCenter.Unsubscribe<Page, AlertArguments> (alerts, Page.AlertSignalName);
+				User.Close ();
 			}
 		}
 
