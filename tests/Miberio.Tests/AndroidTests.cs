@@ -37,6 +37,7 @@ namespace Miberio.Tests
 				Host.WaitForIdle ();
 			} finally {
 				MessagingCenter.Unsubscribe<Page, AlertArguments> (this, Page.AlertSignalName);
+				LaunchTests.Close ();
 			}
 
 			var mail = Host.OtherAppIntents.Last ();

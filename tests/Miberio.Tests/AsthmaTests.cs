@@ -88,6 +88,7 @@ namespace Miberio.Tests
 				Host.RunOnMainThread (() => app.MakePage (Routes.LOGOUT, null));
 				Assert.True (await model.Login ("bob", "pw", (a, b, c) => { }));
 				await sync.SpecialPass (true);
+				model.DisableSequencer ();   // its synchroniser outlives the test: no later kick syncs it with another test's server
 			} finally {
 				server.Kill ();
 			}

@@ -123,6 +123,7 @@ namespace Miberio.Tests
 				Host.RunOnMainThread (() => menu = app.MakeMenu (true));
 				Assert.IsType<Daldebex.Menu_TermsConditions> (menu.Item1);
 				Assert.Equal (Daldebex.Routes.TANDC, menu.Item2);
+				model.DisableSequencer ();   // its synchroniser outlives the test: no later kick syncs it with another test's server
 			} finally {
 				server.Kill ();
 			}
@@ -161,6 +162,7 @@ namespace Miberio.Tests
 				Tuple<Page, string> menu = null;
 				Host.RunOnMainThread (() => menu = app.MakeMenu (true));
 				Assert.IsType<Daldebex.Menu_TermsConditions> (menu.Item1);
+				model.DisableSequencer ();   // its synchroniser outlives the test: no later kick syncs it with another test's server
 			} finally {
 				MessagingCenter.Unsubscribe<Page, AlertArguments> (this, Page.AlertSignalName);
 				server.Kill ();

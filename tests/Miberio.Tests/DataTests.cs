@@ -173,12 +173,24 @@ namespace Miberio.Tests
 
 		public static T Make<T> (DataModel model, TestPlatform platform, string name = "Test") where T : class
 		{
+			ForgetTrackers ();
 			var proxy = Create<T, TestCommonPlatform> ();
 			var self = (TestCommonPlatform)(object)proxy;
 			self.Platform = platform;
 			self.Model = model;
 			self.Name = name;
 			return proxy;
+		}
+
+		/// <summary>
+		/// MetaData keeps the app's trackers process-wide, made by the app current when they are first asked for; on a
+		/// phone each app has its own process. Forgotten before each app a test starts, they are made by that app.
+		/// </summary>
+		public static void ForgetTrackers ()
+		{
+			Func<string, FieldInfo> field = name => typeof (MetaData).GetField (name, BindingFlags.NonPublic | BindingFlags.Static);
+			lock (field ("locker").GetValue (null))
+				field ("metadata").SetValue (null, null);
 		}
 	}
 
@@ -246,6 +258,7 @@ namespace Miberio.Tests
 				var fresh = new TestPlatform ().NewModel ();
 				Assert.True (await fresh.Login ("alice", "secret", (a, b, c) => { }));
 				Assert.Equal (71.5, fresh.GetLatestNumericItemForType ("Weight").Value);
+				dm.DisableSequencer ();   // its synchroniser outlives the test: no later kick syncs it with another test's server
 			} finally {
 				server.Kill ();
 			}
@@ -267,6 +280,7 @@ namespace Miberio.Tests
 
 				var sync = new Synchroniser (platform, platform, platform, dm);
 				Assert.Equal (SynchroniserPassResult.AUTH_ERROR, await sync.SpecialPass (true));
+				dm.DisableSequencer ();   // its synchroniser outlives the test: no later kick syncs it with another test's server
 				Android.StandIn.Host.WaitForIdle ();   // the AuthFailed message reaches this test's app, not the next test's
 			} finally {
 				server.Kill ();
