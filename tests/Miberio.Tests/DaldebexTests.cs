@@ -124,6 +124,7 @@ namespace Miberio.Tests
 				Assert.IsType<Daldebex.Menu_TermsConditions> (menu.Item1);
 				Assert.Equal (Daldebex.Routes.TANDC, menu.Item2);
 				model.DisableSequencer ();   // its synchroniser outlives the test: no later kick syncs it with another test's server
+				Host.RunOnMainThread (app.Shutdown);   // nor does its app hear the next test's messages
 			} finally {
 				server.Kill ();
 			}
@@ -163,6 +164,7 @@ namespace Miberio.Tests
 				Host.RunOnMainThread (() => menu = app.MakeMenu (true));
 				Assert.IsType<Daldebex.Menu_TermsConditions> (menu.Item1);
 				model.DisableSequencer ();   // its synchroniser outlives the test: no later kick syncs it with another test's server
+				Host.RunOnMainThread (app.Shutdown);   // nor does its app hear the next test's messages
 			} finally {
 				MessagingCenter.Unsubscribe<Page, AlertArguments> (this, Page.AlertSignalName);
 				server.Kill ();

@@ -1,10 +1,8 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Net.Http;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using Android.Bluetooth;
@@ -50,21 +48,10 @@ namespace Miberio.Tests
 			Close ();
 		}
 
-		/// <summary>
-		/// Ends the app's activities. An app that an earlier test built by hand and left listening to the app-wide messages
-		/// is shut down too: a phone runs one app at a time, and such an app would answer this one's messages.
-		/// </summary>
+		/// <summary>Ends the app's activities, and the app with them.</summary>
 		public static void Close ()
 		{
-			Host.RunOnMainThread (() => {
-				foreach (var a in Host.Activities)
-					a.Finish ();
-				var subscriptions = (IDictionary)typeof (MessagingCenter).GetField ("_subscriptions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (MessagingCenter.Instance);
-				foreach (var app in subscriptions.Values.Cast<IEnumerable> ().SelectMany (l => l.Cast<object> ()).ToList ()
-						.Select (s => ((WeakReference)s.GetType ().GetProperty ("Subscriber").GetValue (s)).Target).OfType<CommonApp> ().Distinct ().ToList ())
-					app.Shutdown ();
-			});
-			Host.WaitForIdle ();
+			LaunchTests.Close ();
 		}
 
 		public static View Shown ()

@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Linq;
+using System.Reflection;
 using Android.StandIn;
 using Xamarin.Forms;
 using Xunit;
@@ -20,12 +22,20 @@ namespace Miberio.Tests
 		/// <summary>
 		/// The user closes the app: its activities finish, and MainActivity.OnDestroy shuts the app down. Each test that
 		/// launches an app ends so; else the app lives on, hearing later tests' messages, and the next launch of its
-		/// single-task MainActivity brings that app back instead of starting afresh.
+		/// single-task MainActivity brings that app back instead of starting afresh. An app that an earlier test built by
+		/// hand is shut down too: a phone runs one app at a time, and a handler of such an app that throws would stop the
+		/// app-wide message from reaching the app launched next.
 		/// </summary>
 		internal static void Close ()
 		{
-			foreach (var a in Host.Activities.Reverse ())
-				a.Finish ();
+			Host.RunOnMainThread (() => {
+				foreach (var a in Host.Activities.Reverse ())
+					a.Finish ();
+				var subscriptions = (IDictionary)typeof (MessagingCenter).GetField ("_subscriptions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (MessagingCenter.Instance);
+				foreach (var app in subscriptions.Values.Cast<IEnumerable> ().SelectMany (l => l.Cast<object> ()).ToList ()
+						.Select (s => ((System.WeakReference)s.GetType ().GetProperty ("Subscriber").GetValue (s)).Target).OfType<CommonApp> ().Distinct ().ToList ())
+					app.Shutdown ();
+			});
 			Host.WaitForIdle ();
 		}
 
