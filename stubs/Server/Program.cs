@@ -1,4 +1,4 @@
-// Stand-in for the app's REST server: HttpListener on 127.0.0.1 serving api/0.1/ as Miberio.RestClient calls it.
+// Stand-in for the app's REST server: HttpListener on 127.0.0.1 serving api/0.1/ as Miberio.RestClient calls it, and a placeholder page for each page of the web app (app/...).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -83,6 +83,10 @@ namespace Server
 				} else if (req.HttpMethod == "GET" && path == "/terms_management.xml") {
 					resp.ContentType = "application/xml";
 					body = File.ReadAllBytes(terms_file_);
+				} else if (req.HttpMethod == "GET" && path.StartsWith("/app/")) {
+					// The web app itself is not part of this stand-in: each of its pages is a plain page naming its path.
+					resp.ContentType = "text/html";
+					body = Encoding.UTF8.GetBytes("<html><body><p>" + WebUtility.HtmlEncode(path) + "</p></body></html>");
 				} else if (req.HttpMethod == "GET" && store_.Images.TryGetValue(path, out b64)) {
 					resp.ContentType = "image/jpeg";
 					body = Convert.FromBase64String(b64);

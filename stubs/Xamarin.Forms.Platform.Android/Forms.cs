@@ -24,15 +24,18 @@ namespace Xamarin.Forms
 		public static void Init(global::Android.Content.Context activity, global::Android.OS.Bundle bundle)
 		{
 			context_ = activity;
-			if (IsInitialized)
-				return;
-			Device.PlatformServices = new AndroidPlatformServices();
-			Device.Info = new AndroidDeviceInfo();
-			Device.SetIdiom(TargetIdiom.Phone);
-			DependencyService.Register<ISystemResourcesProvider, ResourcesProvider>();
-			DependencyService.Register<IDeserializer, Deserializer>();
+			if (!IsInitialized)
+			{
+				Device.PlatformServices = new AndroidPlatformServices();
+				Device.Info = new AndroidDeviceInfo();
+				Device.SetIdiom(TargetIdiom.Phone);
+				DependencyService.Register<ISystemResourcesProvider, ResourcesProvider>();
+				DependencyService.Register<IDeserializer, Deserializer>();
+				IsInitialized = true;
+			}
+			// Each Init registers the renderers of the assemblies loaded so far, so that those of an
+			// app loaded after an earlier Init in the same process are known too.
 			Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
-			IsInitialized = true;
 		}
 	}
 

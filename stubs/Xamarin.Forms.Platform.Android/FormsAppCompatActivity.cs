@@ -41,7 +41,8 @@ namespace Xamarin.Forms.Platform.Android
 
 		/// <summary>
 		/// Shows the page as the platform would: every element of it counts as having a native view
-		/// (so it measures and lays out), the page fills the screen, and it gets Appearing.
+		/// (so it measures and lays out) and gets its exported renderer, if any, the page fills the
+		/// screen, and it gets Appearing. An element that leaves the page loses its renderer.
 		/// </summary>
 		void SetPage(Page page)
 		{
@@ -50,29 +51,48 @@ namespace Xamarin.Forms.Platform.Android
 			if (page_ != null)
 			{
 				page_.DescendantAdded -= OnDescendantAdded;
+				page_.DescendantRemoved -= OnDescendantRemoved;
 				page_.SendDisappearing();
+				DisablePlatform(page_);
 			}
 			page_ = page;
 			if (page_ == null)
 				return;
 			EnablePlatform(page_);
 			page_.DescendantAdded += OnDescendantAdded;
+			page_.DescendantRemoved += OnDescendantRemoved;
 			Size screen = Device.Info.ScaledScreenSize;
 			page_.Layout(new Rectangle(0, 0, screen.Width, screen.Height));
 			page_.SendAppearing();
 		}
 
-		static void OnDescendantAdded(object sender, ElementEventArgs e)
+		void OnDescendantAdded(object sender, ElementEventArgs e)
 		{
 			EnablePlatform(e.Element);
 		}
 
-		static void EnablePlatform(Element element)
+		void OnDescendantRemoved(object sender, ElementEventArgs e)
+		{
+			DisablePlatform(e.Element);
+		}
+
+		void EnablePlatform(Element element)
 		{
 			if (element is VisualElement ve)
+			{
 				ve.IsPlatformEnabled = true;
+				Platform.Attach(ve, this);
+			}
 			foreach (Element child in ((IElementController)element).LogicalChildren)
 				EnablePlatform(child);
+		}
+
+		static void DisablePlatform(Element element)
+		{
+			if (element is VisualElement ve)
+				Platform.Detach(ve);
+			foreach (Element child in ((IElementController)element).LogicalChildren)
+				DisablePlatform(child);
 		}
 
 		protected override void OnStart()
@@ -109,7 +129,7 @@ namespace Xamarin.Forms.Platform.Android
 		{
 			if (application_ != null)
 				application_.PropertyChanged -= OnApplicationPropertyChanged;
-			page_?.SendDisappearing();
+			SetPage(null);
 			base.OnDestroy();
 		}
 

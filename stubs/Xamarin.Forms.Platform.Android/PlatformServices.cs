@@ -115,11 +115,23 @@ namespace Xamarin.Forms.Platform.Android
 			(Forms.Context as global::Android.App.Activity)?.Finish();
 		}
 
+		/// <summary>The value of the property a Xamarin.Forms type declares under that name; one a subclass declares anew (new float FontSize) is the app's own and no native view reads it.</summary>
+		static object FormsProperty(VisualElement view, string name)
+		{
+			for (Type t = view.GetType(); t != null; t = t.BaseType)
+			{
+				PropertyInfo p = t.Assembly == typeof(VisualElement).Assembly ? t.GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly) : null;
+				if (p != null)
+					return p.GetValue(view);
+			}
+			return null;
+		}
+
 		/// <summary>No view is drawn, so leaf views are measured here: text by its width in the default font at its size, wrapped to the width given.</summary>
 		public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
 		{
-			string text = view.GetType().GetProperty("Text")?.GetValue(view) as string;
-			object fs = view.GetType().GetProperty("FontSize")?.GetValue(view);
+			string text = FormsProperty(view, "Text") as string;
+			object fs = FormsProperty(view, "FontSize");
 			double size = fs is double d && d > 0 ? d : GetNamedSize(NamedSize.Default, view.GetType(), false);
 			if (string.IsNullOrEmpty(text))
 				return new SizeRequest(new Size(0, view is Entry || view is Editor || view is Picker || view is DatePicker || view is TimePicker ? Math.Ceiling(size * 1.2) + 16 : 0));

@@ -1,4 +1,4 @@
-// Stands in for Xamarin.Forms.Platform.Android's renderer and effect base classes; a renderer keeps its element and native view in step and draws nothing.
+// Stands in for Xamarin.Forms.Platform.Android's renderer and effect base classes; a renderer keeps its element and native view in step.
 using System;
 using System.ComponentModel;
 using Android.Content;
@@ -17,13 +17,36 @@ namespace Xamarin.Forms.Platform.Android
 		public TElement NewElement { get; }
 	}
 
-	public class VisualElementRenderer<TElement> : global::Android.Views.ViewGroup where TElement : VisualElement
+	/// <summary>What the platform knows of each renderer: its element and its native view.</summary>
+	public interface IVisualElementRenderer : IRegisterable
+	{
+		VisualElement Element { get; }
+		global::Android.Views.View View { get; }
+		void SetElement(VisualElement element);
+	}
+
+	public class VisualElementRenderer<TElement> : global::Android.Views.ViewGroup, IVisualElementRenderer where TElement : VisualElement
 	{
 		protected VisualElementRenderer(Context context) : base(context)
 		{
 		}
 
 		public TElement Element { get; private set; }
+
+		VisualElement IVisualElementRenderer.Element
+		{
+			get { return Element; }
+		}
+
+		global::Android.Views.View IVisualElementRenderer.View
+		{
+			get { return this; }
+		}
+
+		void IVisualElementRenderer.SetElement(VisualElement element)
+		{
+			SetElement((TElement)element);
+		}
 
 		public event EventHandler<ElementChangedEventArgs<TElement>> ElementChanged;
 
@@ -57,6 +80,13 @@ namespace Xamarin.Forms.Platform.Android
 			if (Element != null)
 				SetBackgroundColor(Element.BackgroundColor.ToAndroid());
 		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && Element != null)
+				Element.PropertyChanged -= OnElementPropertyChanged;
+			base.Dispose(disposing);
+		}
 	}
 
 	public class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : global::Android.Views.View
@@ -79,6 +109,19 @@ namespace Xamarin.Forms.Platform.Android
 			Control = control;
 			if (control != null)
 				AddView(control);
+		}
+
+		/// <summary>The native control fills the renderer.</summary>
+		protected override void OnLayout(bool changed, int l, int t, int r, int b)
+		{
+			Control?.Layout(0, 0, r - l, b - t);
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				Control?.Dispose();
+			base.Dispose(disposing);
 		}
 	}
 

@@ -77,12 +77,17 @@ namespace Android.Views
 		public bool Focusable { get; set; }
 		public Drawable Background { get; set; }
 		public StatusBarVisibility SystemUiVisibility { get; set; }
-		/// <summary>No view is laid out on a screen here, so its size stays 0.</summary>
+		/// <summary>The size its parent gave it with Layout; 0 until then.</summary>
 		public int Width { get; private set; }
 		public int Height { get; private set; }
 
 		/// <summary>Number of times the view was asked to redraw.</summary>
 		internal int InvalidateCount { get; private set; }
+
+		/// <summary>What the view drew the last time it was drawn; null until it had a size and was drawn.</summary>
+		internal Bitmap Drawn { get; private set; }
+		Canvas canvas_;
+		bool draw_pending_;
 
 		public IBinder WindowToken
 		{
@@ -94,9 +99,45 @@ namespace Android.Views
 			Background = new ColorDrawable(color);
 		}
 
+		/// <summary>As on a device, a view that has a size is drawn on the main thread soon after it asks, into a bitmap of its size.</summary>
 		public void Invalidate()
 		{
 			InvalidateCount++;
+			if (draw_pending_ || Width <= 0 || Height <= 0)
+				return;
+			draw_pending_ = true;
+			Looper.MainLooper.Post(DrawNow, 0, this);
+		}
+
+		void DrawNow()
+		{
+			draw_pending_ = false;
+			if (Handle == IntPtr.Zero || Width <= 0 || Height <= 0)
+				return;
+			if (Drawn == null || Drawn.Width != Width || Drawn.Height != Height)
+			{
+				Drawn = Bitmap.CreateBitmap(Width, Height, Bitmap.Config.Argb8888);
+				canvas_ = new Canvas(Drawn);
+			}
+			Drawn.Pixels.Erase(SkiaSharp.SKColors.Transparent);
+			int saved = canvas_.Save();
+			Draw(canvas_);
+			canvas_.Surface.RestoreToCount(saved);
+		}
+
+		/// <summary>Places the view in its parent, in pixels; a new size redraws it.</summary>
+		public void Layout(int l, int t, int r, int b)
+		{
+			bool changed = r - l != Width || b - t != Height;
+			Width = r - l;
+			Height = b - t;
+			OnLayout(changed, l, t, r, b);
+			if (changed)
+				Invalidate();
+		}
+
+		protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom)
+		{
 		}
 
 		public virtual void Draw(Canvas canvas)

@@ -1,4 +1,4 @@
-// Stands in for Android.Widget (TextView, EditText, ImageView), Android.Webkit.WebView and Xamarin.Android.Net.AndroidClientHandler; widgets keep their state, draw nothing and load nothing.
+// Stands in for Android.Widget (TextView, EditText, ImageView) and Xamarin.Android.Net.AndroidClientHandler; widgets keep their state and draw nothing.
 using System;
 using Android.Content;
 using Android.Graphics;
@@ -46,35 +46,6 @@ namespace Android.Widget
 		public void SetColorFilter(ColorFilter cf)
 		{
 			ColorFilter = cf;
-		}
-	}
-}
-
-namespace Android.Webkit
-{
-	public sealed class WebSettings : Java.Lang.Object
-	{
-		internal WebSettings()
-		{
-		}
-
-		public bool JavaScriptEnabled { get; set; }
-	}
-
-	/// <summary>Remembers the address it was asked to load; there is no browser engine behind it.</summary>
-	public class WebView : ViewGroup
-	{
-		public WebView(Context context) : base(context)
-		{
-		}
-
-		public WebSettings Settings { get; } = new WebSettings();
-
-		public string Url { get; private set; }
-
-		public void LoadUrl(string url)
-		{
-			Url = url;
 		}
 	}
 }

@@ -6,6 +6,7 @@ using Android.Views;
 
 using NGraphics;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(NGraphics.NControlPanTapView), typeof(NControl.Droid.NControlPanTapViewRenderer))]
 namespace NControl.Droid
 {
 	[Android.Runtime.PreserveAttribute (AllMembers = true)]

@@ -6,6 +6,7 @@ using Android.Views;
 
 using NGraphics;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(NGraphics.NControlTouchView), typeof(NControl.Droid.NControlTouchViewRenderer))]
 namespace NControl.Droid
 {
 	[Android.Runtime.PreserveAttribute (AllMembers = true)]

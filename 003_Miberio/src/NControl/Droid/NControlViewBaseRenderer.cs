@@ -9,6 +9,7 @@ using w_pa=Xamarin.Forms.Platform.Android;
 
 using NGraphics;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(NGraphics.NControlViewBase), typeof(NControl.Droid.NControlViewBaseRenderer<NGraphics.NControlViewBase>))]
 namespace NControl.Droid
 {
 	/// <summary>
