@@ -88,12 +88,12 @@ namespace Miberio
 				if (msg.msg.Equals("Login", StringComparison.InvariantCultureIgnoreCase)) {
 					var login = JsonConvert.DeserializeObject<RawLogin>(data);
 					// If already logged in as the same user, there is no new login. It only resets
-					// the T&C check, refreshes the menu and goes to the dashboard.
+					// the T&C check and refreshes the menu, which opens the menu's starting page
+					// (for an unsubscribed user, the subscription page).
 					if (CommonApp.CurrentCommonApp.getDataModel().IsLoggedIn()
 						&& CommonApp.CurrentCommonApp.getDataModel().PrimaryUser.UserId == login.user_id) {
 						CommonApp.CurrentCommonApp.getDataModel().resetTandCCheck();
                         CommonApp.CurrentCommonApp.RefreshMenu();
-						CommonApp.CurrentCommonApp.TopLevel("dashboard");
 					} else {
 						// Otherwise a new login starts and is not awaited.
 						CommonApp.CurrentCommonApp.getDataModel().RawLogin(login, null).ContinueWith(t => {});

@@ -316,6 +316,8 @@ namespace Daldebex
                 TopLevel(Routes.LOGOUT);
                 return;
             }
+            // The check still holds the refusal found before; the next sync asks the server again.
+            CommonApp.CurrentCommonApp.getDataModel().resetTandCCheck();
             RefreshMenu();
             if (result == TermsConditionsResult.SETTINGS)
                 TopLevel(Routes.SETTINGS);

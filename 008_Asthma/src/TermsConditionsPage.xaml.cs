@@ -24,7 +24,15 @@ namespace Asthma
 
 		void _ok_Clicked (object sender, EventArgs e)
 		{
-			CommonApp.CurrentCommonApp.PushDirect(WebFactory.MakeWebPage("privacy",Catalog.GetString("Privacy settings"), "settings"));
+			// The page's Logout (the user declines the terms) is this page's Logout; its other
+			// messages get the usual handling.
+			CommonApp.CurrentCommonApp.PushDirect(WebFactory.MakeWebPage("privacy",Catalog.GetString("Privacy settings"), "settings",
+				callback: (msg, data) => {
+					if (!msg.Equals("Logout", StringComparison.OrdinalIgnoreCase))
+						return false;
+					_cancel_Clicked(sender, e);
+					return true;
+				}));
 		}
 
 

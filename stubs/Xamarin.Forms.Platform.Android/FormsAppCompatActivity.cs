@@ -62,7 +62,14 @@ namespace Xamarin.Forms.Platform.Android
 			page_.DescendantAdded += OnDescendantAdded;
 			page_.DescendantRemoved += OnDescendantRemoved;
 			Size screen = Device.Info.ScaledScreenSize;
-			page_.Layout(new Rectangle(0, 0, screen.Width, screen.Height));
+			var bounds = new Rectangle(0, 0, screen.Width, screen.Height);
+#pragma warning disable CS0618
+			// The platform gives a master-detail page its parts' bounds: the page fills the screen and
+			// the menu drawer opens over it.
+			if (page_ is IMasterDetailPageController md)
+				md.MasterBounds = md.DetailBounds = bounds;
+#pragma warning restore CS0618
+			page_.Layout(bounds);
 			page_.SendAppearing();
 		}
 

@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using Android.Runtime;
+using Android.StandIn;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Miberio.Tests
+{
+	/// <summary>The web pages, played through the stand-in's web view, in each app started from its launcher against the server stand-in.</summary>
+	public class WebTests
+	{
+		static void Until (Func<bool> shown, string what)
+		{
+			for (int i = 0; i < 300; i++) {
+				bool ok = false;
+				Host.RunOnMainThread (() => ok = shown ());
+				if (ok)
+					return;
+				Thread.Sleep (100);
+			}
+			throw new TimeoutException (what);
+		}
+
+		static View Top ()
+		{
+			return CommonApp.CurrentCommonApp.TopView ();
+		}
+
+		static Page Menu ()
+		{
+			return ((MasterDetailPage)Application.Current.MainPage).Master;
+		}
+
+		static void FinishAll ()
+		{
+			Host.RunOnMainThread (() => {
+				foreach (var a in Host.Activities)
+					a.Finish ();
+			});
+			Host.WaitForIdle ();
+		}
+
+		/// <summary>
+		/// Starts the server with one new user, carol, then the app from its launcher (no activity
+		/// left from an earlier test), and logs carol in on its login page.
+		/// </summary>
+		static System.Diagnostics.Process LaunchAndLogIn (Type splash, bool terms_check)
+		{
+			int port;
+			var server = TestServer.Start ("carol:secret", out port);
+			FinishAll ();
+			Urls.ApiUrl = Urls.ImgUrl = Urls.WebUrl = "http://127.0.0.1:" + port;
+			Urls.WebAppUrl = Urls.ApiUrl + "/app/";
+			Urls.TermsUrl = Urls.ApiUrl + "/terms_management.xml";
+			Urls.EnableTermsConditionsCheck = terms_check;
+			Host.Launch (splash);
+			Host.RunOnMainThread (() => {
+				var login = (Element)Top ();
+				login.FindByName<Entry> ("_username").Text = "carol";
+				login.FindByName<Entry> ("_password").Text = "secret";
+				login.FindByName<Xamarin.Forms.Switch> ("_notices_read").IsToggled = true;
+				login.FindByName<Button> ("_login").SendClicked ();
+			});
+			return server;
+		}
+
+		/// <summary>Logs out and closes the app, which the next start expects, and stops the server.</summary>
+		static void Close (System.Diagnostics.Process server)
+		{
+			Host.RunOnMainThread (() => CommonApp.CurrentCommonApp.getDataModel ().Logout (true));
+			FinishAll ();
+			server.Kill ();
+		}
+
+		/// <summary>On the terms page the user taps "Review terms and conditions".</summary>
+		static void OpenTermsWebPage ()
+		{
+			Host.RunOnMainThread (() => ((Element)Top ()).FindByName<Button> ("_ok").SendClicked ());
+			Until (() => Top () is WebPage, "the terms web page");
+		}
+
+		/// <summary>
+		/// On the terms page the user taps "Review terms and conditions"; on the web page that opens,
+		/// the web app stores the acceptance through the server's params API and posts Login.
+		/// </summary>
+		static void AcceptTerms ()
+		{
+			OpenTermsWebPage ();
+			var model = CommonApp.CurrentCommonApp.getDataModel ();
+			long user = model.PrimaryUser.UserId;
+			using (var http = new HttpClient ()) {
+				var put = new HttpRequestMessage (HttpMethod.Put, Urls.ApiUrl + "/api/0.1/users/" + user + "/params") {
+					Content = new StringContent ("[{\"id\":\"user-tandc-accepted\",\"value\":\"" + DateTime.UtcNow.ToString ("o") + "\"}]", Encoding.UTF8, "application/json")
+				};
+				put.Headers.TryAddWithoutValidation ("Authorization", "token " + model.PrimaryToken);
+				http.Send (put).EnsureSuccessStatusCode ();
+			}
+			Host.PostWebMessage ("{\"msg\":\"Login\",\"user_id\":" + user + "}");
+		}
+
+		[Fact]
+		public void ADaldebexUserWhoAcceptsTheTermsOnTheWebPageReachesTheDashboard ()
+		{
+			var server = LaunchAndLogIn (typeof (Daldebex.Droid.SplashScreen), true);
+			try {
+				Until (() => Top () is Miberio.TermsConditionsPage && Menu () is Daldebex.Menu_TermsConditions, "the terms page");
+				AcceptTerms ();
+				Until (() => Top () is DashboardPage && Menu () is Daldebex.Menu_LoggedIn, "the dashboard");
+				var model = CommonApp.CurrentCommonApp.getDataModel ();
+				model.TermsConditionsInDate ().Wait ();
+				Assert.True (model.IsTandCValid ());
+			} finally {
+				Close (server);
+			}
+		}
+
+		[Fact]
+		public void AnUnsubscribedAsthmaUserWhoAcceptsTheTermsOnTheWebPageReachesTheSubscribePage ()
+		{
+			var server = LaunchAndLogIn (typeof (Asthma.Droid.SplashScreen), true);
+			try {
+				Until (() => Top () is Asthma.TermsConditionsPage && Menu () is Asthma.Menu_TermsConditions, "the terms page");
+				AcceptTerms ();
+				Until (() => Top () is Asthma.Subscribe && Menu () is Asthma.Menu_Unsubscribed, "the subscribe page");
+				var model = CommonApp.CurrentCommonApp.getDataModel ();
+				model.TermsConditionsInDate ().Wait ();
+				Assert.True (model.IsTandCValid ());
+			} finally {
+				Close (server);
+			}
+		}
+
+		[Fact]
+		public void AnAsthmaUserWhoDeclinesTheTermsOnTheWebPageIsLoggedOut ()
+		{
+			var server = LaunchAndLogIn (typeof (Asthma.Droid.SplashScreen), true);
+			try {
+				Until (() => Top () is Asthma.TermsConditionsPage, "the terms page");
+				OpenTermsWebPage ();
+				Host.PostWebMessage ("{\"msg\":\"Logout\"}");
+				Until (() => Top () is Asthma.LoginPage && Menu () is Asthma.Menu_LoggedOut, "the login page");
+				Assert.False (CommonApp.CurrentCommonApp.getDataModel ().IsLoggedIn ());
+			} finally {
+				Close (server);
+			}
+		}
+
+		[Fact]
+		public void ARouteThePagePostsOpensThatRoute ()
+		{
+			var server = LaunchAndLogIn (typeof (Daldebex.Droid.SplashScreen), false);
+			try {
+				Until (() => Top () is DashboardPage, "the dashboard");
+				Host.RunOnMainThread (() => CommonApp.CurrentCommonApp.TopLevel (Daldebex.Routes.SHOP));
+				Host.PostWebMessage ("{\"msg\":\"Route\",\"route\":\"settings\"}");
+				Until (() => Top () is Daldebex.SettingsPage, "the settings page");
+			} finally {
+				Close (server);
+			}
+		}
+
+		static IEnumerable<Element> Descendants (Element e)
+		{
+			return new [] { e }.Concat (e.LogicalChildren.SelectMany (Descendants));
+		}
+
+		[Fact]
+		public void TheGraphRangeButtonsReplotTheReadings ()
+		{
+			var failures = new List<Exception> ();
+			EventHandler<RaiseThrowableEventArgs> failed = (s, e) => failures.Add (e.Exception);
+			AndroidEnvironment.UnhandledExceptionRaiser += failed;
+			var server = LaunchAndLogIn (typeof (Daldebex.Droid.SplashScreen), false);
+			try {
+				Until (() => Top () is DashboardPage, "the dashboard");
+				Host.RunOnMainThread (() => {
+					var model = CommonApp.CurrentCommonApp.getDataModel ();
+					for (int d = 0; d < 60; d += 3)
+						model.AddNumericData (SelviTro.SourceName.Application, "Weight", 70 + d / 10.0, DateTime.Now.AddDays (-d));
+					CommonApp.CurrentCommonApp.TopLevel (Daldebex.Routes.GRAPHS);
+				});
+				Host.WaitForIdle ();
+
+				var page = (GraphPage)Top ();
+				Host.RunOnMainThread (() => {
+					var button = page.FindByName<PinkBlueClickableLabel> ("_range_7");
+					button.OnClick (button, EventArgs.Empty);
+				});
+				Host.WaitForIdle ();
+
+				Assert.Empty (failures);
+				Host.RunOnMainThread (() => {
+					var weight = Descendants (page).OfType<Graph.FullInteractionGraphView> ().Single (g => g.Maker.DataSource.title == "Weight").Maker;
+					DateTime from = weight.DataSource.dateForX (weight.xVisibleMin), to = weight.DataSource.dateForX (weight.xVisibleMax);
+					Assert.Equal (7, (to - from).TotalDays, 3);
+					Assert.InRange (from, DateTime.Now.AddDays (-60), DateTime.Now);
+				});
+			} finally {
+				AndroidEnvironment.UnhandledExceptionRaiser -= failed;
+				Close (server);
+			}
+		}
+	}
+}
