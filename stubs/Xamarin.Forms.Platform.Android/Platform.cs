@@ -9,7 +9,7 @@ namespace Xamarin.Forms.Platform.Android
 	{
 		static readonly BindableProperty RendererProperty = BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null);
 
-		public static IVisualElementRenderer GetRenderer(VisualElement element)
+		internal static IVisualElementRenderer GetRenderer(VisualElement element)
 		{
 			return (IVisualElementRenderer)element.GetValue(RendererProperty);
 		}

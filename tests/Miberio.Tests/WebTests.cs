@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Android.Runtime;
@@ -23,7 +24,9 @@ namespace Miberio.Tests
 					return;
 				Thread.Sleep (100);
 			}
-			throw new TimeoutException (what);
+			string shown_now = null;
+			Host.RunOnMainThread (() => shown_now = Top () + " / " + Menu ());
+			throw new TimeoutException (what + " is not shown, but " + shown_now);
 		}
 
 		static View Top ()
@@ -36,24 +39,34 @@ namespace Miberio.Tests
 			return ((MasterDetailPage)Application.Current.MainPage).Master;
 		}
 
-		static void FinishAll ()
+		/// <summary>
+		/// What a new process gives an app that starts (a device's process holds one app): no
+		/// activity left from an earlier test; no app of another test subscribed to the apps'
+		/// messages (one that throws stops their delivery to the rest); no tracker registry made by
+		/// another app (the first app to ask makes it, for the whole process).
+		/// </summary>
+		static void FreshProcess ()
 		{
 			Host.RunOnMainThread (() => {
 				foreach (var a in Host.Activities)
 					a.Finish ();
 			});
 			Host.WaitForIdle ();
+			Host.RunOnMainThread (() => {
+				typeof (MessagingCenter).GetMethod ("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke (null, null);
+				typeof (MetaData).GetField ("metadata", BindingFlags.NonPublic | BindingFlags.Static).SetValue (null, null);
+			});
 		}
 
 		/// <summary>
-		/// Starts the server with one new user, carol, then the app from its launcher (no activity
-		/// left from an earlier test), and logs carol in on its login page.
+		/// Starts the server with one new user, carol, then the app from its launcher as in a new
+		/// process, and logs carol in on its login page.
 		/// </summary>
 		static System.Diagnostics.Process LaunchAndLogIn (Type splash, bool terms_check)
 		{
 			int port;
 			var server = TestServer.Start ("carol:secret", out port);
-			FinishAll ();
+			FreshProcess ();
 			Urls.ApiUrl = Urls.ImgUrl = Urls.WebUrl = "http://127.0.0.1:" + port;
 			Urls.WebAppUrl = Urls.ApiUrl + "/app/";
 			Urls.TermsUrl = Urls.ApiUrl + "/terms_management.xml";
@@ -73,7 +86,7 @@ namespace Miberio.Tests
 		static void Close (System.Diagnostics.Process server)
 		{
 			Host.RunOnMainThread (() => CommonApp.CurrentCommonApp.getDataModel ().Logout (true));
-			FinishAll ();
+			FreshProcess ();
 			server.Kill ();
 		}
 
@@ -184,9 +197,12 @@ namespace Miberio.Tests
 						model.AddNumericData (SelviTro.SourceName.Application, "Weight", 70 + d / 10.0, DateTime.Now.AddDays (-d));
 					CommonApp.CurrentCommonApp.TopLevel (Daldebex.Routes.GRAPHS);
 				});
+				// The page builds its graphs in the background.
+				var page = (GraphPage)Top ();
+				Func<Graph.GraphMaker> weight = () => Descendants (page).OfType<Graph.FullInteractionGraphView> ().SingleOrDefault (g => g.Maker.DataSource.title == "Weight")?.Maker;
+				Until (() => weight () != null, "the weight graph");
 				Host.WaitForIdle ();
 
-				var page = (GraphPage)Top ();
 				Host.RunOnMainThread (() => {
 					var button = page.FindByName<PinkBlueClickableLabel> ("_range_7");
 					button.OnClick (button, EventArgs.Empty);
@@ -195,8 +211,8 @@ namespace Miberio.Tests
 
 				Assert.Empty (failures);
 				Host.RunOnMainThread (() => {
-					var weight = Descendants (page).OfType<Graph.FullInteractionGraphView> ().Single (g => g.Maker.DataSource.title == "Weight").Maker;
-					DateTime from = weight.DataSource.dateForX (weight.xVisibleMin), to = weight.DataSource.dateForX (weight.xVisibleMax);
+					var w = weight ();
+					DateTime from = w.DataSource.dateForX (w.xVisibleMin), to = w.DataSource.dateForX (w.xVisibleMax);
 					Assert.Equal (7, (to - from).TotalDays, 3);
 					Assert.InRange (from, DateTime.Now.AddDays (-60), DateTime.Now);
 				});
