@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using Android.Runtime;
@@ -15,20 +14,6 @@ namespace Miberio.Tests
 	/// <summary>The web pages, played through the stand-in's web view, in each app started from its launcher against the server stand-in.</summary>
 	public class WebTests
 	{
-		static void Until (Func<bool> shown, string what)
-		{
-			for (int i = 0; i < 300; i++) {
-				bool ok = false;
-				Host.RunOnMainThread (() => ok = shown ());
-				if (ok)
-					return;
-				Thread.Sleep (100);
-			}
-			string shown_now = null;
-			Host.RunOnMainThread (() => shown_now = Top () + " / " + Menu ());
-			throw new TimeoutException (what + " is not shown, but " + shown_now);
-		}
-
 		static View Top ()
 		{
 			return CommonApp.CurrentCommonApp.TopView ();
@@ -47,15 +32,8 @@ namespace Miberio.Tests
 		/// </summary>
 		static void FreshProcess ()
 		{
-			Host.RunOnMainThread (() => {
-				foreach (var a in Host.Activities)
-					a.Finish ();
-			});
-			Host.WaitForIdle ();
-			Host.RunOnMainThread (() => {
-				typeof (MessagingCenter).GetMethod ("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke (null, null);
-				typeof (MetaData).GetField ("metadata", BindingFlags.NonPublic | BindingFlags.Static).SetValue (null, null);
-			});
+			LaunchTests.Close ();
+			TestCommonPlatform.ForgetTrackers ();
 		}
 
 		/// <summary>
@@ -94,7 +72,7 @@ namespace Miberio.Tests
 		static void OpenTermsWebPage ()
 		{
 			Host.RunOnMainThread (() => ((Element)Top ()).FindByName<Button> ("_ok").SendClicked ());
-			Until (() => Top () is WebPage, "the terms web page");
+			User.WaitFor (() => Top () is WebPage);
 		}
 
 		/// <summary>
@@ -121,9 +99,9 @@ namespace Miberio.Tests
 		{
 			var server = LaunchAndLogIn (typeof (Daldebex.Droid.SplashScreen), true);
 			try {
-				Until (() => Top () is Miberio.TermsConditionsPage && Menu () is Daldebex.Menu_TermsConditions, "the terms page");
+				User.WaitFor (() => Top () is Miberio.TermsConditionsPage && Menu () is Daldebex.Menu_TermsConditions);
 				AcceptTerms ();
-				Until (() => Top () is DashboardPage && Menu () is Daldebex.Menu_LoggedIn, "the dashboard");
+				User.WaitFor (() => Top () is DashboardPage && Menu () is Daldebex.Menu_LoggedIn);
 				var model = CommonApp.CurrentCommonApp.getDataModel ();
 				model.TermsConditionsInDate ().Wait ();
 				Assert.True (model.IsTandCValid ());
@@ -137,9 +115,9 @@ namespace Miberio.Tests
 		{
 			var server = LaunchAndLogIn (typeof (Asthma.Droid.SplashScreen), true);
 			try {
-				Until (() => Top () is Asthma.TermsConditionsPage && Menu () is Asthma.Menu_TermsConditions, "the terms page");
+				User.WaitFor (() => Top () is Asthma.TermsConditionsPage && Menu () is Asthma.Menu_TermsConditions);
 				AcceptTerms ();
-				Until (() => Top () is Asthma.Subscribe && Menu () is Asthma.Menu_Unsubscribed, "the subscribe page");
+				User.WaitFor (() => Top () is Asthma.Subscribe && Menu () is Asthma.Menu_Unsubscribed);
 				var model = CommonApp.CurrentCommonApp.getDataModel ();
 				model.TermsConditionsInDate ().Wait ();
 				Assert.True (model.IsTandCValid ());
@@ -153,10 +131,10 @@ namespace Miberio.Tests
 		{
 			var server = LaunchAndLogIn (typeof (Asthma.Droid.SplashScreen), true);
 			try {
-				Until (() => Top () is Asthma.TermsConditionsPage, "the terms page");
+				User.WaitFor (() => Top () is Asthma.TermsConditionsPage);
 				OpenTermsWebPage ();
 				Host.PostWebMessage ("{\"msg\":\"Logout\"}");
-				Until (() => Top () is Asthma.LoginPage && Menu () is Asthma.Menu_LoggedOut, "the login page");
+				User.WaitFor (() => Top () is Asthma.LoginPage && Menu () is Asthma.Menu_LoggedOut);
 				Assert.False (CommonApp.CurrentCommonApp.getDataModel ().IsLoggedIn ());
 			} finally {
 				Close (server);
@@ -168,10 +146,10 @@ namespace Miberio.Tests
 		{
 			var server = LaunchAndLogIn (typeof (Daldebex.Droid.SplashScreen), false);
 			try {
-				Until (() => Top () is DashboardPage, "the dashboard");
+				User.WaitFor (() => Top () is DashboardPage);
 				Host.RunOnMainThread (() => CommonApp.CurrentCommonApp.TopLevel (Daldebex.Routes.SHOP));
 				Host.PostWebMessage ("{\"msg\":\"Route\",\"route\":\"settings\"}");
-				Until (() => Top () is Daldebex.SettingsPage, "the settings page");
+				User.WaitFor (() => Top () is Daldebex.SettingsPage);
 			} finally {
 				Close (server);
 			}
@@ -190,7 +168,7 @@ namespace Miberio.Tests
 			AndroidEnvironment.UnhandledExceptionRaiser += failed;
 			var server = LaunchAndLogIn (typeof (Daldebex.Droid.SplashScreen), false);
 			try {
-				Until (() => Top () is DashboardPage, "the dashboard");
+				User.WaitFor (() => Top () is DashboardPage);
 				Host.RunOnMainThread (() => {
 					var model = CommonApp.CurrentCommonApp.getDataModel ();
 					for (int d = 0; d < 60; d += 3)
@@ -200,7 +178,7 @@ namespace Miberio.Tests
 				// The page builds its graphs in the background.
 				var page = (GraphPage)Top ();
 				Func<Graph.GraphMaker> weight = () => Descendants (page).OfType<Graph.FullInteractionGraphView> ().SingleOrDefault (g => g.Maker.DataSource.title == "Weight")?.Maker;
-				Until (() => weight () != null, "the weight graph");
+				User.WaitFor (() => weight () != null);
 				Host.WaitForIdle ();
 
 				Host.RunOnMainThread (() => {
