@@ -84,12 +84,19 @@ namespace Miberio.Tests
 			return texts;
 		}
 
+		/// <summary>A page is still sliding in or out: the app's navigation moves pages with LayoutTo and, once they have arrived, drops those beneath.</summary>
+		static bool Sliding ()
+		{
+			return Descendants (Application.Current.MainPage).OfType<VisualElement> ().Any (v => v.AnimationIsRunning ("LayoutTo"));
+		}
+
+		/// <summary>Waits until the condition holds with no page sliding, as the user waits for a page to arrive before using it.</summary>
 		public static void WaitFor (Func<bool> condition, int seconds = 60)
 		{
 			var clock = Stopwatch.StartNew ();
 			for (;;) {
 				bool met = false;
-				Host.RunOnMainThread (() => met = condition ());
+				Host.RunOnMainThread (() => met = !Sliding () && condition ());
 				if (met)
 					return;
 				if (clock.Elapsed.TotalSeconds > seconds)
