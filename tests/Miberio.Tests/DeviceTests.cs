@@ -59,11 +59,6 @@ namespace Miberio.Tests
 			return ((MisaToWrapper)((MasterDetailPage)Application.Current.MainPage).Detail).TopView ();
 		}
 
-		static IEnumerable<Element> Descendants (Element e)
-		{
-			return new [] { e }.Concat (((IElementController)e).LogicalChildren.SelectMany (Descendants));
-		}
-
 		static IEnumerable<Element> Visible (Element e)
 		{
 			if (e is VisualElement v && !v.IsVisible)
@@ -87,7 +82,7 @@ namespace Miberio.Tests
 		/// <summary>A page is still sliding in or out: the app's navigation moves pages with LayoutTo and, once they have arrived, drops those beneath.</summary>
 		static bool Sliding ()
 		{
-			return Descendants (Application.Current.MainPage).OfType<VisualElement> ().Any (v => v.AnimationIsRunning ("LayoutTo"));
+			return DaldebexTests.Descendants (Application.Current.MainPage).OfType<VisualElement> ().Any (v => v.AnimationIsRunning ("LayoutTo"));
 		}
 
 		/// <summary>Waits until the condition holds with no page sliding, as the user waits for a page to arrive before using it.</summary>
@@ -121,7 +116,7 @@ namespace Miberio.Tests
 					button.SendClicked ();
 					return;
 				}
-				var target = shown.OfType<View> ().Last (v => v.GestureRecognizers.OfType<TapGestureRecognizer> ().Any () && Descendants (v).Any (e => TextOf (e) == text));
+				var target = shown.OfType<View> ().Last (v => v.GestureRecognizers.OfType<TapGestureRecognizer> ().Any () && DaldebexTests.Descendants (v).Any (e => TextOf (e) == text));
 				target.GestureRecognizers.OfType<TapGestureRecognizer> ().First ().SendTapped (target);
 			});
 			Host.WaitForIdle ();

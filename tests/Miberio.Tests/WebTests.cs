@@ -155,11 +155,6 @@ namespace Miberio.Tests
 			}
 		}
 
-		static IEnumerable<Element> Descendants (Element e)
-		{
-			return new [] { e }.Concat (e.LogicalChildren.SelectMany (Descendants));
-		}
-
 		[Fact]
 		public void TheGraphRangeButtonsReplotTheReadings ()
 		{
@@ -177,7 +172,7 @@ namespace Miberio.Tests
 				});
 				// The page builds its graphs in the background.
 				var page = (GraphPage)Top ();
-				Func<Graph.GraphMaker> weight = () => Descendants (page).OfType<Graph.FullInteractionGraphView> ().SingleOrDefault (g => g.Maker.DataSource.title == "Weight")?.Maker;
+				Func<Graph.GraphMaker> weight = () => DaldebexTests.Descendants (page).OfType<Graph.FullInteractionGraphView> ().SingleOrDefault (g => g.Maker.DataSource.title == "Weight")?.Maker;
 				User.WaitFor (() => weight () != null);
 				Host.WaitForIdle ();
 
