@@ -16,6 +16,9 @@ namespace Miberio
             Resources = Theme.GetResourceDictionary();
 
             InitializeComponent();
+            stride_input.SetDelegate(new CurrentTrackerValueDelegate(stride_input, "Stride-length"), true);
+            weight_input.SetDelegate(new CurrentTrackerValueDelegate(weight_input, "Weight"), true);
+            height_input.SetDelegate(new CurrentTrackerValueDelegate(height_input, "Height"), true);
 
             // Each value editor shows only after its units are chosen; otherwise its hint label
             // shows instead.

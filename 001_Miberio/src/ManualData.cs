@@ -8,9 +8,9 @@ namespace Miberio
 {
 	/// <summary>
 	/// Manual data entry: lists the trackers open to manual entry (all of them, or those of one
-	/// tracker group such as "biomarkers") and opens the entry screen of the one picked with the
-	/// others of its group, as the graphs' Add Data does, so that a pair such as blood pressure
-	/// is stored as one reading.
+	/// tracker group such as "biomarkers") and opens the EventCreator for the one picked with the
+	/// others of its group, as the data page's Add Data does, so that a pair such as blood
+	/// pressure is stored as one reading.
 	/// </summary>
 	public class ManualData : StackLayout, IDataSubscriber
 	{
@@ -91,7 +91,7 @@ namespace Miberio
 				}
 			};
 			row.OnClickEvent += (object sender, EventArgs e) => {
-				CommonApp.CurrentCommonApp.Push(EditorFactory.CreateEditorFor(md.Tracker, target_date_), Direction.RightToLeft);
+				CommonApp.CurrentCommonApp.Push(new EventCreator(TrackerGroups.CreateTrackerListForTracker(md.Tracker), target_date_ ?? DateTime.Now), Direction.RightToLeft);
 			};
 			return row;
 		}

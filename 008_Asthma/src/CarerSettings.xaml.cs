@@ -40,6 +40,7 @@ namespace Asthma {
 	    // The named XAML elements are only assigned here. Every control access below must come
 	    // after this call.
 	    InitializeComponent ();
+	    height_input.SetDelegate (new CurrentTrackerValueDelegate (height_input, "Height"), true);
 
 	    _privacy.Clicked         += DoCheckPrivacy;
 

@@ -88,7 +88,6 @@ namespace Miberio.Tests
 				string label = model.FindMetadata ("Systolic-Blood-Pressure").Label;
 				var row = Descendants (app.TopView ()).OfType<Activ8ClickableStackLayout> ().First (r => r.Children.OfType<Label> ().Any (l => l.Text == label));
 				row.OnClick (row, EventArgs.Empty);
-				((IButtonController)Descendants (app.TopView ()).OfType<BlueButton> ().Single ()).SendClicked ();   // Add Data
 				var creator = (EventCreator)app.TopView ();
 				Enter (creator, model, "Systolic-Blood-Pressure", "125");
 				Enter (creator, model, "Diastolic-Blood-Pressure", "82");

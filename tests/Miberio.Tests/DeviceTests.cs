@@ -311,6 +311,40 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void TheBuddyBand2CheckPageStoresWhatIsTypedAndMovesThePairingOn ()
+		{
+			int port;
+			var server = TestServer.Start ("band:secret", out port);
+			try {
+				var model = User.StartLoggedIn (port, "band", "secret");
+				Host.RunOnMainThread (() => {
+					// A height and its units were entered before; no stride length was.
+					model.SetParameter ("user-weight-units", ParameterValue.WEIGHT_UNITS_KG);
+					model.SetParameter ("user-height-units", ParameterValue.HEIGHT_UNITS_CM);
+					model.AddNumericData (SourceName.Application, "Height", 160, DateTime.UtcNow);
+					CommonApp.CurrentCommonApp.TopLevel (Daldebex.Routes.UPLOAD);
+				});
+				User.Tap ("BuddyBand2");
+				User.Pick ("Metric");
+				Host.RunOnMainThread (() => {
+					var page = DaldebexTests.Descendants (User.Shown ()).OfType<BuddyBand2CheckPage> ().Single ();
+					foreach (var (name, text) in new [] { ("stride_input", "72"), ("weight_input", "70"), ("height_input", "175") }) {
+						var entry = DaldebexTests.Descendants (page.FindByName<GenericEditor> (name)).OfType<Entry> ().First ();
+						entry.Text = text;
+						((IEntryController)entry).SendCompleted ();
+					}
+				});
+				User.Tap ("Next");
+				User.WaitFor ("Tap the silver button on the BuddyBand2 to wake it up");
+
+				Assert.Equal ((72.0, 70.0, 175.0), (model.GetLatestNumericValueForType ("Stride-length"), model.GetLatestNumericValueForType ("Weight"), model.GetLatestNumericValueForType ("Height")));
+			} finally {
+				User.LogOut ();
+				server.Kill ();
+			}
+		}
+
+		[Fact]
 		public void StepsThePhonesSensorCountsAreStoredOnceActivityTrackingIsTurnedOn ()
 		{
 			int port;
