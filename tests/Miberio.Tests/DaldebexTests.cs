@@ -67,7 +67,12 @@ namespace Miberio.Tests
 		static void Enter (View screen, DataModel model, string tracker, string text)
 		{
 			string label = model.FindMetadata (tracker).Label;
-			var editor = Descendants (screen).OfType<GenericEditor> ().Single (e => Descendants (e.Parent).OfType<Label> ().Any (l => l.Text == label));
+			Type (Descendants (screen).OfType<GenericEditor> ().Single (e => Descendants (e.Parent).OfType<Label> ().Any (l => l.Text == label)), text);
+		}
+
+		/// <summary>Types the value into the editor and finishes it, as the user does.</summary>
+		internal static void Type (GenericEditor editor, string text)
+		{
 			var entry = Descendants (editor).OfType<Entry> ().First ();
 			entry.Text = text;
 			((IEntryController)entry).SendCompleted ();

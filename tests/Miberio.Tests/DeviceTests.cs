@@ -328,11 +328,8 @@ namespace Miberio.Tests
 				User.Pick ("Metric");
 				Host.RunOnMainThread (() => {
 					var page = DaldebexTests.Descendants (User.Shown ()).OfType<BuddyBand2CheckPage> ().Single ();
-					foreach (var (name, text) in new [] { ("stride_input", "72"), ("weight_input", "70"), ("height_input", "175") }) {
-						var entry = DaldebexTests.Descendants (page.FindByName<GenericEditor> (name)).OfType<Entry> ().First ();
-						entry.Text = text;
-						((IEntryController)entry).SendCompleted ();
-					}
+					foreach (var (name, text) in new [] { ("stride_input", "72"), ("weight_input", "70"), ("height_input", "175") })
+						DaldebexTests.Type (page.FindByName<GenericEditor> (name), text);
 				});
 				User.Tap ("Next");
 				User.WaitFor ("Tap the silver button on the BuddyBand2 to wake it up");
