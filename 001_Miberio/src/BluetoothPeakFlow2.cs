@@ -1528,7 +1528,7 @@ namespace Miberio
 
                     // Reaching the desired grade either ends the session or, if it goes on, marks
                     // it for saving. Grade A and reaching MaxBlowRequests always end it.
-                    if (SpiroConstants.gradeBetterThanOrEqual(StateMachine.DesiredGrade, content_.combined_grade))
+                    if (SpiroConstants.gradeBetterThanOrEqual(content_.combined_grade, StateMachine.DesiredGrade))
                     {
                         if (StateMachine.StopOnDesiredGrade)
                         {

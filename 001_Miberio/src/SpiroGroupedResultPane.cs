@@ -13,6 +13,7 @@ namespace Miberio {
 public class SpiroGroupedResultPane : StackLayout {
 
   private DateTime start_date_;
+  private Guid session_guid_ = Guid.NewGuid();
   private Func<string> get_device_id_;
   private bool sorted_;
   private SortedDictionary<int, SpiroResult> results_ = new SortedDictionary<int, SpiroResult>();
@@ -50,6 +51,7 @@ public class SpiroGroupedResultPane : StackLayout {
   /// </summary>
   public int ReInitialise(DateTime now, int max_session_gap, DataModel model, char min_grade) {
     start_date_ = now;
+    session_guid_ = Guid.NewGuid();
     results_.Clear();
     warnings_.Clear();
     Refresh();
@@ -121,7 +123,8 @@ public class SpiroGroupedResultPane : StackLayout {
   }
 
   /// <summary>
-  /// Stores the session's best PEF, FEV1 and FVC when its grade reaches min_grade.
+  /// Stores the session's best PEF, FEV1 and FVC when its grade reaches min_grade, as the session's
+  /// one event: a second save of the session writes nothing more.
   /// </summary>
   public bool savePane(DataModel model, char min_grade) {
     if (results_.Count == 0 || !SpiroConstants.gradeBetterThanOrEqual(GetCombinedGrade(), min_grade))
@@ -132,7 +135,7 @@ public class SpiroGroupedResultPane : StackLayout {
       { "Forced-Exhalation-Volume", blows.Max(r => r.fev1) },
       { "FVC", blows.Max(r => r.fvc) },
     };
-    model.SetData(SpiroConstants.SourceFromId(get_device_id_()), Guid.NewGuid(), start_date_, getLastDate(), null, values, true);
+    model.SetData(SpiroConstants.SourceFromId(get_device_id_()), session_guid_, start_date_, getLastDate(), null, values, true);
     return true;
   }
 

@@ -13,7 +13,7 @@ namespace Miberio.Tests
 {
 	public class DaldebexTests
 	{
-		static A4App MakeApp (DataModel model, TestPlatform platform)
+		internal static A4App MakeApp (DataModel model, TestPlatform platform)
 		{
 			Xamarin.Forms.Forms.Init (null, null);
 			return new A4App (TestCommonPlatform.Make<IA4Platform> (model, platform, A4App.AppName));

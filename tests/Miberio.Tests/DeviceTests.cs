@@ -176,6 +176,34 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void ASpirometrySessionSavedAtDoneAndAgainOnClosingIsOneEventOfItsBestValues ()
+		{
+			Host.RunOnMainThread (() => {
+				var platform = new TestPlatform ();
+				var model = platform.NewModel ();
+				var app = DaldebexTests.MakeApp (model, platform);
+				try {
+					model.SetPrimaryUser (7, "token", db => { });
+					var blows = new PeakFlow2Blow (() => "8765", false, () => { });
+					blows.ReInitialise (300, model);
+					blows.addResult (1, new SpiroResult { fev1 = 2.10, fvc = 3.20, pef = 300, ts = DateTime.Now }, null);
+					blows.addResult (2, new SpiroResult { fev1 = 3.10, fvc = 3.90, pef = 420, ts = DateTime.Now }, null);
+					blows.addResult (3, new SpiroResult { fev1 = 3.02, fvc = 3.85, pef = 405, ts = DateTime.Now }, null);
+
+					Assert.True (blows.savePane (model, 'F'));   // Done
+					blows.savePane (model, 'F');                  // closing the screen
+
+					Assert.Equal (1, model.GetUploadCount ());
+					Assert.Equal (420, model.GetLatestNumericItemForType ("Peak-Flow").Value);
+					Assert.Equal (3.1, model.GetLatestNumericItemForType ("Forced-Exhalation-Volume").Value);
+					Assert.Equal (3.9, model.GetLatestNumericItemForType ("FVC").Value);
+				} finally {
+					app.Shutdown ();   // nor does its app hear the next test's messages
+				}
+			});
+		}
+
+		[Fact]
 		public void PeakFlowTargetIsTableValueTimesSixtyRounded ()
 		{
 			double pef = PeakFlowUtils.GetPefTarget (42, 170, true);
