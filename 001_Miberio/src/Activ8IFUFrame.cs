@@ -172,6 +172,7 @@ namespace Miberio
             if (right_btn_.IsVisible)
             {
                 btn_containter_.Children.Add(left_btn_, 0, 0);
+                Grid.SetColumnSpan(left_btn_, 1);
                 btn_containter_.Children.Add(right_btn_, 1, 0);
             }
             else
