@@ -42,7 +42,7 @@ namespace Miberio
             {
                 _vm = new AdventureItemViewModel(adv, _team);
             }
-            else if (_vm.Adv.Route.Waypoints.Count < 2)
+            if (_vm.Adv.Route.Waypoints.Count < 2)
             {
                 return; //no route to display
             }
