@@ -62,7 +62,7 @@ namespace Miberio
                     {
                         // Clearing before adding keeps a repeated change of the list from showing
                         // the same adventures twice.
-                        stkAdventures.Children.Clear();
+                        Device.BeginInvokeOnMainThread(() => stkAdventures.Children.Clear());
                         AddAdventures();
                     }
 
