@@ -118,6 +118,8 @@ namespace Miberio
                 // Disable_Invoked shows the button again.
                 if (Activ8rData.PINCode == _disable_current_pin.Text)
                 {
+                    Activ8rData.PINCode = "";
+                    UpdatePinStatus();
                     _pin_initial.IsVisible = false;
                     Toasters.ShowToast(A8rWebsite.PIN_CODE_DISABLE, PopUpMessageType.Success);
 
@@ -131,7 +133,7 @@ namespace Miberio
             } 
 
             // setup of a new PIN
-            if (_new_pin.Text != _new_pin_confirmation.Text) return;
+            if (_new_pin.Text == null || _new_pin.Text != _new_pin_confirmation.Text) return;
             // These 4 to 8 length bounds must match the ones in _disable_change_buttons, or the
             // button state and the save check will disagree. Input that fails either check returns
             // silently with no message.
