@@ -115,12 +115,13 @@ namespace Miberio
 
                 _fingerprintSupported = fingerprint_support;
 
-                // The stored setting is changed on the main thread; the _usingFingerprint field
-                // keeps its earlier value, so Skip can still write "On".
+                // The stored setting and the _usingFingerprint field are changed on the main
+                // thread, so Skip writes "Off" once this has run.
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     if (!fingerprint_support)
                     {
+                        _usingFingerprint = false;
                         model.SetLocalParameter("setting-fingerprint-security-state", "Off", model.PrimaryUser.UserId);
                     }
                 });
