@@ -28,6 +28,7 @@ namespace Miberio
       // Selecting a row and tapping its button both hide the search and list panels, show the
       // preparing panel and call MonitorSelected. Keep the two handlers in step.
       this._list.ItemSelected += (object sender, SelectedItemChangedEventArgs e) => {
+        if(e.SelectedItem == null) return;
         _loading.IsVisible = false;
         _list_container.IsVisible = false;
         _prepping.IsVisible = true;
