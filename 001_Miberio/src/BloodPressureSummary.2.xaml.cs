@@ -18,7 +18,7 @@ namespace Miberio
         public BloodPressureSummary()
         {
             InitializeComponent();
-            _date.MaximumDate = TimeExtensions.FromMillisecondsSinceEpoch(CommonApp.CurrentCommonApp.getDataModel().GetOldestSample("bp"));
+            _date.MinimumDate = TimeExtensions.FromMillisecondsSinceEpoch(CommonApp.CurrentCommonApp.getDataModel().GetOldestSample("bp"));
             _date.Date = TimeExtensions.FromMillisecondsSinceEpoch (CommonApp.CurrentCommonApp.getDataModel ().GetLatestSample ("bp"));
             SetText(_date.Date);
 
