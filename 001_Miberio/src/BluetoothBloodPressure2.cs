@@ -225,10 +225,10 @@ namespace Miberio
 		public override void OnBluetoothDataReceived (Guid characteristic, byte[] data)
 		{
 			dumpMessage (data);
-			// A 9-byte message with type 204 is a finished result or error, so the read state
-			// takes over to decode it.
+			// A 9-byte message with type 204 is a finished result or error, so the read state's
+			// handler decodes it.
 			if (data.Length == 9 && data [3] == 204) {
-				State = StateMachine.State_Read;
+				StateMachine.State_Read.OnBluetoothDataReceived (characteristic, data);
 			}
 		}
 
