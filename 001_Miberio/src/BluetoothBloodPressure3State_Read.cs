@@ -177,7 +177,7 @@ namespace Miberio
 
         public override void OnBluetoothDataSent(Guid characteristic) 
         {  
-            if (substate_ == Substate.WAIT_FOR_CHALLENGE) ResponseAcked(true);
+            if (substate_ == Substate.GOT_CHALLENGE) ResponseAcked(true);
             else if (substate_ == Substate.SENT_TIME) TimeAcked(true);
         }
    
