@@ -122,8 +122,8 @@ namespace Miberio
         public override void OnBluetoothDiscovered(Guid uuid, string name, Guid[] services, Byte[] manufacturer, int rssi)
         {
             // Only the listed advertised names are accepted; any other device is ignored and
-            // scanning carries on. A null name would throw here.
-            if (!name.Contains("My Oximeter") && !name.StartsWith("A8 Pulse Oximeter 2"))
+            // scanning carries on. A device with no name is ignored too.
+            if (name == null || (!name.Contains("My Oximeter") && !name.StartsWith("A8 Pulse Oximeter 2")))
                 return;
             // Connects to the first matching device found, not the strongest signal.
             StateMachine.Bluetooth.connectDevice(uuid, PulseOx2Constants.svc1, null, null);
