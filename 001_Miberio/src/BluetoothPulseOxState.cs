@@ -140,8 +140,8 @@ namespace Miberio
 		public override void OnBluetoothDiscovered(Guid uuid, string name, Guid[] services, byte[] manufacturer, int rssi)
 		{
 			// Only devices whose advertised name contains one of these strings are connected; a
-			// null name would throw here.
-			if (!name.Contains("BerryMed") && !name.Contains("Miberio"))
+			// null name is skipped.
+			if (name == null || (!name.Contains("BerryMed") && !name.Contains("Miberio")))
 			{
 				return;
 			}
