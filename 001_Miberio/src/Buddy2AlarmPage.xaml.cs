@@ -18,9 +18,8 @@ namespace Miberio
         BuddyBand2SettingsViewModel _vm;
         private int _alarmNum;
         /// <summary>
-        /// Each flag starts false and is flipped on every tap, so it tracks taps on this page
-        /// rather than the view model's stored day value; the highlight and the stored value come
-        /// from this flag.
+        /// Each day flag is loaded from the view model's stored day value by SetToggles and is
+        /// flipped on every tap; the highlight and the stored value come from this flag.
         /// </summary>
         private bool _mon = false, _tue = false, _wed = false, _thu = false, _fri = false, _sat = false, _sun = false, _weekday = false, _weekend = false;
 
@@ -106,33 +105,33 @@ namespace Miberio
             switch(_alarmNum)
             {
                 case 1:
-                    SetState(_switchMon, _labelMon, _vm.Alarm1Monday);
-                    SetState(_switchTue, _labelTue, _vm.Alarm1Tuesday);
-                    SetState(_switchWed, _labelWed, _vm.Alarm1Wednesday);
-                    SetState(_switchThu, _labelThu, _vm.Alarm1Thursday);
-                    SetState(_switchFri, _labelFri, _vm.Alarm1Friday);
-                    SetState(_switchSat, _labelSat, _vm.Alarm1Saturday);
-                    SetState(_switchSun, _labelSun, _vm.Alarm1Sunday);
+                    SetState(_switchMon, _labelMon, _mon = _vm.Alarm1Monday);
+                    SetState(_switchTue, _labelTue, _tue = _vm.Alarm1Tuesday);
+                    SetState(_switchWed, _labelWed, _wed = _vm.Alarm1Wednesday);
+                    SetState(_switchThu, _labelThu, _thu = _vm.Alarm1Thursday);
+                    SetState(_switchFri, _labelFri, _fri = _vm.Alarm1Friday);
+                    SetState(_switchSat, _labelSat, _sat = _vm.Alarm1Saturday);
+                    SetState(_switchSun, _labelSun, _sun = _vm.Alarm1Sunday);
                     _switchEnable.IsToggled = _vm.Alarm1Enable;
                     break;
                 case 2:
-                    SetState(_switchMon, _labelMon, _vm.Alarm2Monday);
-                    SetState(_switchTue, _labelTue, _vm.Alarm2Tuesday);
-                    SetState(_switchWed, _labelWed, _vm.Alarm2Wednesday);
-                    SetState(_switchThu, _labelThu, _vm.Alarm2Thursday);
-                    SetState(_switchFri, _labelFri, _vm.Alarm2Friday);
-                    SetState(_switchSat, _labelSat, _vm.Alarm2Saturday);
-                    SetState(_switchSun, _labelSun, _vm.Alarm2Sunday);
+                    SetState(_switchMon, _labelMon, _mon = _vm.Alarm2Monday);
+                    SetState(_switchTue, _labelTue, _tue = _vm.Alarm2Tuesday);
+                    SetState(_switchWed, _labelWed, _wed = _vm.Alarm2Wednesday);
+                    SetState(_switchThu, _labelThu, _thu = _vm.Alarm2Thursday);
+                    SetState(_switchFri, _labelFri, _fri = _vm.Alarm2Friday);
+                    SetState(_switchSat, _labelSat, _sat = _vm.Alarm2Saturday);
+                    SetState(_switchSun, _labelSun, _sun = _vm.Alarm2Sunday);
                     _switchEnable.IsToggled = _vm.Alarm2Enable;
                     break;
                 case 3:
-                    SetState(_switchMon, _labelMon, _vm.Alarm3Monday);
-                    SetState(_switchTue, _labelTue, _vm.Alarm3Tuesday);
-                    SetState(_switchWed, _labelWed, _vm.Alarm3Wednesday);
-                    SetState(_switchThu, _labelThu, _vm.Alarm3Thursday);
-                    SetState(_switchFri, _labelFri, _vm.Alarm3Friday);
-                    SetState(_switchSat, _labelSat, _vm.Alarm3Saturday);
-                    SetState(_switchSun, _labelSun, _vm.Alarm3Sunday);
+                    SetState(_switchMon, _labelMon, _mon = _vm.Alarm3Monday);
+                    SetState(_switchTue, _labelTue, _tue = _vm.Alarm3Tuesday);
+                    SetState(_switchWed, _labelWed, _wed = _vm.Alarm3Wednesday);
+                    SetState(_switchThu, _labelThu, _thu = _vm.Alarm3Thursday);
+                    SetState(_switchFri, _labelFri, _fri = _vm.Alarm3Friday);
+                    SetState(_switchSat, _labelSat, _sat = _vm.Alarm3Saturday);
+                    SetState(_switchSun, _labelSun, _sun = _vm.Alarm3Sunday);
                     _switchEnable.IsToggled = _vm.Alarm3Enable;
                     break;
             }
@@ -209,15 +208,15 @@ namespace Miberio
 
         /// <summary>
         /// Sets Saturday and Sunday together to the shortcut's own flag, overriding whatever each
-        /// day showed; _sat and _sun are not updated, so a later single-day tap flips from their
-        /// own previous value.
+        /// day showed; _sat and _sun are updated too, so a later single-day tap flips from the
+        /// shortcut's value.
         /// </summary>
         private void WeekendToggled(string action, string[] args)
         {
             _weekend = !_weekend;
-            SetState(_switchSun, _labelSun, _weekend);
+            SetState(_switchSun, _labelSun, _sun = _weekend);
             SetDayToggled("Sun", _weekend);
-            SetState(_switchSat, _labelSat, _weekend);
+            SetState(_switchSat, _labelSat, _sat = _weekend);
             SetDayToggled("Sat", _weekend);
             SetState(_switchWeekend, _labelWeekend, _weekend);
             // "Weekend" matches no case in SetDayToggled, so this call stores nothing.
@@ -231,15 +230,15 @@ namespace Miberio
         private void WeekdayToggled(string action, string[] args)
         {
             _weekday = !_weekday;
-            SetState(_switchMon, _labelMon, _weekday);
+            SetState(_switchMon, _labelMon, _mon = _weekday);
             SetDayToggled("Mon", _weekday);
-            SetState(_switchTue, _labelTue, _weekday);
+            SetState(_switchTue, _labelTue, _tue = _weekday);
             SetDayToggled("Tue", _weekday);
-            SetState(_switchWed, _labelWed, _weekday);
+            SetState(_switchWed, _labelWed, _wed = _weekday);
             SetDayToggled("Wed", _weekday);
-            SetState(_switchThu, _labelThu, _weekday);
+            SetState(_switchThu, _labelThu, _thu = _weekday);
             SetDayToggled("Thu", _weekday);
-            SetState(_switchFri, _labelFri, _weekday);
+            SetState(_switchFri, _labelFri, _fri = _weekday);
             SetDayToggled("Fri", _weekday);
             SetState(_switchWeekday, _labelWeekday, _weekday);
             // "Weekday" matches no case in SetDayToggled, so this call stores nothing.
