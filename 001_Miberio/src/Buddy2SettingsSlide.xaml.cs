@@ -14,7 +14,7 @@ namespace Miberio
         Interfaces.IHealthDataService _hds;
 
         private BuddyBand2SettingsViewModel _vm;
-        private List<DiscreetSleepSpan> _spans;
+        private List<DiscreetSleepSpan> _spans = new List<DiscreetSleepSpan>();
 
 
 
@@ -100,11 +100,14 @@ namespace Miberio
                         if (spx.startTime == new TimeSpan(0,0,0))
                         {//only do this if the orithinal span start time is 0
                             var startTime = day.AddDays(-1);
-                            spx.date = startTime;
                             SleepRecord startDayRecord = await _hds.GetSleepData(startTime);
-                            actualRecord = startDayRecord;
-                            actualSleepIndex = startDayRecord.SleepSpans.Count - 1;
-                            spx.startTime = startDayRecord.SleepSpans[actualSleepIndex].Item1;
+                            if (startDayRecord.SleepSpans.Count > 0)
+                            {
+                                spx.date = startTime;
+                                actualRecord = startDayRecord;
+                                actualSleepIndex = startDayRecord.SleepSpans.Count - 1;
+                                spx.startTime = startDayRecord.SleepSpans[actualSleepIndex].Item1;
+                            }
                         }
 
                         // If the span just before this one on the same day ends less than 2
