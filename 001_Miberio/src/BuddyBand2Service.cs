@@ -620,11 +620,11 @@ namespace Miberio
 			if (ts.Date != date) {
 				date = ts.Date;
 
-				this._upload.RecordNewData(BackendDataTypes.STEPS, BuddyBandConstants.BuddyBandDeviceType, BuddyBandConstants.BuddyBand_Steps, this._records.GetSteps(date), date, "steps");
+				this._upload.RecordNewData(BackendDataTypes.STEPS, BuddyBand2Constants.BuddyBand2DeviceType, BuddyBand2Constants.BuddyBand2_Steps, this._records.GetSteps(date), date, "steps");
 				this._upload.RecordNewData(BackendDataTypes.STEPS, BuddyBand2Constants.BuddyBand2DeviceType, BuddyBand2Constants.BuddyBand2_Calories, this._records.GetEnergy(date, weight, stride), date, "kcal");
 				this._upload.RecordNewData(BackendDataTypes.STEPS, BuddyBand2Constants.BuddyBand2DeviceType, BuddyBand2Constants.BuddyBand2_Distance, this._records.GetDistance(date, stride), date, "m");
 				this._upload.RecordNewData(BackendDataTypes.STEPS, BuddyBand2Constants.BuddyBand2DeviceType, BuddyBand2Constants.BuddyBand2_Duration, 60 * this._records.GetActivity(date), date, "s");
-				this._upload.RecordNewRawData(BackendDataTypes.STEPS, BuddyBandConstants.BuddyBandDeviceType, System.Text.Encoding.UTF8.GetBytes(this._records.GetStepsForUpload(date)), date);
+				this._upload.RecordNewRawData(BackendDataTypes.STEPS, BuddyBand2Constants.BuddyBand2DeviceType, System.Text.Encoding.UTF8.GetBytes(this._records.GetStepsForUpload(date)), date);
 			}
 		}
 		
