@@ -10,6 +10,7 @@ namespace Miberio.Controls
 	{
 		private BuddyBand2SettingsViewModel _vm;
 		private string _tracker;
+		private System.ComponentModel.PropertyChangedEventHandler _vmChanged;
 
 		public BuddyBand2Settings()
 		{
@@ -180,6 +181,10 @@ namespace Miberio.Controls
 			base.OnBindingContextChanged();
 			// Cleared first so the picker resets below, which fire HandleSelection and
 			// DoubleTapSelectionChanged, write nothing into any view model.
+			if (_vm != null && _vmChanged != null)
+			{
+				_vm.PropertyChanged -= _vmChanged;
+			}
 			_vm = null;
 			CustomTrackers.Items.Clear();
 			CustomTrackers.Items.Add("None");
@@ -220,7 +225,7 @@ namespace Miberio.Controls
 
 			// CustomTracker changes resync the picker; any other property change redraws alarms
 			// and notifications.
-			vm.PropertyChanged += (sender, e) => 
+			_vmChanged = (sender, e) => 
 			{ 
 				if (e.PropertyName == "CustomTracker")
 				{
@@ -232,6 +237,7 @@ namespace Miberio.Controls
 					SetNotifications();
 				}
 			};
+			vm.PropertyChanged += _vmChanged;
 			SetTracker();
 			SetAlarmDays();
 			SetNotifications();
