@@ -423,15 +423,16 @@ namespace Miberio
 
         private void FirmwareUpgrade (object sender, EventArgs args) {
             // This does nothing unless the last UpdateFirmware pass set version_available_.
-            if (version_available_ != null) {
+            var available = version_available_;
+            if (available != null) {
                 // The confirmation page is pushed first; confirming replaces it with the upgrade
                 // view, which pops back here when done.
                 Action pushView = () => {
-                    CommonApp.CurrentCommonApp.Replace (new BuddyBand2FirmwareUpgradeView (version_available_.Item1,
+                    CommonApp.CurrentCommonApp.Replace (new BuddyBand2FirmwareUpgradeView (available.Item1,
                         CommonApp.CurrentCommonApp.PopDirect), Direction.RightToLeft);
                 };
 
-                CommonApp.CurrentCommonApp.Push (new BuddyBand2Settings_Firmware (version_current_, version_available_.Item1,
+                CommonApp.CurrentCommonApp.Push (new BuddyBand2Settings_Firmware (version_current_, available.Item1,
                     CommonApp.CurrentCommonApp.PopDirect, pushView), Direction.RightToLeft);
             }
         }
