@@ -66,6 +66,13 @@ namespace Miberio
             StateMachine.UIDelegate.GetFirmware(required_firmware_).ContinueWith(task =>
                 Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                 {
+                    if (task.IsFaulted || task.IsCanceled)
+                    {
+                        SetStatus(Vernacular.Catalog.GetString("Failed"));
+                        upgrade_state_ = UpgradeState.FIRMWARE_FAIL;
+                        Button1Label = Vernacular.Catalog.GetString("OK");
+                        return;
+                    }
                     firmware_ = task.Result;
                     StartUpgrade();
                 }));
@@ -288,10 +295,12 @@ namespace Miberio
 					Log( "Received Response {0} {1}", data[ 1 ], data [ 2 ] );
 
 					// A third byte other than 1 is a failure. The status shows it, and the state
-					// stays at UPLOADING.
+					// moves to FIRMWARE_FAIL, whose button ends the upgrade.
 					if( data[ 2 ] != 1 )
 					{
 						SetStatus( Vernacular.Catalog.GetString( "Failed" ) );
+						upgrade_state_ = UpgradeState.FIRMWARE_FAIL;
+						Button1Label = Vernacular.Catalog.GetString( "OK" );
 					}
 					else
 					{
