@@ -28,8 +28,8 @@ namespace Miberio
         public static readonly BindableProperty Alarm3EnableProperty = BindableProperty.Create<BuddyBandSettingsViewModel, bool>(p => p.Alarm3Enable, false);
 
         bool _isConnected = false;
-        string _connectionIcon;
-        string _connectionLabel;
+        string _connectionIcon = "upload_bluetooth_off.png";
+        string _connectionLabel = "Disconnected";
 
         string _stepCount;
         int _stepsFill;
