@@ -96,6 +96,7 @@ namespace Miberio.Components
             allItems = new ObservableCollection<object>(list);
             visibleItems = new ObservableCollection<object>();
             AddItems();
+            ItemsSource = visibleItems;
         }
         public static readonly BindableProperty LoadMoreCommandProperty = BindableProperty.Create(nameof(LoadMoreCommand), typeof(ICommand), typeof(InfiniteListView), null);
 
