@@ -28,9 +28,13 @@ namespace Miberio.Controls
 		private void InitTimer ()
 		{
 			framerate_changed = false;
+			// This is integer division. For example, a Framerate of 12 gives an 83 ms tick. With a
+			// Framerate of 0 no timer starts until a Framerate is set.
+			if (Framerate == 0) {
+				timer_started = false;
+				return;
+			}
 			timer_started = true;
-			// This is integer division. For example, a Framerate of 12 gives an 83 ms tick, and a
-			// Framerate of 0 throws.
 			Device.StartTimer (TimeSpan.FromMilliseconds (1000 / Framerate), UpdateTimer);
 		}
 
@@ -73,6 +77,9 @@ namespace Miberio.Controls
 			set {
 				_framerate = value;
 				framerate_changed = true;
+				if (_isAnimating && !timer_started) {
+					InitTimer ();
+				}
 			}
 		}
 
