@@ -29,8 +29,8 @@ namespace Miberio.Controls
             // run through translations and replace occurrences
             try
             {
-                // A marker that appears twice makes Dictionary.Add throw. The empty catch then
-                // shows the HTML untranslated, because htmlString keeps its original value.
+                // A marker that appears twice is translated once. If translating fails, the empty
+                // catch shows the HTML untranslated, because htmlString keeps its original value.
                 htmlString = PerformTranslations(htmlString);
             }
             catch (Exception)
@@ -67,11 +67,11 @@ namespace Miberio.Controls
 
                     if (indexOfEndTranslation > 0 && indexOfEndTranslation < text.Length)
                     {
-                        var textToTranslate = text.Substring(indexOfTranslation + 1, indexOfEndTranslation - indexOfTranslation - 1);
+                        var textToTranslate = text.Substring(indexOfTranslation + 3, indexOfEndTranslation - indexOfTranslation - 3);
 
                         translator.Text = textToTranslate;
                         var translatedText = translator.ProvideValue(null) as string;
-                        dictionary.Add(textToTranslate, translatedText);
+                        dictionary[textToTranslate] = translatedText;
 
                     }
                     else
@@ -92,7 +92,7 @@ namespace Miberio.Controls
 
             foreach (var translation in dictionary.Keys)
             {
-                text = text.Replace("@" + translation + "@", dictionary[translation]);
+                text = text.Replace("@@{" + translation + "}@@", dictionary[translation]);
             }
 
 
