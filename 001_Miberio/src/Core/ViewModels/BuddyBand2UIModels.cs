@@ -53,7 +53,7 @@ namespace Miberio.Core.ViewModels
                 // Passing an empty Guid to ConnectToBand happens before the connection check
                 // below.
                 Model.BuddyBand2Service.ConnectToBand(Guid.Empty);
-                if (Model.BuddyBand2Service.IsConnected())
+                if (!Model.BuddyBand2Service.IsConnected())
                 {
                     if (State != Model.State_NotConnected)
                         State = Model.State_NotConnected;
