@@ -278,7 +278,7 @@ namespace Miberio.Core.ViewModels
                     // starts.
                     this.Model.State_Done.Setup(new string[] { String.Empty, String.Empty },
                         new object[] { this.Model.LastPef, this.Model.LastFev },
-                        new string[] { "L", "L/min" },
+                        new string[] { "L/min", "L" },
                         new int[] { 2, 2 },
                         new string[] { "PEF", "FEV₁" },
                         new string[] { "peakflow_resulticon", "peakflow_resulticon" },
