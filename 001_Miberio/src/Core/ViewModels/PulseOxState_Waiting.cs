@@ -37,14 +37,14 @@ namespace Miberio.Core.ViewModels
 		}
 
 		/// <summary>
-		/// Name is read without a null check, so a device that advertises no name would throw here.
+		/// A device that advertises no name is ignored.
 		/// </summary>
 		public override void OnBluetoothDiscovered(Guid uuid, string name, Guid[] services)
 		{
 			base.OnBluetoothDiscovered(uuid, name, services);
 
 			// Every other discovered device is ignored and scanning carries on.
-			if (!name.Contains ("BerryMed"))
+			if (name == null || !name.Contains ("BerryMed"))
 			{
 				return;
 			}
