@@ -46,7 +46,7 @@ namespace Miberio.Core.ViewModels
 		public override void OnBluetoothDiscovered(Guid uuid, string name, Guid[] services)
 		{
 			// Both the name and the advertised service must match before connecting.
-			if (!name.Contains("Electronic Scale") || !services.CheckForService(BluetoothSmartScalesViewModel.svc1.Service))
+			if (name == null || !name.Contains("Electronic Scale") || !services.CheckForService(BluetoothSmartScalesViewModel.svc1.Service))
 			{
 				return;
 			}
