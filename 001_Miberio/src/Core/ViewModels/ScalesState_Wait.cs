@@ -22,8 +22,8 @@ namespace Miberio.Core.ViewModels
 		/// </summary>
 		public override void OnBluetoothDataReceived(Guid characteristic, byte[] data)
 		{
-            // data[0] is read before the length check, so an empty packet throws here.
-            Logger.Log("Received {0} bytes data, first byte {1}", data.Length, data[0]);
+            // The first byte is only logged when the packet is not empty.
+            Logger.Log("Received {0} bytes data, first byte {1}", data.Length, data.Length > 0 ? (object)data[0] : "none");
 
 			// Packets shorter than 16 bytes or not starting with 207 are treated as a bad reading.
 			if (data.Length < 16 || data[0] != 207)
