@@ -85,6 +85,7 @@ namespace Miberio
 		Color widget_background_;
 		Color drag_background_;
 		DragInfo hole_info_ = null;
+		bool moving_child_ = false;
 		public bool DragEnabled;
 		
 		public event EventHandler OnChangeEvent;
@@ -139,8 +140,10 @@ namespace Miberio
 					// Removing and re-adding moves the pressed tile to the end of Children so it
 					// is drawn above the others while dragged; the placeholder box then takes its
 					// old index, keeping the order of the other tiles unchanged.
+					moving_child_ = true;
 					Children.Remove(c);
 					Children.Add(c);
+					moving_child_ = false;
 					Children.Insert(index, bv);
 					InvalidateLayout();
 					break;
@@ -172,9 +175,13 @@ namespace Miberio
 				{
 					// Become real
 					int index = hole_info_.Index;
+					if (Children.IndexOf(hole_info_.Child) < index)
+						index--;
 
 					Children.Remove(hole_info_.Child);
+					moving_child_ = true;
 					Children.Remove(hole_info_.OldChild);
+					moving_child_ = false;
 					// Restore the child to another location
 					if (index >= Children.Count)
 						Children.Add(hole_info_.OldChild);
@@ -296,7 +303,7 @@ namespace Miberio
 			{
 				// Need to find the bottom of the hole and use that to complete
 				// file the widget
-				hole_info_.Index = Children.Count - 2;
+				hole_info_.Index = Children.Count - 1;
 				if (x_pos + hole_info_.ChildInfo.Span > columns_)
 					x_pos = 0;
 				hole_info_.ChildInfo.Bounds = new Rectangle (x_pos * width, DashboardExtensions.Max (column_heights, x_pos, hole_info_.ChildInfo.Span),
@@ -354,7 +361,7 @@ namespace Miberio
 		{
 			base.OnChildRemoved(child);
 			IWidget iw = child as IWidget;
-			if (iw != null)
+			if (iw != null && !moving_child_)
 				iw.CloseDown ();
 		}
 
