@@ -48,6 +48,8 @@ namespace Miberio
 		{
 			// A null set is treated as "anything may have changed" and forces a rebuild.
 			if (names ==null || names.Contains(dash_.SaveKey)) {
+					var dash_json = CommonApp.CurrentCommonApp.getDataModel ().GetParameter (dash_.SaveKey, dash_.Default);
+					dash_rep_ = JsonConvert.DeserializeObject<List<Dictionary<string, object>>> (dash_json);
 					Update_grid();
 			}
 		}
