@@ -444,9 +444,8 @@ namespace Miberio
 
                             full_detail.OnClickEvent += (s, e) =>
                             {
-                                // Detail is opened with the picker's current date rather than this
-                                // row's day.
-                                CommonApp.CurrentCommonApp.Push(new DataDetail(data_types_, day_data, _date.Date));
+                                // Detail is opened with this row's day.
+                                CommonApp.CurrentCommonApp.Push(new DataDetail(data_types_, day_data, day));
                             };
 
                             result.Children.Add(full_detail, columnButtonsStart, columnButtonsStart + columnButtonsSpan, rowEdit, rowEdit + 1);
