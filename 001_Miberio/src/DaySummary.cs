@@ -48,6 +48,7 @@ namespace Miberio
 						// The first overlay reading seeds LastDate so an immediate repeat of it is
 						// caught as a duplicate.
 						if (flgOverlay && flgOverlaySource) {
+							HasOverlay = true;
 							trackerSummary.LastDate = evt.StartDate;
 							trackerSummary.LastVal = keyValue.Value;
 						}
