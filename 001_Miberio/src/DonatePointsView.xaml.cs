@@ -50,13 +50,18 @@ namespace Miberio
 		}
 
 		/// <summary>
-		/// Throws if the binding context is not a DonatePointsViewModel. Each context change
+		/// Ignores a binding context that is not a DonatePointsViewModel. Each context change
 		/// subscribes to PropertyChanged again, so handlers can pile up.
 		/// </summary>
 		protected override async void OnBindingContextChanged()
 		{
 			base.OnBindingContextChanged();
-			_vm = this.BindingContext as DonatePointsViewModel;
+			var vm = this.BindingContext as DonatePointsViewModel;
+			if (vm == null)
+			{
+				return;
+			}
+			_vm = vm;
 			_vm.PropertyChanged += HandlePropertyChanged;
 
 			RefreshText();
