@@ -59,7 +59,7 @@ namespace Miberio
 					await nav.PopModalAsync(false);
 				}
 				await nav.PopToRootAsync();
-				nav.RemovePage(this);
+				if (nav.NavigationStack.Contains(this)) nav.RemovePage(this);
 				MessagingCenter.Unsubscribe<App>(this, Messages.AppDidEnterBackground);
 			}
 			else
