@@ -276,9 +276,8 @@ namespace Miberio{
 				if (pf_instances_[i] == null)
 				{
                     logger_.Log("Instantiating PF{0} service", i);
-                    // Unlike the config path, this always creates the instance with lockout false,
-                    // whatever lockout_ is.
-                    pf_instances_[i] = new PuffClicker(model_, thread_, logger_, bt_, i, this, false);
+                    // As in the config path, the current lockout_ is handed over at creation.
+                    pf_instances_[i] = new PuffClicker(model_, thread_, logger_, bt_, i, this, lockout_);
 					pf_instances_[i].Init();
 				}
 				else
@@ -304,9 +303,9 @@ namespace Miberio{
                 if (bb2_instance_ == null)
                 {
                     logger_.Log("Instantiating BB2 service");
-                    // As in the PuffClicker summary path, the band is created unlocked here
-                    // regardless of lockout_.
-                    bb2_instance_ = new BuddyBand2(model_, thread_, logger_, bt_, this, false);
+                    // As in the PuffClicker summary path, the band is created with the current
+                    // lockout_.
+                    bb2_instance_ = new BuddyBand2(model_, thread_, logger_, bt_, this, lockout_);
                     bb2_instance_.Init();
                 }
                 else
