@@ -104,6 +104,7 @@ namespace Miberio
             int resultNumber = 0;
             int headerCounter = 0;
             string prevH = string.Empty;
+            string firstH = string.Empty;
 
             GenericResultsSlideGrid gridStack = null;
 
@@ -120,6 +121,10 @@ namespace Miberio
                     // already gathered its values.
                     if (string.Compare(prevH, header) != 0)
                     {
+                        if (headerCounter == 0)
+                        {
+                            firstH = header;
+                        }
                         prevH = header;
                         h.Text = header;
 
@@ -168,7 +173,7 @@ namespace Miberio
                         headerCounter++;
                     }
                 }
-                else
+                else if (string.Compare(header, firstH) != 0 && string.Compare(header, prevH) != 0)
                 {
                     // The grid is created once, on the first entry past two sections. It lands in
                     // the third section because headerCounter is then 2.
