@@ -29,7 +29,8 @@ namespace Miberio
 			};
 
 			// Both flags must hold: the local beta setting defaults to false when unset.
-			if (CommonApp.CurrentCommonApp.getDataModel().GetBoolLocalParameter("enable-beta-features", false) && CommonApp.CurrentCommonApp.getDataModel().GetBoolParameter("user-a84-betatester")) {
+			// The Measure tab is also added when it is requested as the initial tab.
+			if (initial_tab == 2 || (CommonApp.CurrentCommonApp.getDataModel().GetBoolLocalParameter("enable-beta-features", false) && CommonApp.CurrentCommonApp.getDataModel().GetBoolParameter("user-a84-betatester"))) {
 				tabs.Add (new TabDefinition{
 					Label = Catalog.GetString("Measure"),
 					Factory = () => new BlueoothGlucoseView(MeasureDone)
@@ -40,8 +41,7 @@ namespace Miberio
 		}
 
 		public static GlucosePage Measure(System.Action<IList<string>, string> measure_done) {
-			// Index 2 assumes the Measure tab is present; it is added only when beta features are
-			// enabled locally and the user is a beta tester, otherwise only two tabs exist.
+			// Index 2 is the Measure tab; the constructor adds it whenever it is the initial tab.
 			var page = new GlucosePage (2);
 			page.external_measure_done_ = measure_done;
 			return page;
