@@ -54,6 +54,8 @@ namespace Miberio
 		/// </summary>
 		public void GlucoseSelected (DiscoveredGlucose device)
 		{
+			if (device == null)
+				return;
 			Log ("Connecting");
 			StateMachine.CurrentDevice = device.Guid;
 			StateMachine.Bluetooth.resetToIdle ();
