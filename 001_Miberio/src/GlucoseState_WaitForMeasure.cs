@@ -159,12 +159,12 @@ namespace Miberio
 		}
 
 		/// <summary>
-		/// The response code 6 with request 1 and result 1 (success) marks the end of the
-		/// stored-record report.
+		/// The response code 6 with request 1 and result 1 (success) or 6 (no records found)
+		/// marks the end of the stored-record report.
 		/// </summary>
 		private void processRcap (Byte[] data)
 		{
-			if (data.Length >= 4 && data [0] == 6 && data [2] == 1 && data [3] == 6)
+			if (data.Length >= 4 && data [0] == 6 && data [2] == 1 && (data [3] == 1 || data [3] == 6))
 				finish ();
 		}
 
@@ -333,8 +333,8 @@ namespace Miberio
 
 			if (glucose) {
 				r.Value = GetFloat16 (data, offset, 5);
-				// The high nibble 0xA of the type/location byte marks a control-solution test.
-				r.ControlSolution = (data [offset + 2] & 0xF0) == 0xA0;
+				// The low nibble 0xA of the type/location byte marks a control-solution test.
+				r.ControlSolution = (data [offset + 2] & 0x0F) == 0x0A;
 				offset += 3;
 			}
 			if (status) {
@@ -362,11 +362,11 @@ namespace Miberio
 			Boolean hasDetails = (flags & 0x1) != 0;
 			Boolean hasRatio = (flags & 0x2) != 0;
 
-			// Skip the optional carbohydrate byte and the details byte to reach the meal field.
+			// Skip the optional extended flags byte and the three-byte carbohydrate field to reach the meal field.
 			if ((flags & 0x80) != 0)
 				offset++;
 			if (hasDetails)
-				offset++;
+				offset += 3;
 			if (hasRatio) {
 				if (offset >= data.Length)
 					return;
