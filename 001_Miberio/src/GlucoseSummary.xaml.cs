@@ -74,9 +74,9 @@ namespace Miberio
 
 		public void DataUpdated(ISet<string> changes, ISet<string> sources, DateTime min_date, DateTime max_date)
 		{
-			// A null change set means everything may have changed. Only glucose changes trigger a
-			// refresh; a ketone-only change does not.
-			if (changes == null || changes.Contains("Blood-Glucose-mmol/L")) 
+			// A null change set means everything may have changed. Glucose and ketone changes
+			// trigger a refresh.
+			if (changes == null || changes.Contains("Blood-Glucose-mmol/L") || changes.Contains("Blood-Ketone")) 
 			{
 				UpdateAll();
 			}
@@ -280,8 +280,8 @@ namespace Miberio
 					}
 					else
 					{
-						_ketone1_d.Text = "--";
-						_ketone1_d.TextColor = Colors.A8_BLUE_X;
+						_ketone1_v.Text = "--";
+						_ketone1_v.TextColor = Colors.A8_BLUE_X;
 						ketone_description += Vernacular.Catalog.GetString("1: Not recorded. ");
 					}
 
@@ -294,8 +294,8 @@ namespace Miberio
 					}
 					else
 					{
-						_ketone2_d.Text = "--";
-                        _ketone2_d.TextColor = Colors.A8_BLUE_X;
+						_ketone2_v.Text = "--";
+                        _ketone2_v.TextColor = Colors.A8_BLUE_X;
 						ketone_description += Vernacular.Catalog.GetString("2: Not recorded. ");
 					}
 
@@ -308,8 +308,8 @@ namespace Miberio
 					}
 					else
 					{
-						_ketone3_d.Text = "--";
-                        _ketone3_d.TextColor = Colors.A8_BLUE_X;
+						_ketone3_v.Text = "--";
+                        _ketone3_v.TextColor = Colors.A8_BLUE_X;
 						ketone_description += Vernacular.Catalog.GetString("3: Not recorded. ");
 					}
 
