@@ -862,6 +862,7 @@ namespace Miberio.Graph {
             set {
                 if(standardRanges_ != value) {
                     standardRanges_ = value;
+                    yaxisdirty_ = true;
                     host_.Invalidate();
                 }
             }
@@ -1086,7 +1087,7 @@ namespace Miberio.Graph {
             var top = graphRect.Top;
             var bottom = graphRect.Bottom;
             var height = bottom - top;
-            return (bottom - ypos) * (maxY_ - minY_) / height;
+            return minY_ + (bottom - ypos) * (maxY_ - minY_) / height;
         }
 
         public double yCenterPos() {
@@ -1376,8 +1377,8 @@ namespace Miberio.Graph {
                 var rect = new Rect(xtext, y0, wtext, y2 - y0);
                 canvas.FillRectangle(rect, captionBoxColor);
 
-                canvas.DrawText(c1, new Point(xtext + topMargin, ypos), captionFont_, captionColor);
-                canvas.DrawText(c2, new Point(xtext + topMargin, y1), captionFont_, captionColor);
+                canvas.DrawText(c1, new Point(xtext + topMargin, ypos), font, captionColor);
+                canvas.DrawText(c2, new Point(xtext + topMargin, y1), font, captionColor);
             }
             else {
                 double xtext = xpos;
@@ -1391,8 +1392,8 @@ namespace Miberio.Graph {
                 Rect rect = new Rect(x0text, y0, wtext, y2 - y0);
                 canvas.FillRectangle(rect, captionBoxColor);
 
-                canvas.DrawText(c1, new Point(xtext - tmetrics1.Width - topMargin, ypos), captionFont_, captionColor);
-                canvas.DrawText(c2, new Point(xtext - tmetrics2.Width - topMargin, y1), captionFont_, captionColor);
+                canvas.DrawText(c1, new Point(xtext - tmetrics1.Width - topMargin, ypos), font, captionColor);
+                canvas.DrawText(c2, new Point(xtext - tmetrics2.Width - topMargin, y1), font, captionColor);
             }
         }
     }
