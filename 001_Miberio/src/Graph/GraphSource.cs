@@ -125,8 +125,8 @@ namespace Miberio.Graph
 			{
 				if(OnDataChange != null)
 				{
-                    // The dose set is rebuilt on each change; getChunk2 only ever adds to it, so
-                    // without this reset removed or edited doses would keep being counted.
+                    // The dose set is rebuilt on each change so it never holds removed or
+                    // edited doses.
                     doses = new SelviTro.SortedJsonItem();
 					OnDataChange(this, EventArgs.Empty);
 				}
@@ -157,6 +157,7 @@ namespace Miberio.Graph
 					DateTime to_d = dateForX(to);
 
 					DataChunk chunk = new DataChunk();
+					SelviTro.SortedJsonItem doses = new SelviTro.SortedJsonItem();
 
 					// Totaller batches it up and computes averages
 					DoubleAccumulator totaller = new DoubleAccumulator(getMultiplier(), (x_start, x_end, value1, value2) => 
@@ -190,8 +191,7 @@ namespace Miberio.Graph
                         }
                     }
 
-                    // This walks every dose gathered so far, including those from earlier chunk
-                    // requests, not just the ones in [from_d, to_d).
+                    // This walks only the doses gathered for this chunk, those in [from_d, to_d).
                     foreach(JsonItem _dose in doses) {
                         double xpos = xForDate(_dose.StartDate);
                         // Each dose counts as 1 at its own x position; the accumulator sums them
