@@ -185,14 +185,14 @@ namespace Miberio.Graph
                     if (Double.IsNaN(this.avgSize))
                     {
                         Dictionary<double, string> dn = null;
-                        // note_dict is never cleared, so entries from earlier fetches stay; adding
-                        // the same date and position again throws.
+                        // note_dict is never cleared, so entries from earlier fetches stay; setting
+                        // the same date and position again replaces the note.
                         if (!note_dict.TryGetValue(d.StartDate, out dn))
                         {
                             dn = new Dictionary<double, string>();
                             note_dict.Add(d.StartDate, dn);
                         }
-                        dn.Add(count, d.Value);
+                        dn[count] = d.Value;
                     }
                     double[] dv = this.tracker.JsonToGraphValue(d);
                 }
