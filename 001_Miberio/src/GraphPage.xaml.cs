@@ -747,7 +747,7 @@ namespace Miberio
             // the number of days to display in total - for overview really. not called after setup
             get {
                 if (main_settings_.Mode == GraphSettings.GraphMode.ALL_DATA) return factory.TotalDays;
-                if (main_settings_.Mode == GraphSettings.GraphMode.DAY) return 24;
+                if (main_settings_.Mode == GraphSettings.GraphMode.DAY) return 1;
                 if (main_settings_.Mode == GraphSettings.GraphMode.DAY7) return 7;
                 if (main_settings_.Mode == GraphSettings.GraphMode.DAY30) return 30;
                 if (main_settings_.Mode == GraphSettings.GraphMode.DAY90) return 90;
@@ -981,6 +981,7 @@ namespace Miberio
                 this.UpdateMetric();
                 this.UpdateColored();
                 this.UpdateFitted();
+                this.UpdateStandard();
             }
 
             ~GraphChunk()
