@@ -159,13 +159,13 @@ namespace Miberio
 
             _myMessagesContainer.Children.Clear();
             // Copies at most one page; near the end only count minus index items are copied. Slots
-            // past that keep whatever an earlier page left in the array, since it is never
-            // cleared.
+            // past that are left null, since the array is cleared first.
+            Array.Clear(_messages, 0, _messages.Length);
             _binding.Messages.CopyTo(_messageIndex, _messages, 0, (_messageIndex + _nDisplayedMessages > count)
                 ? (count - _messageIndex)
                 : _nDisplayedMessages);
 
-            // Null slots appear only before the buffer has been filled once, so they are skipped.
+            // Null slots appear when fewer than a page of messages remain, so they are skipped.
             foreach (Message message in _messages)
             {
                 if (message == null)
