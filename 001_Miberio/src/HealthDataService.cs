@@ -79,7 +79,7 @@ namespace Miberio
             LoadSleepQualityCache();
 
             // Dropping cached data when the user changes keeps one account's values from showing
-            // under another. Pending uploads and sleep caches are not cleared here.
+            // under another. Pending uploads and sleep caches are cleared as well.
             MessagingCenter.Subscribe<IAuthenticationService>(this, Messages.UserContextChangedMessage, (sender) =>
             {
                 ClearCache();
@@ -192,6 +192,13 @@ namespace Miberio
             CacheService.Remove(CacheKey);
             CacheService.Remove(LatestCacheKey);
             CacheService.Remove(FoodItemsCacheKey);
+            CacheService.Remove(UploadCacheKey);
+            CacheService.Remove(SleepCacheKey);
+            CacheService.Remove(SleepQualityCacheKey);
+            _healthPayloads = new Dictionary<Tuple<DateTime, int>, DataPayload>();
+            _foodDiaryItems = new Dictionary<Tuple<DateTime, int>, FoodDiaryItem>();
+            _sleepRecords = new Dictionary<DateTime, SleepRecord>();
+            _sleepQuality = new Dictionary<DateTime, DayMetaData>();
             _lastValues = new Dictionary<Tuple<int, int>, LatestEntry>();
             _memoryCache = new List<DayMetaData>();
             _trackerCategories = null;
@@ -225,7 +232,7 @@ namespace Miberio
                         }
                         var meal = Convert.ToInt16(foodItem.MealType);
                         var choice = Convert.ToInt16(foodItem.ChoiceType);
-                        var entry_time = DateTime.Now;
+                        var entry_time = foodItem.DiaryDate;
                         DateTime datetimelocal = entry_time.ToLocalTime();
 
                         LogFoodItem(foodItem);
@@ -517,9 +524,9 @@ namespace Miberio
 
         private int GetTrackerCategory(Miberio.Model.Entities.DataType dt)
         {
-            // The raw result is shifted by one. Raw -1 (steps, steps goal) lands in slot 0 and raw
-            // 6 lands in slot 7, the last of the eight categories built above.
-            return GetTrackerCategoryRaw(dt) + 1;
+            // The raw result is shifted by one and looked up in the slot table. Raw -1 (steps,
+            // steps goal) lands in slot 0 and raw 6 (milestones) lands in slot 6, Custom.
+            return new[] { 0, 1, 4, 2, 0, 3, 6, 6 }[GetTrackerCategoryRaw(dt) + 1];
         }
 
         private int GetTrackerCategoryRaw(Miberio.Model.Entities.DataType dt)
@@ -963,6 +970,7 @@ namespace Miberio
             // save all our updates
             SaveLatestValueCache();
             SaveDataCache();
+            SavePayload();
 
             // update the sleep quality from the earliest date
             for (var d = _deferredEarliest.Date; d <= DateTime.Today; d = d.AddDays(1))
