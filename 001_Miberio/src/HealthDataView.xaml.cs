@@ -875,8 +875,9 @@ namespace Miberio
         }
 
         /// <summary>
-        /// Turns zone definitions into absolute Y ranges for the strip lines. Zones are mutated in
-        /// place, so the same TrackerZone objects must not be passed through twice.
+        /// Turns zone definitions into absolute Y ranges for the strip lines. Zones scaled by a
+        /// target are new objects; zones without a target are mutated in place, so the same
+        /// TrackerZone objects must not be passed through twice.
         /// </summary>
         List<TrackerZone> ConfigureZonesToFitAxis(Activ8PlotSeries series, List<TrackerZone> zones)
         {
@@ -899,21 +900,25 @@ namespace Miberio
                         return zones;
                     }
 
+                    List<TrackerZone> scaledZones = new List<TrackerZone>();
                     foreach (TrackerZone myZone in zones)
                     {
                         // With a target, zone bounds are fractions of the target. Example: target
                         // 10000 steps with a zone of 0.5..1.0 gives 5000..10000. An open upper
                         // bound (NaN) runs to the top of the axis.
-                        myZone.LowerBound = myZone.LowerBound * series.Target;
+                        double lower = myZone.LowerBound * series.Target;
+                        double upper;
                         if (double.IsNaN(myZone.UpperBound))
                         {
-                            myZone.UpperBound = axisMax;
+                            upper = axisMax;
                         }
                         else
                         {
-                            myZone.UpperBound = myZone.UpperBound * series.Target;
+                            upper = myZone.UpperBound * series.Target;
                         }
+                        scaledZones.Add(new TrackerZone(lower, upper, new Color(myZone.R, myZone.G, myZone.B, myZone.A), myZone.ZoneSex));
                     }
+                    zones = scaledZones;
 
                 }
                 else
@@ -1275,9 +1280,9 @@ namespace Miberio
                 // A shrinking factor means zooming in.
                 if (diff > 0.3)
                 {
-                    if (ChartZoomLookupTable.Instance.IsAtMinZoom())
+                    if (ChartZoomLookupTable.Instance.IsAtMaxZoom())
                     {
-                        // Cannot zoom out any more. 
+                        // Cannot zoom in any more. 
                         // Cancel the zoom.
                         e.Cancel = true;
                     }
