@@ -19,6 +19,7 @@ namespace Miberio
 		private PrescriptionObject pr_obj;
 		private PrescriptionBatchObject pr_batch_obj;
 		private List<PrescriptionBatchObject> _batches;
+		private bool _dose_buttons_wired;
 
 		/// <summary>
 		/// -1 means no schedule entry has set a count yet. With that value, TrackClicked's loop
@@ -225,6 +226,10 @@ namespace Miberio
 				this._dose_unit_lbl.Text = _units;
 			}
 
+			if (_dose_buttons_wired)
+				return;
+			_dose_buttons_wired = true;
+
 			_decrease_dose_btn.Clicked += (sender, e) =>
 			{
 				// The count is kept at 1 or more through the buttons. The upper limit is the
@@ -235,7 +240,7 @@ namespace Miberio
 					this._number_of_doses_lbl.Text = _number_of_doses.ToString();
 				}
 
-				_units = pr_obj.schedule_obj.schedule[0][2];
+				_units = pr_obj.schedule_obj.schedule.Length > 0 ? pr_obj.schedule_obj.schedule[0][2] : _units;
 
 				if (_number_of_doses == 1)
 				{
@@ -257,7 +262,7 @@ namespace Miberio
 					this._number_of_doses_lbl.Text = _number_of_doses.ToString();
 				}
 
-				_units = pr_obj.schedule_obj.schedule[0][2];
+				_units = pr_obj.schedule_obj.schedule.Length > 0 ? pr_obj.schedule_obj.schedule[0][2] : _units;
 
 				if (_number_of_doses == 1)
 				{
