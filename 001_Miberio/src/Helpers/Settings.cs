@@ -139,22 +139,22 @@ namespace Miberio.Helpers
 
 		public static void SetDefaultMediaPicker(string type)
 		{
-			// Writes under a separate literal key, so DefaultMediaPicker does not see this value.
-			AppSettings.AddOrUpdateValue("defaultMediaPicker", type);
+			// Writes under MediaPickerKey, the key DefaultMediaPicker reads.
+			AppSettings.AddOrUpdateValue(MediaPickerKey, type);
 		}
 
     /// <summary>
-    /// Shares SettingsKey with GeneralSettings, so writing either one overwrites the other.
+    /// Stored under its own key, apart from GeneralSettings.
     /// </summary>
     public static string Username
     {
       get
       {
-        return AppSettings.GetValueOrDefault(SettingsKey, SettingsDefault);
+        return AppSettings.GetValueOrDefault(UsernameKey, SettingsDefault);
       }
       set
       {
-        AppSettings.AddOrUpdateValue(SettingsKey, value);
+        AppSettings.AddOrUpdateValue(UsernameKey, value);
       }
     }
 
