@@ -15,9 +15,9 @@ namespace Miberio.Interfaces
         public static int WELLNESS = 5;
         public static int BLOODPRESSURE = 6;
         /// <summary>
-        /// Shares the value 6 with BLOODPRESSURE, so the two cannot be told apart by code.
+        /// Uses the value 7, distinct from BLOODPRESSURE, so the two can be told apart by code.
         /// </summary>
-        public static int BIOMARKER1 = 6;
+        public static int BIOMARKER1 = 7;
         public static int BIOMARKER2 = 8;
         public static int TEMPERATURE = 9;
 
