@@ -65,8 +65,10 @@ namespace Miberio
 							if (!arg.IsFaulted)
 							{
 								if (arg.Result != null) {
-									_batch_image.Source = ImageSource.FromStream (() => {
-										return new System.IO.MemoryStream (arg.Result);
+									Device.BeginInvokeOnMainThread (() => {
+										_batch_image.Source = ImageSource.FromStream (() => {
+											return new System.IO.MemoryStream (arg.Result);
+										});
 									});
 								}
 							}
