@@ -115,7 +115,7 @@ namespace Miberio
                         {
                             if(arg.Result != null)
                             {
-                                _batch_image.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(arg.Result));
+                                Device.BeginInvokeOnMainThread(() => _batch_image.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(arg.Result)));
                             }
                         }
                     });
@@ -248,7 +248,7 @@ namespace Miberio
                 {
                     // Empty slots are skipped when fewer than three groups exist. The whole
                     // history is left out when the prescription has no schedule_obj.
-                    if (ds != null && ds.Count > 0 && pr_obj.schedule_obj != null)
+                    if (ds != null && ds.Count > 0 && pr_obj.schedule_obj != null && pr_obj.schedule_obj.schedule.Length > 0)
                     {
                         _doses_line = new Label
                         {
@@ -282,7 +282,7 @@ namespace Miberio
 			// Number of doses picker (not fixed, we want them to be able to add in more)
 
             string _units = "";
-			if (_pr_obj.schedule_obj.schedule.Length > 0)
+			if (_pr_obj.schedule_obj != null && _pr_obj.schedule_obj.schedule.Length > 0)
 			{
 				// Uses the first schedule entry's count as the starting amount. A value that is
 				// not a number throws here and stops the screen from being built.
@@ -310,6 +310,7 @@ namespace Miberio
 				}
 
 				//Units
+				if (_pr_obj.schedule_obj == null || _pr_obj.schedule_obj.schedule.Length == 0) return;
 				_units = _pr_obj.schedule_obj.schedule[0][2];
 				if (_number_of_doses == 1)
 				{
@@ -329,6 +330,7 @@ namespace Miberio
 				}
 
 				//Units
+				if (_pr_obj.schedule_obj == null || _pr_obj.schedule_obj.schedule.Length == 0) return;
 				_units = _pr_obj.schedule_obj.schedule[0][2];
 				if (_number_of_doses == 1)
 				{
