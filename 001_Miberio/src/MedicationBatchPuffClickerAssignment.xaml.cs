@@ -90,6 +90,7 @@ namespace Miberio
 
             //first count the number of batches of a puffclicker medication type assigned a puffclicker. If only one, pick it by default
             int number_of_puffclickers = 0;
+            int found_slot = 0;
             // Indexed by device slot, not by batch. DoesBatchHavePuffclicker returns values below
             // Constants.PuffClickerInstances, so that count must not exceed this length of 4.
             PrescriptionBatchObject[] _puffClickerBatch = new PrescriptionBatchObject[4];
@@ -108,6 +109,7 @@ namespace Miberio
                             { 
                                 _puffClickerBatch[idFoundAt] = obj;
                                 number_of_puffclickers++;
+                                found_slot = idFoundAt;
                             }
                         }
                     }
@@ -116,9 +118,9 @@ namespace Miberio
 
 
             _new_puffclicker.Opacity = number_of_puffclickers > 1 ? 0.5 : 1;
-            // With zero or one device found, slot 0 is preselected and the new icon is shown at
-            // full opacity. With several, the user must choose first.
-            selected_pc = number_of_puffclickers > 1 ? -1 : 0;
+            // With zero devices found, slot 0 is preselected, and with one, that device's slot is.
+            // The new icon is then shown at full opacity. With several, the user must choose first.
+            selected_pc = number_of_puffclickers > 1 ? -1 : found_slot;
 
             //Full UIflow flipped bulding start to finish producing a live UI
             _puffclicker_choice_flow.Children.Clear();
