@@ -11,10 +11,10 @@ namespace Miberio
     public class MedicationPage : TabLayout
     {
 		/// <summary>
-		/// Static, so every MedicationPage shares one callback and the newest constructor call
-		/// replaces it, even with null.
+		/// Per instance, so each MedicationPage keeps the callback given to its own constructor,
+		/// which may be null.
 		/// </summary>
-		static Action<IList<string>, string> on_measure_;
+		Action<IList<string>, string> on_measure_;
 		public string prescription_event_;
         List<TabDefinition> tabs;
         MedicationSummaryPage med_summary_page;
