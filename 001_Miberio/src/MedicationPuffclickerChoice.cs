@@ -25,6 +25,7 @@ namespace Miberio
 
 
         private double layout_;
+        private double layout_height_;
 
         private int no_p;
         /// <summary>
@@ -226,14 +227,14 @@ namespace Miberio
         }
 
         /// <summary>
-        /// Layout runs only when the width changes. A height change alone at the same width keeps
-        /// the old positions.
+        /// Layout runs only when the width or the height changes.
         /// </summary>
         protected void LayoutIfNecessary(double width, double height)
         {
-            if (width != layout_)
+            if (width != layout_ || height != layout_height_)
             {
                 layout_ = width;
+                layout_height_ = height;
                 Layout(width, height);
                 Invalidate();
             }
@@ -371,7 +372,7 @@ namespace Miberio
 		protected override Xamarin.Forms.SizeRequest OnMeasure(double widthConstraint, double heightConstraint)
 		{
             // Measuring lays out against a fixed 1000 by 1000 box. Draw then lays out again once
-            // it receives the real width, because that width will differ from 1000.
+            // it receives the real size, whenever that size differs from 1000 by 1000.
             LayoutIfNecessary(1000, 1000);
 			return new Xamarin.Forms.SizeRequest(new Xamarin.Forms.Size(1000, XFullHeight()));
 		}
