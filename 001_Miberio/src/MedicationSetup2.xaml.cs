@@ -163,7 +163,7 @@ namespace Miberio
 
 				else
 				{
-					string processed_text = System.Text.RegularExpressions.Regex.Replace (text, "[^\\d+$]", "");
+					string processed_text = System.Text.RegularExpressions.Regex.Replace (text, "[^\\d]", "");
 					// Over three digits after filtering counts as too large, so the value is
 					// capped rather than cut to three digits.
 					if (processed_text.Length > 3) {
