@@ -20,8 +20,8 @@ namespace Miberio
 
 			InitializeComponent ();
 
-			// Next stays disabled until the inputs are valid. Restoring saved schedules enables it
-			// directly.
+			// Next stays disabled until the inputs are valid. Restoring saved timed schedules
+			// enables it directly; a restored when-needed entry only when its inputs are valid.
 			_next.IsEnabled = false;
 
 			_privacy.Clicked += (sender, e) => {
@@ -62,8 +62,8 @@ namespace Miberio
 						_no_reminders.IsVisible = true;
 
 						// Right we've found an existing "when needed", no need to do anything else
-						// Enable buttons
-						ToggleNext(true);
+						// Enable buttons only if the restored inputs are valid
+						ToggleNext(InputsValid());
 
 						// Once a "when needed" entry is found the loop stops. Timed entries after
 						// it are not restored.
