@@ -185,7 +185,7 @@ namespace Miberio
               // a fresh MemoryStream over the bytes each time the source is read.
               CommonApp.CurrentCommonApp.getDataModel().GetImageFromGuid(img_item).ContinueWith(arg => {
                 if(!arg.IsFaulted && arg.Result != null)
-                  _batch_img.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(arg.Result));
+                  Device.BeginInvokeOnMainThread(() => _batch_img.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(arg.Result)));
               });
             }   
 
