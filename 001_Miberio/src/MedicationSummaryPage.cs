@@ -66,10 +66,11 @@ namespace Miberio
                             })
                     );
                     // Stops at the first matching guid, so pr_obj keeps the match; with no match
-                    // pr_obj is the last prescription and nothing is pushed.
-                    break;
+                    // pr_obj is the last prescription and the summary is shown instead.
+                    return;
                 }
             }
+            CommonApp.CurrentCommonApp.AsyncReport(Top(new MedicationSummary(this)));
         }
 
         public void MedicationSummaryDetailNew(PrescriptionObject _pr_obj)
