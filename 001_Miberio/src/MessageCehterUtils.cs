@@ -543,6 +543,10 @@ namespace Miberio
 			if( subscriber is IApplicationBadgeSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "ApplicationBadgeChanged" );
 			if( subscriber is ITandCRequiredSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "TandCChanged" );
 			if( subscriber is ISubscriptionItemUpdateSubscriber ) MessagingCenter.Unsubscribe< Object, ISet<String> >( subscriber, "SubscriptionItemUpdate" );
+			if( subscriber is ISyncStatusSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "SyncStatusChanged" );
+			if( subscriber is IThemeChangedSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "ThemeChanged" );
+			if( subscriber is ICarerChangedSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "CarersChanged" );
+			if( subscriber is ICareeChangedSubscriber ) MessagingCenter.Unsubscribe< Object >( subscriber, "CareesChanged" );
 			if( subscriber is IFingerprintUpdateSubscriber ) MessagingCenter.Unsubscribe< Object, ISet<String> >( subscriber, "FingerprintUpdate" );
 		}
 
