@@ -17,7 +17,7 @@ namespace Miberio
 		Image _myImage;
 		ActivityIndicator _myActivityIndicator;
 		/// <summary>
-		/// Set to true after the first build, so later Comments changes never rebuild the list.
+		/// Set to true after the first build, so later Comments changes clear and rebuild the list.
 		/// </summary>
 		bool _comments_added;
 		Miberio.ViewModels.MessageDetailViewModel _binding;
@@ -50,14 +50,15 @@ namespace Miberio
 		}
 
 		/// <summary>
-		/// Expects a MessageDetailViewModel. Any other context, or null, throws at the event
-		/// subscription. Each binding change adds another subscription, and earlier ones are never
+		/// Expects a MessageDetailViewModel. Any other context, or null, is not subscribed to.
+		/// Each binding change adds another subscription, and earlier ones are never
 		/// removed.
 		/// </summary>
 		protected override void OnBindingContextChanged ()
 		{
 			_binding = this.BindingContext as MessageDetailViewModel;
-			_binding.PropertyChanged += HandlePropertyChanged;
+			if (_binding != null)
+				_binding.PropertyChanged += HandlePropertyChanged;
 
 			base.OnBindingContextChanged ();
 		}
@@ -85,7 +86,7 @@ namespace Miberio
 		void AddComments(List<Message> Comments)
 		{
 			if (_comments_added) {
-				return;
+				_comments.Children.Clear ();
 			}
 
 			foreach (Message comment in Comments) {
