@@ -787,6 +787,8 @@ namespace Miberio
         };
 
    
+        private static readonly List<MetaData> sleepMovementsLinkedTypes_ = new List<MetaData>();
+
         /// <summary>
         /// Sleep movements are sent to the health store as a sleep category through
         /// MovementsToHealthKitSleepAwake. This tracker is neither graphable nor entered by hand.
@@ -808,7 +810,7 @@ namespace Miberio
                 DbToHk = MovementsToHealthKitSleepAwake,
                 Label = HealthKitLabel.SLEEP_STATUS,
                 DeferDisplay = true,
-                LinkedTypes = new List<MetaData>{SLEEP_END_QUALITY},
+                LinkedTypes = sleepMovementsLinkedTypes_,
             },
             IsGraphable = false,
             PlainIcon = "tracker_icon_sleep_time",
@@ -2542,6 +2544,11 @@ namespace Miberio
 
         public MetaData()
         {
+        }
+
+        static MetaData()
+        {
+            sleepMovementsLinkedTypes_.Add(SLEEP_END_QUALITY);
         }
 
 
