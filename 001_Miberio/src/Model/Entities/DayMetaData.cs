@@ -32,15 +32,16 @@ namespace Miberio.Model.Entities
 					{
 						int _hashTemp = 17;
 
-						// Example: 17*23 gives 391, then the date hash is added, and each key and
-						// value repeats the multiply-by-23 step.
+						// Example: 17*23 gives 391, then the date hash is added, and the entries are
+						// summed so their order does not matter before one more multiply-by-23 step.
 						_hashTemp = _hashTemp * 23 + Date.GetHashCode();
 
+						int _entriesHash = 0;
 						foreach (KeyValuePair<string, double> e in MetaData)
 						{
-							_hashTemp = _hashTemp * 23 + e.Key.GetHashCode();
-							_hashTemp = _hashTemp * 23 + e.Value.GetHashCode();
+							_entriesHash += (e.Key.GetHashCode() * 23) ^ e.Value.GetHashCode();
 						}
+						_hashTemp = _hashTemp * 23 + _entriesHash;
 
 						// Add additional fields as needed.
 
