@@ -232,7 +232,7 @@ namespace Miberio.Pages
 
             root.Children.Add(new Label
             {
-                Text = string.Format(appt.description.Vernacular()),
+                Text = string.Format("{0}", appt.description.Vernacular()),
                 TextColor = Color.Black,
                 FontSize = 18,
                 FontAttributes = FontAttributes.Bold,
@@ -253,7 +253,7 @@ namespace Miberio.Pages
 
             root.Children.Add(new Label
             {
-                Text = string.Format(appt.leader.Vernacular()),
+                Text = string.Format("{0}", appt.leader.Vernacular()),
                 TextColor = Color.Black,
                 FontSize = 18,
                 VerticalOptions = LayoutOptions.Center,
