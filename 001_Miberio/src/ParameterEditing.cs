@@ -324,7 +324,7 @@ namespace Miberio
 			MessageCenterUtils.ParamsUpdated(this);
 			main_entry_.Unfocused += Update;
 			alert_icon_.OnClickEvent += (sender, e) => {
-				AlertIconTapped(sender, e);   // raise custom event
+				AlertIconTapped?.Invoke(sender, e);   // raise custom event
 			};
 			Refresh();
 			if (Device.RuntimePlatform == Device.iOS) {
@@ -634,7 +634,7 @@ namespace Miberio
 				Changed(aux_entry_, e);   // raise custom event
 			};
 			alert_icon_.OnClickEvent += (sender, e) => {
-				AlertIconTapped(sender, e);   // raise custom event
+				AlertIconTapped?.Invoke(sender, e);   // raise custom event
 			};
 		}
 
@@ -671,13 +671,13 @@ namespace Miberio
 		}
 
 		/// <summary>
-		/// Units are re-read on every layout pass with force set, so labels and texts are rebuilt
-		/// even when the unit is unchanged.
+		/// Units are re-read on every layout pass, and labels and texts are rebuilt only when
+		/// the unit has changed.
 		/// </summary>
 		protected override void LayoutChildren (double x, double y, double width, double height)
 		{
 			base.LayoutChildren (x, y, width, height);
-			RefreshUnits (true);
+			RefreshUnits ();
 		}
 
 
@@ -714,7 +714,9 @@ namespace Miberio
 						double value = ValueFromText (current_units_, main_entry_.Text, aux_entry_.Text);
 						// Only a changed value is written, so losing focus without editing does
 						// not add a new reading.
-						if (value != current_value_) {
+						string c1, c2;
+						TextFromValue (current_units_, current_value_, out c1, out c2);
+						if ((c1 != main_entry_.Text || c2 != aux_entry_.Text) && value != current_value_) {
 							current_value_ = del.SetValue (this, value);
 						}
 					}
@@ -937,7 +939,7 @@ namespace Miberio
 		{
 			if (units == "lb") {
 				// One decimal place means a round trip through text can shift the stored kilograms
-				// slightly, which Update then sees as a change.
+				// slightly, so Update compares the shown texts before the values.
 				t1 = String.Format ("{0:F1}", value * 2.20462);
 				t2 = "";
 			} else if (units == "stone") {
