@@ -1109,7 +1109,8 @@ namespace Miberio
                 {
                     // Assumes the server returns rows ordered by modified time. If it did not,
                     // last_event would not be the newest row and rows could be skipped.
-                    sync_time = last_event.modified.ToUniversalTime();
+                    RawEvent last_row = last_event ?? new_events.Item2.Last();
+                    sync_time = last_row.modified.ToUniversalTime();
                     is_sync_complete = false;
                 }
                 else
@@ -1436,12 +1437,18 @@ namespace Miberio
             user.xRunAction("DoUploadParams2", (db) =>
             {
 
-                foreach (Parameter p in pp)
+                var current = db.Query<Parameter>("select * from Parameter where Uploaded=?", false);
+                List<Parameter> done = new List<Parameter>();
+                foreach (Parameter c in current)
                 { 
-                    p.Uploaded = true;
+                    if (pp.Any(p => Equals(p.Id, c.Id) && Equals(p.Value, c.Value)))
+                    {
+                        c.Uploaded = true;
+                        done.Add(c);
+                    }
                 }
 
-                db.UpdateAll(pp, true);
+                db.UpdateAll(done, true);
 
                 return true;
             });
