@@ -115,6 +115,10 @@ namespace Miberio
 					NumericItem pef_prev_item, fev_prev_item;
 					pef_item = model_.GetLatestNumericItemForType ("Peak-Flow", end_date);
 					fev_item = model_.GetLatestNumericItemForType ("Forced-Exhalation-Volume", end_date);
+					if (pef_item != null && pef_item.StartDate < select_date.ToUniversalTime())
+						pef_item = null;
+					if (fev_item != null && fev_item.StartDate < select_date.ToUniversalTime())
+						fev_item = null;
 					// The earlier reading is the latest one before the shown reading's start.
 					// Comparing the two gives the trend arrow, and with no earlier reading there
 					// is no arrow.
@@ -175,23 +179,24 @@ namespace Miberio
 				NumericItem[] latest_pef = new NumericItem[3];
 				NumericItem[] latest_fev = new NumericItem[3];
 
-				// Walks back three steps from now. Both types are queried with the same cursor
-				// each step. The cursor moves to the peak-flow reading's start if there is one,
-				// otherwise to the exhalation-volume reading's start. If neither exists, the
-				// cursor stays put and the remaining slots repeat the same nulls.
+				// Walks back three steps from now. Each type keeps its own cursor, which moves to
+				// that type's reading start if there is one. If none exists, that cursor stays
+				// put and the remaining slots repeat the same nulls.
+				DateTime pef_now = now;
+				DateTime fev_now = now;
 				for (int i = 0; i < 3; i++)
 				{
-					NumericItem pef_item = model_.GetLatestNumericItemForType("Peak-Flow", now);
-					NumericItem fev_item = model_.GetLatestNumericItemForType("Forced-Exhalation-Volume", now);
+					NumericItem pef_item = model_.GetLatestNumericItemForType("Peak-Flow", pef_now);
+					NumericItem fev_item = model_.GetLatestNumericItemForType("Forced-Exhalation-Volume", fev_now);
 					latest_pef[i] = pef_item;
 					latest_fev[i] = fev_item;
 					if (pef_item != null)
 					{
-						now = pef_item.StartDate;
+						pef_now = pef_item.StartDate;
 					}
-					else if (fev_item != null)
+					if (fev_item != null)
 					{
-						now = fev_item.StartDate;
+						fev_now = fev_item.StartDate;
 					}
 				}
 
