@@ -179,6 +179,16 @@ namespace Miberio
 		public PrescriptionObject AddNewPrescription(Guid guid)
 		{
 
+			if (_prescription_objects == null) {
+				build_prescriptions ();
+				foreach (PrescriptionObject existing in _prescription_objects) {
+					if (System.Guid.Parse (existing.guid) == guid) {
+						return existing;
+					}
+				}
+				return new PrescriptionObject ();
+			}
+
 			// Replaces the raw item collection with just the new prescription; if the guid matches
 			// nothing, a blank PrescriptionObject is returned and nothing is added to the cached
 			// list.
