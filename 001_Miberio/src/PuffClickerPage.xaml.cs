@@ -317,15 +317,15 @@ namespace Miberio
 				var _hit_text_1 = "ask your carer to set it up";
 				var _hit_text_2 = "ask your carer to set it up";
 
-				// These prescription fields are initialised at construction and only ever replaced
-				// by found prescriptions, so in the code shown this test always passes.
-				if (_latest_preventer_pr != null) {
+				// These prescription fields start as placeholders; a latest batch starting after the
+				// placeholder date shows that a real prescription was found.
+				if (_latest_preventer.start_date > _dummy_date) {
 					_hit_text_2 = "tap to track dose";
 					_preventer_stack.OnClickEvent += delegate {
 						CommonApp.CurrentCommonApp.PushDirect(new HelloPrescription(_latest_preventer_pr.guid), Direction.RightToLeft);
 					};
 				}
-				if (_latest_reliever_pr != null) {
+				if (_latest_reliever.start_date > _dummy_date) {
 					_hit_text_1 = "tap to track dose";
 					_reliever_stack.OnClickEvent += delegate {
 						CommonApp.CurrentCommonApp.PushDirect(new HelloPrescription(_latest_reliever_pr.guid), Direction.RightToLeft);
