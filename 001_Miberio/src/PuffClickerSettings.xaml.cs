@@ -188,16 +188,17 @@ namespace Miberio
 
         private void FirmwareUpgrade(object sender, EventArgs args)
         {
-            if (this.version_available_ != null)
+            Tuple<FirmwareVersion, bool> version_available = this.version_available_;
+            if (version_available != null)
             {
                 Action upgrade_firmware = () => {
                     BuddyBand2Settings settings = GetConfig(slot_);
                     // Replace rather than Push, so the firmware information page is swapped out
                     // and going back from the upgrade view skips it.
-                    app_.Replace(new PuffclickerFirmwareUpgradeView(slot_, settings.Description, settings.StepsEnabled, this.version_available_.Item1, app_.PopDirect), Direction.RightToLeft);
+                    app_.Replace(new PuffclickerFirmwareUpgradeView(slot_, settings.Description, settings.StepsEnabled, version_available.Item1, app_.PopDirect), Direction.RightToLeft);
                 };
                     
-                app_.Push(new PuffClickerSettings_Firmware(version_current_, version_available_.Item1, app_.PopDirect, upgrade_firmware), Direction.RightToLeft);
+                app_.Push(new PuffClickerSettings_Firmware(version_current_, version_available.Item1, app_.PopDirect, upgrade_firmware), Direction.RightToLeft);
             }
         }
 
