@@ -161,7 +161,7 @@ namespace Miberio
 
             string spo2_ann = "SpO₂ (%)";
             string pulse_ann = "Pulse (bpm)";
-            string perf_ann = "IPI%";
+            string perf_ann = "PI%";
 
 
             var col_pulse = getPulseColor(pulse);
