@@ -32,10 +32,10 @@ namespace Miberio
 			this.modified = DateTime.MinValue;
 			this.source = null;
 			this.id = 0;
-			// Throws NullReferenceException if data_types or data is null, for example when
+			// data_types or data may be null, for example when
 			// deserialized JSON omitted them.
-			this.data_types.Clear ();
-			this.data.Clear ();
+			if (this.data_types != null) this.data_types.Clear ();
+			if (this.data != null) this.data.Clear ();
 			this.owner = 0; 
 		}
 	}	
