@@ -65,12 +65,20 @@ namespace Miberio
         /// </summary>
         private void RecalibrateSlider()
         {
-            if (_vm != null)
+            if (_vm != null && _vm.Weight > 0)
             {
-                // Maximum is set before Minimum so that, for heavier weights, the new minimum
-                // never exceeds the old maximum.
-                _bmislider.Maximum = _vm.Weight * 1.5;
-                _bmislider.Minimum = _vm.Weight * 0.5;
+                // The bounds are set in an order that keeps Maximum above Minimum at every step,
+                // whether the weight went up or down.
+                if (_vm.Weight * 1.5 > _bmislider.Minimum)
+                {
+                    _bmislider.Maximum = _vm.Weight * 1.5;
+                    _bmislider.Minimum = _vm.Weight * 0.5;
+                }
+                else
+                {
+                    _bmislider.Minimum = _vm.Weight * 0.5;
+                    _bmislider.Maximum = _vm.Weight * 1.5;
+                }
                 _bmislider.Value = ((float)_vm.Weight);
             }
         }
