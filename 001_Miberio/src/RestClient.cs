@@ -819,7 +819,7 @@ namespace Miberio {
                     return null;
                 }
                 RawAQI r = new RawAQI();
-                string url = string.Format ("https://api.waqi.info/feed/geo:{0};{1}/?token={2}", lat, lng, WAQI_TOKEN);
+                string url = string.Format (CultureInfo.InvariantCulture, "https://api.waqi.info/feed/geo:{0};{1}/?token={2}", lat, lng, WAQI_TOKEN);
                 await GetGeneric (null, url, null, 
                     (string result, HttpResponseHeaders headers) => {
                         r = JsonConvert.DeserializeObject<RawAQI>(result);
