@@ -1773,19 +1773,22 @@ namespace SelviTro
             }, delegate (RConnection db)
             {
                 List<NumericItem> vals = db.Query<NumericItem>(
-                    "SELECT SUM(d.Value) as Value FROM NumericData AS d JOIN Tracker as t ON t.Id = d.Type JOIN Event AS e ON d.EventId == e.Id WHERE t.Name = ? AND e.ReplacedByGuid is null AND e.StartDate >= ? AND e.StartDate < ? ORDER BY e.StartDate", data_type, from, to);
+                    "SELECT SUM(d.Value) as Value, e.Source as Source FROM NumericData AS d JOIN Tracker as t ON t.Id = d.Type JOIN Event AS e ON d.EventId == e.Id WHERE t.Name = ? AND e.ReplacedByGuid is null AND e.StartDate >= ? AND e.StartDate < ? GROUP BY e.Source", data_type, from, to);
                 if (vals.Count > 0)
                 {
+                    double total = 0;
                     foreach (NumericItem ni in vals)
                     {
                         foreach (string s in sources)
                         {
-                            if (ni.Source.Contains(s))
+                            if (ni.Source != null && ni.Source.Contains(s))
                             {
-                                return ni.Value;
+                                total += ni.Value;
+                                break;
                             }
                         }
                     } 
+                    return total;
                 }
                 return 0;
             });
@@ -3191,6 +3194,10 @@ namespace SelviTro
                         }
                     }
                     Log("Db locked (write) - retrying");
+                    if (do_write)
+                    {
+                        dmc = new MachineWConnection(machinedbpath_, this);
+                    }
                     flag_retry = true;
                     thread_.SyncSleep(0.05);
                 }
