@@ -424,6 +424,8 @@ namespace SelviTro
                     retried = true;
 
                     thread_.SyncSleep(0.05);
+                    if (wlock)
+                        dmc = new WConnection(dbpath_, this);
                 }
             }
             catch (Exception be)
@@ -514,6 +516,8 @@ namespace SelviTro
                     retried = true;
 
                     thread_.SyncSleep(0.05);
+                    if (rlock)
+                        dmc = new RConnection(dbpath_, this);
                 }
             }
             catch (Exception be)
