@@ -99,7 +99,7 @@ namespace Miberio.Services {
             MessagingCenter.Send<IAuthenticationService>(this, Messages.UserContextChangedMessage);
             MessagingCenter.Send<IAuthenticationService>(this, Messages.UserSettingsChangedMessage);
           } else if (value == null) {
-            _userBasicSettings = value.Copy();
+            _userBasicSettings = null;
             MessagingCenter.Send<IAuthenticationService>(this, Messages.UserContextChangedMessage);
           } else if (value.uid == _userBasicSettings.uid) {
             value.kvs = _userBasicSettings.kvs;
@@ -167,7 +167,7 @@ namespace Miberio.Services {
 	            
 	            BasicSettings newsettings = (await _soapService.LoginAndValidateAsync( CurrentUserSettings.email, CurrentUserSettings.password ));
                 if (null != newsettings) {
-                    CurrentUserSettings.token = newsettings.token;
+                    _userBasicSettings.token = newsettings.token;
                     this._cacheService.Set<BasicSettings>(CacheKey, CurrentUserSettings);
 		        }
                 return newsettings;
@@ -263,6 +263,7 @@ namespace Miberio.Services {
     public async Task UpdateUser(bool new_user) {
       if (IsLoggedin() && _dirty == 0 && !_update_in_progress) {
         _update_in_progress = true;
+        try {
         await TryTwice<bool>(async (bs) => {
           if (null != bs) {
             var details = await SoapService.GetUserDetails(bs.token);
@@ -286,7 +287,9 @@ namespace Miberio.Services {
           }
           return false;
         });
-        _update_in_progress = false;
+        } finally {
+          _update_in_progress = false;
+        }
       }
     }
     /// <summary>
