@@ -44,8 +44,8 @@ namespace Miberio.Services
 			_messagesService = messagesService;
 
 			// The file cache returns null when nothing has been stored yet, so each list falls
-			// back to an empty one and offline reads never return null. The adventure cache is not
-			// restored here, so adventures are unavailable offline until fetched in this session.
+			// back to an empty one and offline reads never return null. The adventure cache is
+			// restored too, so adventures fetched earlier remain available offline.
 			_memoryGroupSummaryCache = fileCacheService.Get<List<GroupSummary>>(GroupSummaryCacheKey);
 			if (_memoryGroupSummaryCache == null)
 				_memoryGroupSummaryCache = new List<GroupSummary>();
@@ -54,9 +54,13 @@ namespace Miberio.Services
 			if (_memoryGroupCache == null)
 				_memoryGroupCache = new List<Group>();
 
+			_memoryAdventureCache = fileCacheService.Get<List<Adventure>>(AdventuresCacheKey);
+			if (_memoryAdventureCache == null)
+				_memoryAdventureCache = new List<Adventure>();
+
 			// The subscription is never removed in this class, so the service stays registered for
-			// as long as MessagingCenter holds it, and every user change wipes both persisted
-			// group caches.
+			// as long as MessagingCenter holds it, and every user change wipes the persisted
+			// group and adventure caches.
 			MessagingCenter.Subscribe<IAuthenticationService> (this, Messages.UserContextChangedMessage, (sender) => 
 				{
 					ClearCache();
@@ -78,6 +82,10 @@ namespace Miberio.Services
 				_memoryGroupCache.Clear ();
 				_memoryGroupCache = new List<Group> ();
 				CacheService.Set (GroupCacheKey, _memoryGroupCache);
+				CacheService.Remove (AdventuresCacheKey);
+				_memoryAdventureCache.Clear ();
+				_memoryAdventureCache = new List<Adventure> ();
+				CacheService.Set (AdventuresCacheKey, _memoryAdventureCache);
 			}
 		}
 
@@ -88,12 +96,12 @@ namespace Miberio.Services
 			bool groupChanged;
 			if (connAvailable)
 			{
+				var previousCount = _memoryGroupCache.Count;
 				var groups = await GetGroupsAsync();
 				// Only the count is compared, so joining one group and leaving another between
-				// calls reports no change. Nothing in this file fills _memoryGroupCache from the
-				// fetched list, so the comparison is against whatever was loaded from the file
-				// cache or left by ClearCache and LeaveGroupAsync.
-				groupChanged = ((groups.Count != _memoryGroupCache.Count));
+				// calls reports no change. The count is taken before GetGroupsAsync replaces
+				// _memoryGroupCache with the fetched list.
+				groupChanged = ((groups.Count != previousCount));
 			}
 			else
 			{
@@ -115,6 +123,11 @@ namespace Miberio.Services
 					await
 					AuthenticationService.TryTwice<List<Group>>(
 						bs => bs == null ? Task.FromResult(new List<Group>()) : SoapService.GetGroupsAsync2(bs.token));
+				if (groups != null)
+				{
+					_memoryGroupCache = groups;
+					CacheService.Set(GroupCacheKey, _memoryGroupCache);
+				}
 				}
 			else
 			{
