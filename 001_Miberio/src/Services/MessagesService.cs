@@ -147,7 +147,7 @@ namespace Miberio.Services
         public async Task<List<Message>> GetMessagesFromCacheAsync()
         {
             // DateTime.MinValue means no date filter.
-            var jobs = await Task.Run<List<Message>>(() => { return GetMessagesFromCache(DateTime.MinValue); });
+            var jobs = (await Task.Run<List<Message>>(() => { return GetMessagesFromCache(DateTime.MinValue); })).ToList();
             jobs.InsertRange(0, GetSavedMessages());
             return jobs;
         }
@@ -415,8 +415,9 @@ namespace Miberio.Services
                     return await MessageSubmitAsync(bs.token, postMessage);
                 });
 
-                // The item leaves the queue and is shown as recently uploaded whatever value the
-                // submit returned.
+                // The item leaves the queue and is shown as recently uploaded only when the submit
+                // succeeded.
+                if (!response) continue;
                 _recentlyUploadedMessages.Add(postMessage.Message);
                 _postMessageItems.Remove(item.Key);
             }
