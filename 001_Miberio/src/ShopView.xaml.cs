@@ -43,6 +43,7 @@ namespace Miberio
 
     void AddCategories ()
     {
+      _myCategoryList.Children.Clear ();
       List <ShopCategory> categories = _binding.ShopCategories;
       foreach(ShopCategory category in categories)
       {
@@ -51,8 +52,7 @@ namespace Miberio
         if (category.Shops.Count > 0)
         {
           var item = new ShopCategoryView (this, category);
-          // Rows are only appended, never cleared, so each ShopCategories change adds the
-          // categories again below the old ones.
+          // The old rows are cleared first, so each ShopCategories change rebuilds the list.
           _myCategoryList.Children.Add(item);
         }
       }
