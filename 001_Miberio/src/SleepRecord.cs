@@ -33,10 +33,10 @@ namespace Miberio
 			SleepSpans = new System.Collections.Generic.List<Tuple<TimeSpan, TimeSpan>> ();
 			foreach (var span in spansCopy) 
 			{
-				// Touching ends count as overlap. A new span that fully contains an old one is not
-				// detected here, so both stay. Example: 22:00–23:00 merged with 22:30–23:30 gives
+				// Touching ends count as overlap, and a new span that fully contains an old one is
+				// merged with it too. Example: 22:00–23:00 merged with 22:30–23:30 gives
 				// one span, 22:00–23:30.
-				if ( (start >= span.Item1 && start <= span.Item2) || (end >= span.Item1 && end <= span.Item2))
+				if (start <= span.Item2 && end >= span.Item1)
 				{
 					start = TSMin (start, span.Item1);
 					end = TSMax (end, span.Item2);
