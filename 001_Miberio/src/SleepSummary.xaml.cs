@@ -214,9 +214,9 @@ namespace Miberio
                                 e_end = e_start.AddSeconds(total_sleep_time);
                             }
 
-                            // The summary tests against the wider two-day window that starts the
-                            // day before.
-                            if (e_end >= start && e_end <= finish)
+                            // The summary tests against the same window as the graph, from
+                            // midnight of the selected day to midnight after it.
+                            if (e_end >= selected && e_end <= finish)
                             {
 								// Periods of zero or negative length are skipped, which also keeps
 								// the division below away from a zero duration.
