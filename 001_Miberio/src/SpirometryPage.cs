@@ -11,6 +11,7 @@ namespace Miberio
     public class SpirometryPage : TabLayout
     {
         bool display_action_btn = false;
+        Action<IList<string>, string> measure_done_action;
 
         public SpirometryPage(int initial_tab, DateTime? target_date = null, bool show_measure_ack = false)
         {
@@ -43,13 +44,17 @@ namespace Miberio
         public static SpirometryPage Measure(Action<IList<string>, string> measure_done, bool show_action_btn = false)
         {
             // Index 2 is the Measure tab in the list built by the constructor.
-            return new SpirometryPage(2);
+            var page = new SpirometryPage(2);
+            page.measure_done_action = measure_done;
+            page.display_action_btn = show_action_btn;
+            return page;
         }
 
         public void MeasureDone(IList<string> trackers, string source)
         {
             // After a reading completes, return to the Summary tab at index 0.
             JumpToPage(0);
+            measure_done_action?.Invoke(trackers, source);
         }
 
         public Action HelpAction
