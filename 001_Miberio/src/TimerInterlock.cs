@@ -38,9 +38,8 @@ namespace Miberio
 			// Cancel any existing timer using the old handle
 			Cancel();
 
-			// The interval argument is ignored here; the one-shot always fires after a quarter of
-			// a second.
-			Device.StartTimer(TimeSpan.FromSeconds(0.25), () => {
+			// The one-shot fires once after the requested interval.
+			Device.StartTimer(interval, () => {
 				// Only go into action if the local handle still matches and the timer hasn't been cancelled
 				if (timerHandle != _timer || !timerHandle.Enabled)
 				{
