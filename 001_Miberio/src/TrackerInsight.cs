@@ -68,7 +68,7 @@ namespace Miberio
 
 			// Use steps for the activity tracker when step data or a band is available
 			if (tracker == "Asthma-Manual-Activity") {
-				var os = model.SmartSummedNumericDataForTracker ("Steps", this.endDate, startDate, -1, null, null);
+				var os = model.SmartSummedNumericDataForTracker ("Steps", this.CalcEndDate (startDate, prefs.bucketSize, prefs.bucketVisibility), startDate, -1, null, null);
 				var band = CommonApp.CurrentCommonApp.getBuddyBand2 ();
 				if (os > 0 || (band != null && band.GetStatus () != null)) {
 					tracker = "Steps";
@@ -242,7 +242,7 @@ namespace Miberio
 		}
 
 		(Grid, string) PreventerDisplay(MetaData md, List<GraphableData> data) {
-			List<PrescriptionObject> pl = this.factory.pr_manager.PrescriptionsOfType (md.MedicationType);
+			List<PrescriptionObject> pl = this.factory.pr_manager != null ? this.factory.pr_manager.PrescriptionsOfType (md.MedicationType) : new List<PrescriptionObject> ();
 			int prescribedNumberPerDay = 0;
 			foreach (PrescriptionObject p in pl) {
 				if (p.completed == false) {
@@ -941,7 +941,7 @@ namespace Miberio
 					// Group by GP and Practice
 					Dictionary<double,int> day_contact_sum = new Dictionary<double,int> ();
 					foreach (ContactData cd in contacts) {
-						if (day_contact_sum.ContainsKey (cd.location)) {
+						if (day_contact_sum.ContainsKey (cd.graph [0])) {
 							day_contact_sum [cd.graph [0]]++;
 						} else {
 							day_contact_sum [cd.graph [0]] = 1;
