@@ -18,6 +18,7 @@ namespace Miberio
             {
                 // Shorten temp c to ℃
                 units = "℃";
+                aVeryShortType = "℃";
             }
 
             // Kilograms are converted even when useimperial is false; a weightunit other than "lb"
@@ -138,6 +139,7 @@ namespace Miberio
             {
                 // Shorten Temperature type f to temp
                 units = "℉";
+                aVeryShortType = "℉";
             }
 
             if (aVeryShortType.Equals("℉"))
