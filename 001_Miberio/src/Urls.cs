@@ -33,7 +33,7 @@ namespace Miberio
 		/// The firmware info file names below are relative to this base and are appended to it.
 		/// </summary>
 		public const String FIRMWARE_BASE =
-			"http://www.healthdata.example/assets/content/files/bb2firmware/";
+			"https://www.healthdata.example/assets/content/files/bb2firmware/";
 		public const String BB2_TEST_FIRMWARE_INFO =
 			"version_app4_test.xml";
 		public const String BB2_RELEASE_FIRMWARE_INFO =
