@@ -408,24 +408,41 @@ namespace Miberio
 
                 Children.Add(a2, 2, 0);
 
-                Animation a = new Animation();
-                a.Add(0, 0.5, new Animation((v) =>
-                {
-                    a1.TranslationY = v;
-                    a2.TranslationY = v;
-
-                }, 0, 5));
-                a.Add(0.5, 1, new Animation((v) =>
-                {
-                    a1.TranslationY = v;
-                    a2.TranslationY = v;
-                }, 5, 0));
-
-                // The repeat callback always returns true, so the arrow bounce loops for as long
-                // as the hint exists: a 1000 ms cycle at 16 ms per frame, moving down 5 units in
-                // the first half and back to 0 in the second.
-                a.Commit(this, "hint animation", 16, 1000, Easing.CubicInOut, null, () => true);
+                StartHintAnimation();
             });
+        }
+
+        private void StartHintAnimation()
+        {
+            if (a1 == null || a2 == null || Parent == null || !IsVisible || this.AnimationIsRunning("hint animation"))
+                return;
+
+            Animation a = new Animation();
+            a.Add(0, 0.5, new Animation((v) =>
+            {
+                a1.TranslationY = v;
+                a2.TranslationY = v;
+
+            }, 0, 5));
+            a.Add(0.5, 1, new Animation((v) =>
+            {
+                a1.TranslationY = v;
+                a2.TranslationY = v;
+            }, 5, 0));
+
+            // The repeat callback always returns true, so the arrow bounce loops while the hint
+            // is attached and visible: a 1000 ms cycle at 16 ms per frame, moving down 5 units in
+            // the first half and back to 0 in the second.
+            a.Commit(this, "hint animation", 16, 1000, Easing.CubicInOut, null, () => true);
+        }
+
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent == null)
+                this.AbortAnimation("hint animation");
+            else
+                StartHintAnimation();
         }
 
         /// <summary>
@@ -442,6 +459,13 @@ namespace Miberio
         protected override void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
         {
             base.OnPropertyChanged(propertyName);
+            if (propertyName == IsVisibleProperty.PropertyName)
+            {
+                if (IsVisible)
+                    StartHintAnimation();
+                else
+                    this.AbortAnimation("hint animation");
+            }
             // The null check covers HintText changes that arrive before the deferred build has
             // created hint_lbl; those values are picked up when the label is created.
             if (propertyName == "HintText" && hint_lbl != null)
