@@ -118,7 +118,7 @@ namespace Miberio.ViewModels
             set {
                 if (_mediaTypeSelected != value) {
                     _mediaTypeSelected = value;
-                    OnPropertyChanged("MediaType");
+                    OnPropertyChanged("MediaTypeSelected");
                 }
             }
         }
