@@ -515,7 +515,7 @@ namespace Miberio.ViewModels
 
                     data.Interpolate = true;
                     data.Round = GetRoundBucket(trackerKey);
-                    data.SetContinuity(start, end);
+                    data.SetContinuity(last, first);
                 }
                
             }
