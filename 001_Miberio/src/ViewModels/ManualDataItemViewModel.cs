@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Input;
 
 using Xamarin.Forms;
@@ -276,11 +277,11 @@ namespace Miberio.ViewModels
 
 				// A parse failure throws into the catch below, which restores the last displayed
 				// value.
-				double local_val = Convert.ToDouble (_textValue);
+				double local_val = Convert.ToDouble (_textValue, CultureInfo.InvariantCulture);
 				double temp_val = 0;
             
 				if (!_textValue2.Equals(string.Empty))
-                		temp_val = Convert.ToDouble (_textValue2);
+                		temp_val = Convert.ToDouble (_textValue2, CultureInfo.InvariantCulture);
 
                 // go back to metric for all our comparisons
                 new_units = _display_units;
@@ -348,6 +349,7 @@ namespace Miberio.ViewModels
 
 				// round again for display
 				_display_value = Math.Round(_display_value, Units.GetDecimalPlaces(_tracker, !_isimperial));
+				TextValue = Convert.ToString (_display_value);
 
                 ConstrainNoticeVisible = noticevisible;
                 // The notice text is refreshed every time, but it is only shown when a clamp
