@@ -122,7 +122,7 @@ namespace Miberio.ViewModels
                                  // set the binding to nothing and then back to collection
                                  // this fixes a bug where Android's ListView is not updated when the async call completes.
 
-                                 if (messages.Count != Messages.Count)
+                                 if (messages.Count != Messages.Count || (messages.Count > 0 && messages[0].Timestamp != _newestMessage))
                                  {
                                      Messages = null;
                                      Messages = new ObservableCollection<Message>(messages);
@@ -137,7 +137,9 @@ namespace Miberio.ViewModels
                                  {
                                      messages = null;
                                  }
-                             });
+                             }, TaskScheduler.FromCurrentSynchronizationContext());
+
+            IsBusy = false;
         }
 
         /// <summary>
