@@ -77,13 +77,17 @@ namespace Miberio.ViewModels
 			PhotoGalleryCommand = new Command (async () => {
 
 				// The stored file, not the preview, is what PostMessageCommand uploads.
-				_selectedMediaFile = await SelectPicture ();				
+				var selectedFile = await SelectPicture ();
+				if (selectedFile != null)
+					_selectedMediaFile = selectedFile;
 
             });
 
             //this is where the work must be done - get the photo from the camera, resize it and present the photo on the view
             TakePictureCommand = new Command(async () => {
-                _selectedMediaFile = await TakePicture();
+                var takenFile = await TakePicture();
+                if (takenFile != null)
+                    _selectedMediaFile = takenFile;
                 
             });
 
