@@ -44,7 +44,13 @@ namespace Miberio.ViewModels
 
             // Returning true from OnTimerTick keeps this 200 ms timer running. That keeps relative
             // texts such as "2 minutes ago" current between status messages.
-            Device.StartTimer(TimeSpan.FromMilliseconds(200), OnTimerTick);
+            // The timer holds this view model weakly and stops once it has been collected.
+            var weakSelf = new WeakReference<UploadStatusViewModel>(this);
+            Device.StartTimer(TimeSpan.FromMilliseconds(200), () =>
+            {
+                UploadStatusViewModel target;
+                return weakSelf.TryGetTarget(out target) && target.OnTimerTick();
+            });
 
             // Every status change from the uploader refreshes all the fields. IsBusy is set before
             // the carrier check, which reads it.
