@@ -319,7 +319,7 @@ namespace Miberio.Widgets
 						grid.Children.Add(
 							new Label
 							{
-								Text = string.Format(today_appts[i].description),
+								Text = today_appts[i].description,
 								TextColor = Color.Black,
 								FontSize = 18,
 		                        FontAttributes = FontAttributes.Bold,
@@ -344,7 +344,7 @@ namespace Miberio.Widgets
                         grid.Children.Add(
                             new Label
                             {
-                                Text = string.Format(today_appts[i].leader),
+                                Text = today_appts[i].leader,
                                 TextColor = Color.Black,
                                 FontSize = 16,
                                 VerticalOptions = LayoutOptions.Center,
@@ -617,7 +617,7 @@ namespace Miberio.Widgets
                         grid.Children.Add(
                             new Label
                             {
-                                Text = string.Format(future_appts[i].description),
+                                Text = future_appts[i].description,
                                 TextColor = Color.Black,
                                 FontSize = 18,
                                 FontAttributes = FontAttributes.Bold,
