@@ -73,7 +73,7 @@ namespace Miberio.Widgets
         {
             // A null set means "anything may have changed", so the tile always refreshes in that
             // case.
-            if (names == null || names.Contains("Peak-Flow"))
+            if (names == null || names.Contains("Peak-Flow") || names.Contains("Forced-Exhalation-Volume") || names.Contains("FVC"))
             {
                 updater_.Run(0);
             }
