@@ -71,8 +71,8 @@ namespace Miberio.Widgets
 
         public void DataUpdated(ISet<string> names, ISet<string> sources, DateTime min_date, DateTime max_date)
         {
-            // A null set of names triggers a refresh, as does a change to the "Peak-Flow" type.
-            if (names == null || names.Contains("Peak-Flow"))
+            // A null set of names triggers a refresh, as does a change to the "FVC" type.
+            if (names == null || names.Contains("FVC"))
             {
                 updater_.Run(0);
             }
