@@ -62,7 +62,7 @@ namespace Miberio.Widgets
 			// A stored value of MinValue stands for "never synced", so the label stays "Never" and
 			// no minutes are counted.
 			DateTime lastSyncedDate = model.GetDateLocalParameter(LocalParameterName.PUFF_SYNC(slot), DateTime.MinValue);
-			lastSyncedDate = lastSyncedDate.ToLocalTime();
+			if (lastSyncedDate != DateTime.MinValue) { lastSyncedDate = lastSyncedDate.ToLocalTime(); }
 			int mins_lapsed = 0;//If the last sync was long ago, have some text to notify user.
 			if (lastSyncedDate != DateTime.MinValue)
 			{
