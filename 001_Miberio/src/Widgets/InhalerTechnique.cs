@@ -164,7 +164,7 @@ namespace Miberio.Widgets
                         shaken++;
                     }
 
-                    if (last >=  DateTime.MinValue) {
+                    if (last > DateTime.MinValue) {
                         // A puff counts as waited when it starts at least 30 seconds after the
                         // previous counted puff in the same list.
                         if (dose.StartDate >= last.Add(lengthToWait))
@@ -188,7 +188,7 @@ namespace Miberio.Widgets
                     if (obj.shaken) {
                         shaken++;
                     }
-                    if (last >=  DateTime.MinValue) {
+                    if (last > DateTime.MinValue) {
                         if (dose.StartDate >= last.Add(lengthToWait))
                         {
                             waited++;
@@ -296,13 +296,15 @@ namespace Miberio.Widgets
                
                 title_fr.Content = barchart;
 
-                title_fr.OnClickEvent += (sender, e) => OnTap();
+                if (!Children.Contains(title_fr))
+                    title_fr.OnClickEvent += (sender, e) => OnTap();
                 // Screen readers get one label for the whole card with both counts, instead of
                 // each child label.
                 var stats = $"Your Inhaler Technique. Times correctly shaken {shaken} out of {total}. Times waited between puffs {waited} out of {total}";
                 AccessibilityEffect.SetAccessibilityLabel(this, stats);
                 AccessibilityEffect.SetInAccessibleTree(this, true);
-                Children.Add(title_fr);
+                if (!Children.Contains(title_fr))
+                    Children.Add(title_fr);
             };
         }
 
