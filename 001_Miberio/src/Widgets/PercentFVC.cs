@@ -73,9 +73,9 @@ namespace Miberio.Widgets
 
         public void DataUpdated(ISet<string> names, ISet<string> sources, DateTime min_date, DateTime max_date)
         {
-            // Refreshes when the set is null, or when the "Peak-Flow" or "Pef-target" data types
+            // Refreshes when the set is null, or when the "FVC" or "Fev1-target" data types
             // change.
-            if (names == null || names.Contains("Peak-Flow") || names.Contains("Pef-target"))
+            if (names == null || names.Contains("FVC") || names.Contains("Fev1-target"))
             {
                 updater_.Run(0);
             }
@@ -124,8 +124,8 @@ namespace Miberio.Widgets
             // included.
             DateTime date2 = date1.AddDays(1);
             var FVC = datamodel.GetLatestNumericItemForType("FVC", date2, -1);
-            // The target is looked up under "Fev1-target", which differs from the "Pef-target"
-            // name the subscription listens for.
+            // The target is looked up under "Fev1-target", the same name the subscription
+            // listens for.
             var FevTarget = datamodel.GetLatestNumericItemForType("Fev1-target", date2, -1);
             return delegate
             {
