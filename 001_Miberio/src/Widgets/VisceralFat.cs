@@ -122,6 +122,7 @@ namespace Miberio.Widgets
             icon_.Top = m;
             t0_.Top = icon_.Bottom;
 
+            t0_.Text = Catalog.GetString(TrackerLabels.VISCERAL_FAT);
             t0_.CenterX = width / 2;
             // Shortening starts only when the centred name goes past the right margin.
             if (t0_.Right > width - m)
@@ -155,7 +156,7 @@ namespace Miberio.Widgets
             this.Invalidate();
             this.ForceLayout();
             // Setting NaN makes the next Draw run Layout again, and the shortening is worked out
-            // again from the current text.
+            // again from the full name.
             layout_ = double.NaN;
         }
 
