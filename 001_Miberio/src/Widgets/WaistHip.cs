@@ -121,6 +121,7 @@ namespace Miberio.Widgets
             double m = NCM(MARGIN);
             icon_.Top = m;
             t0_.Top = icon_.Bottom;
+            t0_.Text = Catalog.GetString(TrackerLabels.WAIST_HIP);
 
             t0_.CenterX = width / 2;
             // Shortening starts only when the centred name goes past the right margin.
