@@ -149,6 +149,8 @@ namespace Miberio.Android
 
             _map.SetOnMapClickListener(this);
 
+            SetMapType(Element.MapType);
+
             System.Console.WriteLine("Map Ready!");
 
             // Draws any adventure set before the map existed, because SetMapRoute ignored it while
@@ -489,6 +491,9 @@ namespace Miberio.Android
                 if (teamMarker != null)
                 {
                     teamMarker.Position = teamPosition;
+
+                    if (Element.MyTeamName == team.Name)
+                        _myTeamPos = teamPosition;
                 }
                 else
                 {
@@ -532,7 +537,7 @@ namespace Miberio.Android
 
             prevPointIdx = prevPoint.ID;
 
-            portionOfLineSegmentBetweenPoints = ((routeMetersCompleted - completedRouteMeters) + distFromStartPointToEndPoint) / distFromStartPointToEndPoint;
+            portionOfLineSegmentBetweenPoints = (routeMetersCompleted - completedRouteMeters) / distFromStartPointToEndPoint;
             
             if (prevPointIdx >= 0 && lineStart != null && lineEnd != null)
             {
@@ -548,6 +553,9 @@ namespace Miberio.Android
         /// </summary>
         private void ScaleBoundsToRoute()
         {
+            if (_map == null || _routeLine == null)
+                return;
+
             LatLngBounds.Builder b = new LatLngBounds.Builder();
 
             foreach (LatLng point in _routeLine.Points)
@@ -563,7 +571,10 @@ namespace Miberio.Android
 
         public void ZoomToTeam()
         {
-            // _myTeamPos is set only when the own team's marker is created.
+            // _myTeamPos is set when the own team's marker is created or moved.
+            if (_map == null || _myTeamPos == null)
+                return;
+
             var cu = CameraUpdateFactory.NewLatLngZoom(_myTeamPos, 12.5f);
             _map.AnimateCamera(cu);
         }
@@ -574,6 +585,9 @@ namespace Miberio.Android
         /// </summary>
         private void SetMapType(int mapType)
         {
+            if (_map == null)
+                return;
+
             switch (mapType)
             {
                 case 1:
