@@ -260,10 +260,10 @@ namespace Miberio.Android.Services.Devices
                             {
                                 // Convert the 128-bit UUID to a GUID.
                                 long lsb = BitConverter.ToInt64(scanRecord, index);
-                                // The post-increment together with index += 15 below moves exactly
-                                // 16 bytes for each UUID.
-                                long msb = BitConverter.ToInt64(scanRecord, index++);
-                                UUID espUUID = new UUID(lsb, msb);
+                                // The second half starts 8 bytes on, and index += 16 below moves
+                                // exactly 16 bytes for each UUID.
+                                long msb = BitConverter.ToInt64(scanRecord, index + 8);
+                                UUID espUUID = new UUID(msb, lsb);
                                 retval.Add(espUUID.ToString().AsGuid());
                             }
                             catch (System.IndexOutOfRangeException)
@@ -274,7 +274,7 @@ namespace Miberio.Android.Services.Devices
                             finally
                             {
                                 // Move the data pointer on nonetheless.
-                                index += 15;
+                                index += 16;
                                 length -= 16;
                             }
                         }
