@@ -467,6 +467,7 @@ namespace Miberio.Android.Services.Devices
                     {
                         _auto_mode = true;
                         _logger.Log("{0} Connecting {1} auto {2}", _module, _identifier, _auto_mode);
+                        _gatt?.Close();
                         _gatt =  _peripheral.ConnectGatt(global::Android.App.Application.Context, _auto_mode, _proxy);
                     }
                     else
