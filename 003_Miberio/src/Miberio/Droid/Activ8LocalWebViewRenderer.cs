@@ -36,6 +36,7 @@ namespace Miberio.Droid
                 SetNativeControl(webView);
             }
 
+            if (e.NewElement == null) return;
             Control.LoadUrl(string.Format("file:///android_asset/html/{0}.html", Element.local_file));
         }
     }
