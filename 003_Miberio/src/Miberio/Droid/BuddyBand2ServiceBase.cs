@@ -87,6 +87,20 @@ namespace Miberio.Droid
 
         public override void OnDestroy()
         {
+            UnregisterReceiver(commands_);
+            if (bb2_instance_ != null)
+            {
+                bb2_instance_.TearDown();
+                bb2_instance_ = null;
+            }
+            for (int i = 0; i < Constants.PuffClickerInstances; i++)
+            {
+                if (pf_instances_[i] != null)
+                {
+                    pf_instances_[i].TearDown();
+                    pf_instances_[i] = null;
+                }
+            }
             base.OnDestroy();
             logger_.Log("Service stopped.");
         }
