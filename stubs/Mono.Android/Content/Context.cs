@@ -114,6 +114,11 @@ namespace Android.Content
 			return null;
 		}
 
+		public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter, ReceiverFlags flags)
+		{
+			return RegisterReceiver(receiver, filter);
+		}
+
 		public virtual void UnregisterReceiver(BroadcastReceiver receiver)
 		{
 			ActivityThread.Receivers.Unregister(receiver);
@@ -153,6 +158,12 @@ namespace Android.Content
 	public enum Bind
 	{
 		AutoCreate = 1,
+	}
+
+	[Flags]
+	public enum ReceiverFlags
+	{
+		NotExported = 4,
 	}
 
 	public interface IServiceConnection : Android.Runtime.IJavaObject

@@ -76,6 +76,7 @@ namespace Android.OS
 		O = 26,
 		P = 28,
 		Q = 29,
+		Tiramisu = 33,
 	}
 
 	/// <summary>The device this host pretends to be: one fixed Android 9 (API 28) phone.</summary>

@@ -34,7 +34,10 @@ namespace Miberio.Droid
         public void Register(Context context)
         {
             IntentFilter filter = new IntentFilter(Buddyband2CommandReceiver.CommandIntent);
-            context.RegisterReceiver(this, filter);
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu)
+                context.RegisterReceiver(this, filter, ReceiverFlags.NotExported);
+            else
+                context.RegisterReceiver(this, filter);
         }
 
         public Buddyband2CommandReceiver(Delegate d, ILogger l)
