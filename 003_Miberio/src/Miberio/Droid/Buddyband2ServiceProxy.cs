@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using Android.Runtime;
 using Android.Content;
+using Android.OS;
 using Android.Util;
 using SelviTro;
 
@@ -70,7 +71,10 @@ namespace Miberio.Droid
             Buddyband2CommandReceiver.SendStatus(context_, -1);
             for (int i=0; i<Constants.PuffClickerInstances;i++)
                 Buddyband2CommandReceiver.SendStatus(context_, i);
-            context.RegisterReceiver(this, new IntentFilter(StatusIntent));
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu)
+                context.RegisterReceiver(this, new IntentFilter(StatusIntent), ReceiverFlags.NotExported);
+            else
+                context.RegisterReceiver(this, new IntentFilter(StatusIntent));
         }
 
 
