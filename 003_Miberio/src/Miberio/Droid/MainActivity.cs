@@ -455,6 +455,11 @@ namespace Miberio.Droid
             {
                 this.buddyband2_.Shutdown();
             }
+
+            if (_locationManager != null)
+            {
+                _locationManager.RemoveUpdates(this);
+            }
             base.OnDestroy();
 
         }
