@@ -42,13 +42,13 @@ namespace Miberio.Droid
             public ImageSource getImage()
             {
                 if (Image == null) return null;
-                // The stream is not disposed because the FromStream factory hands back this same
-                // instance, positioned at zero, when the image source is read.
+                // The JPEG bytes are kept, and the FromStream factory hands back a new stream over
+                // them, positioned at zero, each time the image source is read.
                 MemoryStream bs = new MemoryStream();
                 Image.Compress(Bitmap.CompressFormat.Jpeg, 100, bs);
-                bs.Position = 0;
+                byte[] bytes = bs.ToArray();
                 return ImageSource.FromStream(() => {
-                    return bs;
+                    return new MemoryStream(bytes);
                 });
             }
 
@@ -143,6 +143,7 @@ namespace Miberio.Droid
             // Decode data
             activity.Log("About to decode image {0}x{1}", width, height);
             Bitmap image = BitmapFactory.DecodeFile(file.AbsolutePath, options);
+            if (image == null || height <= 0) return null;
             activity.Log("About to scale image");
             // Width keeps the aspect ratio from the original bounds. For example, a 4000x3000
             // source gives 480*4000/3000 = 640, so the result is 640x480 before rotation.
@@ -208,6 +209,7 @@ namespace Miberio.Droid
             using (Stream fs = activity.ContentResolver.OpenInputStream(uri)) {
                 image = BitmapFactory.DecodeStream(fs, new Rect(0, 0, 0, 0), options);
             }
+            if (image == null || height <= 0) return null;
             image = Bitmap.CreateScaledBitmap(image, (max_size * width / height), max_size, true);
             image = Bitmap.CreateBitmap(image, 0, 0, image.Width, image.Height, matrix, true);
             return image;
