@@ -195,7 +195,7 @@ namespace Miberio.Droid
                 }
 
                 Log.Debug(TAG, "Create builder");
-                // On API 26+ the channel id is replaced below by the route's component.
+                // On API 26+ the channel id is replaced below by the route's component, or "messages".
                 var builder = new AndroidX.Core.App.NotificationCompat.Builder (this, title);
                 if ( builder == null)
                 {
@@ -215,7 +215,7 @@ namespace Miberio.Droid
                 // channel.
                 if ( (int)Build.VERSION.SdkInt >= 26 ) {
                     Log.Debug(TAG, "Attempting break route {0}", route);
-                    var r = BreakRoute (route, null);
+                    var r = BreakRoute (route, "messages");
                     Log.Debug(TAG, "SetchannelId {0}", r.Item1);
                     builder.SetChannelId (r.Item1);
 				}
