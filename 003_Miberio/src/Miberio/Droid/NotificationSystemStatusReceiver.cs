@@ -1,5 +1,6 @@
 using SelviTro;
 using Android.Content;
+using Android.OS;
 
 namespace Miberio.Droid
 {
@@ -14,7 +15,10 @@ namespace Miberio.Droid
 		public void Register(Context context)
 		{
 			var filter = new IntentFilter(CommandIntent);
-			context.RegisterReceiver(this, filter);
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu)
+				context.RegisterReceiver(this, filter, ReceiverFlags.NotExported);
+			else
+				context.RegisterReceiver(this, filter);
 		}
 
 		private Delegate instance_;
@@ -29,6 +33,7 @@ namespace Miberio.Droid
 		public static void Notify_Registered(Context context, string system, string token)
 		{
 			var intent = new Intent(CommandIntent);
+			intent.SetPackage(context.PackageName);
 			intent.PutExtra("command", "registered");
 			intent.PutExtra("system", system);
 			intent.PutExtra("token", token);
