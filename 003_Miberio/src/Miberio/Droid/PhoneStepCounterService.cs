@@ -132,8 +132,18 @@ namespace Miberio.Droid
 			// the failed state set and notifies listeners instead of starting the service.
 			_ = Task.Delay(delay_ms).ContinueWith(t =>
 			{
+				if (!enabled_ || !armed_)
+				{
+					return;
+				}
+
 				activity_.RequestStepCounterPermission(false).ContinueWith(t2 =>
 				{
+					if (!enabled_ || !armed_)
+					{
+						return;
+					}
+
 					if (t2.Result == CommonApp.StepCounterPermState.OK)
 					{
 						activity_.StartForegroundService(new Intent(activity_, typeof(SERVICE_TYPE)));
