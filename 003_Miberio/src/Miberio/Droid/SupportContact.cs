@@ -55,9 +55,8 @@ namespace Miberio.Droid
 			intent.PutExtra(Intent.ExtraSubject, string.Format (emSubject));
 			PackageInfo info = pacman.GetPackageInfo(context.PackageName, 0);
 
-			// Because emBody is used as a format string, braces in the body text make
-			// string.Format throw.
-			var extraText = string.Format(emBody);
+			// The body text is used as given, so braces in it are kept literally.
+			var extraText = emBody;
 			intent.PutExtra(Intent.ExtraText, extraText);
 			var resolveInfo = pacman.QueryIntentActivities(intent, 0);
 			if (resolveInfo.Count <= 0) {
