@@ -24,7 +24,7 @@ namespace NGraphics
 
 		public void SaveAsPng (string path)
 		{
-			using (Stream stream = File.OpenWrite (path)) {
+			using (Stream stream = File.Create (path)) {
 				// PNG is lossless, so the quality value has no effect.
 				bitmap.Compress (Bitmap.CompressFormat.Png, 100, stream);
 			}
