@@ -326,6 +326,7 @@ namespace SelviTro.Droid
                 switch (core_.GetBluetoothState())
                 {
                     case State.Off: // Bluetooth Off
+                    case State.TurningOn: // Bluetooth Powering on
                         SetState(HandleState.HANDLE_TURN_ON_PENDING_CONNECT);
                         peripheral_ = null;
                         break;
@@ -1131,7 +1132,9 @@ namespace SelviTro.Droid
                     break;
                 case HandleState.HANDLE_CONNECTING_DIRECT:
                 case HandleState.HANDLE_CONNECTING_SCAN:
+                    Guid pending = identifier_;
                     bringToIdle(false);
+                    identifier_ = pending;
                     // The connection attempt is dropped silently and the handle then waits for the
                     // radio. bluetoothAvailable resumes the connect from TURN_ON_PENDING_CONNECT.
                     SetState(HandleState.HANDLE_TURN_ON_PENDING_CONNECT);
