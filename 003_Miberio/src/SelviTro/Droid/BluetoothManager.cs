@@ -660,8 +660,8 @@ namespace SelviTro.Droid
                         try
                         {
                             var uuidLsb = System.BitConverter.ToInt64(scanRecord, index);
-                            var uuidMsb = System.BitConverter.ToInt64(scanRecord, index++);
-                            var uuid = new Java.Util.UUID(uuidLsb, uuidMsb); //Nasty Bug that took me way too long to find, looking at the data LSB is first - Or Exceptions are ignored by this callback
+                            var uuidMsb = System.BitConverter.ToInt64(scanRecord, (index++) + 8);
+                            var uuid = new Java.Util.UUID(uuidMsb, uuidLsb); //Nasty Bug that took me way too long to find, looking at the data LSB is first - Or Exceptions are ignored by this callback
                             Guid b = uuid.ToString().AsGuid();
                             result.Add(b);
                         }
