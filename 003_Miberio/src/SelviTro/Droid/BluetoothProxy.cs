@@ -69,21 +69,24 @@ namespace SelviTro.Droid {
 
         public override void OnCharacteristicChanged (BluetoothGatt gatt, BluetoothGattCharacteristic characteristic)
         {
-            if ( handle_ != null ) { 
+            var h = handle_;
+            if ( h != null ) { 
                 
-                handle_.OnCharacteristicChanged ( gatt, characteristic );
+                h.OnCharacteristicChanged ( gatt, characteristic );
             }           
         }
         public override void OnCharacteristicRead (BluetoothGatt gatt, BluetoothGattCharacteristic characteristic, GattStatus status)
         {
-            if ( handle_ != null ) { 
-                handle_.OnCharacteristicRead ( gatt, characteristic, status );
+            var h = handle_;
+            if ( h != null ) { 
+                h.OnCharacteristicRead ( gatt, characteristic, status );
             }
         }
         public override void OnCharacteristicWrite (BluetoothGatt gatt, BluetoothGattCharacteristic characteristic, GattStatus status)
         {
-            if ( handle_ != null ) { 
-                handle_.OnCharacteristicWrite ( gatt, characteristic, status );
+            var h = handle_;
+            if ( h != null ) { 
+                h.OnCharacteristicWrite ( gatt, characteristic, status );
             }
         }
         public override void OnConnectionStateChange (BluetoothGatt gatt, GattStatus status, ProfileState newState)
@@ -112,43 +115,49 @@ namespace SelviTro.Droid {
 
         public override void OnDescriptorRead(BluetoothGatt gatt, BluetoothGattDescriptor descriptor, GattStatus status)
         {
-            if ( handle_ != null) { 
-                handle_.OnDescriptorRead(gatt, descriptor, status);
+            var h = handle_;
+            if ( h != null) { 
+                h.OnDescriptorRead(gatt, descriptor, status);
             }
         }
 
         public override void OnDescriptorWrite(BluetoothGatt gatt, BluetoothGattDescriptor descriptor, GattStatus status)
         {
-            if ( handle_ != null) { 
-                handle_.OnDescriptorWrite (gatt, descriptor, status);
+            var h = handle_;
+            if ( h != null) { 
+                h.OnDescriptorWrite (gatt, descriptor, status);
             }
         }
 
         public override void OnMtuChanged (BluetoothGatt gatt, int mtu, GattStatus status)
         {
-            if ( handle_ != null) { 
-                handle_.OnMtuChanged (gatt, mtu, status);
+            var h = handle_;
+            if ( h != null) { 
+                h.OnMtuChanged (gatt, mtu, status);
             }
         }
 
         public override void OnReadRemoteRssi (BluetoothGatt gatt, int rssi, GattStatus status)
         {
-            if ( handle_ != null) { 
-                handle_.OnReadRemoteRssi (gatt, rssi, status);
+            var h = handle_;
+            if ( h != null) { 
+                h.OnReadRemoteRssi (gatt, rssi, status);
             }
         }
 
         public override void OnReliableWriteCompleted (BluetoothGatt gatt, GattStatus status)
         {
-            if ( handle_ != null) { 
-                handle_.OnReliableWriteCompleted (gatt, status);
+            var h = handle_;
+            if ( h != null) { 
+                h.OnReliableWriteCompleted (gatt, status);
             }
         }
 
         public override void OnServicesDiscovered(BluetoothGatt gatt, GattStatus status)
         {
-            if ( handle_ != null) { 
-                handle_.OnServicesDiscovered (gatt, status);
+            var h = handle_;
+            if ( h != null) { 
+                h.OnServicesDiscovered (gatt, status);
             }
         }
 
