@@ -42,6 +42,10 @@ namespace SelviTro.Droid
                 entry.action();
             }).ContinueWith((t)=> 
             {
+                if (t.IsFaulted)
+                {
+                    Service(entry.label);
+                }
             });
         }
         public void Service(string label)
@@ -72,7 +76,10 @@ namespace SelviTro.Droid
             {
                 e.action();
             }).ContinueWith((t)=> {
-
+                if (t.IsFaulted)
+                {
+                    Service(e.label);
+                }
             });
         }
         /// <summary>
