@@ -69,8 +69,8 @@ namespace Daldebex
             _good.OnClickEvent += DoToggle;
             _bad.OnClickEvent += DoToggle;
 
-            // The description reaches the controller only when the field loses focus, so text
-            // still being typed is not yet in Meal_Description when Finished checks it.
+            // The description reaches the controller when the field loses focus, and Finished
+            // copies it again before checking, so text still being typed is counted.
             _description.Unfocused += UpdateDescription;
 
         
@@ -112,6 +112,7 @@ namespace Daldebex
         /// </summary>
         void Finished(object sender, EventArgs args)
         {
+            UpdateDescription(sender, args);
             _error.IsVisible = false;
             if (controller_.Meal_GoodBad == AddToFoodDiaryView.MEAL_GOODBAD.NONE)
             {
