@@ -146,9 +146,9 @@ namespace SelviTro
                 StateMachine.Batcher.Flush();
 
                 var sleep = StateMachine.DataModel.GetLatestNumericItemForSourceAndType(StateMachine.GetSource(), "Sleep-End-Total");
-                // A session that ended at exactly this time starts at the same point. That means
-                // the record was already closed, so it does not open a new session.
-                if (sleep != null && sleep.StartDate == timestamp) {
+                // A session that ended at exactly this time (its start plus its total, stored in
+                // seconds) means the record was already closed, so it does not open a new session.
+                if (sleep != null && sleep.StartDate.AddSeconds(sleep.Value) == timestamp) {
                     this.Log("Ignoring overlapped sleep at {0:R}", timestamp);
                     return;
                 }
