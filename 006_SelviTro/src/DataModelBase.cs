@@ -235,7 +235,18 @@ namespace SelviTro
         /// </summary>
         public List<CarerItem> GetCarers()
         {
-            UserData ud = default_user_ == DEF_USER ? primary_user_data_ : caree_user_data_[default_user_];
+            UserData ud;
+            lock (caree_user_data_)
+            {
+                if (default_user_ == DEF_USER)
+                {
+                    ud = primary_user_data_;
+                }
+                else if (!caree_user_data_.TryGetValue(default_user_, out ud))
+                {
+                    return new List<CarerItem>();
+                }
+            }
 
             return ud.xRunAction<List<CarerItem>>("GetCarees", (RConnection db) =>
             {
