@@ -240,6 +240,7 @@ namespace SelviTro.Droid
                 switch (core_.GetBluetoothState())
                 {
                     case State.Off:
+                    case State.TurningOn:
                         SetState(HandleState.HANDLE_TURN_ON_PENDING_CONNECT);
                         peripheral_ = null;
                         return;
@@ -1022,7 +1023,9 @@ namespace SelviTro.Droid
                     break;
                 case HandleState.HANDLE_CONNECTING_DIRECT:
                 case HandleState.HANDLE_CONNECTING_SCAN:
+                    Guid pending_identifier = identifier_;
                     bringToIdle(false);
+                    identifier_ = pending_identifier;
                     SetState(HandleState.HANDLE_TURN_ON_PENDING_CONNECT);
                     break;
                 case HandleState.HANDLE_ANALYSING_WAIT:
