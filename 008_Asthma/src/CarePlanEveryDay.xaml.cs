@@ -125,14 +125,14 @@ namespace Asthma
           else {
             // The picture loads asynchronously. If the task faults or returns no bytes, the
             // default icon is set instead.
-            main.data_model.GetImageFromGuid (img).ContinueWith ((Task<byte []> arg) => {
+            main.data_model.GetImageFromGuid (img).ContinueWith ((Task<byte []> arg) => Device.BeginInvokeOnMainThread (() => {
               if (!arg.IsFaulted && arg.Result != null) {
                 _preventer_image.Source = ImageSource.FromStream (() => new System.IO.MemoryStream (arg.Result));
                 return;
               }
               _preventer_image.Source = GetDefaultPreventerIcon (_latest_preventer_pr);
               return;
-            });
+            }));
           }
         } else
           _preventer_image.Source = GetDefaultPreventerIcon (_latest_preventer_pr);
@@ -167,14 +167,14 @@ namespace Asthma
           if (img == null)
             _reliever_image.Source = "reliever";
           else {
-            main.data_model.GetImageFromGuid (img).ContinueWith ((Task<byte []> arg) => {
+            main.data_model.GetImageFromGuid (img).ContinueWith ((Task<byte []> arg) => Device.BeginInvokeOnMainThread (() => {
               if (!arg.IsFaulted && arg.Result != null) {
                 _reliever_image.Source = ImageSource.FromStream (() => new System.IO.MemoryStream (arg.Result));
                 return;
               }
               _reliever_image.Source = "reliever";
               return;
-            });
+            }));
           }
         } else
           _reliever_image.Source = "reliever";
