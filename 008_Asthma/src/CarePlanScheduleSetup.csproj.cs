@@ -104,6 +104,8 @@ namespace Asthma
 					case 0:
 						_date_range_time_container.IsVisible = true;
 						_date_range_weekly_container.IsVisible = false;
+						_date_range_weekly_picker.IsVisible = false;
+						_date_range_monthly_picker.IsVisible = false;
 						break;
 
 					// Weekly
@@ -122,6 +124,7 @@ namespace Asthma
 						_date_range_monthly_picker.IsVisible = true;
 						break;
 				}
+				_save.IsEnabled = InputsValid();
 			};
 
 			_date_range_weekly_picker.Items.Add("Monday");
@@ -134,6 +137,9 @@ namespace Asthma
 
 			_date_range_monthly_picker.Items.Add("First");
 			_date_range_monthly_picker.Items.Add("Last");
+
+			_date_range_weekly_picker.SelectedIndexChanged += (sender, e) => _save.IsEnabled = InputsValid();
+			_date_range_monthly_picker.SelectedIndexChanged += (sender, e) => _save.IsEnabled = InputsValid();
 
 			// At this point nothing is selected (index -1), so no case matches and every container
 			// keeps its hidden state from the XAML.
