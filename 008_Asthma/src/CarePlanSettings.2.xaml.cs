@@ -90,8 +90,8 @@ namespace Asthma
 				});
 				main.UpdateCarePlanObject ();
 				var dm = Miberio.CommonApp.CurrentCommonApp.getDataModel ();
-				// Only a review set for today can count as "Past", and only when its time is
-				// earlier than now. An earlier date still counts as "Future".
+				// A review set for today counts as "Past" only when its time is earlier than
+				// now. An earlier date counts as "Past".
 				if(_ed_review_date_picker.Date == DateTime.Now.Date)
 				{
 					if(_ed_review_time_picker.Time < DateTime.Now.TimeOfDay)
@@ -101,6 +101,9 @@ namespace Asthma
 					else {
 						dm.SetLocalParameter ("setting-careplan-date-state", "Future");
 					}
+				}
+				else if(_ed_review_date_picker.Date < DateTime.Now.Date) {
+					dm.SetLocalParameter ("setting-careplan-date-state", "Past");
 				}
 				else {
 					dm.SetLocalParameter ("setting-careplan-date-state", "Future");
