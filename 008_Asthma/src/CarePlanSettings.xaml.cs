@@ -223,9 +223,9 @@ namespace Asthma
 			// Existing information from parent
 			if (main.cpo != null && main.cpo.asthma != null)
 			{
-				// A stored 0 is shown as an empty field so the placeholder appears. Saving turns
-				// an empty field back into 0, but only after validation passes.
-				_ed_sport.Text = (main.cpo.asthma.pre_sport_reliever_dose == 0) ? "" : main.cpo.asthma.pre_sport_reliever_dose.ToString();
+				// The stored dose is shown as it is, because 0 is a valid pre-sport dose and an
+				// empty field would fail validation.
+				_ed_sport.Text = main.cpo.asthma.pre_sport_reliever_dose.ToString();
 
 				if (main.cpo.asthma.next_review != null)
 				{
