@@ -181,11 +181,10 @@ namespace Asthma
                 {
                     MakeLoadAction(caree, load_toggle, make_active_toggle, make_active_lbl);
 
-                    // MakeLoadAction has already branched on the old DataLoaded value. It runs
-                    // synchronously up to its first await, so DataLoaded must be updated only
-                    // after that call. If it were updated first, the branch would be inverted.
-                    caree.DataLoaded = load_toggle.IsToggled;
-                    load_data_lbl.Text = caree.DataLoaded ? Catalog.GetString("Remove data from device") : Catalog.GetString("Download data to device");
+                    // MakeLoadAction branches on the DataLoaded value. LoadData and UnloadData
+                    // update DataLoaded once their work has finished, and the label follows the
+                    // switch.
+                    load_data_lbl.Text = load_toggle.IsToggled ? Catalog.GetString("Remove data from device") : Catalog.GetString("Download data to device");
                 };
 
                 // These toggles are interlocked. A caree can be made active only while their data
@@ -359,6 +358,7 @@ namespace Asthma
         private void UnloadData(CareeItem c, Switch _toggle, Label _label)
         {
             this.model_.UnloadAuxilliaryUser(c.UserId);
+            c.DataLoaded = false;
 
             // After unloading, this caree can no longer be made active until their data is
             // downloaded again.
@@ -369,6 +369,7 @@ namespace Asthma
         private async Task LoadData(CareeItem c, Switch _load_toggle, Switch _make_active_toggle, Label _label)
         {
             loading = true;
+            _load_toggle.IsEnabled = false;
             _infolabel.Text = "";
             _infobox.IsVisible = true;
             
@@ -410,9 +411,10 @@ namespace Asthma
             };
 
             // On failure the info box stays open with the last progress text, and both switches
-            // for this caree are disabled. The loading flag is reset only on success.
+            // for this caree are disabled. The loading flag is reset in both cases.
             if (!await this.model_.RawLoad(c.UserId, progress))
             {
+                loading = false;
                 _infobox.IsVisible = true;
                 _load_toggle.IsEnabled = false;
                 _make_active_toggle.IsEnabled = false;
@@ -421,6 +423,7 @@ namespace Asthma
             else
             {
                 loading = false;
+                c.DataLoaded = true;
                 _infobox.IsVisible = false;
                 _load_toggle.IsEnabled = true;
                 _make_active_toggle.IsEnabled = true;
