@@ -4,6 +4,7 @@ using Xamarin.Forms.Xaml;
 using Miberio;
 using SelviTro;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Asthma {
 
@@ -372,7 +373,7 @@ namespace Asthma {
 		header.TextColor = Theme.GetTheme ().PageHeaderTextColor;
 	    }
 
-	    foreach(AddressEditor input in _address.Children){
+	    foreach(AddressEditor input in _address.Children.OfType<AddressEditor> ()){
 		input.BackgroundColor = Theme.GetTheme ().InputBoxBGColor;
 		input.TextColor       = Theme.GetTheme ().InputBoxTextColor;
 	    }
