@@ -101,10 +101,13 @@ namespace Miberio.Widgets
 
 			return () =>
 			{
-				// With no survey, the view is left untouched and keeps its current text and
-				// colour.
+				// With no survey, the view goes back to the no-value text and colour.
 				if (latest_survey == null)
 				{
+					t2_.Text = "--";
+					t2_.Color = Theme.GetTheme().NoValueTextColor;
+					AccessibilityLabel = string.Format ("Survey Result: {0}".Catalog ("Accessibility text"), t2_.Text);
+					InvalidateWidget();
 					return;
 				}
 
