@@ -156,7 +156,7 @@ namespace Miberio.Widgets
         private async void RequestPollen(double[] latlng)
         {
             // Guards against overlapping fetches while one is still awaiting. The flag is cleared
-            // only on the success path.
+            // once the fetch completes or fails.
             if (requestingPollen)
                 return;
             requestingPollen = true;
@@ -211,9 +211,9 @@ namespace Miberio.Widgets
 
             }
             catch (NetworkException)
-            { }
+            { requestingPollen = false; }
             catch (Exception)
-            { }
+            { requestingPollen = false; }
         }
 
         private Action UpdateInner()
