@@ -109,6 +109,10 @@ namespace Miberio.Widgets
                         t2_ = new TextBit(Graphics, Factory.LargeFont) { Text = PrettyDate.InformalDate(latest_survey.StartDate), Color = Colors.A8_CAREPLANRED_N };
                     }
                 }
+                else
+                {
+                    t2_ = new TextBit(Graphics, Factory.ExtraLargeFont) { Text = "Never", Color = Theme.GetTheme().NoValueTextColor };
+                }
 
                 // The accessibility text reads out whatever t2_ now shows, "Never" included.
                 AccessibilityLabel = string.Format(Catalog.GetString("Daily Asthma Diary {0}", "Accessibility text"), t2_.Text);
