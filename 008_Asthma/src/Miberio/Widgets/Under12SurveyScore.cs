@@ -105,10 +105,14 @@ namespace Miberio.Widgets
 
 			return () =>
 			{
-				// With no survey, the action returns before touching the view, so whatever text
-				// and colour are already showing stay as they are ("--" in grey on a fresh tile).
+				// With no survey, the action resets the view to the no-value placeholder ("--" in
+				// grey) before returning.
 				if (latest_survey == null)
 				{
+					t2_.Text = "--";
+					t2_.Color = Theme.GetTheme().NoValueTextColor;
+					AccessibilityLabel = string.Format ("Survey Result {0}".Catalog ("Accessibility text"), t2_.Text);
+					InvalidateWidget();
 					return;
 				}
 					
