@@ -37,6 +37,8 @@ namespace Asthma
 
 		private string regionstr;
 
+		private GridLength[] rowHeights;
+
 		public PollenForecastPage (IEnumerable<RawPollen> pollen)
 		{
 			Resources = Theme.GetResourceDictionary();
@@ -113,14 +115,24 @@ namespace Asthma
 				}
 				index++;
 			}
-			// This collapses the unused rows from the bottom up. With three entries (index 3),
+			// This collapses the unused rows from the bottom up and gives the used rows their
+			// original height. With three entries (index 3),
 			// rows 4 and 3 get height 0. With five or more entries, index is at least 5, so no row
 			// is collapsed.
-			for (int i = 4; i >= index; i--) {
-				pollen_five_day_grid.RowDefinitions [i].Height = 0;
+			if (rowHeights == null) {
+				rowHeights = new GridLength[5];
+				for (int i = 0; i < 5; i++) {
+					rowHeights [i] = pollen_five_day_grid.RowDefinitions [i].Height;
+				}
+			}
+			for (int i = 4; i >= 0; i--) {
+				pollen_five_day_grid.RowDefinitions [i].Height = i >= index ? new GridLength (0) : rowHeights [i];
 			}
 			// Any count above five keeps "five days", since only the first five entries are drawn.
 			var period = "five days";
+			pollen_data.IsVisible = true;
+			pollen_today.IsVisible = true;
+			no_pollen_data.IsVisible = false;
 			switch (index) {
 			case 4:
 				period = "four days";
