@@ -25,7 +25,7 @@ namespace Asthma
 			};
 			// Opens the care plan on top of this panel, where diary reminders are configured.
 			_care_plan.Clicked += (object sender, EventArgs e) => {
-				CommonApp.CurrentCommonApp.PushDirect (new CarePlanPage (), Direction.LEFT);
+				CommonApp.CurrentCommonApp.PushDirect (new CarePlanPage (), Direction.Left);
 			};
 		}
 
