@@ -46,7 +46,7 @@ namespace Asthma
 				if(!_question_answered)
 				{
 					changeScreen(2);
-					Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith(t => Device.BeginInvokeOnMainThread(() => _next_action(1)));
+					Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith(t => Device.BeginInvokeOnMainThread(() => _next_action(2)));
 
 					_question_answered = true;
 				}
@@ -57,7 +57,7 @@ namespace Asthma
 				if(!_question_answered)
 				{
 					changeScreen(3);
-					Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith(t => Device.BeginInvokeOnMainThread(() => _next_action(1)));
+					Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith(t => Device.BeginInvokeOnMainThread(() => _next_action(3)));
 
 					_question_answered = true;
 				}
@@ -68,7 +68,7 @@ namespace Asthma
 				if(!_question_answered)
 				{
 					changeScreen(4);
-					Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith(t => Device.BeginInvokeOnMainThread(() => _next_action(1)));
+					Task.Delay((int)AnimateDelays.TOTALDELAY).ContinueWith(t => Device.BeginInvokeOnMainThread(() => _next_action(4)));
 
 					_question_answered = true;
 				}
