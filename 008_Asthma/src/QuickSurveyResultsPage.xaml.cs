@@ -33,6 +33,7 @@ namespace Asthma
 			tracker_list_.Add("Asthma-Cough");
 			tracker_list_.Add("Asthma-Attack");
 			tracker_list_.Add("Missed-School-Work");
+			tracker_list_.Add("Asthma-Quick-Survey");
 			
 			_date.HorizontalAlignment = TextAlignment.Center;
 			_date.Date = DateTime.Today;
@@ -64,8 +65,8 @@ namespace Asthma
  		public void DataUpdated(System.Collections.Generic.ISet<string> changes, System.Collections.Generic.ISet<string> sources, DateTime min_date, DateTime max_date)
  		{
  			// A null change set is treated as "anything may have changed". Otherwise only changes
- 			// to the listed trackers trigger a refresh. "Asthma-Quick-Survey" is not in the list,
- 			// so a new survey alone does not redraw the page through this path.
+ 			// to the listed trackers trigger a refresh. "Asthma-Quick-Survey" is in the list,
+ 			// so a new survey alone redraws the page through this path.
  			if(changes == null || changes.Overlaps(tracker_list_))
 				updater_.Run(0);
  		}
