@@ -285,6 +285,36 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void ABloodPressure2ResultSentAsSoonAsTheMonitorConnectsIsStored ()
+		{
+			int port;
+			var server = TestServer.Start ("bp2:secret", out port);
+			BluetoothPeer monitor = null;
+			try {
+				var model = User.StartLoggedIn (port, "bp2", "secret");
+				// A monitor identified before, and the cuff guide turned off: the app connects to it straight away.
+				Host.RunOnMainThread (() => {
+					model.SetObjectLocalParameter ("bloodpressure2-device", new BloodPressure2Device { Identifier = "BLUECS80A000001", IsBlue = 1 });
+					model.SetLocalParameter ("bloodpressure2-skip-check", "yes");
+				});
+				// The monitor has measured on its own and sends its result (121/79, pulse 66) as soon as the app listens.
+				monitor = Host.AddBluetoothDevice ("C4:7C:8D:00:00:02", "BLUECS80A000001", new byte [] { 3, 0x03, 0xf0, 0xff },
+					(BloodPressure2Contants.svc, BloodPressure2Contants.readwrite6_char, GattProperty.Notify | GattProperty.Write));
+				monitor.Subscribed = c => monitor.Notify (BloodPressure2Contants.readwrite6_char, new byte [] { 0xd0, 0xc2, 5, 204, 121, 79, 66, 0, 0 });
+
+				Host.RunOnMainThread (() => CommonApp.CurrentCommonApp.TopLevel (Daldebex.Routes.UPLOAD));
+				User.Tap ("Blood Pressure2 Monitor");
+				User.WaitFor (() => model.GetLatestNumericItemForType ("Systolic-Blood-Pressure") != null, 30);
+				Assert.Equal (121, model.GetLatestNumericItemForType ("Systolic-Blood-Pressure").Value);
+				Assert.Equal (79, model.GetLatestNumericItemForType ("Diastolic-Blood-Pressure").Value);
+			} finally {
+				monitor?.Remove ();
+				User.LogOut ();
+				server.Kill ();
+			}
+		}
+
+		[Fact]
 		public void APuffClickerPairsToTheMedicationBatchChosenForIt ()
 		{
 			int port;
