@@ -19,7 +19,7 @@ namespace Miberio
 		private PrescriptionObject pr_obj;
 		private PrescriptionBatchObject pr_batch_obj;
 		private List<PrescriptionBatchObject> _batches;
-		private bool _dose_buttons_wired;
+		private bool _buttons_wired;
 
 		/// <summary>
 		/// -1 means no schedule entry has set a count yet. With that value, TrackClicked's loop
@@ -167,13 +167,16 @@ namespace Miberio
 				_batch_grid.RowDefinitions[0].Height = 20;
 			}
 
-			_time_help.OnClickEvent += (sender, e) => {
-				_time_help_msg.IsVisible = !_time_help_msg.IsVisible;
-			};
+			if (!_buttons_wired)
+			{
+				_time_help.OnClickEvent += (sender, e) => {
+					_time_help_msg.IsVisible = !_time_help_msg.IsVisible;
+				};
 
-			_time_help_msg.OnClickEvent += (sender, e) => {
-				_time_help_msg.IsVisible = !_time_help_msg.IsVisible;
-			};
+				_time_help_msg.OnClickEvent += (sender, e) => {
+					_time_help_msg.IsVisible = !_time_help_msg.IsVisible;
+				};
+			}
 
 			var now = System.DateTime.Now;
 			// Only the date is capped here, so a later time on today's date is still possible. The
@@ -200,8 +203,8 @@ namespace Miberio
 			};
 
 			// Removing before adding keeps exactly one handler even though SetBatchDisplay runs
-			// again on each batch change. The lambdas subscribed in this method get no such guard,
-			// so they pile up.
+			// again on each batch change. The help and dose button lambdas are subscribed only on
+			// the first run; the picker lambdas get no such guard, so they pile up.
 			_track.Clicked -= TrackClicked;
 			_track.Clicked += TrackClicked;
 
@@ -226,9 +229,9 @@ namespace Miberio
 				this._dose_unit_lbl.Text = _units;
 			}
 
-			if (_dose_buttons_wired)
+			if (_buttons_wired)
 				return;
-			_dose_buttons_wired = true;
+			_buttons_wired = true;
 
 			_decrease_dose_btn.Clicked += (sender, e) =>
 			{
