@@ -49,12 +49,16 @@ namespace Miberio
 		}
 
 		/// <summary>
-		/// Throws if the binding context is not a GroupInviteViewModel.
+		/// Ignores a binding context that is not a GroupInviteViewModel.
 		/// </summary>
 		protected override async void OnBindingContextChanged()
 		{
 			base.OnBindingContextChanged();
 			_vm = this.BindingContext as GroupInviteViewModel;
+			if (_vm == null)
+			{
+				return;
+			}
 			_myHeaderText.Text = "Invite someone to '" + _vm.GroupName + "' group";
 		}
 
