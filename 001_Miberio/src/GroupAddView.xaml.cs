@@ -74,10 +74,13 @@ namespace Miberio
             base.OnBindingContextChanged();
 
             _vm = BindingContext as GroupAddViewModel;
+            if (_vm == null)
+            {
+                return;
+            }
 
             // Edit mode shows the cancel and update buttons and an admin header built from the
-            // group name; create mode hides both. A binding context that is not a
-            // GroupAddViewModel throws here.
+            // group name; create mode hides both.
             if (_vm.IsEditGroup)
             {
                 _myCreateGroupContainer.IsVisible = false;
