@@ -194,6 +194,8 @@ namespace Miberio
 				}
 
 				public void ThermometerSelected(DiscoveredThermometer device) {					
+					if (device == null)
+						return;
 					Log ("Connecting");
 					this.StateMachine.CurrentDevice = device.Identifier;
 					// Scanning is stopped before connecting. If the connection fails,
