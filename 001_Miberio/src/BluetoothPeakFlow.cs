@@ -372,6 +372,8 @@ namespace Miberio
 				public void PeakFlowSelected (DiscoveredPeakFlow device)
 				{
 					
+					if (device == null)
+						return;
 					TopText = Vernacular.Catalog.GetString ("Connecting...", null);
 					StateMachine.CurrentDevice = device.Identifier;
 					StateMachine.restart_flag = false;
