@@ -35,6 +35,8 @@ namespace Miberio
 			
 		public void DeviceSelected(DiscoveredBuddyBand2 band)
 		{
+			if (band == null)
+				return;
 			discovered_device_ = band;
 			StateMachine.Bluetooth.connectDevice(discovered_device_.BluetoothID, BuddyBand2Constants.svc1, null, null);
 
