@@ -106,6 +106,39 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void AfterTheBatchIsPickedAgainPlusAddsOneDose ()
+		{
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				var platform = new TestPlatform ();
+				var model = platform.NewModel ();
+				var app = MakeApp (model, platform);
+				try {
+					model.SetPrimaryUser (7, "token", db => { });
+					var prescription = Guid.NewGuid ().ToString ();
+					var now = DateTime.UtcNow;
+					model.SetData (SourceName.Application, Guid.Parse (prescription), now, now, null, new Dictionary<string, object> {
+						{ TrackerName.PRESCRIPTION, new PrescriptionObject { type = MedicationTypes.RELIEVER, name = "Ventolin" } } });
+					model.SetData (SourceName.Application, Guid.NewGuid (), now, now, null, new Dictionary<string, object> {
+						{ TrackerName.PRESCRIPTION_SCHEDULE, new PrescriptionScheduleObject { schedule = new [] { new [] { "", "1", "puffs", "08:30" } } } } }, relatedguid: prescription);
+					foreach (var note in new [] { "Blue inhaler", "Spare inhaler" })
+						model.SetData (SourceName.Application, Guid.NewGuid (), now, now, null, new Dictionary<string, object> {
+							{ TrackerName.PRESCRIPTION_BATCH, new PrescriptionBatchObject { batch_note = note, total_doses = 200 } } }, relatedguid: prescription);
+
+					var page = (HelloPrescription)app.MakePage (Daldebex.Routes.MEDICATION_PRESCRIPTION, prescription);
+					var batches = page.FindByName<Picker> ("_batch_picker");
+					batches.SelectedIndex = batches.Items.IndexOf ("Blue inhaler");
+					batches.SelectedIndex = batches.Items.IndexOf ("Spare inhaler");   // the user picks the other batch
+					page.FindByName<Button> ("_increase_dose_btn").SendClicked ();
+
+					Assert.Equal ("2", page.FindByName<Label> ("_number_of_doses_lbl").Text);
+				} finally {
+					app.Shutdown ();
+				}
+			});
+		}
+
+		[Fact]
 		public async Task TermsNotAcceptedHoldTheUserOnTheTermsMenu ()
 		{
 			int port;

@@ -315,6 +315,50 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void AGlucoseMeterPairedBeforeHasTheReadingItReportsSaved ()
+		{
+			int port;
+			var server = TestServer.Start ("sugar:secret", out port);
+			BluetoothPeer meter = null;
+			try {
+				var model = User.StartLoggedIn (port, "sugar", "secret");
+				Host.RunOnMainThread (() => {
+					// A beta tester, who is offered the meter, and whose meter was paired before.
+					model.SetBoolLocalParameter ("enable-beta-features", true);
+					model.SetBoolParameter ("user-a84-betatester", true, false);
+					model.SetObjectLocalParameter ("glucose-device", Guid.Parse ("00000000-0000-0000-0000-c47c8d000003"));
+				});
+
+				// Asked for its stored records, the meter sends its one record, 100 mg/dL of capillary blood
+				// from a finger five minutes ago, and then the response that the report succeeded.
+				var taken = DateTime.Now.AddMinutes (-5);
+				meter = Host.AddBluetoothDevice ("C4:7C:8D:00:00:03", "CareSens 0123", new byte [] { 3, 0x03, 0x08, 0x18 },
+					(GlucoseConstants.glucose_svc, GlucoseConstants.measure_char, GattProperty.Notify),
+					(GlucoseConstants.glucose_svc, GlucoseConstants.rcap_char, GattProperty.Write | GattProperty.Indicate),
+					(GlucoseConstants.glucose_svc, GlucoseConstants.context_char, GattProperty.Notify),
+					(GlucoseConstants.devinfo_svc, GlucoseConstants.serial_char, GattProperty.Read),
+					(GlucoseConstants.devinfo_svc, GlucoseConstants.revision_char, GattProperty.Read),
+					(GlucoseConstants.custom_svc, GlucoseConstants.custom_time_char, GattProperty.Write | GattProperty.Notify));
+				meter.Written = (c, data) => {
+					if (c == GlucoseConstants.rcap_char && data [0] == 1) {
+						meter.Notify (GlucoseConstants.measure_char, new byte [] { 0x02, 1, 0, (byte)taken.Year, (byte)(taken.Year >> 8),
+							(byte)taken.Month, (byte)taken.Day, (byte)taken.Hour, (byte)taken.Minute, (byte)taken.Second, 0x64, 0xb0, 0x11 });
+						meter.Notify (GlucoseConstants.rcap_char, new byte [] { 6, 0, 1, 1 });
+					}
+				};
+
+				Host.RunOnMainThread (() => CommonApp.CurrentCommonApp.TopLevel (Daldebex.Routes.UPLOAD));
+				User.Tap ("Blood Glucose");
+				User.WaitFor (() => model.GetLatestNumericItemForType ("Blood-Glucose-mmol/L") != null, 30);
+				Assert.Equal (100 / 18.01558, model.GetLatestNumericItemForType ("Blood-Glucose-mmol/L").Value, 3);
+			} finally {
+				meter?.Remove ();
+				User.LogOut ();
+				server.Kill ();
+			}
+		}
+
+		[Fact]
 		public void APuffClickerPairsToTheMedicationBatchChosenForIt ()
 		{
 			int port;
