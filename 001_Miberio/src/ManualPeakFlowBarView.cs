@@ -11,6 +11,7 @@ namespace Miberio
         private TriangleBit t0;
 
         private double layout_;
+        private double layout_height_;
 
         private HLineBit[] h = new HLineBit[50];
 
@@ -70,11 +71,12 @@ namespace Miberio
 
         protected void LayoutIfNecessary(double width, double height)
         {
-            // Layout reruns only when the width differs from the last one laid out. NaN never
-            // compares equal, so the first draw always lays out.
-            if(width != layout_)
+            // Layout reruns only when the width or the height differs from the last one laid out.
+            // NaN never compares equal, so the first draw always lays out.
+            if(width != layout_ || height != layout_height_)
             {
                 layout_ = width;
+                layout_height_ = height;
                 Layout(width, height);
                 Invalidate();
             }
