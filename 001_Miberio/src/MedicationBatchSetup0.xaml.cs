@@ -53,10 +53,10 @@ namespace Miberio
 						_med_doses.Text =  value.ToString ();
 					}
 				}else{
-					// Reached when parsing fails, e.g. "12a" becomes "12". The character class
-					// keeps digits plus '+' and '$'. More than three remaining characters, such as
-					// an over-range number, caps the text at "999".
-					string digits = Regex.Replace(txt, "[^\\d+$]", "");
+					// Reached when parsing fails, e.g. "12a" becomes "12". Only digits are kept.
+					// More than three remaining digits, such as an over-range number, caps the
+					// text at "999".
+					string digits = Regex.Replace(txt, "[^\\d]", "");
 					if(digits.Length > 3){
 						_med_doses.Text = "999";
 					}else{
