@@ -162,7 +162,7 @@ namespace Miberio
 				{
 					// Text that does not parse keeps only its digits, and more than two digits
 					// again caps at 99.
-					var withoutNonNumbers = new Regex("[^\\d+$]").Replace(oldText, "");
+					var withoutNonNumbers = new Regex("[^\\d]").Replace(oldText, "");
 					if (withoutNonNumbers.Length > 2)
 					{
 						_dose_entry.Text = "99";
