@@ -114,6 +114,10 @@ namespace Miberio
 
                 NumericItem oxy = model_.GetLatestNumericItemForType("Oxygen", target_end_date);
                 NumericItem hr = model_.GetLatestNumericItemForType("Pulse", target_end_date);
+                if (oxy != null && oxy.StartDate < target_date.ToUniversalTime())
+                    oxy = null;
+                if (hr != null && hr.StartDate < target_date.ToUniversalTime())
+                    hr = null;
                 // The previous reading is the latest one strictly before the current reading's
                 // start, so the trend arrow compares two consecutive readings. It may come from an
                 // earlier day than the one shown.
