@@ -87,12 +87,16 @@ namespace Miberio
 				DateTime target_date = _date.Date.Date;
 
 				// For today, search from the current time; for a past day, from the start of the
-				// next day, so the latest reading on or before the end of the selected day is
-				// found.
+				// next day, so the latest reading of the selected day is found. A reading from an
+				// earlier day is not shown.
 				DateTime date_for_searching = PrettyDate.IsToday(target_date) ? DateTime.Now : target_date.AddDays(1);
 
 				NumericItem body = model_.GetLatestNumericItemForType("Temperature", date_for_searching);
 				NumericItem room = model_.GetLatestNumericItemForType("Room Temperature", date_for_searching);
+				if (body != null && body.StartDate < target_date.ToUniversalTime())
+					body = null;
+				if (room != null && room.StartDate < target_date.ToUniversalTime())
+					room = null;
 
 				// The previous reading is looked up from the current reading's start time, so the
 				// trend arrow compares two consecutive readings of the same type; no previous
