@@ -172,6 +172,16 @@ namespace Miberio
 				var pain = model_.GetLatestNumericItemForType ("Pain-Score", max_t);
 				var inspo2 = model_.GetLatestNumericItemForType ("Inspired-o2", max_t);
 				var consciousness = model_.GetLatestNumericItemForType ("Conciousness", max_t);
+				// Readings from before the selected day are not shown as that day's.
+				var day_start = target_date.ToUniversalTime();
+				if ((wellness != null) && (wellness.StartDate < day_start)) wellness = null;
+				if ((cough != null) && (cough.StartDate < day_start)) cough = null;
+				if ((appetite != null) && (appetite.StartDate < day_start)) appetite = null;
+				if ((breathing != null) && (breathing.StartDate < day_start)) breathing = null;
+				if ((energy != null) && (energy.StartDate < day_start)) energy = null;
+				if ((pain != null) && (pain.StartDate < day_start)) pain = null;
+				if ((inspo2 != null) && (inspo2.StartDate < day_start)) inspo2 = null;
+				if ((consciousness != null) && (consciousness.StartDate < day_start)) consciousness = null;
 
 				// The previous reading is looked up with the current reading's StartDate as the
 				// bound, so the trend compares each reading with the one before it. Whether an
