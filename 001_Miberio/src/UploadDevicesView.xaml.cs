@@ -48,14 +48,15 @@ namespace Miberio
 
 		protected override void OnBindingContextChanged ()
 		{
-			// Assumes the binding context is always an UploadDevicesViewModel whose Devices is not
-			// null. Otherwise the next lines throw.
+			// Any other binding context, or null, is not subscribed to. An UploadDevicesViewModel's
+			// Devices must not be null.
 			_binding = BindingContext as UploadDevicesViewModel;
-			_binding.PropertyChanged += HandlePropertyChanged;
+			if (_binding != null)
+				_binding.PropertyChanged += HandlePropertyChanged;
 
 			// The view model fills the list in its constructor, so it is already populated here
 			// and no change event will arrive for it.
-			if (_binding.Devices.Count > 0)
+			if (_binding != null && _binding.Devices.Count > 0)
             {
 				AddDevices();
             } 
