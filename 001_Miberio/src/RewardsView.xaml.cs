@@ -62,7 +62,8 @@ namespace Miberio
     protected async override void OnBindingContextChanged ()
     {
       _vm = BindingContext as RewardsViewModel;
-      _vm.PropertyChanged += HandlePropertyChanged;
+      if (_vm != null)
+        _vm.PropertyChanged += HandlePropertyChanged;
       base.OnBindingContextChanged ();
     }
 
