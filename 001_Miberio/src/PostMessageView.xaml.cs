@@ -49,9 +49,10 @@ namespace Miberio
 		{
 			
 			// BindingContext is expected to be a PostMessageViewModel. The handler is subscribed
-			// each time the context changes.
+			// each time the context changes to one; any other context, or null, is not.
 			_binding = BindingContext as PostMessageViewModel;
-			_binding.PropertyChanged += HandlePropertyChanged;
+			if (_binding != null)
+				_binding.PropertyChanged += HandlePropertyChanged;
 
 			base.OnBindingContextChanged();
 			
