@@ -114,6 +114,39 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void ABatchWithTrackedDosesOpensWhenItsPrescriptionHasNoSchedule ()
+		{
+			var platform = new TestPlatform ();
+			var model = ModelWithSubscription (platform, true, null);
+			var prescription = Guid.NewGuid ();
+			var batch = Guid.NewGuid ();
+			var now = DateTime.UtcNow;
+			model.SetData (SourceName.Application, prescription, now, now, null, new Dictionary<string, object> {
+				{ TrackerName.PRESCRIPTION, new PrescriptionObject { type = MedicationTypes.RELIEVER, name = "Ventolin" } }
+			});
+			model.SetData (SourceName.Application, batch, now, now, null, new Dictionary<string, object> {
+				{ TrackerName.PRESCRIPTION_BATCH, new PrescriptionBatchObject { total_doses = 200 } }
+			}, relatedguid: prescription.ToString ());
+			model.SetData (SourceName.Application, Guid.NewGuid (), now, now, null, new Dictionary<string, object> {
+				{ TrackerName.PRESCRIPTION_DOSE, new PrescriptionDoseObject () }
+			}, relatedguid: batch.ToString ());
+			AsthmaApp app = null;
+			try {
+				// The apps live on the main thread, where their updaters post their work.
+				Host.RunOnMainThread (() => {
+					app = MakeApp (model, platform);
+					var manager = new PrescriptionManager ();
+					var reliever = manager.Prescriptions [0];
+					var detail = new MedicationBatchDetail (() => { }, () => { }, manager, reliever, manager.Batches (reliever) [0]);
+
+					Assert.Contains ("199/200", DaldebexTests.Descendants (detail).OfType<Xamarin.Forms.Label> ().Select (l => l.Text));
+				});
+			} finally {
+				Host.RunOnMainThread (() => app?.Shutdown ());
+			}
+		}
+
+		[Fact]
 		public void TheOver12SurveyScoreIsTheSumOfTheFiveAnswers ()
 		{
 			// The apps live on the main thread, where their updaters post their work.

@@ -139,6 +139,39 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void AWeightShownInPoundsAndLeftUneditedAddsNoReading ()
+		{
+			var platform = new TestPlatform ();
+			var model = platform.NewModel ();
+			A4App app = null;
+			BuddyBand2CheckPage page = null;
+			var when = DateTime.UtcNow.AddHours (-1);
+			try {
+				Host.RunOnMainThread (() => {
+					app = MakeApp (model, platform);
+					model.SetPrimaryUser (7, "token", db => { });
+					model.AddNumericData (SourceName.Application, "Weight", 70, when);
+					page = new BuddyBand2CheckPage (null);
+					page.FindByName<WeightUnitsEditor> ("weight_units_input").SelectedIndex = 1;   // Pounds
+				});
+				Host.RunOnMainThread (() => {
+					// The weight editor's layout pass shows the weight in the units chosen.
+					var editor = page.FindByName<WeightEditor> ("weight_input");
+					editor.RefreshUnits ();
+					var entry = Descendants (editor).OfType<Entry> ().First ();
+					Assert.Equal ("154.3", entry.Text);
+					((IEntryController)entry).SendCompleted ();
+				});
+
+				var seen = new List<double> ();
+				model.NumericDataForTracker ("Weight", when.AddHours (-1), DateTime.UtcNow.AddHours (1), (d, v) => seen.Add (v));
+				Assert.Equal (new List<double> { 70 }, seen);
+			} finally {
+				Host.RunOnMainThread (() => app?.Shutdown ());
+			}
+		}
+
+		[Fact]
 		public async Task TermsNotAcceptedHoldTheUserOnTheTermsMenu ()
 		{
 			int port;
