@@ -243,11 +243,10 @@ namespace Miberio.Widgets {
 						Margin = new Thickness(5.0, 0),
 					}; //Wrapped Item
 
-					// DateTime.MinValue marks a slot with no recorded sync; the comparison below
-					// is made after ToLocalTime, which leaves MinValue unchanged when no local
-					// offset applies.
+					// DateTime.MinValue marks a slot with no recorded sync; it is kept as it is,
+					// so that ToLocalTime cannot move it off MinValue.
 					var sync_date = model.GetDateLocalParameter(LocalParameterName.PUFF_SYNC(i), DateTime.MinValue);
-					sync_date = sync_date.ToLocalTime();
+					if (sync_date != DateTime.MinValue) { sync_date = sync_date.ToLocalTime(); }
 					var sync_delta = 0;
 					var sync_desc = "Never".Catalog();
 
