@@ -195,7 +195,7 @@ namespace Miberio
 
 			try {
 				var client = new HttpClient ();
-				var response = await client.GetAsync ("http://downloads.example/assets/content/files/bb2firmware/" + filename).ConfigureAwait (false);
+				var response = await client.GetAsync ("https://downloads.example/assets/content/files/bb2firmware/" + filename).ConfigureAwait (false);
 				response.EnsureSuccessStatusCode ();
 				return await response.Content.ReadAsByteArrayAsync ();
 			} catch {
@@ -226,7 +226,7 @@ namespace Miberio
 
 			try {
 				var client = new HttpClient ();
-				var response = await client.GetAsync ("http://downloads.example/assets/content/files/bb2firmware/" + filename).ConfigureAwait(false);
+				var response = await client.GetAsync ("https://downloads.example/assets/content/files/bb2firmware/" + filename).ConfigureAwait(false);
 				response.EnsureSuccessStatusCode ();
 				return await response.Content.ReadAsByteArrayAsync ();
 			} catch  {
@@ -239,7 +239,7 @@ namespace Miberio
 		{
 			try {
 				var client = new HttpClient ();
-				var response = await client.GetAsync ("http://downloads.example/assets/content/files/bb2firmware/" + filename).ConfigureAwait(false);
+				var response = await client.GetAsync ("https://downloads.example/assets/content/files/bb2firmware/" + filename).ConfigureAwait(false);
 				var s = await response.Content.ReadAsStringAsync ();
 				var doc = XDocument.Parse (s);
 				var version = Convert.ToInt16(doc.Root.Element ("version").Value);
