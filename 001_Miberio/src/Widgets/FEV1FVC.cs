@@ -159,6 +159,7 @@ namespace Miberio.Widgets
             double m = NCM(MARGIN);
             icon_.Top = m;
             t0_.Top = icon_.Bottom;
+            t0_.Text = Catalog.GetString("FEV₁/FVC");
             t0_.CenterX = width / 2;
             // Truncation starts only once the title passes the single margin, but then trims until
             // it clears four margins, leaving room for the added "...".
