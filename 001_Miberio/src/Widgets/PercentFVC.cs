@@ -161,6 +161,7 @@ namespace Miberio.Widgets
 
             icon_.Top = m;
             t0_.Top = icon_.Bottom;
+            t0_.Text = Catalog.GetString("FVC %");
             t0_.CenterX = width / 2;
             // Once the title passes one margin it is trimmed until it clears four margins, leaving
             // space for "...".
