@@ -109,6 +109,7 @@ namespace Miberio.Widgets
 			icon_.Top = MARGIN_PIX;
 
 			t0_.Top = icon_.Bottom;
+			t0_.Text = Catalog.GetString(TrackerShortLabels.PERCENT_PEF);
 			t0_.CenterX = width / 2;
 
 			// Labels wider than the margin are cut to clear four margins, then "..." is appended.
