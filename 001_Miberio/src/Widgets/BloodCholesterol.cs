@@ -99,6 +99,7 @@ namespace Miberio.Widgets
             icon_.Top = Margin;
 			// 4.6 = 0.5 * the pixel size of a typical baseline descent (x_t0_.Height (19.0) - t0_.XHeight (14.3))
 			t0_.Top = icon_.Bottom+4.6;
+			t0_.Text = catalog.GetString(TrackerLabels.BLOOD_CHOLESTEROL);
 			t0_.CenterX = width / 2.0;
 
 			// Truncation starts only when the name overflows by more than one margin, but then
