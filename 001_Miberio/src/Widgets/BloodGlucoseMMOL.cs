@@ -94,6 +94,7 @@ namespace Miberio.Widgets
 
 			icon_.Top = MARGIN_;
 			t0_.Top = icon_.Bottom;
+            t0_.Text = Vernacular.Catalog.GetString(TrackerLabels.BLOOD_GLUCOSE_MMOL);
             t0_.CenterX = width / 2;
             // When the name would run past the right margin it is cut and given "...".
             if(t0_.Right>width-MARGIN_)
