@@ -97,6 +97,7 @@ namespace Miberio.Widgets
             double Margin = NCM(MARGIN);
             icon_.Top = Margin;
 			t0_.Top = icon_.Bottom;
+			t0_.Text = catalog.GetString(TrackerLabels.RESP);
 			t0_.CenterX = width / 2.0;
 
 			// Truncation starts only when the name overflows by more than one margin, but then
