@@ -110,6 +110,7 @@ namespace Miberio.Widgets
 			icon_.Top = MARGIN_PIX;
 
 			t0_.Top = icon_.Bottom;
+			t0_.Text = Catalog.GetString(TrackerLabels.PEF);
 			t0_.CenterX = width / 2;
 
 			// An overlong label is trimmed one character at a time until it clears four margins,
