@@ -122,6 +122,7 @@ namespace Miberio.Widgets
             double margin = NCM (MARGIN);
             icon_.Top = margin;
             t0_.Top = icon_.Bottom;
+            t0_.Text = Catalog.GetString (TrackerShortLabels.DURATION);
             t0_.CenterX = width / 2;
             // Truncation only starts once the title overruns the right margin, then trims down to
             // a 4-margin inset so the "..." appended afterwards still fits.
