@@ -487,6 +487,7 @@ namespace Miberio.Widgets
             icon_.CenterX = width / 2;
 
             t0_.Top = icon_.Bottom;
+            t0_.Text = Catalog.GetString(TrackerLabels.BMI);
             t0_.CenterX = width / 2;
             if (t0_.Right > width - margin)
             {
@@ -807,6 +808,7 @@ namespace Miberio.Widgets
             icon_.Top = margin;
 
             t0_.Top = icon_.Bottom;
+            t0_.Text = Catalog.GetString(TrackerLabels.BODY_FAT);
             t0_.CenterX = width / 2;
             if (t0_.Right > width - margin)
             {
