@@ -147,6 +147,28 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void TheFvcTileShowsAReadingSavedWhileItIsShown ()
+		{
+			AsthmaApp app = null;
+			DataModel model = null;
+			Miberio.Widgets.FVC tile = null;
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				var platform = new TestPlatform ();
+				model = ModelWithSubscription (platform, true, null);
+				app = MakeApp (model, platform);
+				tile = new Miberio.Widgets.FVC (new WidgetServices ());
+			});
+			try {
+				User.WaitFor (() => tile.AccessibilityLabel == "FVC not recorded", 10);
+				model.SetData ("app", Guid.NewGuid (), DateTime.Now, DateTime.Now, null, new Dictionary<string, object> { { "FVC", 3.2 } });
+				User.WaitFor (() => tile.AccessibilityLabel != "FVC not recorded", 10);
+			} finally {
+				Host.RunOnMainThread (() => { tile.CloseDown (); app.Shutdown (); });
+			}
+		}
+
+		[Fact]
 		public void TheOver12SurveyScoreIsTheSumOfTheFiveAnswers ()
 		{
 			// The apps live on the main thread, where their updaters post their work.

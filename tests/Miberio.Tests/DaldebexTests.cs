@@ -172,6 +172,32 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void TheSleepSummaryListsOnlyTheNightThatEndsOnTheDayShown ()
+		{
+			A4App app = null;
+			SleepSummary summary = null;
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				var platform = new TestPlatform ();
+				var model = platform.NewModel ();
+				app = MakeApp (model, platform);
+				model.SetPrimaryUser (7, "token", db => { });
+				// A nap yesterday from 14:00 to 15:00, and last night from 23:00 to 07:00.
+				foreach (var (start, end) in new [] { (DateTime.Today.AddHours (-10), DateTime.Today.AddHours (-9)), (DateTime.Today.AddHours (-1), DateTime.Today.AddHours (7)) })
+					model.SetData ("app", Guid.NewGuid (), start, end, null, new Dictionary<string, object> {
+						{ "Sleep-End-Good", 0.75 * (end - start).TotalSeconds }, { "Sleep-End-Quality", 75.0 }
+					});
+				summary = new SleepSummary (DateTime.Today);
+			});
+			try {
+				User.WaitFor (() => Descendants (summary).OfType<SleepSpan> ().Any (), 10);
+				Host.RunOnMainThread (() => Assert.Single (Descendants (summary).OfType<SleepSpan> ()));
+			} finally {
+				Host.RunOnMainThread (() => { summary.RemoveAction (); app.Shutdown (); });
+			}
+		}
+
+		[Fact]
 		public async Task TermsNotAcceptedHoldTheUserOnTheTermsMenu ()
 		{
 			int port;
