@@ -183,9 +183,10 @@ namespace SelviTro
 
                 NumericItem last = StateMachine.DataModel.GetLatestNumericItemForSourceAndType(StateMachine.GetSource(), "Sleep-End-Total");
 
-                // A summary whose session started at this exact minute means this session was
-                // already closed. Starting it again would duplicate it.
-                if (last != null && last.StartDate == when)
+                // A summary whose session ended at this exact minute (its start plus its total,
+                // stored in seconds) means this session was already closed. Starting it again
+                // would duplicate it.
+                if (last != null && last.StartDate.AddSeconds(last.Value) == when)
                 {
                     Log("Ignoring overlapped sleep at {0:R}", when);
                     return;
