@@ -64,9 +64,7 @@ namespace Miberio.Droid
             public void WriteToFile(string pathname)
             {
                 if (Image == null) return;
-                // OpenOrCreate does not truncate, so a shorter JPEG written over a longer existing
-                // file leaves the old tail bytes in place.
-                using (FileStream fs = new FileStream(pathname, FileMode.OpenOrCreate)) {
+                using (FileStream fs = new FileStream(pathname, FileMode.Create)) {
                     Image.Compress(Bitmap.CompressFormat.Jpeg, 100, fs);
                 }
             }
