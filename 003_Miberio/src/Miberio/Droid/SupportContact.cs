@@ -52,7 +52,7 @@ namespace Miberio.Droid
 			var pacman = context.PackageManager;
 			intent.SetType("text/plain");
 			intent.PutExtra(Intent.ExtraEmail, new String[]{emAddress});
-			intent.PutExtra(Intent.ExtraSubject, string.Format (emSubject));
+			intent.PutExtra(Intent.ExtraSubject, emSubject);
 			PackageInfo info = pacman.GetPackageInfo(context.PackageName, 0);
 
 			// The body text is used as given, so braces in it are kept literally.
