@@ -1,4 +1,5 @@
 using Android.Content;
+using Android.OS;
 using SelviTro;
 using Xamarin.Forms;
 
@@ -15,7 +16,10 @@ namespace Miberio.Droid
 		public void Register(Context context)
 		{
 			var filter = new IntentFilter(CommandIntent);
-			context.RegisterReceiver(this, filter);
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu)
+				context.RegisterReceiver(this, filter, ReceiverFlags.NotExported);
+			else
+				context.RegisterReceiver(this, filter);
 		}
 		//
 		private Delegate instance_;
