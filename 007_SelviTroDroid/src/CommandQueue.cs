@@ -55,6 +55,12 @@ namespace SelviTro.Droid
             Task.Run(() =>
             {
                 entry.action();
+            }).ContinueWith((t) =>
+            {
+                if (t.IsFaulted)
+                {
+                    Service(entry.label);
+                }
             });
         }
 
@@ -89,6 +95,12 @@ namespace SelviTro.Droid
             Task.Run(() =>
             {
                 action.action();
+            }).ContinueWith((t) =>
+            {
+                if (t.IsFaulted)
+                {
+                    Service(action.label);
+                }
             });
         }
         /// <summary>
