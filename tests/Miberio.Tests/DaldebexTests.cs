@@ -198,6 +198,37 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void AMealDescribedInTextIsRecordedWhenDoneIsTappedWhileTheDescriptionHasFocus ()
+		{
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				var platform = new TestPlatform ();
+				var model = platform.NewModel ();
+				var app = MakeApp (model, platform);
+				try {
+					model.SetPrimaryUser (7, "token", db => { });
+					app.RefreshMenu ();
+					app.TopLevel (Daldebex.Routes.RECORD_MEAL);
+
+					// Text only, then Lunch; on the meal page: good, a description typed, and Done tapped at once.
+					var diary = (AddToFoodDiaryView)app.TopView ();
+					diary.FindByName<PinkBlueImageButton> ("_text").IsOn = true;
+					var lunch = diary.FindByName<Activ8ClickableImage> ("_lunch");
+					lunch.OnClick (lunch, EventArgs.Empty);
+					var meal = (MealEditorView)app.TopView ();
+					var good = Descendants (meal).OfType<Activ8ClickableImage> ().Single (i => i.ClassId == "good");
+					good.OnClick (good, EventArgs.Empty);
+					Descendants (meal).OfType<Activ8Entry> ().First ().Text = "Pasta salad";
+					((IButtonController)Descendants (meal).OfType<BlueButton> ().Single ()).SendClicked ();
+
+					Assert.Equal ("Pasta salad", model.GetLatestTextItemForType ("Meal-Description")?.Value);
+				} finally {
+					app.Shutdown ();
+				}
+			});
+		}
+
+		[Fact]
 		public async Task TermsNotAcceptedHoldTheUserOnTheTermsMenu ()
 		{
 			int port;

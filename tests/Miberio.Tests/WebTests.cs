@@ -156,6 +156,28 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void AMailThePagePostsIsComposedWithItsBodyAsWritten ()
+		{
+			var server = LaunchAndLogIn (typeof (Daldebex.Droid.SplashScreen), false);
+			// The user answers OK to each question.
+			MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments> (this, Page.AlertSignalName, (page, alert) => alert.SetResult (true));
+			try {
+				User.WaitFor (() => Top () is DashboardPage);
+				Host.RunOnMainThread (() => CommonApp.CurrentCommonApp.TopLevel (Daldebex.Routes.SHOP));
+				int sent = Host.OtherAppIntents.Count;
+				Host.PostWebMessage ("{\"msg\":\"openMail\",\"emailAddress\":\"orders@example.org\",\"emailSubject\":\"My order\",\"emailBody\":\"Sizes {S, M}\"}");
+				User.WaitFor (() => Host.OtherAppIntents.Count > sent, 20);
+
+				var mail = Host.OtherAppIntents.Last ();
+				Assert.Equal (Android.Content.Intent.ActionSendMultiple, mail.Action);
+				Assert.Equal ("Sizes {S, M}", mail.GetStringExtra (Android.Content.Intent.ExtraText));
+			} finally {
+				MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments> (this, Page.AlertSignalName);
+				Close (server);
+			}
+		}
+
+		[Fact]
 		public void TheGraphRangeButtonsReplotTheReadings ()
 		{
 			var failures = new List<Exception> ();
