@@ -2,6 +2,7 @@ using System;
 using Android.StandIn;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Asthma;
 using Newtonsoft.Json.Linq;
@@ -188,6 +189,71 @@ namespace Miberio.Tests
 				var saved = model.GetLatestJsonItemForType ("Asthma-Over12-Survey", DateTime.Now.AddDays (1));
 				Assert.Equal (10, (int)JObject.Parse (saved.Value) ["score"]);
 			});
+		}
+
+		[Fact]
+		public void AMonthlyScheduledActionCanBeAddedOnlyOnceFirstOrLastIsPicked ()
+		{
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				var platform = new TestPlatform ();
+				var app = MakeApp (ModelWithSubscription (platform, false, null), platform);
+				try {
+					var setup = new CarePlanScheduleSetup (new CarePlanPage (), null);
+					var pickers = DaldebexTests.Descendants (setup).OfType<Xamarin.Forms.Picker> ().ToList ();
+					Func<string, Xamarin.Forms.Picker> picker = title => pickers.Single (p => p.Title == title);
+					var save = DaldebexTests.Descendants (setup).OfType<ConfirmationButton> ().Single ();
+
+					picker ("Select action type").SelectedIndex = 0;   // Take a measurement
+					picker ("Select data type").SelectedIndex = picker ("Select data type").Items.IndexOf (MetaData.WEIGHT.Label);   // weekly on Saturday
+					picker ("Select date range").SelectedIndex = 2;   // Monthly
+					Assert.False (save.IsEnabled);
+					picker ("Select date range").SelectedIndex = 0;   // Daily
+					Assert.True (save.IsEnabled);
+					picker ("Select date range").SelectedIndex = 2;
+					picker ("Select first / last").SelectedIndex = 0;   // First
+					Assert.True (save.IsEnabled);
+				} finally {
+					app.Shutdown ();
+				}
+			});
+		}
+
+		[Fact]
+		public void TheDiaryResultsShowADiaryCompletedWhileTheyAreOpen ()
+		{
+			var platform = new TestPlatform ();
+			var model = ModelWithSubscription (platform, false, null);
+			AsthmaApp app = null;
+			QuickSurveyResultsPage page = null;
+			Xamarin.Forms.VisualElement not_completed = null;
+			Func<bool, bool> shows_not_completed = expected => SpinWait.SpinUntil (() => {
+				bool shown = false;
+				Host.RunOnMainThread (() => shown = not_completed.IsVisible);
+				return shown == expected;
+			}, 10000);
+			try {
+				Host.RunOnMainThread (() => {
+					app = MakeApp (model, platform);
+					page = new QuickSurveyResultsPage ();
+					not_completed = (Xamarin.Forms.VisualElement)DaldebexTests.Descendants (page).OfType<Xamarin.Forms.Label> ()
+						.Single (l => l.Text == "Daily Survey has not been completed on the selected date").Parent;
+				});
+				Assert.True (shows_not_completed (true));
+
+				// What the diary's result screen stores when the user finishes it.
+				var now = DateTime.Now;
+				model.SetData ("app", Guid.NewGuid (), now, now, null, new Dictionary<string, object> {
+					{ "Asthma-Quick-Survey", new Dictionary<string, bool> { { "daily_survey_completed", true } } }
+				});
+
+				Assert.True (shows_not_completed (false));
+			} finally {
+				Host.RunOnMainThread (() => {
+					page?.RemoveAction ();
+					app?.Shutdown ();
+				});
+			}
 		}
 	}
 }
