@@ -27,7 +27,8 @@ namespace Miberio
     protected override void OnBindingContextChanged ()
     {
       _binding = BindingContext as ShopViewModel;
-      _binding.PropertyChanged += HandlePropertyChanged;
+      if (_binding != null)
+        _binding.PropertyChanged += HandlePropertyChanged;
       base.OnBindingContextChanged ();
     }
 
