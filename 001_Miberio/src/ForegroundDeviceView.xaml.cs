@@ -78,6 +78,10 @@ namespace Miberio
 		protected override void OnBindingContextChanged()
 		{
 			this._binding = this.BindingContext as ForegroundDeviceViewModel;
+			if (this._binding == null) {
+				base.OnBindingContextChanged ();
+				return;
+			}
 			this._binding.PropertyChanged += HandlePropertyChanged;
 			base.OnBindingContextChanged ();
 			this.StyleId = "UploadDevicesDetail_"+this._binding.DeviceName.Replace(" ", "_") + "TestID";
