@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 namespace Miberio
 {
     /// <summary>
-    /// Page whose Detail is always an MisaToWrapper and whose Master is always an
+    /// Page whose Detail is always an OuterViewWrapper and whose Master is always an
     /// OuterMenuWrapper; every public method casts to those and forwards, so replacing either with
     /// another type makes those casts yield null and the calls throw.
     /// </summary>
@@ -16,7 +16,7 @@ namespace Miberio
             IsGestureEnabled = false;
 
             // Detail must be set before Unpark below, which casts Detail and would fail on null.
-            Detail = new MisaToWrapper();
+            Detail = new OuterViewWrapper();
 
             Master = new OuterMenuWrapper();
 
@@ -39,12 +39,12 @@ namespace Miberio
         /// </summary>
         void MenuTapped(object sender, EventArgs args)
         {
-            (this.Detail as MisaToWrapper).UpdateMenuAccessibility(!this.IsPresented);
+            (this.Detail as OuterViewWrapper).UpdateMenuAccessibility(!this.IsPresented);
         }
 
         public void EnableBanner(bool enabled)
         {
-            (this.Detail as MisaToWrapper).EnableBanner(enabled);
+            (this.Detail as OuterViewWrapper).EnableBanner(enabled);
         }
 
         public void CloseMenu()
@@ -59,38 +59,38 @@ namespace Miberio
 
         public void UpdateUploadIndicator()
         {
-            (this.Detail as MisaToWrapper).UpdateUploadIndicator();
+            (this.Detail as OuterViewWrapper).UpdateUploadIndicator();
         }
 
         public Task Push(View view, Direction dir)
         {
-            return (this.Detail as MisaToWrapper).Push(view, dir);
+            return (this.Detail as OuterViewWrapper).Push(view, dir);
         }
 
         public Task Replace(View view, Direction dir)
         {
-            return (this.Detail as MisaToWrapper).Replace(view, dir);
+            return (this.Detail as OuterViewWrapper).Replace(view, dir);
         }
 
 
         public View TopView()
         {
-            return (this.Detail as MisaToWrapper).TopView();
+            return (this.Detail as OuterViewWrapper).TopView();
         }
 
         public Task Pop()
         {
-            return (this.Detail as MisaToWrapper).Pop(); ;
+            return (this.Detail as OuterViewWrapper).Pop(); ;
         }
 
         public void Unpark()
         {
-            (this.Detail as MisaToWrapper).Unpark();
+            (this.Detail as OuterViewWrapper).Unpark();
         }
 
         public void Park()
         {
-            (this.Detail as MisaToWrapper).Park();
+            (this.Detail as OuterViewWrapper).Park();
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace Miberio
             if (clear_override)
             {
                 (this.Master as OuterMenuWrapper).ClearOverride();
-                (this.Detail as MisaToWrapper).ClearOverride();
+                (this.Detail as OuterViewWrapper).ClearOverride();
             }
 
             // A null new_menu keeps the current menu but still marks the route as selected.
@@ -113,7 +113,7 @@ namespace Miberio
             }
             (this.Master as OuterMenuWrapper).TopSelected(route);
 
-            await (this.Detail as MisaToWrapper).SetRoot(view);
+            await (this.Detail as OuterViewWrapper).SetRoot(view);
         }
 
         private Page overridden_;
@@ -126,7 +126,7 @@ namespace Miberio
         {
             overridden_ = this.Master;
             
-            (this.Detail as MisaToWrapper).SetOverride(page);
+            (this.Detail as OuterViewWrapper).SetOverride(page);
 
             (this.Master as OuterMenuWrapper).SetOverride(menu);
             (menu as IMenu).TopSelected(route);
@@ -137,7 +137,7 @@ namespace Miberio
             if (overridden_ != null)
             {
                 (this.Master as OuterMenuWrapper).ClearOverride();
-                (this.Detail as MisaToWrapper).ClearOverride();
+                (this.Detail as OuterViewWrapper).ClearOverride();
 
                 overridden_ = null;
             }
@@ -145,12 +145,12 @@ namespace Miberio
 
         public bool Back()
         {
-            return (this.Detail as MisaToWrapper).Back();
+            return (this.Detail as OuterViewWrapper).Back();
         }
 
         public void SetNotificationBadge(bool badged)
         {
-            (this.Detail as MisaToWrapper).SetNotificationBadge(badged);
+            (this.Detail as OuterViewWrapper).SetNotificationBadge(badged);
         }
     }
 }

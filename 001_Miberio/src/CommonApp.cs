@@ -9,7 +9,7 @@ namespace Miberio
 { 
     /// <summary>
     /// Application base shared by the platform apps: owns navigation through a MasterDetailPage
-    /// whose Detail is an MisaToWrapper, and reacts to message-center events for auth, user,
+    /// whose Detail is an OuterViewWrapper, and reacts to message-center events for auth, user,
     /// upload, sync and terms-and-conditions changes.
     /// </summary>
     public abstract class CommonApp : Application, IMiberio, IBusyHandler, IUserChangedSubscriber, IAuthFailedSubscriber, IUploadStatusSubscriber, ISyncStatusSubscriber, DayTicker.IDelegate, ITandCRequiredSubscriber { 
@@ -79,19 +79,19 @@ namespace Miberio
         }
 
         /// <summary>
-        /// Assumes MainPage is already a MasterDetailPage with an MisaToWrapper detail. If an
+        /// Assumes MainPage is already a MasterDetailPage with an OuterViewWrapper detail. If an
         /// event arrives before SetMenu has run, this throws a null reference. The navigation
         /// methods below make the same assumption.
         /// </summary>
         public void UploadStatusChanged()
         {
-            MisaToWrapper ovw = (MainPage as MasterDetailPage).Detail as MisaToWrapper;
+            OuterViewWrapper ovw = (MainPage as MasterDetailPage).Detail as OuterViewWrapper;
             ovw.UpdateUploadIndicator();          
         }
 
         public void SyncStatusChanged()
         {
-            MisaToWrapper ovw = (MainPage as MasterDetailPage).Detail as MisaToWrapper;
+            OuterViewWrapper ovw = (MainPage as MasterDetailPage).Detail as OuterViewWrapper;
             ovw.UpdateUploadIndicator();
         }
 
@@ -509,27 +509,27 @@ namespace Miberio
         }
 
         public Task Push(View view, Direction dir = Direction.RightToLeft) {
-            MisaToWrapper ovw = (MainPage as MasterDetailPage).Detail as MisaToWrapper;
+            OuterViewWrapper ovw = (MainPage as MasterDetailPage).Detail as OuterViewWrapper;
             return ovw.Push(view, dir);
         }
 
         public Task Replace(View view, Direction dir = Direction.RightToLeft) {
-            MisaToWrapper ovw = (MainPage as MasterDetailPage).Detail as MisaToWrapper;
+            OuterViewWrapper ovw = (MainPage as MasterDetailPage).Detail as OuterViewWrapper;
             return ovw.Replace(view, dir);
         }
 
         public View TopView() {
-            MisaToWrapper ovw = (MainPage as MasterDetailPage).Detail as MisaToWrapper;
+            OuterViewWrapper ovw = (MainPage as MasterDetailPage).Detail as OuterViewWrapper;
             return ovw.TopView();
         }
 
         public Task Pop() {
-            MisaToWrapper ovw = (MainPage as MasterDetailPage).Detail as MisaToWrapper;
+            OuterViewWrapper ovw = (MainPage as MasterDetailPage).Detail as OuterViewWrapper;
             return ovw.Pop();
         }
 
         public bool Back() {
-            MisaToWrapper ovw = (MainPage as MasterDetailPage).Detail as MisaToWrapper;
+            OuterViewWrapper ovw = (MainPage as MasterDetailPage).Detail as OuterViewWrapper;
             return ovw.Back();
         }
 
@@ -541,7 +541,7 @@ namespace Miberio
 		{
             MasterDetailPage mdp = MainPage as MasterDetailPage;
             if (mdp != null) {
-                MisaToWrapper ovw = mdp.Detail as MisaToWrapper;
+                OuterViewWrapper ovw = mdp.Detail as OuterViewWrapper;
 			    ovw.SetNotificationBadge(badged);
             }
 		}
@@ -594,7 +594,7 @@ namespace Miberio
             if (view == null)
                 return;
             
-            MisaToWrapper ovw = mdp.Detail as MisaToWrapper;
+            OuterViewWrapper ovw = mdp.Detail as OuterViewWrapper;
 
             ovw.SetRoot(view);
             mdp.IsPresented = false;
@@ -677,7 +677,7 @@ namespace Miberio
             if (mdp == null) {
                 mdp = new MasterDetailPage();
                 mdp.IsGestureEnabled = false;
-                mdp.Detail = new MisaToWrapper();
+                mdp.Detail = new OuterViewWrapper();
                 // On Android the master is shown side by side in portrait orientation; other
                 // platforms keep the default behaviour.
                 if (Device.RuntimePlatform == "Android") {
@@ -689,7 +689,7 @@ namespace Miberio
 			// The root is always replaced, even when MakePage returns null for an unknown route.
 			// This differs from TopLevel and MakePushDirect, which return early on null.
 			Tuple<string, string> vdef = BreakRoute(route, null);
-            (mdp.Detail as MisaToWrapper).SetRoot(MakePage(vdef.Item1, vdef.Item2));
+            (mdp.Detail as OuterViewWrapper).SetRoot(MakePage(vdef.Item1, vdef.Item2));
 
             if (MainPage == null) {
                 MainPage = mdp;

@@ -508,8 +508,8 @@ namespace Miberio {
 		}
 	}
 
-	public class MisaToWrapper : ContentPage {
-		public MisaToWrapper() : base() {
+	public class OuterViewWrapper : ContentPage {
+		public OuterViewWrapper() : base() {
 			Content = new NavigationView();
 		}
 

@@ -36,7 +36,7 @@ namespace Launch
 		{
 			var main = app?.MainPage;
 			var detail = (main as MasterDetailPage)?.Detail ?? main;
-			var shown = (object) (detail as Miberio.MisaToWrapper)?.TopView () ?? detail;
+			var shown = (object) (detail as Miberio.OuterViewWrapper)?.TopView () ?? detail;
 			Console.WriteLine ("page: " + shown?.GetType ().FullName);
 			Texts (shown as Element, "  ");
 			if (main is MasterDetailPage md) {

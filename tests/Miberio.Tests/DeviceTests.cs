@@ -56,7 +56,7 @@ namespace Miberio.Tests
 
 		public static View Shown ()
 		{
-			return ((MisaToWrapper)((MasterDetailPage)Application.Current.MainPage).Detail).TopView ();
+			return ((OuterViewWrapper)((MasterDetailPage)Application.Current.MainPage).Detail).TopView ();
 		}
 
 		static IEnumerable<Element> Visible (Element e)

@@ -16,7 +16,7 @@ namespace Miberio.Tests
 			TestCommonPlatform.ForgetTrackers ();
 			Host.Launch (splash);
 			var main = (MasterDetailPage)Application.Current.MainPage;
-			return (((MisaToWrapper)main.Detail).TopView (), main.Master);
+			return (((OuterViewWrapper)main.Detail).TopView (), main.Master);
 		}
 
 		/// <summary>
