@@ -150,8 +150,8 @@ namespace Miberio
 		{
 			// Setup needs the same scan mode so it knows whether to list monitors or match the
 			// remembered one.
-			StateMachine.State_Setupd.ScanMode = ScanMode;
-			State = StateMachine.State_Setupd;
+			StateMachine.State_Setup.ScanMode = ScanMode;
+			State = StateMachine.State_Setup;
 		}
 
 		public override void OnBluetoothDiscovered (Guid uuid, string name, Guid[] services, byte[] manufacturer, int rssi)
@@ -568,7 +568,7 @@ namespace Miberio
 
 	public class BluetoothBloodPressure2 : BluetoothStateMachine
 	{
-		public BluetoothBloodPressure2State_Setup State_Setupd;
+		public BluetoothBloodPressure2State_Setup State_Setup;
 		public BluetoothBloodPressure2State_Fit State_Fit;
 		public BluetoothBloodPressure2State_Read State_Read;
 		public BluetoothBloodPressure2State_Failed State_Failed;
@@ -598,8 +598,8 @@ namespace Miberio
 		{
 			if (DataModel.GetBoolLocalParameter ("bloodpressure2-skip-check", false))
 			{
-				State_Setupd.ScanMode = _scanmode;
-				State = State_Setupd;
+				State_Setup.ScanMode = _scanmode;
+				State = State_Setup;
 			}
 			else
 			{
@@ -624,7 +624,7 @@ namespace Miberio
 
 			device_ = DataModel.GetObjectLocalParameter<BloodPressure2Device> ("bloodpressure2-device");
 
-			State_Setupd = new BluetoothBloodPressure2State_Setup (this);
+			State_Setup = new BluetoothBloodPressure2State_Setup (this);
 			State_Fit = new BluetoothBloodPressure2State_Fit (this);
 			State_Read = new BluetoothBloodPressure2State_Read (this);
 			State_Failed = new BluetoothBloodPressure2State_Failed (this);
