@@ -136,7 +136,7 @@ namespace Server
 			if (p[0] == "events" && p.Length == 1 && method == "GET")
 				return QueryEvents(me, q);
 			if (p[0] == "events" && p.Length == 1 && method == "POST")
-				return PostEvents(me, JsonConvert.DeserializeObject<List<Ev>>(text, json_));
+				return PostEvents(me, JsonConvert.DeserializeObject<List<Event>>(text, json_));
 			if (p[0] == "users" && p.Length == 1 && method == "GET")
 				return Users(me, q);
 			if (p[0] == "users" && p.Length == 3 && p[2] == "params" && (method == "GET" || method == "PUT")) {
@@ -154,7 +154,7 @@ namespace Server
 			if ((p[0] == "fcm" || p[0] == "adm" || p[0] == "apns") && p.Length == 2 && (method == "PUT" || method == "DELETE")) {
 				string key = p[0] + "/" + p[1];
 				if (method == "PUT")
-					store_.Push[key] = new PushReg { User = me, Info = text.Length > 0 ? JToken.Parse(text) : null };
+					store_.Push[key] = new PushRegistration { User = me, Info = text.Length > 0 ? JToken.Parse(text) : null };
 				else
 					store_.Push.Remove(key);
 				return new { };
@@ -190,11 +190,11 @@ namespace Server
 			return DateTime.Parse(s, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
 		}
 
-		static List<Ev> QueryEvents(long me, NameValueCollection q)
+		static List<Event> QueryEvents(long me, NameValueCollection q)
 		{
 			long owner = q["owner"] != null ? long.Parse(q["owner"], CultureInfo.InvariantCulture) : me;
 			Check(me, owner, false);
-			IEnumerable<Ev> r = store_.Events.Where(e => e.owner == owner);
+			IEnumerable<Event> r = store_.Events.Where(e => e.owner == owner);
 			if (q["data_types"] != null) {
 				var types = new HashSet<string>(q["data_types"].Split(','));
 				r = r.Where(e => e.data_types.Any(types.Contains));
@@ -230,18 +230,18 @@ namespace Server
 		/// Stores each uploaded event by guid (a known guid is updated in place), marks the event it replaces
 		/// as replaced, and keeps uploaded images ({"image": base64, ...}) as [image, thumb] paths.
 		/// </summary>
-		static List<Ev> PostEvents(long me, List<Ev> ups)
+		static List<Event> PostEvents(long me, List<Event> ups)
 		{
-			var stored = new List<Ev>();
-			foreach (Ev up in ups) {
+			var stored = new List<Event>();
+			foreach (Event up in ups) {
 				if (string.IsNullOrEmpty(up.guid))
 					throw new HttpError(400);
 				if (up.owner == 0)
 					up.owner = me;
 				Check(me, up.owner, true);
-				Ev ev = store_.Events.FirstOrDefault(e => e.guid == up.guid);
+				Event ev = store_.Events.FirstOrDefault(e => e.guid == up.guid);
 				if (ev == null) {
-					ev = new Ev { id = ++store_.LastId, guid = up.guid };
+					ev = new Event { id = ++store_.LastId, guid = up.guid };
 					store_.Events.Add(ev);
 				} else {
 					Check(me, ev.owner, true);
@@ -263,7 +263,7 @@ namespace Server
 					}
 				}
 				ev.modified = store_.Stamp();
-				Ev old = up.replaces_guid == null ? null : store_.Events.FirstOrDefault(e => e.guid == up.replaces_guid && e.owner == ev.owner);
+				Event old = up.replaces_guid == null ? null : store_.Events.FirstOrDefault(e => e.guid == up.replaces_guid && e.owner == ev.owner);
 				if (old != null) {
 					old.replaced_by_guid = ev.guid;
 					old.modified = store_.Stamp();

@@ -8,7 +8,7 @@ namespace Server
 	/// <summary>
 	/// An event as the client reads it (RawEvent); uploads (RawEventUp) are read into the same shape.
 	/// </summary>
-	public class Ev
+	public class Event
 	{
 		public string replaced_by_guid { get; set; }
 		public string replaces_guid { get; set; }
@@ -30,7 +30,7 @@ namespace Server
 		public string value { get; set; }
 	}
 
-	public class PushReg
+	public class PushRegistration
 	{
 		public long User { get; set; }
 		public JToken Info { get; set; }
@@ -45,13 +45,13 @@ namespace Server
 
 	public class Store
 	{
-		public List<Ev> Events { get; set; } = new List<Ev>();
+		public List<Event> Events { get; set; } = new List<Event>();
 		public int LastId { get; set; }
 		public Dictionary<long, Dictionary<string, string>> Params { get; set; } = new Dictionary<long, Dictionary<string, string>>();
 		/// <summary>token -> user id</summary>
 		public Dictionary<string, long> Tokens { get; set; } = new Dictionary<string, long>();
 		/// <summary>"fcm/TOKEN", "adm/TOKEN" or "apns/TOKEN" -> registration</summary>
-		public Dictionary<string, PushReg> Push { get; set; } = new Dictionary<string, PushReg>();
+		public Dictionary<string, PushRegistration> Push { get; set; } = new Dictionary<string, PushRegistration>();
 		/// <summary>image path -> base64 bytes</summary>
 		public Dictionary<string, string> Images { get; set; } = new Dictionary<string, string>();
 		public DateTime LastStamp { get; set; }
