@@ -6,7 +6,7 @@ namespace Asthma.Droid
 {
     [Service()]
     [IntentFilter(new[] { "com.google.firebase.MESSAGING_EVENT" })]
-    public class DaldebexFirebaseMessagingService : MiberioFirebaseMessagingService
+    public class AsthmaFirebaseMessagingService : MiberioFirebaseMessagingService
     {
         // Tapping a notification opens this activity, which reads the "route" extra to decide
         // where to navigate.
