@@ -58,7 +58,7 @@ namespace Miberio
           TextColor = theme.TopMenuTextColor,
           FontSize = 22
         };
-        AccessibilityEffect.SetAccessibilityLabel (back_, "Back");// Issue #24
+        AccessibilityEffect.SetAccessibilityLabel (back_, "Back");
 
         // edit
         edit_ = new Activ8ClickableImage {
@@ -66,13 +66,13 @@ namespace Miberio
           WidthRequest = 25,
           HeightRequest = 25
         };
-        AccessibilityEffect.SetAccessibilityLabel (edit_, "Configure this page");// Issue #24
+        AccessibilityEffect.SetAccessibilityLabel (edit_, "Configure this page");
         help_ = new Activ8ClickableImage {
           Source = "qmark",
           WidthRequest = 25,
           HeightRequest = 25
         };
-        AccessibilityEffect.SetAccessibilityLabel (help_, "View help for this page");// Issue #24
+        AccessibilityEffect.SetAccessibilityLabel (help_, "View help for this page");
 
         title_ = new Label {
           HorizontalTextAlignment = TextAlignment.Center,
