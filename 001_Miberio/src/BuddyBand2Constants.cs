@@ -84,8 +84,8 @@ namespace Miberio
         public static int RECONNECT1_TICKS = 6;                                                         // Start of reconnect sequence
         public static int RECONNECT2_TICKS = 6;                                                         // Time to wait to connect
         public static int RETRY_TICKS = 3;
-        public static int CONNECT_TICKS = 6;                                                            // Time to wait to connect, as RECONNECT2_TICKS
-        public static int CONNECT_RETRY_TICKS = 3;                                                      // Wait after a failed connect, as RETRY_TICKS
+        public static int CONNECT_TICKS = RECONNECT2_TICKS;                                             // Time to wait to connect
+        public static int CONNECT_RETRY_TICKS = RETRY_TICKS;                                            // Wait after a failed connect
 
         /// <summary>
         /// Shake detection sent to the band (SETUP_SHAKER). The firmware's own tuning is not in the
