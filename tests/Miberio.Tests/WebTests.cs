@@ -71,7 +71,7 @@ namespace Miberio.Tests
 		/// <summary>On the terms page the user taps "Review terms and conditions".</summary>
 		static void OpenTermsWebPage ()
 		{
-			Host.RunOnMainThread (() => ((Element)Top ()).FindByName<Button> ("_ok").SendClicked ());
+			Host.RunOnMainThread (() => Top ().FindByName<Button> ("_ok").SendClicked ());
 			User.WaitFor (() => Top () is WebPage);
 		}
 

@@ -161,7 +161,7 @@ namespace SelviTro
             RunInForeground(() =>
             {
                 LoadSettings();
-                State = Device == Guid.Empty ? (DeviceState)State_IDLE : State_CONNECTING;
+                State = Device == Guid.Empty ? State_IDLE : State_CONNECTING;
             });
         }
 
@@ -186,7 +186,7 @@ namespace SelviTro
                 LoadSettings();
                 if (Device != old_device || State == State_IDLE)
                 {
-                    State = Device == Guid.Empty ? (DeviceState)State_IDLE : State_CONNECTING;
+                    State = Device == Guid.Empty ? State_IDLE : State_CONNECTING;
                     return;
                 }
                 BB2State s = State as BB2State;

@@ -389,7 +389,7 @@ namespace Android.Graphics
 
 		public Align TextAlign
 		{
-			get { return (Align)(int)TextAlignValue; }
+			get { return (Align)TextAlignValue; }
 			set { TextAlignValue = value == Align.Center ? SKTextAlign.Center : value == Align.Right ? SKTextAlign.Right : SKTextAlign.Left; }
 		}
 

@@ -39,7 +39,7 @@ namespace Miberio.Core.ViewModels
             this.State_OnlineUpgrade = new BuddyBand2UIState_OnlineUpgrade(this);
 			// An unavailable band opens on the not-connected state; any other status opens on the
 			// status screen.
-			this.CurrentState = (this.BuddyBand2Service.GetStatus () == BuddyBand2Status.NOT_CONNECTED) ? (DeviceState)this.State_NotConnected : (DeviceState)this.State_Status;
+			this.CurrentState = (this.BuddyBand2Service.GetStatus () == BuddyBand2Status.NOT_CONNECTED) ? this.State_NotConnected : this.State_Status;
             MessagingCenter.Subscribe<IBuddyBand2>(this, Messages.BuddyBand2StatusChanged, (sender) =>
             {
                 // Only states that implement IBuddyBand2UIState react to status changes; others

@@ -23,7 +23,7 @@ namespace Miberio.Core.ViewModels
 		public override void OnBluetoothDataReceived(Guid characteristic, byte[] data)
 		{
             // The first byte is only logged when the packet is not empty.
-            Logger.Log("Received {0} bytes data, first byte {1}", data.Length, data.Length > 0 ? (object)data[0] : "none");
+            Logger.Log("Received {0} bytes data, first byte {1}", data.Length, data.Length > 0 ? data[0] : "none");
 
 			// Packets shorter than 16 bytes or not starting with 207 are treated as a bad reading.
 			if (data.Length < 16 || data[0] != 207)
