@@ -358,10 +358,10 @@ namespace Miberio
                 double dp = (double)pulse;
                 double ds = (double)spo2;
                 ++_data_count;
-                if (dp < _data_min_pulse) _data_min_pulse = (double)dp;
-                if (dp > _data_max_pulse) _data_max_pulse = (double)dp;
-                if (ds < _data_min_spo2) _data_min_spo2 = (double)ds;
-                if (ds > _data_max_spo2) _data_max_spo2 = (double)ds;
+                if (dp < _data_min_pulse) _data_min_pulse = dp;
+                if (dp > _data_max_pulse) _data_max_pulse = dp;
+                if (ds < _data_min_spo2) _data_min_spo2 = ds;
+                if (ds > _data_max_spo2) _data_max_spo2 = ds;
                 _data_total_spo2 += ds;
                 _data_total_pulse += dp;
                 RefreshAnimation();

@@ -54,11 +54,11 @@ namespace Miberio
         /// </summary>
         private void SetUpNavigation()
         {
-            _backButton = this.Content.FindByName<Miberio.Controls.Activ8ClickableLabel>("BackButton") as  Miberio.Controls.Activ8ClickableLabel;
+            _backButton = this.Content.FindByName<Miberio.Controls.Activ8ClickableLabel>("BackButton");
             _backButton.ClickAction = this.OnWizardNavigationButtonClicked;
-            _forwardButton = this.Content.FindByName<Miberio.Controls.Activ8ClickableLabel>("ForwardButton") as  Miberio.Controls.Activ8ClickableLabel;
+            _forwardButton = this.Content.FindByName<Miberio.Controls.Activ8ClickableLabel>("ForwardButton");
             _forwardButton.ClickAction = this.OnWizardNavigationButtonClicked;
-            _registerButton = this.Content.FindByName<Miberio.Controls.Activ8ClickableLabel>("RegisterButton") as  Miberio.Controls.Activ8ClickableLabel;
+            _registerButton = this.Content.FindByName<Miberio.Controls.Activ8ClickableLabel>("RegisterButton");
             _registerButton.ClickAction = this.OnWizardRegisterClicked;
             _registerButton.IsVisible = false;
         }
@@ -79,7 +79,7 @@ namespace Miberio
 
         void ShowPage()
         {
-            StackLayout content = this.Content.FindByName<StackLayout>("ContentPlaceHolder") as StackLayout;
+            StackLayout content = this.Content.FindByName<StackLayout>("ContentPlaceHolder");
             // The placeholder holds just the current wizard page; removing it before adding the
             // next keeps exactly one child.
             if (content.Children.Count > 0)

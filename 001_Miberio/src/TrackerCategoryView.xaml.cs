@@ -32,10 +32,10 @@ namespace Miberio
 			_vm = vm;
 			_trackersList = trackersList;
 			InitializeComponent();
-			header = this.FindByName<Controls.Activ8ClickableStackLayout>("_header") as Controls.Activ8ClickableStackLayout;
-			titleLabel = this.FindByName<Activ8Label>("_categoryTitle") as Activ8Label;
-			trackers = this.FindByName<StackLayout>("_trackers") as StackLayout;
-			disclosure = this.FindByName<Activ8Image>("_disclosure") as Activ8Image;
+			header = this.FindByName<Controls.Activ8ClickableStackLayout>("_header");
+			titleLabel = this.FindByName<Activ8Label>("_categoryTitle");
+			trackers = this.FindByName<StackLayout>("_trackers");
+			disclosure = this.FindByName<Activ8Image>("_disclosure");
 			// Tapping the header toggles between expanded and collapsed.
 			header.ClickAction = OnClickAction;
 		}

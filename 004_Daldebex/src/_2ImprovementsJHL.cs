@@ -348,7 +348,7 @@ namespace Daldebex
         /// </summary>
         View Logout()
         {
-            ((SelviTro.DataModelBase)CommonApp.CurrentCommonApp.getDataModel()).Logout(true);
+            CommonApp.CurrentCommonApp.getDataModel().Logout(true);
             CommonApp.CurrentCommonApp.getDataModel().resetTandCCheck();
             return new Pages.LoginPage();
         }

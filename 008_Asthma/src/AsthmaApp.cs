@@ -46,7 +46,7 @@ public class AsthmaApp : CommonApp, IAsthmaApp, IMiberio, IMessageBadgeSubscribe
       // -1 is the stored value for "no active user". The double is converted to text and parsed
       // back, which only works while the stored value is a whole number.
       if (active_user != -1)
-         data_model.SetDefaultUser((long)Int64.Parse(active_user.ToString()), notify:true);
+         data_model.SetDefaultUser(Int64.Parse(active_user.ToString()), notify:true);
 
       // The subscription state must be known before the carer mode and the menu are built.
       CheckSubscription();

@@ -16,7 +16,7 @@ namespace Asthma
 			// data model logs out.
 			if (await CommonApp.CurrentCommonApp.DisplayAlert2 (Catalog.GetString ("Log Out"), Catalog.GetString("When you log out, you will be disconnected from Asthma⁺me and will be unable to use your devices or view data.\n\nWhen you log back in, you will have to repeat the pairing sequence for your BuddyBand2 and download all of your data (recommend using a WiFi connection)"), Catalog.GetString ("OK"), Catalog.GetString ("Cancel"))) {
 				CommonApp.CurrentCommonApp.AsyncReport (CommonApp.CurrentCommonApp.getSynchroniser ().clear_token ());
-				((DataModelBase)CommonApp.CurrentCommonApp.getDataModel ()).Logout (true);
+				CommonApp.CurrentCommonApp.getDataModel ().Logout (true);
 			}
 		}
 		void DoQRcode(object sender, EventArgs args){
@@ -37,17 +37,17 @@ namespace Asthma
 				return;
 			}
 			// With no stored date of birth the default is now, which gives an age of 0.
-			int age=((DataModelBase)model).GetDateParameter("user-dateofbirth", DateTime.Now).AsAge();
+			int age=model.GetDateParameter("user-dateofbirth", DateTime.Now).AsAge();
 			// With no height recorded this is 0, and the targets are still calculated from it.
-			int height = (int)((DataModelBase)model).GetLatestNumericValueForType ("Height", 0);
+			int height = (int)model.GetLatestNumericValueForType ("Height", 0);
 			// Any stored value other than "M", including an empty one, counts as not male.
-			bool male=((DataModelBase)model).GetParameter ("user-gender", "M") == "M"; 
+			bool male=model.GetParameter ("user-gender", "M") == "M"; 
 			// One UTC instant serves as both start and end time of the new record.
 			DateTime now = DateTime.UtcNow;
 			var changes = new Dictionary<string, object> ();
 			changes.Add ("Pef-target",PeakFlowUtils.GetPefTarget (age, height, male));
 			changes.Add ("Fev1-target",PeakFlowUtils.GetFev1Target (age, height, male));
-			((DataModelBase)model).SetData (SourceName.Application, Guid.NewGuid(), now, now, null, changes);
+			model.SetData (SourceName.Application, Guid.NewGuid(), now, now, null, changes);
 
 			_recalculate.ShowConfirmation (null);
 		}
@@ -62,7 +62,7 @@ namespace Asthma
 			CommonApp.CurrentCommonApp.PushDirect (new Daldebex.A8_Disclaimer (CommonApp.CurrentCommonApp.PopDirect));
 		}
 		void UpdateBeta(){
-			if (((DataModelBase)CommonApp.CurrentCommonApp.getDataModel ()).GetBoolParameter ("user-a84-betatester")) {
+			if (CommonApp.CurrentCommonApp.getDataModel ().GetBoolParameter ("user-a84-betatester")) {
 				_bb2_beta_editor.IsVisible = true;
 				_bb2_beta_label.IsVisible = true;
 			} else {

@@ -20,16 +20,16 @@ namespace Asthma {
 
 	public CarerSettings() {
 	    // Having at least one carer marks this account as a caree.
-	    bool iscaree             = ((DataModelBase)CommonApp.CurrentCommonApp.getDataModel()).GetCarers().Count > 0;
+	    bool iscaree             = CommonApp.CurrentCommonApp.getDataModel().GetCarers().Count > 0;
 	    // Having at least one caree marks this account as a strict carer, even if it also has
 	    // carers.
-	    bool isstrict_carer      = ((DataModelBase)CommonApp.CurrentCommonApp.getDataModel()).GetCarees().Count > 0;
-	    bool in_singleton_mode   = ((DataModelBase)model).GetBoolParameter ("user-asthma-singleton");
+	    bool isstrict_carer      = CommonApp.CurrentCommonApp.getDataModel().GetCarees().Count > 0;
+	    bool in_singleton_mode   = model.GetBoolParameter ("user-asthma-singleton");
 
 	    // && binds tighter than ||, so this is true in two cases: a strict carer whose default
 	    // user is set (not -1) and differs from the primary user, or someone who has carers but no
 	    // carees of their own.
-	    viewing_caree            = isstrict_carer && ((DataModelBase)model).GetDefaultUser() != -1 && ((DataModelBase)model).GetDefaultUser() != ((DataModelBase)model).PrimaryUser.UserId || iscaree && ! isstrict_carer;
+	    viewing_caree            = isstrict_carer && model.GetDefaultUser() != -1 && model.GetDefaultUser() != model.PrimaryUser.UserId || iscaree && ! isstrict_carer;
 
 	    // The updater is created before the named controls exist. Its callback only builds the
 	    // action, which touches controls when it runs, and the first run happens at the end of the

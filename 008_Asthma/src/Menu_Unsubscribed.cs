@@ -66,7 +66,7 @@ namespace Asthma
                 // only after the user confirms; Cancel leaves everything untouched.
                 CommonApp.CurrentCommonApp.AsyncReport(CommonApp.CurrentCommonApp.getSynchroniser().clear_token());
                 CommonApp.CurrentCommonApp.CloseMenu();
-                ((SelviTro.DataModelBase)CommonApp.CurrentCommonApp.getDataModel()).Logout(true);
+                CommonApp.CurrentCommonApp.getDataModel().Logout(true);
             }
         }
     }

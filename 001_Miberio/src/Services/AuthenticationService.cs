@@ -361,7 +361,7 @@ namespace Miberio.Services {
       try {
         JsonSerializerSettings settings = new JsonSerializerSettings();
         settings.DateFormatHandling = DateFormatHandling.IsoDateFormat;
-        T obj = JsonConvert.DeserializeObject<T>((string)str, settings);
+        T obj = JsonConvert.DeserializeObject<T>(str, settings);
         return obj;
       }
       catch (Exception ex) {

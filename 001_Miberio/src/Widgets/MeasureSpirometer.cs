@@ -67,7 +67,7 @@ namespace Miberio.Widgets
             {
                 string alabel = Vernacular.Catalog.GetString("Take a quick measurement with your Spirometer @Home", "Accessibility text");
 
-                ((SelviTro.DataModelBase)CommonApp.CurrentCommonApp.getDataModel()).GetLatestNumericItemForType("Peak-Flow",
+                CommonApp.CurrentCommonApp.getDataModel().GetLatestNumericItemForType("Peak-Flow",
                 Factory.TargetDate.Date.AddDays(1.0d));
 
                 Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>

@@ -74,27 +74,27 @@ namespace Miberio.Droid
 
             if (category.Equals("social"))
             {
-                return (int)SelviTro.BuddyBand2Constants.NOTIFICATION_Social;
+                return SelviTro.BuddyBand2Constants.NOTIFICATION_Social;
             }
             else if (category.Equals("call"))
             {
-                return (int)SelviTro.BuddyBand2Constants.NOTIFICATION_IncomingCall;
+                return SelviTro.BuddyBand2Constants.NOTIFICATION_IncomingCall;
             }
             else if (category.Equals("alarm"))
             {
-                return (int)SelviTro.BuddyBand2Constants.NOTIFICATION_Schedule;
+                return SelviTro.BuddyBand2Constants.NOTIFICATION_Schedule;
             }
             else if (category.Equals("email"))
             {
-                return (int)SelviTro.BuddyBand2Constants.NOTIFICATION_Email;
+                return SelviTro.BuddyBand2Constants.NOTIFICATION_Email;
             }
             else if (category.Equals("event"))
             {
-                return (int)SelviTro.BuddyBand2Constants.NOTIFICATION_Schedule;
+                return SelviTro.BuddyBand2Constants.NOTIFICATION_Schedule;
             }
             else if (category.Equals("msg"))
             {
-                return (int)SelviTro.BuddyBand2Constants.NOTIFICATION_Email;
+                return SelviTro.BuddyBand2Constants.NOTIFICATION_Email;
             }
             else if (category.Equals("sys"))
             {
@@ -102,11 +102,11 @@ namespace Miberio.Droid
             }
             else if (package.Equals("com.android.email"))
             {
-                return (int)SelviTro.BuddyBand2Constants.NOTIFICATION_Email;
+                return SelviTro.BuddyBand2Constants.NOTIFICATION_Email;
             }
             else
             {
-                return (int)SelviTro.BuddyBand2Constants.NOTIFICATION_Other;
+                return SelviTro.BuddyBand2Constants.NOTIFICATION_Other;
             }
         }
         void DoNotification(StatusBarNotification sbn)
