@@ -1,297 +1,194 @@
 using System;
 using System.Text;
-using System.Threading;
+using System.Collections.Generic;
+using Xamarin.Forms;
+using SelviTro;
 
 namespace Miberio
 {
-    class DoseObject
-    {
-        private string guid;
-        private DateTime date;
-        string batchNick;
-        string medName;
+	/// <summary>
+	/// Timeouts in seconds passed to the reading screen: INSTRUCTION_S for the instruction phase,
+	/// WARNING_S for the warning before the read gives up.
+	/// </summary>
+	public static class BloodPressure3Constants
+	{
+		public const int WARNING_S = 60;
+		public const int INSTRUCTION_S = 20;
 
-        public string Guid
-        {
-            get
+		/// <summary>
+		/// Short ids are expanded to full service and characteristic Guids by AsGuid; the read and
+		/// write characteristics all belong to primary_svc.
+		/// </summary>
+		public static Guid primary_svc = "7889".AsGuid();
+		public static Guid read1_char = "8A82".AsGuid();
+		public static Guid read2_char = "8a91".AsGuid();
+		public static Guid read3_char = "8a90".AsGuid();
+		public static Guid write1_char = "8a81".AsGuid();
+
+		public static Guid di_svc = "180a".AsGuid();
+		public static Guid di_serialno_char = "2a25".AsGuid();
+
+		/// <summary>
+		/// Passed to connectDevice so these services and characteristics are discovered; svc2 is
+		/// only requested when the serial number is needed.
+		/// </summary>
+		public static ServiceDescriptor svc1 = new ServiceDescriptor()
+		{
+			Service = primary_svc,
+			Characteristics = new Guid[] {read1_char, read2_char, read3_char, write1_char}
+		};
+		public static ServiceDescriptor svc2 = new ServiceDescriptor()
+		{
+			Service = di_svc,
+			Characteristics = new Guid[] {di_serialno_char}
+		};
+	}
+		
+	public class BluetoothBloodPressure3 : BluetoothStateMachine
+	{
+		/// <summary>
+		/// Acks are taken from one source only. When false, the code's own follow-up call counts as
+		/// the ack and the stack's write callback is ignored; when true, only the callback counts.
+		/// </summary>
+		public bool ACK_FROM_STACK = false; 
+
+		/// <summary>
+		/// Set once in the constructor, only on Android devices whose platform string contains
+		/// "amazon" and either "kf" or "kindle fire".
+		/// </summary>
+		public bool useKindleWorkarounds { get; private set; } = false;
+
+		/// <summary>
+		/// Device timestamps and account ids count seconds from this date, so pairing and reading
+		/// must use the same value.
+		/// </summary>
+		public DateTime Epoch { get;  private set; }
+
+		public DataModel DataModel { get;  private set; }
+
+		private BloodPressure3Device current_device_;	
+		public BloodPressure3Device CurrentDevice {
+			get => current_device_;
+			// Every assignment is also saved to the data model, so a paired device survives
+			// restarts.
+			set
+			{
+				current_device_ = value;
+				DataModel.SetObjectLocalParameter<BloodPressure3Device>("bloodpressure3-device", current_device_);
+			}
+		}
+			
+		/// <summary>
+		/// When true, the reader scans and matches by advertised name; otherwise it connects
+		/// straight to the stored UUID.
+		/// </summary>
+		public bool READ_VIA_SCAN = true;
+
+		public override void RunInForeground(Action a)
+		{
+			Device.BeginInvokeOnMainThread(a);
+		}
+
+		public BluetoothBloodPressure3 (IStateMachineDelegate d)
+			: base(CommonApp.CurrentCommonApp.getThreadService(), CommonApp.CurrentCommonApp.getLogger(), CommonApp.CurrentCommonApp.getBluetoothManager(), "Blood Pressure 3", 
+				d, true)
+		{
+			if (Xamarin.Forms.Device.RuntimePlatform == "Android")
+			{
+				string dev = CommonApp.CurrentCommonApp.getPlatformDescriptionString().ToLower(); 
+				if (dev.Contains("amazon"))
+				{
+					if (dev.Contains("kf") || dev.Contains("kindle fire"))
+					{
+						useKindleWorkarounds = true;
+					}
+				}
+			}
+
+			DataModel = CommonApp.CurrentCommonApp.getDataModel();
+
+			Epoch = new DateTime(2010, 1, 1);
+
+			// Get any stored device, or default with no device id
+			current_device_ = DataModel.GetObjectLocalParameter<BloodPressure3Device>("bloodpressure3-device");
+
+			State_HowTo = new BluetoothBloodPressure3State_HowTo(this);
+			State_Setup = new BluetoothBloodPressure3State_Setup(this);
+			State_Pair = new BluetoothBloodPressure3State_Pair(this);
+			State_PutOnStrap = new BluetoothBloodPressure3State_PutOnStrap(this);
+			State_Read = new BluetoothBloodPressure3State_Read(this);
+			State_Failed = new BluetoothBloodPressure3State_Failed(this);
+			State_TooOld = new BluetoothBloodPressure3State_TooOld(this);
+			State_WrongUser = new BluetoothBloodPressure3State_WrongUser(this);
+			State_BluetoothCheck = new BluetoothBloodPressure3State_BluetoothCheck(this);
+
+			// Every flow starts with the Bluetooth check; all states must be built before this
+			// assignment.
+			State = State_BluetoothCheck;
+		}
+
+		public BluetoothBloodPressure3State State_Setup;
+		public BluetoothBloodPressure3State State_Pair;
+		public BluetoothBloodPressure3State State_PutOnStrap;
+		public BluetoothBloodPressure3State State_Read;
+		public BluetoothBloodPressure3State State_Failed;
+		public BluetoothBloodPressure3State State_TooOld;
+		public BluetoothBloodPressure3State State_WrongUser;
+		public BluetoothBloodPressure3State State_HowTo;
+		public BluetoothBloodPressure3State_BluetoothCheck State_BluetoothCheck;
+
+		public void Change()
+		{
+			(GetDelegate() as BluetoothBloodPressure3View)?.Change();
+		} 
+	}
+
+	public class BluetoothBloodPressure3View : StateMachineView
+	{
+		private BluetoothBloodPressure3 state_machine_;
+
+
+		private Action<IList<string>, string> done_action_;
+		private Action change_action_;
+
+		/// <summary>
+		/// done_action receives the stored field names and the data key prefix; choose_again runs
+		/// when the user picks a different device.
+		/// </summary>
+		public BluetoothBloodPressure3View(Action<IList<string>, string> done_action, Action choose_again)
+		{
+			state_machine_ = new BluetoothBloodPressure3(this);
+			done_action_ = done_action;
+			change_action_ = choose_again;
+			DefaultTitle = Vernacular.Catalog.GetString("Blood Pressure3", "Page Title");
+		}
+
+		public void Change()
+		{
+			// Bluetooth is shut down before handing control back, so no callbacks arrive after the
+			// view has left.
+			state_machine_.Shutdown(); 
+			change_action_();
+		}
+
+		public override void Done()
+		{
+			state_machine_.Shutdown(); 
+			done_action_(new List<string>()
             {
-                return guid;
-            }
-        }
+                "Systolic-Blood-Pressure",
+                "Diastolic-Blood-Pressure",
+                "Pulse"
+            },
+				"bloodpressure/bloodpressure3");
+		}
 
-        public DateTime Date
-        {
-            get
-            {
-                return date;
-            }
-        }
+		protected override void OnRemoved()
+		{
+			base.OnRemoved();
+			state_machine_.Shutdown();
+		}
 
-        public string BatchNick
-        {
-            get
-            {
-                return batchNick;
-            }
-        }
+	}
 
-        public string MedName
-        {
-            get
-            {
-                return medName;
-            }
-        }
-
-        public DoseObject(string _guid, DateTime _date, string _batchNick, string _medName)
-        {
-            guid = _guid;
-            date = _date;
-            batchNick = _batchNick;
-            medName = _medName;
-        }
-    }
-
-    /// <summary>
-    /// Pairing details kept for a paired monitor; a null device or an empty UUID means nothing has
-    /// been paired yet.
-    /// </summary>
-    public class BloodPressure3Device
-    {
-        public uint Password;
-        public uint AccountID;
-        public string SerialNo;
-        public Guid UUID { get; set; }
-    }
-
-    public class BluetoothBloodPressure3State_BluetoothCheck : BluetoothCheckStatusState<BluetoothBloodPressure3>
-    {
-        public BluetoothBloodPressure3State_BluetoothCheck(BluetoothBloodPressure3 model) : 
-            base(model, null)
-        {
-        }
-
-        /// <summary>
-        /// Once Bluetooth is running, a user with no paired monitor sees the how-to screens and
-        /// everyone else goes straight to setup.
-        /// </summary>
-        public override void OnBluetoothRunning()
-        {
-            if (StateMachine.CurrentDevice == null || StateMachine.CurrentDevice.UUID.Equals(Guid.Empty))
-                State = StateMachine.State_HowTo;
-            else
-                State = StateMachine.State_Setup;
-        }
-    }
-
-    public class BluetoothBloodPressure3State : GenericBluetoothState<BluetoothBloodPressure3>
-    {
-        public BluetoothBloodPressure3State(BluetoothBloodPressure3 model, String name) :
-            base(model, name)
-        {
-        }
-
-        /// <summary>
-        /// Any disconnect during these steps ends the flow in the failed state.
-        /// </summary>
-        public override void OnBluetoothDeviceDisconnected()
-        {
-            base.OnBluetoothDeviceDisconnected();
-            State = StateMachine.State_Failed;
-        }
-
-        public virtual void OnReadPassword(byte[] bytes)
-        { }
-
-        public virtual void OnReadChallenge(byte[] bytes)
-        { }
-
-        public virtual void OnReadData(byte[] bytes)
-        { }
-
-        public virtual void OnUserInfo(byte[] bytes)
-        { }
-
-        public virtual void OnSerialNumber(byte[] bytes)
-        { }
-
-        /// <summary>
-        /// Reads 4 bytes as a little-endian uint, e.g. 0x78,0x56,0x34,0x12 gives 0x12345678;
-        /// offset+3 must lie inside the array.
-        /// </summary>
-        public uint bytes2uint(byte[] bytes, int offset)
-        {
-            byte b0 = bytes[offset + 0];
-            byte b1 = bytes[offset + 1];
-            byte b2 = bytes[offset + 2];
-            byte b3 = bytes[offset + 3];
-            uint u0 = (uint)b0;
-            uint u1 = (uint)b1;
-            uint u2 = (uint)b2;
-            uint u3 = (uint)b3;
-
-            return (u0 + (u1 << 8) + (u2 << 16) + (u3 << 24));
-        }
-
-        /// <summary>
-        /// Writes val little-endian into bytes[offset..offset+3], the reverse of bytes2uint.
-        /// </summary>
-        public void uint2bytes(uint val, byte[] bytes, int offset)
-        {
-            bytes[offset+0]=(byte)(val & 0x000000FF);
-            bytes[offset+1]=(byte)((val & 0x0000FF00) >> 8);
-            bytes[offset+2]=(byte)((val & 0x00FF0000) >> 16);
-            bytes[offset+3]=(byte)((val & 0xFF000000) >> 24);
-        }
-
-        /// <summary>
-        /// Sends opcode 0x22 padded to the 5-byte command length with zero bytes.
-        /// </summary>
-        public void Send22()
-        {
-            byte[] command = new byte[5];
-            command[0]=0x22;
-            StateMachine.Bluetooth.writeCharacteristic(BloodPressure3Constants.write1_char, command);
-            dumpMessage(command, "sent");
-        }
-
-        /// <summary>
-        /// Sends opcode 2 followed by the seconds since StateMachine.Epoch as a little-endian
-        /// uint32; a time before the epoch gives a negative number that does not fit a uint.
-        /// </summary>
-        public void SendTime()
-        {
-            UInt32 time = (UInt32)(DateTime.Now - StateMachine.Epoch).TotalSeconds;
-            byte[] command = new byte[5];
-            uint b0 = time & 0xFFu;
-            uint b1 = (time & 0xFF00u) >> 8;
-            uint b2 = (time & 0xFF0000u) >> 16;
-            uint b3 = (time & 0xFF000000u) >> 24;
-            command[0]=2;
-            command[1]=(byte)b0;
-            command[2]=(byte)b1;
-            command[3]=(byte)b2;
-            command[4]=(byte)b3;
-            
-            StateMachine.Bluetooth.writeCharacteristic(BloodPressure3Constants.write1_char, command);
-            dumpMessage(command, "sent time");
-        }
-
-        /// <summary>
-        /// On read1 the first byte picks the handler, and unknown opcodes are only logged. Anything
-        /// on read2 counts as a measurement. data must not be empty when it arrives on read1.
-        /// </summary>
-        public override void OnBluetoothDataReceived(Guid characteristic, byte[] data)
-        {
-            dumpMessage(data, "received");
-            if (characteristic.Equals(BloodPressure3Constants.read1_char))
-            {
-                if (data[0] == 0xA0)
-                {
-                    Log("Received password");
-                    OnReadPassword(data);
-                    return;
-                }
-                if (data[0] == 0xA1)
-                {
-                    Log("received challenge");
-                    OnReadChallenge(data);
-                    return;
-                }
-                if (data[0] == 0x83)
-                {
-                    Log("received user info");
-                    OnUserInfo(data);
-                    return;
-                }
-            }
-            if (characteristic.Equals(BloodPressure3Constants.read2_char))
-            {
-                Log("Received Measurement");
-                OnReadData(data);
-            }
-            if (characteristic.Equals(BloodPressure3Constants.di_serialno_char))
-            {
-                Log("Received Serial Number");
-                OnSerialNumber(data);
-            }
-        }
-    }
-
-    class BluetoothBloodPressure3State_HowTo : BluetoothBloodPressure3State
-    {
-        public BluetoothBloodPressure3State_HowTo(BluetoothBloodPressure3 model) :
-            base(model, "HowTo")
-        {
-            TopText = "";
-            Image = "";
-            BottomText = "";
-            Button1Label = Vernacular.Catalog.GetString("Cancel", "Button");
-            Button2Label = Vernacular.Catalog.GetString("Next", "Button");
-            Content = new BloodPressure3HowTo();
-            SlidePadding = new Xamarin.Forms.Thickness(10.0, 0.0, 10.0, 10.0);
-        }
-
-        public override void OnButton2()
-        {
-            State = StateMachine.State_Setup;
-        }
-
-        public override void OnButton1()
-        {
-            CommonApp.CurrentCommonApp.PopDirect();
-        }
-    }
-
-    class BluetoothBloodPressure3State_Setup : BluetoothBloodPressure3State
-    {
-        public BluetoothBloodPressure3State_Setup(BluetoothBloodPressure3 model) :
-            base(model, "Setup")
-        {
-            TopText = "";
-            Image = "";
-            BottomText = "";
-            Content = new BloodPressure3Prepare();
-            SlidePadding = new Xamarin.Forms.Thickness(10.0, 0.0, 10.0, 10.0);
-            // Both branches set the same labels, so the buttons read the same whether or not a
-            // monitor is stored.
-            if (model.CurrentDevice == null)
-            {
-                Button1Label = Vernacular.Catalog.GetString("Change Monitor", "Button");
-                Button2Label = Vernacular.Catalog.GetString("Next", "Button");
-            }
-            else
-            {
-                Button1Label = Vernacular.Catalog.GetString("Change Monitor", "Button");
-                Button2Label = Vernacular.Catalog.GetString("Next", "Button");
-            }
-        }
-
-        public override void StateStarted()
-        {
-            // Clears any earlier Bluetooth activity before a new pairing or reading starts.
-            StateMachine.Bluetooth.resetToIdle();
-        }
-
-        /// <summary>
-        /// A monitor with no UUID still has to be paired; otherwise the flow goes on to putting on
-        /// the strap.
-        /// </summary>
-        public override void OnButton2()
-        {
-                if (StateMachine.CurrentDevice == null || StateMachine.CurrentDevice.UUID.Equals(Guid.Empty))
-                    State = StateMachine.State_Pair;
-                else
-                    State = StateMachine.State_PutOnStrap;
-        }
-
-        /// <summary>
-        /// Forgets the stored monitor before switching, so the next run is treated as unpaired.
-        /// </summary>
-        public override void OnButton1()
-        {
-            StateMachine.CurrentDevice = null;
-            StateMachine.Change();
-        }
-    }
 }
