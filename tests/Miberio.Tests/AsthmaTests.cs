@@ -2,7 +2,6 @@ using System;
 using Android.StandIn;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using Asthma;
 using Newtonsoft.Json.Linq;
@@ -227,11 +226,6 @@ namespace Miberio.Tests
 			AsthmaApp app = null;
 			QuickSurveyResultsPage page = null;
 			Xamarin.Forms.VisualElement not_completed = null;
-			Func<bool, bool> shows_not_completed = expected => SpinWait.SpinUntil (() => {
-				bool shown = false;
-				Host.RunOnMainThread (() => shown = not_completed.IsVisible);
-				return shown == expected;
-			}, 10000);
 			try {
 				Host.RunOnMainThread (() => {
 					app = MakeApp (model, platform);
@@ -239,7 +233,7 @@ namespace Miberio.Tests
 					not_completed = (Xamarin.Forms.VisualElement)DaldebexTests.Descendants (page).OfType<Xamarin.Forms.Label> ()
 						.Single (l => l.Text == "Daily Survey has not been completed on the selected date").Parent;
 				});
-				Assert.True (shows_not_completed (true));
+				User.WaitFor (() => not_completed.IsVisible, 10);
 
 				// What the diary's result screen stores when the user finishes it.
 				var now = DateTime.Now;
@@ -247,7 +241,7 @@ namespace Miberio.Tests
 					{ "Asthma-Quick-Survey", new Dictionary<string, bool> { { "daily_survey_completed", true } } }
 				});
 
-				Assert.True (shows_not_completed (false));
+				User.WaitFor (() => !not_completed.IsVisible, 10);
 			} finally {
 				Host.RunOnMainThread (() => {
 					page?.RemoveAction ();
