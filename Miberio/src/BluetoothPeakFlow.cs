@@ -348,12 +348,12 @@ namespace Miberio
 
 				public override void OnButton1 ()
 				{					
-					State = StateMachine.State_Scan;
+					State = StateMachine.State_Find;
 				}
 
 				public override void OnButton2 ()
 				{
-					State = StateMachine.State_Find;
+					State = StateMachine.State_Scan;
 				}
 			}
 				

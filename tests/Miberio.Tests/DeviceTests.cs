@@ -285,6 +285,34 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void TryAgainAfterThePeakFlowMeterHangsUpLooksForThatMeterAgain ()
+		{
+			int port;
+			var server = TestServer.Start ("pf:secret", out port);
+			BluetoothPeer meter = null;
+			try {
+				var model = User.StartLoggedIn (port, "pf", "secret");
+				Host.RunOnMainThread (() => model.SetParameter ("user-peakflow-choice", "peakflow/smartone", false));
+				// A SmartOne meter that hangs up as soon as the app listens to it.
+				meter = Host.AddBluetoothDevice ("C4:7C:8D:00:00:05", "SO-004-1234", new byte [] { 3, 0x03, 0x0f, 0x18 },
+					new [] { BluetoothPeakFlow.PeakFlowUUIDs.svc1, BluetoothPeakFlow.PeakFlowUUIDs.svc2, BluetoothPeakFlow.PeakFlowUUIDs.svc3 }
+						.SelectMany (s => s.Characteristics.Select (c => (s.Service, c, GattProperty.Read | GattProperty.Notify))).ToArray ());
+				meter.Subscribed = c => meter.Disconnect ();
+
+				Host.RunOnMainThread (() => CommonApp.CurrentCommonApp.TopLevel (Daldebex.Routes.UPLOAD));
+				User.Tap ("Peak Flow Meter");
+				User.Choose<DiscoveredPeakFlow> (d => d.Identifier == "1234");
+				User.WaitFor ("Can't connect to the meter.");
+				User.Tap ("Try Again");
+				User.WaitFor ("Finding your Peak Flow Meter");
+			} finally {
+				meter?.Remove ();
+				User.LogOut ();
+				server.Kill ();
+			}
+		}
+
+		[Fact]
 		public void ABloodPressure2ResultSentAsSoonAsTheMonitorConnectsIsStored ()
 		{
 			int port;
