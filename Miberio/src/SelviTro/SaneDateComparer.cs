@@ -20,11 +20,11 @@ namespace SelviTro
     }
 
     /// <summary>
-    /// Sorts newest first. Its Default property gives the ascending comparer.
+    /// Sorts newest first.
     /// </summary>
     public class SaneDateComparerReverse : IComparer<System.DateTime>
     {
-        public static SaneDateComparer Default { get; } = new SaneDateComparer();
+        public static SaneDateComparerReverse Default { get; } = new SaneDateComparerReverse();
 
         public int Compare(DateTime x, DateTime y)
         {
