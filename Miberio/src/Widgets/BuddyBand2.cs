@@ -254,10 +254,10 @@ namespace Miberio.Widgets
                 {
                     bluetooth_off_.Draw(ctx);
                 }
-                // Battery is only drawn when a reading exists and the state is DISCONNECTED; a
+                // Battery is only drawn when a reading exists and the state is TRACKING; a
                 // negative reading draws nothing, and levels of 5 or more all use the top icon.
                 if (battery >= 0 &&
-                    bb2_status_.State == BuddyBand2PublicState.NOT_CONNECTED)
+                    bb2_status_.State == BuddyBand2PublicState.TRACKING)
                 {
                     if (battery == 0) { battery0_.Draw(ctx); }
                     else if (battery == 1) { battery1_.Draw(ctx); }
