@@ -32,6 +32,7 @@ namespace Miberio.Widgets
 			Factory = factory;
             icon1_ = new IconBit(Graphics, NCM(ICON_HEIGHT)) { Name = "device_icon_pulseox" };
             icon2_ = new IconBit(Graphics, NCM(ICON_HEIGHT)) { Name = "device_icon_pulseox2" };
+            MessageCenterUtils.LocalParamsUpdated(this);
             Update();
             // The icon choice is read here once and again whenever the selection parameter
             // changes.
