@@ -41,10 +41,9 @@ namespace Miberio.Droid
                 gd.SetCornerRadius(Sizes.inputCornerRadius);
                 gd.SetColor(Element.BackgroundColor.ToAndroid());
                 gd.SetStroke(Sizes.inputBorderThickness, entry.BorderColor.ToAndroid());
+                Control.Background = gd;
+                RemoveElementBGSafely();
             }
-            // This line runs even when Control or NewElement is null, unlike the styling above.
-            Control.Background = gd;
-            RemoveElementBGSafely();
         }
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
