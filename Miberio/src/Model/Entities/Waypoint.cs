@@ -36,12 +36,11 @@ namespace Miberio.Model.Entities
 					if (mapDirections != null)
 					{
 						List<MapLatLng> newPath = new List<MapLatLng>();
-						// Each entry must hold at least three items that box as double; a missing
-						// or integer item throws, and the empty catch then leaves PathToNext null
-						// with no partial path.
+						// Each entry must hold at least three numbers; a missing item throws, and
+						// the empty catch then leaves PathToNext null with no partial path.
 						foreach (List<object> latlng in mapDirections.LatLngs)
 						{
-							newPath.Add(new MapLatLng((double)latlng[0], (double)latlng[1], (double)latlng[2]));
+							newPath.Add(new MapLatLng(Convert.ToDouble(latlng[0]), Convert.ToDouble(latlng[1]), Convert.ToDouble(latlng[2])));
 						}
 						PathToNext = newPath;
 					}
