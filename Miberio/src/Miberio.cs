@@ -428,10 +428,10 @@ namespace Miberio {
 		}
 
 		protected void SetContent(View content, string title) {
-			// The Replace task is not awaited, so SetContent returns and sets the title before the
-			// slide finishes.
-			content_.Replace(content, Direction.None).ContinueWith(_ => { });
+			// The title is stored first, as Replace can report the new top view before it returns.
+			// The Replace task is not awaited, so SetContent returns before the slide finishes.
 			title_ = title;
+			content_.Replace(content, Direction.None).ContinueWith(_ => { });
 
 			// The care plan tabs are coloured by their label text. This runs on every SetContent,
 			// and ThemeChanged later overwrites these backgrounds with theme colours.
