@@ -14,7 +14,7 @@ namespace Miberio
         {
             var captions = new List<TabLayout.TabDefinition>
             {
-                new TabLayout.TabDefinition() { Label = Vernacular.Catalog.GetString("Summary"), Factory = () => { return new HeightSummary(); }  },
+                new TabLayout.TabDefinition() { Label = Vernacular.Catalog.GetString("Summary"), Factory = () => { return new HeightSummary(target_date); }  },
                 new TabLayout.TabDefinition() { Label = Vernacular.Catalog.GetString("Charts"), Factory = () =>
                     {
                         // Chart data comes from the "composition" activity trackers.

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Android.StandIn;
 using SelviTro;
 using Xamarin.Forms;
@@ -72,6 +73,21 @@ namespace Miberio.Tests
 				Assert.IsType<PeakFlowPage> (page ("Forced-Exhalation-Volume"));
 				Assert.IsType<TemperaturePage> (page ("Room Temperature"));
 				Assert.IsType<ManualData> (page ("INR"));
+			});
+		}
+
+		[Fact]
+		public void TheHeightPageOpensOnTheDayOfItsTileUnderItsTabName ()
+		{
+			// The apps live on the main thread, where their updaters post their work.
+			Host.RunOnMainThread (() => {
+				DataModel model;
+				MakeApp (out model);
+				var day = DateTime.Today.AddDays (-3);
+				var page = new HeightPage (0, day);   // as the height tile opens it for the dashboard's day
+
+				Assert.Equal ("Summary", page.Title);
+				Assert.Equal (day, DaldebexTests.Descendants (page).OfType<HeightSummary> ().Single ().FindByName<DatePicker> ("_date").Date);
 			});
 		}
 
