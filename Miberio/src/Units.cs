@@ -123,7 +123,7 @@ namespace Miberio
         public static void ConvertToMetric(ref double value, 
                                            ref string units, 
                                            string hint_units = null, 
-                                           double value2 = -1d)
+                                           double value2 = 0d)
         {
             var aVeryShortType = units.ToLower();
             // A null hint counts as empty, so inches then fall back to centimetres.
@@ -157,8 +157,7 @@ namespace Miberio
             {
                 units = "kg";
                 var aStoneMinLbs = value * 14;
-                // value2 holds the extra pounds; its default of -1 takes one pound off if a caller
-                // leaves it out.
+                // value2 holds the extra pounds; none when a caller leaves it out.
                 aStoneMinLbs += value2;
                 value = (aStoneMinLbs / 2.2046);
                 return;
