@@ -1468,8 +1468,6 @@ namespace Miberio
             {
                 new MetaDataZone
                 {
-                    // The top green band ends at exactly 100, exclusive, so a reading of 100
-                    // matches no zone and gets the fallback colour.
                     Min = -1e10,
                     Max =  92,
                     Color = DataColors.ZONE_RED,
@@ -1492,7 +1490,7 @@ namespace Miberio
                 new MetaDataZone
                 {
                     Min = 96,
-                    Max = 100,
+                    Max = 1e10,
                     Color = DataColors.ZONE_GREEN,
                     Rag =   DataColors.RAG_GREEN,
                 }

@@ -79,6 +79,12 @@ namespace Miberio.Tests
 			Assert.Equal (7.0, MetaData.HBA1C.MetricToDb (MetaData.HBA1C.DbToMetric (7.0)), 6);
 		}
 
+		[Fact]
+		public void AFullOxygenSaturationIsInTheGreenZone ()
+		{
+			Assert.Equal (DataColors.RAG_GREEN, MetaData.OXYGEN.ragColor (100, NGraphics.Colors.Black));
+		}
+
 		[Theory]
 		[InlineData (-1, "Pre-Prandial")]
 		[InlineData (1.9, "Post-Prandial")]
