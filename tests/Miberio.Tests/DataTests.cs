@@ -66,6 +66,19 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void TheEarliestSurveyAfterADayIsTheFirstTakenAfterIt ()
+		{
+			var dm = new TestPlatform ().NewModel ();
+			dm.SetPrimaryUser (7, "token", db => { });
+			var day = DateTime.UtcNow.AddDays (-3);
+			foreach (var score in new [] { 1, 2 })
+				dm.SetData (SourceName.Application, Guid.NewGuid (), day.AddDays (score), day.AddDays (score), null, new Dictionary<string, object> {
+					{ TrackerName.ASTHMA_OVER12_SURVEY, new Dictionary<string, int> { { "score", score } } } });
+
+			Assert.Equal ("{\"score\":1}", dm.GetEarliestJsonItemForType (TrackerName.ASTHMA_OVER12_SURVEY, day).Value);
+		}
+
+		[Fact]
 		public void OnlyLocalEventsWaitForUploadAndAReplacedReadingIsHidden ()
 		{
 			var platform = new TestPlatform ();

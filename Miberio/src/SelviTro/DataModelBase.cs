@@ -2350,17 +2350,13 @@ namespace SelviTro
             });
         }
 
-        /// <summary>
-        /// This returns the newest item at or after "after", because the order is descending, not
-        /// the earliest one.
-        /// </summary>
         public JsonItem GetEarliestJsonItemForType(string data_type, DateTime after, long uid = DEF_USER, RConnection dmc = null)
         {
             after = after.ToUniversalTime();
             return RunAction<JsonItem>(uid, dmc, "GetLatestJsonItemForType", null, delegate (RConnection db)
             {
                 List<JsonItem> vals = db.Query<JsonItem>(
-                    "SELECT e.Guid as Guid, e.StartDate as StartDate,d.Value as Value,e.Source as Source, t.Name as Type FROM JsonData AS d  JOIN Tracker as t ON t.Id = d.Type JOIN Event AS e ON d.EventId == e.Id WHERE  t.Name = ? AND e.ReplacedByGuid is null  AND e.StartDate >= ? ORDER BY e.StartDate DESC LIMIT 1", data_type, after);
+                    "SELECT e.Guid as Guid, e.StartDate as StartDate,d.Value as Value,e.Source as Source, t.Name as Type FROM JsonData AS d  JOIN Tracker as t ON t.Id = d.Type JOIN Event AS e ON d.EventId == e.Id WHERE  t.Name = ? AND e.ReplacedByGuid is null  AND e.StartDate >= ? ORDER BY e.StartDate LIMIT 1", data_type, after);
                 if (vals.Count > 0)
                 {
                     return vals[0];
