@@ -26,8 +26,21 @@ namespace Miberio
 		}
 	}
 
+	/// <summary>
+	/// Stored in seconds; shown in minutes.
+	/// </summary>
 	public class InMinutesEditor : SingleUnitEditor {
 		public InMinutesEditor() : base("F0", Vernacular.Catalog.GetString(UnitLabels.TIME_MINUTES)) {
+		}
+
+		protected override double ValueFromText (string units, string t1, string t2)
+		{
+			return base.ValueFromText (units, t1, t2) * 60.0;
+		}
+
+		protected override void TextFromValue (string units, double value, out string t1, out string t2)
+		{
+			base.TextFromValue (units, value / 60.0, out t1, out t2);
 		}
 	}
 

@@ -102,6 +102,16 @@ namespace Miberio.Tests
 				var dia = model.GetLatestNumericItemForType ("Diastolic-Blood-Pressure");
 				Assert.Equal ((125.0, 82.0), (sys.Value, dia.Value));
 				Assert.Equal (sys.Guid, dia.Guid);
+
+				// Active time is typed in minutes and stored in seconds, as the band and the phone store it.
+				app.TopLevel (Daldebex.Routes.MANUAL_DATA);
+				label = model.FindMetadata ("Duration").Label;
+				row = Descendants (app.TopView ()).OfType<Activ8ClickableStackLayout> ().First (r => r.Children.OfType<Label> ().Any (l => l.Text == label));
+				row.OnClick (row, EventArgs.Empty);
+				creator = (EventCreator)app.TopView ();
+				Enter (creator, model, "Duration", "30");
+				creator.Save (null, EventArgs.Empty);
+				Assert.Equal (1800, model.GetLatestNumericItemForType ("Duration").Value);
 			});
 		}
 
