@@ -1043,6 +1043,8 @@ namespace Miberio
 			}
 			else if (tracker.modified.ToUniversalTime() > image_results[0].Modified.ToUniversalTime())
 			{
+				image_results[0].Url = tracker.image;
+				image_results[0].Modified = tracker.modified;
 				image_results[0].OutOfDate = true;
 				db.Update(image_results[0]);
 			}

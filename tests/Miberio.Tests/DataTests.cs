@@ -79,6 +79,23 @@ namespace Miberio.Tests
 		}
 
 		[Fact]
+		public void ACustomTrackerWhoseIconChangedIsFetchedFromItsNewAddress ()
+		{
+			var dm = new TestPlatform ().NewModel ();
+			var tracker = new RawCustomTracker { id = 5, name = "@Mood", numeric = "Counted", encoding = "decimal", image = "mood-1.png", modified = DateTime.UtcNow.AddDays (-1) };
+			List<TrackerImage> images = null;
+			dm.SetPrimaryUser (7, "token", db => {
+				dm.UpdateRawCustomTracker (tracker, db);
+				tracker.image = "mood-2.png";   // a later sync brings the tracker with its new icon
+				tracker.modified = DateTime.UtcNow;
+				dm.UpdateRawCustomTracker (tracker, db);
+				images = db.Query<TrackerImage> ("select * from TrackerImage where OutOfDate=?", true);
+			});
+
+			Assert.Equal ("mood-2.png", Assert.Single (images).Url);
+		}
+
+		[Fact]
 		public void OnlyLocalEventsWaitForUploadAndAReplacedReadingIsHidden ()
 		{
 			var platform = new TestPlatform ();
