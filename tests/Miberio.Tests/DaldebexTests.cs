@@ -88,12 +88,16 @@ namespace Miberio.Tests
 				var app = MakeApp (model, platform);
 				model.SetPrimaryUser (7, "token", db => { });
 				app.RefreshMenu ();
-				app.TopLevel (Daldebex.Routes.MANUAL_DATA);
+				// Opens Manual Data and taps the row of the tracker, which gives its entry screen.
+				Func<string, EventCreator> open = tracker => {
+					app.TopLevel (Daldebex.Routes.MANUAL_DATA);
+					string label = model.FindMetadata (tracker).Label;
+					var row = Descendants (app.TopView ()).OfType<Activ8ClickableStackLayout> ().First (r => r.Children.OfType<Label> ().Any (l => l.Text == label));
+					row.OnClick (row, EventArgs.Empty);
+					return (EventCreator)app.TopView ();
+				};
 
-				string label = model.FindMetadata ("Systolic-Blood-Pressure").Label;
-				var row = Descendants (app.TopView ()).OfType<Activ8ClickableStackLayout> ().First (r => r.Children.OfType<Label> ().Any (l => l.Text == label));
-				row.OnClick (row, EventArgs.Empty);
-				var creator = (EventCreator)app.TopView ();
+				var creator = open ("Systolic-Blood-Pressure");
 				Enter (creator, model, "Systolic-Blood-Pressure", "125");
 				Enter (creator, model, "Diastolic-Blood-Pressure", "82");
 				creator.Save (null, EventArgs.Empty);
@@ -104,11 +108,7 @@ namespace Miberio.Tests
 				Assert.Equal (sys.Guid, dia.Guid);
 
 				// Active time is typed in minutes and stored in seconds, as the band and the phone store it.
-				app.TopLevel (Daldebex.Routes.MANUAL_DATA);
-				label = model.FindMetadata ("Duration").Label;
-				row = Descendants (app.TopView ()).OfType<Activ8ClickableStackLayout> ().First (r => r.Children.OfType<Label> ().Any (l => l.Text == label));
-				row.OnClick (row, EventArgs.Empty);
-				creator = (EventCreator)app.TopView ();
+				creator = open ("Duration");
 				Enter (creator, model, "Duration", "30");
 				creator.Save (null, EventArgs.Empty);
 				Assert.Equal (1800, model.GetLatestNumericItemForType ("Duration").Value);
